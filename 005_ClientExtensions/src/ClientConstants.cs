@@ -1,0 +1,13 @@
+namespace ClientExtensions
+{
+    /// <summary>
+    /// Values shared across the client that have no more specific constants class.
+    /// </summary>
+    public static class ClientConstants
+    {
+        /// <summary>
+        /// Количество дней между последней датой оцененных часов сотрудника и текущим днем, дни за который нужно обновить
+        /// </summary>
+        public const int UpdateHourRatings = 7;
+    }
+}

@@ -1,0 +1,10 @@
+namespace ClientExtensions.Helpers.StopWatches
+{
+	/// <summary>
+	/// Logs a measurement under a label.
+	/// </summary>
+	public interface IMeterLogger
+	{
+		void Log(string label);
+	}
+}

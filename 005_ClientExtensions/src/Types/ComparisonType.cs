@@ -1,0 +1,12 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Comparison used by a filter, with None for no filter.
+	/// </summary>
+	public enum ComparisonType
+	{
+		None,
+		LessThanEqual,
+		GreaterThanEqual
+	}
+}

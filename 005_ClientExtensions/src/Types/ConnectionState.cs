@@ -1,0 +1,16 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Connection state of the client.
+	/// </summary>
+	public enum ConnectionState
+	{
+		Undefined,
+		Connecting,
+		Connected,
+		Disconnected,
+		Closing,
+		Closed,
+		ConnectionLost
+	}
+}

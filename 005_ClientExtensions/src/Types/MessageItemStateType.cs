@@ -1,0 +1,10 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Message item state.
+	/// </summary>
+	public enum MessageItemStateType
+	{
+		UrlRequestNavigate
+	}
+}

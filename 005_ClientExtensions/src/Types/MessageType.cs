@@ -1,0 +1,12 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Selects which messages to load.
+	/// </summary>
+	public enum MessageType
+	{
+		All,
+		Unreaded,
+		History
+	}
+}

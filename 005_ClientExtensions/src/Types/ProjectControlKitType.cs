@@ -1,0 +1,12 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Kind of project control kit.
+	/// </summary>
+	public enum ProjectControlKitType
+	{
+		None,
+		Kit,
+		Empty
+	}
+}

@@ -1,0 +1,10 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Employer panel kind in a project.
+	/// </summary>
+	public enum ProjectEmployerPanelType
+	{
+		СonfirmProject
+	}
+}

@@ -1,0 +1,13 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Tabs of a project page.
+	/// </summary>
+	public enum ProjectTabName
+	{
+		About,
+		Graph,
+		ProjectGipTable,
+		ProjectControl
+	}
+}

@@ -1,0 +1,14 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Kind of selectable item.
+	/// </summary>
+	public enum SelectableType
+	{
+		User,
+		Project,
+		Department,
+		PermissionUnionUser,
+		PermissionUnionGroup
+	}
+}

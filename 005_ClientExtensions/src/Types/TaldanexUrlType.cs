@@ -1,0 +1,13 @@
+namespace ClientExtensions.Types
+{
+	/// <summary>
+	/// Kind of documentation approval link.
+	/// </summary>
+	public enum TaldanexUrlType
+	{
+		None,
+		Path,
+		Kit,
+		Reply
+	}
+}

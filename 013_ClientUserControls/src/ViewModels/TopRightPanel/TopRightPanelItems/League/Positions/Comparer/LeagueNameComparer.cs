@@ -1,0 +1,48 @@
+using ClientExtensions.Contracts;
+using Extensions.CommonTypes.Analytics;
+using System;
+using System.Collections;
+using System.ComponentModel;
+
+namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.Positions.Comparer
+{
+    /// <summary>
+    /// Sorts by league type. In both directions, entries with type None are placed last.
+    /// </summary>
+    public class LeagueNameComparer : ICustomSorter, IComparer
+    {
+        private ListSortDirection sort_direction;
+
+        public int Compare(object x, object y)
+        {
+            if (x is LeagueInfo position_x && y is LeagueInfo position_y)
+            {
+                if (SortDirection == ListSortDirection.Ascending)
+                {
+                    // When both entries are None, this returns 1 both ways round, so the ordering
+                    // between them is not consistent.
+                    if (position_x.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
+                        return 1;
+                    else if (position_y.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
+                        return -1;
+                    return position_x.LeaguePosition.LeagueType.CompareTo(position_y.LeaguePosition.LeagueType);
+                }
+                else//descending
+                {
+                    if (position_y.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
+                        return 1;
+                    else if (position_x.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
+                        return -1;
+                    return position_y.LeaguePosition.LeagueType.CompareTo(position_x.LeaguePosition.LeagueType);
+                }
+            }
+            else
+            {
+                // Throws for anything that is not LeagueInfo, including null.
+                throw new InvalidCastException("parameter must be LeagueInfo");
+            }
+        }
+
+        public ListSortDirection SortDirection { get => sort_direction; set => sort_direction = value; }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using Extensions.CommonTypes.Analytics;
+
+namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.Positions
+{
+	/// <summary>
+	/// Position is the numeric place, where 0 means none. PositionToString is the text shown for
+	/// it, and it must not be null.
+	/// </summary>
+	public class CurrentLeaguePosition
+	{
+		public int Position { get; set; }
+		public string PositionToString { get; set; }
+
+		/// <summary>
+		/// Nothing shown here sets this property, so it keeps its default value.
+		/// </summary>
+		public CommonLeagueInfo.ELeagueType LeagueType { get; private set; }
+		
+		public CurrentLeaguePosition(int position_value, string position_to_string)
+		{
+			Position = position_value;
+			PositionToString = position_to_string ?? throw new ArgumentNullException(nameof(position_to_string));
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Extensions.Classes
+{
+    public enum OneManyMode
+    {
+        Exclusive,
+        Shared
+    }
+}

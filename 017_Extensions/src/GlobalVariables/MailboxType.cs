@@ -1,0 +1,18 @@
+namespace Extensions.GlobalVariables
+{
+    /// <summary>
+    /// Типы ящиков
+    /// </summary>
+    public static class MailboxType
+    {
+        /// <summary>
+        /// Активный ящик пользователя
+        /// </summary>
+        public const string User = "User";
+
+        /// <summary>
+        /// Ящик проекта
+        /// </summary>
+        public const string Project = "Project";
+    }
+}
