@@ -318,7 +318,7 @@ namespace Extensions.LocalSettings
             db.DropCollection(key_setting);
             // Shrink reclaims the space left by the dropped collection, so the file does not keep
             // growing.
-            db.Shrink();
+            db.Rebuild();
         }
 
         /// <summary>

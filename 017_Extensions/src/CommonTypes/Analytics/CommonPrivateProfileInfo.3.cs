@@ -7,8 +7,7 @@ namespace Extensions.CommonTypes.Analytics
         /// <summary>
         /// Contribution summary
         /// </summary>
-        [Serializable]
-        public record RDevContribution(double Current, double Old);
+        public partial record RDevContribution;
 
         /// <summary>
         /// Work outside the taldanex
@@ -50,6 +49,6 @@ namespace Extensions.CommonTypes.Analytics
         /// Total number of the tasks created
         /// </summary>
         [Serializable]
-        public record RTaskNumberOfTasksCreated(uint Current, uint Old, double Percent);
+        public partial record RTaskNumberOfTasksCreated(uint Current, uint Old, double Percent);
     }
 }

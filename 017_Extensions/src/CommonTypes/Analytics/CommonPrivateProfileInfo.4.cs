@@ -9,7 +9,7 @@ namespace Extensions.CommonTypes.Analytics
 
     public sealed partial class CommonPrivateProfileInfo
     {
-        public partial record RTaskNumberOfTasksCreated(uint Current, uint Old, double Percent);
+        public partial record RTaskNumberOfTasksCreated;
 
         /// <summary>
         /// Kit counts are unsigned, so a period can never report fewer than zero kits; Percent is

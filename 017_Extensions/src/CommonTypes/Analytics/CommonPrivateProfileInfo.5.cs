@@ -11,9 +11,7 @@ namespace Extensions.CommonTypes.Analytics
         /// Old and OldPenaltyTimes hold the earlier period's values next to Current and
         /// PenaltyTimes. Median is a double, so it can fall between whole counts.
         /// </summary>
-        [Serializable]
-        public record ROrgNumberOfTardiness(uint Current, uint Old, TimeSpan Avg, double Median,
-            RPenaltyTime[] PenaltyTimes, RPenaltyTime[] OldPenaltyTimes);
+        public partial record ROrgNumberOfTardiness;
 
         /// <summary>
         /// Outside-hours work is measured both by time and by files, for both periods.
@@ -43,8 +41,6 @@ namespace Extensions.CommonTypes.Analytics
         /// Three medians are kept side by side: the current period, the overall value and the
         /// earlier period. Tardiness, leisure and business-trip adjustments stay separate numbers.
         /// </summary>
-        [Serializable]
-        public record RUserMedianFactor(double CurrentUserMedian, double UserMedian, double OldUserMedian,
-            double FactorTardiness, double FactorTimeForFun, double BusinessTripBonus);
+        public partial record RUserMedianFactor;
     }
 }

@@ -1,5 +1,3 @@
-using Extensions.CommonTypes.HR;
-using Extensions.CommonTypes.Visualization;
 using System;
 using System.Diagnostics.CodeAnalysis;
 
@@ -10,14 +8,13 @@ namespace Extensions.CommonTypes.Analytics
     /// nested type must also be marked Serializable, because serializing the outer graph fails on
     /// any member type without the attribute.
     /// </summary>
-    [Serializable]
-    public sealed class CommonPrivateProfileInfo
+    public sealed partial class CommonPrivateProfileInfo
     {
         /// <summary>
         /// Класс состояния аналитик
         /// </summary>
         [Serializable]
-        public record RUserMedianFactor(
+        public partial record RUserMedianFactor(
         double CurrentUserMedian,
         double UserMedian,
         double OldUserMedian,
@@ -76,32 +73,6 @@ namespace Extensions.CommonTypes.Analytics
         /// <summary>
         /// Класс РозыПродуктивности для Самоорганизации
         /// </summary>
-        [Serializable]
-        public record RProdRoseSelfOrganizationFull
-        (
-           double Day,
-           double Month,
-           double ExtPerformanceDay,
-           double ExtPerformanceMonth,
-
-           double Result1Day,
-           double Result2Day,
-           double Result3Day,
-           double Result1Month,
-           double Result2Month,
-           double Result3Month,
-
-           double GeneralPrefDay,
-           double GeneralPrefMonth,
-
-           double CalcMedianDay,
-           double CalcMedianDay2,
-           double CalcMedianDay3,
-
-           double CalcMedianMonth,
-           double CalcMedianMonth2,
-           double CalcMedianMonth3
-
-        );
+        public partial record RProdRoseSelfOrganizationFull;
     }
 }

@@ -6,14 +6,13 @@ namespace Extensions.CommonTypes.Analytics
     /// <summary>
     /// Private profile values for the productivity rose
     /// </summary>
-    [Serializable]
     public sealed partial class CommonPrivateProfileInfo
     {
         /// <summary>
         /// Self organization values for the current day, current month and old month with their medians
         /// </summary>
         [Serializable]
-        public record RProdRoseSelfOrganizationFull
+        public partial record RProdRoseSelfOrganizationFull
            (
                 double CurrentDay,
                 double CurrentDayMedian,
@@ -69,7 +68,7 @@ namespace Extensions.CommonTypes.Analytics
         /// GIP work values for the current day, current month and old month with their medians
         /// </summary>
         [Serializable]
-        public record RProdRoseGIPWorkFull
+        public partial record RProdRoseGIPWorkFull
            (
                         double CurrentDay,
                         double CurrentDayMedian,

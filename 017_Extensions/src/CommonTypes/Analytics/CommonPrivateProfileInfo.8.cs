@@ -2,16 +2,9 @@ using System;
 
 namespace Extensions.CommonTypes.Analytics
 {
-    [Serializable]
     public sealed partial class CommonPrivateProfileInfo
     {
-        [Serializable]
-        public partial record RProdRoseGIPWorkFull(double CurrentDay,
-            double CurrentDayMedian,
-            double CurrentMonth,
-            double CurrentMonthMedian,
-            double OldMonth,
-            double OldMonthMedian);
+        public partial record RProdRoseGIPWorkFull;
 
         /// <summary>
         /// Records compare by value: equal figures mean equal instances.

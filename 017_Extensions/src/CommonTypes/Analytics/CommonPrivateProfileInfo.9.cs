@@ -1,7 +1,6 @@
 using System;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.ProjectType;
-using Extensions.CommonTypes.Utils;
 using Extensions.Enums.BackEnd;
 using Extensions.Helpers;
 
@@ -33,6 +32,9 @@ namespace Extensions.CommonTypes.Analytics
         // Данные для создания графика.
         public partial record RProdRoseDelegationAndAgreementFull
         {
+            private readonly double xc = CurrentDay, xd = CurrentDayMedian, xe = CurrentMonth,
+                xf = CurrentMonthMedian, xg = OldMonth, xh = OldMonthMedian;
+
             /// <summary>
             /// Init-only: each value can be set only in an object initializer or a with expression.
             /// Each value is paired with its median for the same period: current day, current month

@@ -1,7 +1,6 @@
 using System;
 using Extensions.CommonTypes.Analytics;
 using Extensions.CommonTypes.ProjectType;
-using Extensions.CommonTypes.Utils;
 using static Extensions.CommonTypes.Analytics.CommonProgramInfo;
 
 namespace Extensions.CommonTypes.Analytics

@@ -2,7 +2,6 @@ using System;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.ProjectKit;
 using Extensions.CommonTypes.ProjectType;
-using Extensions.CommonTypes.Utils;
 using Extensions.Enums.BackEnd;
 
 namespace Extensions.CommonTypes.Analytics

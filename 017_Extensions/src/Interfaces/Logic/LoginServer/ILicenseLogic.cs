@@ -1,4 +1,3 @@
-using Extensions.Context.ContextSd;
 using Extensions.CommonTypes.LicenseType;
 using System.Threading;
 using System.Threading.Tasks;
