@@ -11,6 +11,7 @@ namespace ClientWpfCharts.LineChart
         Solid = 1,
         Dash = 2,
         Dot = 3,
-        DashDot = 4
+        DashDot = 4,
+        SquareDot = 5
     }
 }

@@ -51,6 +51,9 @@ namespace ClientWpfCharts.LineChart
                 case LinePatternEnum.DashDot:
                     LineDashPattern = new DoubleCollection { 4.0, 2.0, 1.0, 2.0 };
                     break;
+                case LinePatternEnum.SquareDot:
+                    LineDashPattern = new DoubleCollection { 1.0, 1.0 };
+                    break;
             }
         }
 

@@ -8,7 +8,8 @@ namespace ClientWpfCharts.Models.ChartModel
     {
         None,
         Circle,
-        CircleWithValueInside
+        CircleWithValueInside,
+        FilledCircle
     }
 
     #endregion

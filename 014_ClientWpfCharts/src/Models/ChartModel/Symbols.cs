@@ -113,6 +113,18 @@ namespace ClientWpfCharts.Models.ChartModel
                     chart_canvas.Children.Add(ellipse);
                     break;
 
+                case SymbolTypeEnum.FilledCircle:
+                    // As Circle, but the disc is filled with the point's brush.
+                    ellipse.Fill = symbol_brush ?? FillColor;
+                    ellipse.Width = SymbolSize;
+                    ellipse.Height = SymbolSize;
+                    ellipse.Stroke = symbol_brush ?? BorderColor;
+                    SetTooltipContent(ellipse, value.ToString(), symbol_brush);
+                    Canvas.SetLeft(ellipse, pt.X - hsize);
+                    Canvas.SetTop(ellipse, pt.Y - hsize);
+                    chart_canvas.Children.Add(ellipse);
+                    break;
+
                 case SymbolTypeEnum.CircleWithValueInside:
                     ellipse.Fill = symbol_brush;
                     // Width and height start at zero and are set once the label has been measured.
