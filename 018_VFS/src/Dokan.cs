@@ -103,8 +103,15 @@ namespace VFS
             // it runs on a pool task, and that task is not awaited. The char returned is the
             // letter that was asked for, not proof that the mount worked; a failure inside the
             // task does not reach this caller.
+            this.dokan = new DokanNet.Dokan(this.DokanLogger ?? new NullLogger());
             GeneralClass.ForgetSafely(Task.Run(() => 
-                DokanNet.Dokan.Mount(this, $"{this.label_disk}:\\", (DokanOptions)dokan_options, thread_count)));
+                this.dokan_instance = new DokanInstanceBuilder(this.dokan).ConfigureLogger(() => this.DokanLogger ?? new NullLogger()).ConfigureOptions(options =>
+                {
+                    options.MountPoint = $"{this.label_disk}:\\";
+                    options.Options = (DokanOptions)dokan_options;
+                    // DokanNet 2 has no thread count: one thread or the driver's own pool.
+                    options.SingleThread = thread_count == 1;
+                }).Build(this)));
             return label_disk;
         }
         
@@ -116,13 +123,13 @@ namespace VFS
         {
             // Uses the letter saved by Mount. If Mount was never called, label_disk still holds
             // the default char '\0'.
-            DokanNet.Dokan.Unmount(this.label_disk);
+            this.dokan?.Unmount(this.label_disk);
         }
 
         /// <summary>
         /// Логгер Dokan
         /// </summary>
-        public ILogger DokanLogger { get; set; }
+        public DokanNet.Logging.ILogger DokanLogger { get; set; }
 
         /// <summary>
         /// Перегрузка функции, который закрывает файл и любые открытые в нем потоки.
@@ -156,7 +163,7 @@ namespace VFS
 
             // Удалить, если требуется, после закрытия
             
-            if (info.DeleteOnClose)
+            if (info.DeletePending)
             {
                 // Deletion runs after the flush and before the stream is disposed. With no open
                 // stream (for example a directory), the descriptor passed is null.
@@ -289,7 +296,7 @@ namespace VFS
         /// Перегрузка функции для монтирования тома
         /// </summary>
         /// <param name="info">Дополнительная информация о файле</param>
-        public NtStatus Mounted(IDokanFileInfo info)
+        public NtStatus Mounted(string mount_point, IDokanFileInfo info)
         {
             return DokanResult.Success;
         }
@@ -490,7 +497,7 @@ namespace VFS
                     }
 
                     Log.Instance.ForMethod().Info($"Файл {path_file} не создан");
-                    return vfs_result;
+                    return (NtStatus)vfs_result;
                 
                 case FileMode.Create:
                     (VFSResult vfs_result4, var stream4, var nullable4) = virtual_fs.CreateFile(path_file,
@@ -512,7 +519,7 @@ namespace VFS
                     }
                     
                     Log.Instance.ForMethod().Info($"Файл {path_file} не создан");
-                    return vfs_result4;
+                    return (NtStatus)vfs_result4;
 
                 case FileMode.Open:
                     if (real_exist)
@@ -529,7 +536,7 @@ namespace VFS
                         }
                         
                         Log.Instance.ForMethod().Info($"Файл {path_file} не открыт");
-                        return vfs_result1;
+                        return (NtStatus)vfs_result1;
                     }
                     
                     Log.Instance.ForMethod().Info($"Файл {path_file} не найден");
@@ -552,7 +559,7 @@ namespace VFS
                         }
 
                         Log.Instance.ForMethod().Info($"Файл {path_file} не открыт");
-                        return vfs_result1;
+                        return (NtStatus)vfs_result1;
                     }
                     
                     (VFSResult vfs_result2, var stream2, var nullable2) = virtual_fs.CreateFile(path_file,
@@ -567,7 +574,7 @@ namespace VFS
                     }
                     
                     Log.Instance.ForMethod().Info($"Файл {path_file} не создан");
-                    return vfs_result2;
+                    return (NtStatus)vfs_result2;
 
                 case FileMode.Truncate:
                     if (!real_exist)
@@ -588,7 +595,7 @@ namespace VFS
                     }
 
                     Log.Instance.ForMethod().Info($"Файл {path_file} не урезан");
-                    return vfs_result3;
+                    return (NtStatus)vfs_result3;
 
                 case FileMode.Append:
                     if (real_exist)
@@ -605,7 +612,7 @@ namespace VFS
                         }
 
                         Log.Instance.ForMethod().Info($"Файл {path_file} не открыт");
-                        return vfs_result1;
+                        return (NtStatus)vfs_result1;
                     }
                     
                     Log.Instance.ForMethod().Info($"Файл {path_file} не существует");
@@ -642,7 +649,7 @@ namespace VFS
                         return DokanResult.FileExists;
                     }
 
-                    return virtual_fs.CreateDirectory(path_file, file_attributes, info.ProcessId);
+                    return (NtStatus)virtual_fs.CreateDirectory(path_file, file_attributes, info.ProcessId);
 
                 case FileMode.Create:
                     if (real_exist)
@@ -653,7 +660,7 @@ namespace VFS
                         return DokanResult.FileExists;
                     }
 
-                    return virtual_fs.CreateDirectory(path_file, file_attributes, info.ProcessId);
+                    return (NtStatus)virtual_fs.CreateDirectory(path_file, file_attributes, info.ProcessId);
 
                 case FileMode.Open:
                     if (real_exist)
@@ -676,7 +683,7 @@ namespace VFS
                         return DokanResult.FileExists;
                     }
 
-                    return virtual_fs.CreateDirectory(path_file, file_attributes, info.ProcessId);
+                    return (NtStatus)virtual_fs.CreateDirectory(path_file, file_attributes, info.ProcessId);
 
                 case FileMode.Truncate:
                     Log.Instance.ForMethod().Warn($"Операция не может быть выполнена над директорией {path_file}");
@@ -740,7 +747,7 @@ namespace VFS
         public NtStatus SetFileAttributes(string path_file, FileAttributes attributes, IDokanFileInfo info)
         {
             Log.Instance.ForMethod().Info($"Установка аттрибутов {path_file}");
-            return virtual_fs.SetEntryAttributes(path_file, attributes);
+            return (NtStatus)virtual_fs.SetEntryAttributes(path_file, attributes);
         }
 
         /// <summary>
@@ -755,7 +762,7 @@ namespace VFS
             DateTime? last_write_time, IDokanFileInfo info)
         {
             Log.Instance.ForMethod().Info($"Установка времени {path_file}");
-            return virtual_fs.SetEntryTime(path_file, creation_time, last_access_time, last_write_time);
+            return (NtStatus)virtual_fs.SetEntryTime(path_file, creation_time, last_access_time, last_write_time);
         }
 
         /// <summary>
@@ -772,7 +779,7 @@ namespace VFS
                 lock(datastream)
                 {
                     Log.Instance.ForMethod().Info($"Удаление файла {path_file}");
-                    return virtual_fs.CanDeleteEntry(path_file, datastream.IdDescriptor);
+                    return (NtStatus)virtual_fs.CanDeleteEntry(path_file, datastream.IdDescriptor);
                 }
             }
             return DokanResult.Error;
@@ -788,7 +795,7 @@ namespace VFS
             Log.Instance.ForMethod().Info($"Удаление директории {path_file}");
             // Only asks whether the directory can be deleted, passing no descriptor; the removal
             // itself happens on Cleanup.
-            return virtual_fs.CanDeleteEntry(path_file);
+            return (NtStatus)virtual_fs.CanDeleteEntry(path_file, null);
         }
 
         /// <summary>
@@ -803,7 +810,7 @@ namespace VFS
             Log.Instance.ForMethod().Info($"Перемещение файла/директория {old_path} в {new_path}");
             // The descriptor is passed when the moved entry was opened as a file, and null for
             // directories.
-            return virtual_fs.MoveEntry(old_path, new_path, replace, ( info.Context as DataStream )?.IdDescriptor);
+            return (NtStatus)virtual_fs.MoveEntry(old_path, new_path, replace, ( info.Context as DataStream )?.IdDescriptor);
         }
 
         /// <summary>
@@ -945,6 +952,8 @@ namespace VFS
             // After dispose, virtual_fs is null, so any Dokan callback still arriving would throw
             // a NullReferenceException. Unmount should happen before Dispose.
             virtual_fs = null;
+            this.dokan_instance?.Dispose();
+            this.dokan?.Dispose();
         }
 
         /// <summary>
@@ -952,5 +961,7 @@ namespace VFS
         /// </summary>
         private IVirtualFS virtual_fs;
         private char label_disk;
+        private DokanNet.Dokan dokan;
+        private DokanInstance dokan_instance;
     }
 }

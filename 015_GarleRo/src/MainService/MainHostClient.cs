@@ -3430,5 +3430,127 @@ namespace GarleRo.MainService
         {
             return base.Channel.GetFileEditInfoAsync(id_file);
         }
+
+        // Operations the main-server logics call that the generated reference lacked (named after those logics).
+        
+        public bool CanEditKit(int id_project)
+        {
+            return base.Channel.CanEditKit(id_project);
+        }
+        
+        public System.Threading.Tasks.Task<bool> CanEditKitAsync(int id_project)
+        {
+            return base.Channel.CanEditKitAsync(id_project);
+        }
+
+        public Extensions.CommonTypes.RKitsAndNote[] GetUploadDocHistory(int id_kit)
+        {
+            return base.Channel.GetUploadDocHistory(id_kit);
+        }
+        
+        public System.Threading.Tasks.Task<Extensions.CommonTypes.RKitsAndNote[]> GetUploadDocHistoryAsync(int id_kit)
+        {
+            return base.Channel.GetUploadDocHistoryAsync(id_kit);
+        }
+
+        public Extensions.CommonTypes.UserContribution[] GetUsersContributionByIdKit(int id_kit)
+        {
+            return base.Channel.GetUsersContributionByIdKit(id_kit);
+        }
+        
+        public System.Threading.Tasks.Task<Extensions.CommonTypes.UserContribution[]> GetUsersContributionByIdKitAsync(int id_kit)
+        {
+            return base.Channel.GetUsersContributionByIdKitAsync(id_kit);
+        }
+
+        public Extensions.CommonTypes.BrandKit[] GetAllBrandKits()
+        {
+            return base.Channel.GetAllBrandKits();
+        }
+        
+        public System.Threading.Tasks.Task<Extensions.CommonTypes.BrandKit[]> GetAllBrandKitsAsync()
+        {
+            return base.Channel.GetAllBrandKitsAsync();
+        }
+
+        public Extensions.CommonTypes.Analytics.CommonLeagueInfo GetCommonLeagueInfo(int id_user)
+        {
+            return base.Channel.GetCommonLeagueInfo(id_user);
+        }
+        
+        public System.Threading.Tasks.Task<Extensions.CommonTypes.Analytics.CommonLeagueInfo> GetCommonLeagueInfoAsync(int id_user)
+        {
+            return base.Channel.GetCommonLeagueInfoAsync(id_user);
+        }
+
+        public Extensions.CommonTypes.Analytics.CommonLeagueInfo[] GetCommonLeagueInfos()
+        {
+            return base.Channel.GetCommonLeagueInfos();
+        }
+        
+        public System.Threading.Tasks.Task<Extensions.CommonTypes.Analytics.CommonLeagueInfo[]> GetCommonLeagueInfosAsync()
+        {
+            return base.Channel.GetCommonLeagueInfosAsync();
+        }
+
+        public Extensions.CommonTypes.Analytics.CommonPrivateProfileInfo.RSumScoreAllUsers GetSumScoreAllUsers()
+        {
+            return base.Channel.GetSumScoreAllUsers();
+        }
+        
+        public System.Threading.Tasks.Task<Extensions.CommonTypes.Analytics.CommonPrivateProfileInfo.RSumScoreAllUsers> GetSumScoreAllUsersAsync()
+        {
+            return base.Channel.GetSumScoreAllUsersAsync();
+        }
+
+        public System.Collections.Generic.Dictionary<int, Extensions.CommonTypes.ProductivityOverTime> GetProductivityOverTime()
+        {
+            return base.Channel.GetProductivityOverTime();
+        }
+        
+        public System.Threading.Tasks.Task<System.Collections.Generic.Dictionary<int, Extensions.CommonTypes.ProductivityOverTime>> GetProductivityOverTimeAsync()
+        {
+            return base.Channel.GetProductivityOverTimeAsync();
+        }
+
+        public void SetFileCacheSize(int id_user, int size_cache)
+        {
+            base.Channel.SetFileCacheSize(id_user, size_cache);
+        }
+        
+        public System.Threading.Tasks.Task SetFileCacheSizeAsync(int id_user, int size_cache)
+        {
+            return base.Channel.SetFileCacheSizeAsync(id_user, size_cache);
+        }
+
+        public void ClearFileCache(int id_user)
+        {
+            base.Channel.ClearFileCache(id_user);
+        }
+        
+        public System.Threading.Tasks.Task ClearFileCacheAsync(int id_user)
+        {
+            return base.Channel.ClearFileCacheAsync(id_user);
+        }
+
+        public System.Nullable<int> GetFileCacheSize(int id_user)
+        {
+            return base.Channel.GetFileCacheSize(id_user);
+        }
+        
+        public System.Threading.Tasks.Task<System.Nullable<int>> GetFileCacheSizeAsync(int id_user)
+        {
+            return base.Channel.GetFileCacheSizeAsync(id_user);
+        }
+
+        public System.Nullable<int> GetRecommendedCacheSize(int id_user)
+        {
+            return base.Channel.GetRecommendedCacheSize(id_user);
+        }
+        
+        public System.Threading.Tasks.Task<System.Nullable<int>> GetRecommendedCacheSizeAsync(int id_user)
+        {
+            return base.Channel.GetRecommendedCacheSizeAsync(id_user);
+        }
     }
 }

@@ -20,10 +20,10 @@ namespace GarleRo.PipeService
         [System.ServiceModel.FaultContractAttribute(typeof(Extensions.Exceptions.Pipe.ServerNotFoundException), Action="http://tempuri.org/IPipeServer/LoginServerNotFoundExceptionFault", Name="ServerNotFoundException", Namespace="http://schemas.datacontract.org/2004/07/Extensions.Exceptions.Pipe")]
         [System.ServiceModel.FaultContractAttribute(typeof(Extensions.Exceptions.Pipe.NotValidCertificateException), Action="http://tempuri.org/IPipeServer/LoginNotValidCertificateExceptionFault", Name="NotValidCertificateException", Namespace="http://schemas.datacontract.org/2004/07/Extensions.Exceptions.Pipe")]
         [System.ServiceModel.FaultContractAttribute(typeof(Extensions.Exceptions.Pipe.DriveNotMountException), Action="http://tempuri.org/IPipeServer/LoginDriveNotMountExceptionFault", Name="DriveNotMountException", Namespace="http://schemas.datacontract.org/2004/07/Extensions.Exceptions.Pipe")]
-        bool Login(string[] endpoint_list, string[] stream_file_endpoint_list, System.Guid guid, int process_id, string path_cache, long size_cache, string id_server, long dokan_options);
+        (bool, long) Login(string[] endpoint_list, string[] stream_file_endpoint_list, System.Guid guid, int process_id, string path_cache, long size_cache, string id_server, long dokan_options);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPipeServer/Login", ReplyAction="http://tempuri.org/IPipeServer/LoginResponse")]
-        System.Threading.Tasks.Task<bool> LoginAsync(string[] endpoint_list, string[] stream_file_endpoint_list, System.Guid guid, int process_id, string path_cache, long size_cache, string id_server, long dokan_options);
+        System.Threading.Tasks.Task<(bool, long)> LoginAsync(string[] endpoint_list, string[] stream_file_endpoint_list, System.Guid guid, int process_id, string path_cache, long size_cache, string id_server, long dokan_options);
         
         [System.ServiceModel.OperationContractAttribute(IsTerminating=true, IsInitiating=false, Action="http://tempuri.org/IPipeServer/LogOff", ReplyAction="http://tempuri.org/IPipeServer/LogOffResponse")]
         void LogOff();
@@ -48,6 +48,12 @@ namespace GarleRo.PipeService
         
         [System.ServiceModel.OperationContractAttribute(IsInitiating=false, Action="http://tempuri.org/IPipeServer/ClearCache", ReplyAction="http://tempuri.org/IPipeServer/ClearCacheResponse")]
         System.Threading.Tasks.Task ClearCacheAsync();
+        
+        [System.ServiceModel.OperationContractAttribute(IsInitiating=false, Action="http://tempuri.org/IPipeServer/ClearFileCache", ReplyAction="http://tempuri.org/IPipeServer/ClearFileCacheResponse")]
+        System.Threading.Tasks.Task ClearFileCacheAsync();
+        
+        [System.ServiceModel.OperationContractAttribute(IsInitiating=false, Action="http://tempuri.org/IPipeServer/GetRecommendedCacheSize", ReplyAction="http://tempuri.org/IPipeServer/GetRecommendedCacheSizeResponse")]
+        System.Threading.Tasks.Task<long> GetRecommendedCacheSizeAsync();
         
         [System.ServiceModel.OperationContractAttribute(IsInitiating=false, Action="http://tempuri.org/IPipeServer/GetImagePreview", ReplyAction="http://tempuri.org/IPipeServer/GetImagePreviewResponse")]
         byte[] GetImagePreview(int id_file);

@@ -28,11 +28,11 @@ namespace GarleRo.PipeService {
                 base(callbackInstance, binding, remoteAddress) {
         }
         
-        public bool Login(string[] endpoint_list, string[] stream_file_endpoint_list, System.Guid guid, int process_id, string path_cache, long size_cache, string id_server, long dokan_options) {
+        public (bool, long) Login(string[] endpoint_list, string[] stream_file_endpoint_list, System.Guid guid, int process_id, string path_cache, long size_cache, string id_server, long dokan_options) {
             return base.Channel.Login(endpoint_list, stream_file_endpoint_list, guid, process_id, path_cache, size_cache, id_server, dokan_options);
         }
         
-        public System.Threading.Tasks.Task<bool> LoginAsync(string[] endpoint_list, string[] stream_file_endpoint_list, System.Guid guid, int process_id, string path_cache, long size_cache, string id_server, long dokan_options) {
+        public System.Threading.Tasks.Task<(bool, long)> LoginAsync(string[] endpoint_list, string[] stream_file_endpoint_list, System.Guid guid, int process_id, string path_cache, long size_cache, string id_server, long dokan_options) {
             return base.Channel.LoginAsync(endpoint_list, stream_file_endpoint_list, guid, process_id, path_cache, size_cache, id_server, dokan_options);
         }
         
@@ -66,6 +66,14 @@ namespace GarleRo.PipeService {
         
         public System.Threading.Tasks.Task ClearCacheAsync() {
             return base.Channel.ClearCacheAsync();
+        }
+        
+        public System.Threading.Tasks.Task ClearFileCacheAsync() {
+            return base.Channel.ClearFileCacheAsync();
+        }
+        
+        public System.Threading.Tasks.Task<long> GetRecommendedCacheSizeAsync() {
+            return base.Channel.GetRecommendedCacheSizeAsync();
         }
         
         public byte[] GetImagePreview(int id_file) {

@@ -19,7 +19,6 @@ using Extensions.Attributes;
 using Extensions.Classes;
 using Extensions.CommonTypes;
 using Extensions.CommonTypes.FileType;
-using Extensions.Encrypt;
 using Extensions.Enums.BackEnd;
 using Extensions.Exceptions.Net;
 using Extensions.Exceptions.Pipe;
@@ -104,21 +103,20 @@ namespace GarleRos.BLL
 		public async Task<Boolean> StartProcessingAsync(Int64 dokan_options)
 		{
 			// The server proxy must answer within 120 seconds, or mounting is abandoned.
-			if (!await GeneralClass.WithTimeoutAsync(this.file_proxy.StartAsync(), TimeSpan.FromSeconds(120)).ConfigureAwait(false))
+			if (!await GeneralClass.WithTimeoutAsync(this.file_proxy.StartAsync(CancellationToken.None), TimeSpan.FromSeconds(120)).ConfigureAwait(false))
 			{
 				throw new FaultException<ServerNotFoundException>(new ServerNotFoundException());
 			}
 			this.file_proxy.DoReLogin = () => this.pipe_callback.DoReLogin();
-			string sys32_drivers = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "drivers", "dokan1.sys");
+			string sys32_drivers = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "drivers", "dokan2.sys");
 			// The driver file is checked before mounting so a missing driver is reported with a
 			// clear message.
 			if (!File.Exists(sys32_drivers))
 				throw new FaultException<DriveNotMountException>(new DriveNotMountException("Драйвер докана не найден"));
-			this.mount_label = this.dokan_control.Mount(_threadCount: ThreadCount, this.pipe_callback.GetFreeLabelDisk(), dokan_options);
+			this.mount_label = this.dokan_control.Mount(thread_count: ThreadCount, this.pipe_callback.GetFreeLabelDisk(), dokan_options);
 			// A label of 0 means no drive letter was assigned.
 			if (this.mount_label == 0)
 				throw new FaultException<DriveNotMountException>(new DriveNotMountException("Метка диска не присвоена"));
-			this.remote_work_controller_bll.StartAsync().ForgetSafely();
 			this.remote_work_controller_bll.StartAsync().ForgetSafely();
 			RecoverNotSyncFilesAsync().ForgetSafely();
 			return true;
@@ -189,7 +187,7 @@ namespace GarleRos.BLL
 		}
 
 		[AlreadyLogged]
-		public (String volume_label, String file_system_name) GetVolumeInformation()
+		public (String VolumeLabel, String FileSystemName) GetVolumeInformation()
 		{
 			(String volume_label, String file_system_name) result = ("TALDANEX3", "NTFS");
 			Log.Instance.ForMethod().Info($"Возврат инфо о диске {result}");
@@ -219,33 +217,33 @@ namespace GarleRos.BLL
 				CommonFileSystemEntry result = SmartMemoryCache.CreateDirectory(path_file, file_attributes, this.file_proxy);
 				if (result == null)
 				{
-					Log.Instance.ForMethod().Info($"Возврат {nameof(CreateDirectory)}: {VFSResult.ErrorPathNotFound}");
-					return VFSResult.ErrorPathNotFound;
+					Log.Instance.ForMethod().Info($"Возврат {nameof(CreateDirectory)}: {VFSResult.PathNotFound}");
+					return VFSResult.PathNotFound;
 				}
-				Log.Instance.ForMethod().Info($"Возврат {nameof(CreateDirectory)}: {VFSResult.Ok}");
-				return VFSResult.Ok; // DokanNet.DOKAN_SUCCESS
+				Log.Instance.ForMethod().Info($"Возврат {nameof(CreateDirectory)}: {VFSResult.Success}");
+				return VFSResult.Success; // DokanNet.DOKAN_SUCCESS
 			}
 			catch (FaultException<AccessDeniedException> ex)
 			{
 				Log.Instance.ForMethod().Error("CreateDirectory: " + ex.Detail.Message, ex);
-				return VFSResult.ErrorAccessDenied; // DokanNet.DOKAN_ACCESS_DENIED
+				return VFSResult.AccessDenied; // DokanNet.DOKAN_ACCESS_DENIED
 			}
 			catch (FaultException<EntryAlreadyExistException> ex)
 			{
 				Log.Instance.ForMethod().Error("CreateDirectory: " + ex.Detail.Message, ex);
-				return VFSResult.ErrorFileExists; // DokanNet.DOKAN_FILE_EXISTS
+				return VFSResult.EntryAlreadyExists; // DokanNet.DOKAN_FILE_EXISTS
 			}
 			catch (FaultException<IncorrectNameException> ex)
 			{
 				Log.Instance.ForMethod().Error("CreateDirectory: " + ex.Detail.Message, ex);
-				return VFSResult.ErrorGeneric; // DokanNet.DOKAN_ERROR
+				return VFSResult.Unsuccessful; // DokanNet.DOKAN_ERROR
 			}
 		}
 
 		public (VFSResult Result, Stream Stream, Int32? IdDescriptor) CreateFile(String path_file, VFSFileAccess file_access, FileShare share, FileAttributes file_attributes, Int32 info_process_id, FileMode file_mode)
 		{
-			(VFSResult Result, Stream Stream, Int32? IdDescriptor) result = SmartMemoryCache.CreateFile(path_file, file_attributes, share: share, file_access: file_access, file_mode: file_mode, this.file_proxy);
-			if (result.Result == VFSResult.Ok && result.IdDescriptor.HasValue)
+			(VFSResult Result, Stream Stream, Int32? IdDescriptor) result = SmartMemoryCache.CreateFile(path_file, file_attributes, file_share: share, vfs_file_access: file_access, file_mode: file_mode, this.file_proxy);
+			if (result.Result == VFSResult.Success && result.IdDescriptor.HasValue)
 			{
 				// The descriptor is recorded with its owning process, path and current length.
 				// This dictionary is shared with WorkingWithFilesBll.
@@ -258,7 +256,7 @@ namespace GarleRos.BLL
 		{
 			Log.Instance.ForMethod().Debug($"Начало {nameof(this.OpenFile)}: String path_file={path_file}; VFSFileAccess file_access={file_access}; FileShare file_share={share}; Int32 info_process_id={info_process_id};");
 			(VFSResult Result, Stream Stream, Int32? IdDescriptor) open_file_internal_param = OpenFileInternal(path_file, file_access, share, is_append_file: false, file_mode, reset_timeout);
-			if (open_file_internal_param.Result == VFSResult.Ok && open_file_internal_param.IdDescriptor.HasValue)
+			if (open_file_internal_param.Result == VFSResult.Success && open_file_internal_param.IdDescriptor.HasValue)
 			{
 				this.open_files_dictionary.TryAdd(open_file_internal_param.IdDescriptor.Value, (info_process_id, path_file, open_file_internal_param.Stream.Length));
 			}
@@ -270,7 +268,7 @@ namespace GarleRos.BLL
 		{
 			Log.Instance.ForMethod().Debug($"Начало {nameof(this.AppendFile)}: String path_file={path_file}; VFSFileAccess file_access={file_access}; FileShare file_share={share}; Int32 info_process_id={info_process_id};");
 			(VFSResult Result, Stream Stream, Int32? IdDescriptor) open_file_internal_param = OpenFileInternal(path_file, file_access, share, is_append_file: true, file_mode, reset_timeout);
-			if (open_file_internal_param.Result == VFSResult.Ok && open_file_internal_param.IdDescriptor.HasValue)
+			if (open_file_internal_param.Result == VFSResult.Success && open_file_internal_param.IdDescriptor.HasValue)
 			{
 				this.open_files_dictionary.TryAdd(open_file_internal_param.IdDescriptor.Value, (info_process_id, path_file, open_file_internal_param.Stream.Length));
 			}
@@ -296,15 +294,15 @@ namespace GarleRos.BLL
 						// Server error code 5 is reported to the driver as a sharing violation.
 						// Every other access-denied code is reported as plain access denied.
 						case 5:
-							return (VFSResult.ErrorSharingViolation, null, null);
+							return (VFSResult.SharingViolation, null, null);
 						default:
-							return (VFSResult.ErrorAccessDenied, null, null);
+							return (VFSResult.AccessDenied, null, null);
 					}
 				}
 				if (open_file_system_entry == null || open_file_system_entry.Id == null)
 				{
 					Log.Instance.ForMethod().Warn($"Файл не найден: {path_file}");
-					return (VFSResult.ErrorPathNotFound, null, null);
+					return (VFSResult.PathNotFound, null, null);
 				}
 				FileStream cache_file_stream = SmartFileCache.Instance.GetFileOrDefault(open_file_system_entry.Id.Value.ToString());
 				if (cache_file_stream == null)
@@ -412,27 +410,27 @@ namespace GarleRos.BLL
 					if (cache_file_stream == null)
 					{
 						Log.Instance.ForMethod().Error("Не удалось скачать файл в кэш");
-						return (VFSResult.ErrorGeneric, null, null);
+						return (VFSResult.Unsuccessful, null, null);
 					}
 					// Only this branch moves an append handle to the end of the stream.
 					if (is_append_file)
 						cache_file_stream.Seek(0, SeekOrigin.End);
-					return (VFSResult.Ok, cache_file_stream, open_file_system_entry.IdDescriptor);
+					return (VFSResult.Success, cache_file_stream, open_file_system_entry.IdDescriptor);
 				}
 				else
 				{
 					Log.Instance.ForMethod().Info($"Попадание в кэш: {path_file}");
-					return (VFSResult.Ok, cache_file_stream, open_file_system_entry.IdDescriptor);
+					return (VFSResult.Success, cache_file_stream, open_file_system_entry.IdDescriptor);
 				}
 			}
 			catch (Exception ex)
 			{
 				Log.Instance.ForMethod().Error(ex);
-				return (VFSResult.ErrorGeneric, null, null);
+				return (VFSResult.Unsuccessful, null, null);
 			}
 		}
 
-		public (DateTime CreationTime, DateTime LastWriteTime, DateTime LastAccessTime, long Length, FileAttributes FileAttributes) GetEntryInformation(String path_file)
+		public (DateTime CreationTime, DateTime LastAccessTime, DateTime LastWriteTime, long Length, FileAttributes file_attributes) GetEntryInformation(String path_file)
 		{
 			CommonFileSystemEntry common_file_system_entry = SmartMemoryCache.GetFileSystemEntryWithoutChild(path_file, this.file_proxy);
 			if (common_file_system_entry != null)
@@ -444,7 +442,7 @@ namespace GarleRos.BLL
 			return (default(DateTime), default(DateTime), default(DateTime), 0, default(FileAttributes));
 		}
 
-		public List<(String FileName, DateTime CreationTime, DateTime LastWriteTime, DateTime LastAccessTime, Int64 Length, FileAttributes FileAttributes)> FindFiles(String path_file, Int32 info_process_id)
+		public List<(String Name, DateTime CreationTime, DateTime LastAccessTime, DateTime LastWriteTime, Int64 Length, FileAttributes file_attributes)> FindFiles(String path_file, Int32 info_process_id)
 		{
 			CommonFileSystemEntry common_file_system_entry = SmartMemoryCache.GetFileSystemEntry(path_file, this.file_proxy);
 			if (common_file_system_entry != null)
@@ -475,18 +473,18 @@ namespace GarleRos.BLL
 			// This exact attribute value is answered with success and never sent to the server.
 			if (attributes == KompasWrongAttributes)
 			{
-				Log.Instance.ForMethod().Info($"Возврат из исключительного случая {nameof(this.SetEntryAttributesInternal)}: {VFSResult.Ok}");
-				return VFSResult.Ok;
+				Log.Instance.ForMethod().Info($"Возврат из исключительного случая {nameof(this.SetEntryAttributesInternal)}: {VFSResult.Success}");
+				return VFSResult.Success;
 			}
 
 			CommonFileSystemEntry res = SmartMemoryCache.SetEntryAttributes(path_file, attributes, creation_time, last_access_time, last_write_time, this.file_proxy);
 			if (res == null)
 			{
-				Log.Instance.ForMethod().Info($"Возврат {nameof(this.SetEntryAttributesInternal)}: {VFSResult.ErrorFileNotFound}");
-				return VFSResult.ErrorFileNotFound;
+				Log.Instance.ForMethod().Info($"Возврат {nameof(this.SetEntryAttributesInternal)}: {VFSResult.EntryNotFound}");
+				return VFSResult.EntryNotFound;
 			}
-			Log.Instance.ForMethod().Info($"Возврат {nameof(this.SetEntryAttributesInternal)}: {VFSResult.Ok}");
-			return VFSResult.Ok; //DokanNet.DOKAN_SUCCESS;
+			Log.Instance.ForMethod().Info($"Возврат {nameof(this.SetEntryAttributesInternal)}: {VFSResult.Success}");
+			return VFSResult.Success; //DokanNet.DOKAN_SUCCESS;
 		}
 
 		public void DeleteEntry(String path_file, Int32? id_descriptor)
@@ -506,8 +504,8 @@ namespace GarleRos.BLL
 			// Moving an entry into its own descendant is refused before the server is contacted.
 			if (IOClass.IsParent(old_path, new_path))
 			{
-				Log.Instance.ForMethod().Info($"Возврат {nameof(this.MoveEntry)}: {VFSResult.Error}");
-				return VFSResult.Error;
+				Log.Instance.ForMethod().Info($"Возврат {nameof(this.MoveEntry)}: {VFSResult.Unsuccessful}");
+				return VFSResult.Unsuccessful;
 			}
 			VFSResult res = SmartMemoryCache.MoveEntry(old_path, new_path, replace, this.file_proxy, id_descriptor);
 			Log.Instance.ForMethod().Info($"Возврат {nameof(this.MoveEntry)}: {res}");
@@ -598,7 +596,7 @@ namespace GarleRos.BLL
 						temp_file_stream.UserData = (common_flush_result.IdFile.ToString(), temp_file_stream.UserData.Value.FileStream);
 					else
 						Log.Instance.ForMethod().Warn("temp_file_stream.UserData == null");
-					if (common_flush_result.FileServerStatus == FileServerStatus.Ok)
+					if (common_flush_result.FileServerStatus == FileServerStatus.ReadyToLoad)
 					{
 						// The checksum is recomputed because the JPEG step may have changed the
 						// bytes since the first checksum.

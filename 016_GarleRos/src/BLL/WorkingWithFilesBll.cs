@@ -86,7 +86,7 @@ internal sealed class WorkingWithFilesBll
                         var buffer_size = memory_mapped_view_accessor.ReadInt32(0); //Чтение из memory записанного байтового массива
                         var buffer = new byte[buffer_size];
                         memory_mapped_view_accessor.ReadArray(4, buffer, 0, buffer_size);
-                        handles_name_for_process = await SecureDeSerializationAsync<IEnumerable<string>>(buffer, ProtectionScope.LocalMachine, "handles");
+                        handles_name_for_process = await buffer.SecureDeSerializationAsync<IEnumerable<string>>(ProtectionScope.LocalMachine, "handles");
                     }
                     foreach (var handle in handles_name_for_process)
                     {
@@ -164,7 +164,7 @@ internal sealed class WorkingWithFilesBll
                 // viewer succeeded or not.
                 File.Delete(temp_file_name);
             }
-        }, AtomicAgent.AtomicScope.OpenFiles, nameof(GetOpenFilesByIdProcessAsync));
+        }, AtomicAgent.AtomicScope.Files, nameof(GetOpenFilesByIdProcessAsync));
         return files.ToArray();
     }
 

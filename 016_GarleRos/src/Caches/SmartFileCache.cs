@@ -121,7 +121,9 @@ namespace GarleRos.Caches
 
             connection_string = new ConnectionString()
             {
-                Filename = name_file_cahce // database file path (will be autocreated)
+                Filename = name_file_cahce, // database file path (will be autocreated)
+                // LiteDB 5 opens a file for one instance only unless shared; LimitSizeCache opens a second one inside UploadAction.
+                Connection = ConnectionType.Shared
             };
             file_cache_size = size_db;
             // is_init is set last. Other members throw until connection_string and file_cache_size
@@ -132,7 +134,7 @@ namespace GarleRos.Caches
 
         /// <param name="id_file">ID файла нужен только для сохранения на сервере(если файл создается первый раз) Значение id_file содержится только в классе TempFileStream при последующих обращениях к файлу</param>
         /// <returns></returns>
-        public TempFileStream<(string, FileStream)?> CreateFile(string id_file)
+        public TempFileStream<(string, FileStream)?> CreateFile(string id_file = null)
         {
             if (!is_init) throw new InvalidOperationException("Файловый кэш не инициализирован.");
             reader_writer_lock_slim.EnterReadLock();
@@ -320,7 +322,7 @@ namespace GarleRos.Caches
                             if (file_info?.Length == 0)
                                 litedb.FileStorage.Delete(id_server + "/" + id_file);
 
-                            LiteFileInfo[] old_file_infos = litedb.FileStorage.FindAll().ToArray();
+                            LiteFileInfo<string>[] old_file_infos = litedb.FileStorage.FindAll().ToArray();
                             // Eviction runs on the snapshot taken before this upload, so the new
                             // file is not counted until the next upload.
                             LimitSizeCache(old_file_infos);
@@ -460,14 +462,14 @@ namespace GarleRos.Caches
         /// <summary>
         /// Ограничение объема локального кэша
         /// </summary>
-        private void LimitSizeCache(LiteFileInfo[] old_file_infos)
+        private void LimitSizeCache(LiteFileInfo<string>[] old_file_infos)
         {
             // Eviction only runs once the stored total reaches file_cache_size. It deletes the
             // oldest third of synchronised files and never touches unsynchronised ones. With fewer
             // than three synchronised files nothing is removed, and the upload still goes ahead.
             if (old_file_infos.Sum(info => info.Length) >= file_cache_size)
             {
-                LiteFileInfo[] synchronized_file_infos = 
+                LiteFileInfo<string>[] synchronized_file_infos = 
                     old_file_infos.Where(info => info.Metadata["is_sync"].AsBoolean == true)
                                   .OrderBy(info => info.UploadDate)
                                   .ToArray();

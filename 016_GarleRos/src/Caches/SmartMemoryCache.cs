@@ -218,7 +218,7 @@ namespace GarleRos.Caches
                     // A file that has just been created on the server is marked as synchronised,
                     // so it is not listed by GetNotSyncFiles.
                     file_stream.IsSync = true;
-                    return (VFSResult.OK, file_stream, common_file_s.IdDescriptor);
+                    return (VFSResult.Success, file_stream, common_file_s.IdDescriptor);
                 }
 
                 ulong ERROR_FILE_NOT_FOUND = 0xC0000000 | 0x003A;

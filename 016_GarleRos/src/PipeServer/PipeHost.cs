@@ -105,6 +105,7 @@ namespace GarleRos.PipeServer
       public PipeServer()
       {
          this.host = new ServiceHost(typeof(PipeHost),new Uri[0]);
+         host.AddServiceEndpoint(typeof(IPipeServer), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None) { MaxReceivedMessageSize = 65536000, ReceiveTimeout = TimeSpan.MaxValue }, Extensions.GlobalVariables.ServiceAddresses.PipeServer);
 
          host.Open();
       }

@@ -36,7 +36,7 @@ namespace GarleRos.Proxy
 
       protected override void Create(out FileHostClient client, EndpointAddress end_point, Binding binding)
       {
-         var cert=GlobalVariables.General.CertBytes;
+         var cert=Extensions.GlobalVariables.General.CertBytes;
 
          end_point=new EndpointAddress
          (
@@ -179,7 +179,7 @@ namespace GarleRos.Proxy
 
       public VFSResult MoveEntry(string old_path, string new_path, bool replace, int? id_descriptor)
       {
-         VFSResult vfs_result = VFSResult.Unknown;
+         VFSResult vfs_result = VFSResult.Unsuccessful;
 
          UseServiceReference(async server_client => { vfs_result=await server_client.MoveEntryAsync(old_path, new_path, replace, id_descriptor, token); });
 

@@ -6,10 +6,10 @@ namespace GarleRos.StreamReference {
         // CODEGEN: Generating message contract since the operation SendFile is neither RPC nor document wrapped.
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IStreamHost/SendFile", ReplyAction="http://tempuri.org/IStreamHost/SendFileResponse")]
         [System.ServiceModel.FaultContractAttribute(typeof(Extensions.Exceptions.Net.FileBodyCorruptedException), Action="http://tempuri.org/IStreamHost/SendFileFileBodyCorruptedExceptionFault", Name="FileBodyCorruptedException", Namespace="http://schemas.datacontract.org/2004/07/Extensions.Exceptions.Net")]
-        GarleRos.StreamReference.SendFileResponse SendFile(GarleRos.StreamReference.CommonDataStream request);
+        GarleRos.StreamReference.SendFileResponse SendFile(Extensions.CommonTypes.FileType.CommonDataStream request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IStreamHost/SendFile", ReplyAction="http://tempuri.org/IStreamHost/SendFileResponse")]
-        System.Threading.Tasks.Task<GarleRos.StreamReference.SendFileResponse> SendFileAsync(GarleRos.StreamReference.CommonDataStream request);
+        System.Threading.Tasks.Task<GarleRos.StreamReference.SendFileResponse> SendFileAsync(Extensions.CommonTypes.FileType.CommonDataStream request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IStreamHost/SendFileFinally", ReplyAction="http://tempuri.org/IStreamHost/SendFileFinallyResponse")]
         [System.ServiceModel.FaultContractAttribute(typeof(Extensions.Exceptions.Net.FileBodyCorruptedException), Action="http://tempuri.org/IStreamHost/SendFileFinallyFileBodyCorruptedExceptionFault", Name="FileBodyCorruptedException", Namespace="http://schemas.datacontract.org/2004/07/Extensions.Exceptions.Net")]

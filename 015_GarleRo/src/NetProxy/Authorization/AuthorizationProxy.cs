@@ -35,7 +35,7 @@ namespace GarleRo.NetProxy.Authorization
 
             using (SecureString sec_password = new SecureString())
             {
-                foreach (Char ch in "CLIENT_CERT_PASSWORD")
+                foreach (Char ch in "<client-certificate-password>")
                     sec_password.AppendChar(ch);
 
                 if (client.ClientCredentials != null)

@@ -1,13 +1,10 @@
 using GarleRo.MainService;
 using Extensions.AbstractClasses;
 using Extensions.Attributes;
-using Extensions.ClientStart;
 using Extensions.CommonTypes.FileType;
 using Extensions.CommonTypes.LetterType;
 using Extensions.CommonTypes.ProjectMilestone;
 using Extensions.Logger;
-using Extensions.ProxyRequestId;
-using Extensions.ServiceReferenceLock;
 using Microsoft.Win32;
 using System;
 using System.Threading;
@@ -127,7 +124,7 @@ namespace GarleRo.NetProxy.Main
 
             await base.UseServiceReferenceAsync(async (p_client) =>
             {
-                await p_client.CopyFileAsync(old_path, new_path, replace).ConfigureAwait(continueOnCapturedContext: false);
+                await p_client.CopyAsync(old_path, new_path, replace).ConfigureAwait(continueOnCapturedContext: false);
             }, local_cancel_token).ConfigureAwait(continueOnCapturedContext: false);
 
             Log.Instance.ForMethod().Debug($"{{{this.token}}} Выход {nameof(CopyFileAsync)}: Return void");
@@ -148,7 +145,7 @@ namespace GarleRo.NetProxy.Main
 
             await base.UseServiceReferenceAsync(async (p_client) =>
             {
-                await p_client.MoveFileAsync(old_path, new_path, replace).ConfigureAwait(continueOnCapturedContext: false);
+                await p_client.MoveAsync(old_path, new_path, replace).ConfigureAwait(continueOnCapturedContext: false);
             }, local_cancel_token).ConfigureAwait(continueOnCapturedContext: false);
 
             Log.Instance.ForMethod().Debug($"{{{this.token}}} Выход {nameof(MoveFileAsync)}: Return void");
@@ -188,7 +185,7 @@ namespace GarleRo.NetProxy.Main
 
             await base.UseServiceReferenceAsync(async (p_client) =>
             {
-                await p_client.DeleteFileAsync(file_path).ConfigureAwait(continueOnCapturedContext: false);
+                await p_client.DeleteAsync(file_path).ConfigureAwait(continueOnCapturedContext: false);
             }, cancellation_token).ConfigureAwait(continueOnCapturedContext: false);
 
             Log.Instance.ForMethod().Debug($"{{{this.token}}} Выход {nameof(DeleteFileAsync)}: Return void");

@@ -1,14 +1,21 @@
 using GarleRo.MainService;
 using Extensions.AbstractClasses;
-using Extensions.AbstractInterfaces;
 using Extensions.Attributes;
 using Extensions.CommonTypes.ProjectMilestone;
 using Extensions.CommonTypes.ProjectType;
 using Extensions.Logger;
-using Extensions.Resources;
+using Extensions.GlobalVariables;
+using Extensions.Interfaces.Internal;
+using GarleRo.Properties;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Security;
+using System.Security.Authentication;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Security;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -16,6 +23,103 @@ namespace GarleRo.NetProxy.Main
 {
     public partial class MainProxy : BaseProxy<MainHostClient>
     {
+        private readonly Guid token;
+        private readonly Action<object> do_on_relogin;
+        private readonly MainProxyCallback main_proxy_callback = new MainProxyCallback();
+
+        /// <summary>Конструктор класса <see cref="MainProxy" /></summary>
+        /// <param name="endpoint_list">Список адресов подключения</param>
+        /// <param name="server_name">Имя сервера</param>
+        /// <param name="token">Token сессии, выданный при авторизации</param>
+        /// <param name="do_on_relogin">Delegate на повторный автологин</param>
+        public MainProxy(IEnumerable<string> endpoint_list, string server_name, Guid token, Action<object> do_on_relogin) : base(endpoint_list, server_name)
+        {
+            this.token = token;
+            this.do_on_relogin = do_on_relogin;
+        }
+
+        /// <summary>Коллбэк главного сервера</summary>
+        public IMainProxyCallback ProxyCallback => main_proxy_callback;
+
+        protected override void Create(out MainHostClient client, EndpointAddress end_point, Binding binding)
+        {
+            end_point = new EndpointAddress(end_point.Uri, EndpointIdentity.CreateX509CertificateIdentity(new X509Certificate2(General.CertBytes)), Array.Empty<AddressHeader>());
+            client = new MainHostClient(new InstanceContext(main_proxy_callback), binding, end_point);
+            using (SecureString pass = new SecureString())
+            {
+                foreach (char pass_char in "<client-certificate-password>")
+                    pass.AppendChar(pass_char);
+                if (client.ClientCredentials == null)
+                    throw new InvalidOperationException("ClientCredentials==null");
+                client.ClientCredentials.ClientCertificate.Certificate = new X509Certificate2(Resources.client, pass);
+                client.ClientCredentials.ServiceCertificate.Authentication.CertificateValidationMode = X509CertificateValidationMode.None;
+            }
+        }
+
+        protected override Binding CreateBinding()
+        {
+            return new NetTcpBinding(SecurityMode.Transport)
+            {
+                MaxReceivedMessageSize = 65536000,
+                ReceiveTimeout = TimeSpan.MaxValue,
+                ReliableSession = { Enabled = true, Ordered = false, InactivityTimeout = TimeSpan.FromSeconds(150) },
+                Security = new NetTcpSecurity
+                {
+                    Transport = new TcpTransportSecurity { ClientCredentialType = TcpClientCredentialType.Certificate, SslProtocols = SslProtocols.None }
+                }
+            };
+        }
+
+        /// <summary>Соединяется с сервером и открывает на нём сессию по token</summary>
+        /// <returns>false - связь уже установлена</returns>
+        public async Task<bool> OpenSessionAsync(CancellationToken local_cancel_token)
+        {
+            if (!await StartAsync(local_cancel_token).ConfigureAwait(false))
+                return false;
+            await UseServiceReferenceAsync(p_client => p_client.OpenSessionAsync(token), local_cancel_token).ConfigureAwait(false);
+            StartPing();
+            return true;
+        }
+
+        /// <summary>После переподключения сессия открывается заново, затем повторяется прерванный вызов</summary>
+        protected override async Task OnRestartAsync(AccessorDelegate accessor, CancellationToken local_cancel_token)
+        {
+            await UseServiceReferenceAsync(p_client => p_client.OpenSessionAsync(token), local_cancel_token).ConfigureAwait(false);
+            StartPing();
+            await UseServiceReferenceAsync(accessor, local_cancel_token).ConfigureAwait(false);
+        }
+
+        protected override Task BeginRestartAsync(AccessorDelegate accessor, CancellationToken local_cancel_token)
+        {
+            return Task.CompletedTask;
+        }
+
+        protected override Task ManyAttempts()
+        {
+            Log.Instance.For(this).Warn("Множество неудачных попыток соединения с сервером. Перезагружаюсь.");
+            do_on_relogin?.Invoke(this);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>Token сессии не принят сервером: нужен повторный вход</summary>
+        protected override Task OnTokenNotValidExceptionAsync()
+        {
+            do_on_relogin?.Invoke(this);
+            return Task.CompletedTask;
+        }
+
+        protected override void DoPing(object state)
+        {
+            try
+            {
+                UseServiceReference(p_client => p_client.PingAsync());
+            }
+            catch (Exception exception)
+            {
+                Log.Instance.ForMethod().Error("Пинг прерван из за неизвестной ошибки", exception);
+            }
+        }
+
         /// <summary>
         /// Asks the service whether the project may be confirmed as opened. The answer comes from
         /// the service; this proxy makes no decision of its own.

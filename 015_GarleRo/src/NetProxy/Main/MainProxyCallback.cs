@@ -91,34 +91,34 @@ namespace GarleRo.NetProxy.Main
         public void DoDeleteFromAllProjectsAsync(CommonUser common_user,
             Int32[] ids_project) { ActDeleteFromAllProjects?.Invoke((common_user, ids_project)); }
         public void DoChangedAllProjectKitAsync(CommonProjectKit[] common_project_kits) { ActChangedAllProjectKit?.Invoke(common_project_kits); }
-        public Action<(Int32 id_project, CommonProjectMessage[] messagess)>? ActNewProjectMessage { private get; set; }
-        public Action<(Int32 from_user, Int32 to_user, CommonPrivateMessage[] messagess)>? ActNewPrivateMessage { private get; set; }
+        public Action<(int IdProject, CommonProjectMessage[] ProjectMessages)>? ActNewProjectMessage { private get; set; }
+        public Action<(int YourIdUser, int AnotherIdUser, CommonPrivateMessage[] CommonPrivateMessages)>? ActNewPrivateMessage { private get; set; }
         public Action<LogOffReason>? ActRequestLogOff { private get; set; }
-        public Action<(Int32 from_user, Int32 to_user)>? ActReadPrivateMessage { private get; set; }
-        public Action<(Int32 id_project, CommonNotifyProjectMessageRead[] common_notify_project_message_reads)>? ActReadProjectMessage { private get; set; }
-        public Action<(CommonUser user, Int32[] ids_project)>? ActUserConnected { private get; set; }
-        public Action<(CommonUser user, Int32[] ids_project)>? ActUserDisconnected { private get; set; }
-        public Action<(CommonUser user, Int32 id_project)>? ActUserJoinedProject { private get; set; }
-        public Action<(CommonUser user, Int32 id_project)>? ActUserLeftProject { private get; set; }
-        public Action<(Int32 from_user, Int32 to_user, CommonPrivateMessage p_common_message)>? ActEditPrivateMessage { private get; set; }
-        public Action<(Int32 from_user, Int32 to_user, CommonPrivateMessage p_common_message)>? ActDeletePrivateMessage { private get; set; }
-        public Action<(Int32 id_project, CommonProjectMessage p_common_message)>? ActEditProjectMessage { private get; set; }
-        public Action<(Int32 id_project, CommonProjectMessage p_common_message)>? ActDeleteProjectMessage { private get; set; }
-        public Action<(Int32 id_user, Boolean p_idle)>? ActSendStatus { private get; set; }
+        public Action<(int YourIdUser, int AnotherIdUser)>? ActReadPrivateMessage { private get; set; }
+        public Action<(int IdProject, CommonNotifyProjectMessageRead[] NotifyProjectMessageRead)>? ActReadProjectMessage { private get; set; }
+        public Action<(CommonUser UserStatus, int[] Projects)>? ActUserConnected { private get; set; }
+        public Action<(CommonUser UserStatus, int[] Projects)>? ActUserDisconnected { private get; set; }
+        public Action<(CommonUser UserStatus, int IdProject)>? ActUserJoinedProject { private get; set; }
+        public Action<(CommonUser UserStatus, int IdProject)>? ActUserLeftProject { private get; set; }
+        public Action<(int YourIdUser, int AnotherIdUser, CommonPrivateMessage CommonPrivateMessage)>? ActEditPrivateMessage { private get; set; }
+        public Action<(int YourIdUser, int AnotherIdUser, CommonPrivateMessage CommonPrivateMessage)>? ActDeletePrivateMessage { private get; set; }
+        public Action<(int IdProject, CommonProjectMessage CommonProjectMessage)>? ActEditProjectMessage { private get; set; }
+        public Action<(int IdProject, CommonProjectMessage CommonProjectMessage)>? ActDeleteProjectMessage { private get; set; }
+        public Action<(int IdProject, bool CanSend)>? ActSendStatus { private get; set; }
         public Action<Int32>? ActHistoryChanged { private get; set; }
-        public Action<(Int32 p_id_project, CommonProjectStatus p_common_project_status)>? ActProjectStatusChanged { private get; set; }
+        public Action<(int IdProject , CommonProjectStatus NewStatus)>? ActProjectStatusChanged { private get; set; }
         public Action<CommonProject>? ActUserAddedToProject { private get; set; }
         public Action<Int32>? ActUserDeletedFromProject { private get; set; }
-        public Action<(Int32 p_id_dir, Int32 p_id_file)>? ActRefreshDir { private get; set; }
-        public Action<(Int32 id_mailbox, CommonLetter common_letter)>? ActNewLetter { private get; set; }
+        public Action<(int IdProject, int IdDir)>? ActRefreshDir { private get; set; }
+        public Action<(int IdObserverUser, CommonLetter Letter)>? ActNewLetter { private get; set; }
         public Action<CommonSystemNotification>? ActNewSystemNotification { private get; set; }
         public Action<CommonProjectKit>? ActChangedProjectKit { private get; set; }
-        public Action<(Int32 id_project, Int32 id_letter, CommonUserResponse common_user_response)>? ActCreateUserResponse { private get; set; }
-        public Action<(Int32 p_id_project, CommonUserResponse common_user_response)>? ActChangedUserResponse { private get; set; }
-        public Action<(Int32 p_id_project, Int32[] p_user_responses)>? ActDeleteUserResponse { private get; set; }
+        public Action<(int IdProject, int IdProjectKit, CommonUserResponse UserResponse)>? ActCreateUserResponse { private get; set; }
+        public Action<(int IdProject, CommonUserResponse UserResponse)>? ActChangedUserResponse { private get; set; }
+        public Action<(int IdProject, int[] IdsUserResponse)>? ActDeleteUserResponse { private get; set; }
         public Action<CommonKitSeparator>? ActChangedKitSeparator { private get; set; }
-        public Action<(Int32 p_id_project, Int32 id_kit_separator)>? ActDeleteKitSeparator { private get; set; }
-        public Action<(Int32 p_id_project, Int32 id_kit)>? ActDeleteKit { private get; set; }
+        public Action<(int IdProject, int IdKitSeparator)>? ActDeleteKitSeparator { private get; set; }
+        public Action<(int IdProject, int IdProjectKit)>? ActDeleteKit { private get; set; }
         public Action<BaseProjectKit[]>? ActMovedBaseKits { private get; set; }
         public Action<Int32>? ActUpdateProjectAnalytic { private get; set; }
         public Action<CommonStatement>? ActUpdateStatement { private get; set; }
@@ -126,14 +126,26 @@ namespace GarleRo.NetProxy.Main
         public Action<Int32>? ActDeleteStatement { private get; set; }
         public Action<Boolean>? ActBonusChange { private get; set; }
         public Action<CommonProjectMilestone>? ActChangedProjectMilestone { private get; set; }
-        public Action<(Int32 p_id_project, Int32 id_milestone)>? ActDeleteProjectMilestone { private get; set; }
+        public Action<(int IdProject, int IdProjectMilestone)>? ActDeleteProjectMilestone { private get; set; }
         public Action<CommonProjectMilestoneAction>? ActChangedProjectMilestoneAction { private get; set; }
-        public Action<(Int32 p_id_project, Int32 id_milestone, Int32 id_action)>? ActDeleteProjectMilestoneAction { private get; set; }
-        public Action<(String link, Boolean status)>? ActChangedLinkCodeStatus { private get; set; }
-        public Action<(DateTime[] date_times, Boolean can_close_window)>? ActLaborCostRequest { private get; set; }
-        public Action<(TimeSpan time_to_restart, String? message)>? ActClientRestart { private get; set; }
-        public Action<(CommonUser common_user, Int32[] ids_project)>? ActDeleteFromAllProjects { private get; set; }
+        public Action<(int IdProject, int IdProjectMilestone, int IdProjectMilestoneAction)>? ActDeleteProjectMilestoneAction { private get; set; }
+        public Action<(string LinkCode, bool IfConfirmationCompleted)>? ActChangedLinkCodeStatus { private get; set; }
+        public Action<(DateTime[] DateTimes, bool IsDogovorBased)>? ActLaborCostRequest { private get; set; }
+        public Action<(TimeSpan startAp, string userMess)>? ActClientRestart { private get; set; }
+        public Action<(CommonUser User, int[] ProjectIds)>? ActDeleteFromAllProjects { private get; set; }
         public Action<CommonProjectKit[]>? ActChangedAllProjectKit { private get; set; }
         public Action<LaborCostsRequestInfo>? ActLaborCostRequestInfo { private get; set; }
+        // The file cache and settings requests below have no operation in IMainHostCallback, so the
+        // main server never raises them on this channel; the handlers are only kept.
+        public Action<int>? ActSetFileCacheSize { private get; set; }
+        public Action? ActClearFileCache { private get; set; }
+        public Action<Guid>? ActGetFileCacheSize { private get; set; }
+        public Action? ActBackupSettingsFile { private get; set; }
+        public Action<Guid>? ActDownloadLocalSetting { private get; set; }
+        public Action<(int fileCacheSize, int ggtCacheSize)>? ActResultFileCacheSize { private get; set; }
+        public Action<(int fileCacheSize, int ggtCacheSize)>? ActResultRecommendedCacheSize { private get; set; }
+        public Action<Guid>? ActGetRecommendedCacheSize { private get; set; }
+        public Action<string>? ActUnloadSettings { private get; set; }
+        public Action<string>? ActConsoleResponse { private get; set; }
     }
 }

@@ -2,7 +2,6 @@ using Extensions;
 using Extensions.AbstractClasses;
 using Extensions.Exceptions.Net;
 using Extensions.GlobalVariables;
-using Extensions.HelperClasses;
 using Extensions.Logger;
 using System;
 using System.Collections.Generic;

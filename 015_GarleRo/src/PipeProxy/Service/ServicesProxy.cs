@@ -3,7 +3,6 @@ using Extensions.AbstractClasses;
 using Extensions.Enums.BackEnd;
 using Extensions.Exceptions;
 using Extensions.Exceptions.Net;
-using Extensions.HelperClasses;
 using Extensions.Logger;
 using System;
 using System.Collections.Generic;
@@ -104,10 +103,10 @@ namespace GarleRo.PipeProxy.Service
 			bool result = false;
 			await UseServiceReferenceAsync(async c =>
 			{
-				result = await c.LoginAsync(file_endpoint_list.ToArray(), stream_file_endpoint_list.ToArray(),
+				result = (await c.LoginAsync(file_endpoint_list.ToArray(), stream_file_endpoint_list.ToArray(),
 											token, Process.GetCurrentProcess().Id, path_cache, size_cache,
 											id_server, (int) dokan_options)
-								.ConfigureAwait(false);
+								.ConfigureAwait(false)).Item1;
 			}, local_cancel_token).ConfigureAwait(false);
 			if (result) StartPing();
 			return result;
@@ -190,6 +189,29 @@ namespace GarleRo.PipeProxy.Service
 			{
 				await p_client.ClearCacheAsync().ConfigureAwait(false);
 			}, local_cancel_token).ConfigureAwait(false);
+		}
+
+		/// <summary>Очистить файловый кэш</summary>
+		/// <param name="local_cancel_token">Токен отмены задачи</param>
+		public async Task ClearFileCacheAsync(CancellationToken local_cancel_token)
+		{
+			await UseServiceReferenceAsync(async p_client =>
+			{
+				await p_client.ClearFileCacheAsync().ConfigureAwait(false);
+			}, local_cancel_token).ConfigureAwait(false);
+		}
+
+		/// <summary>Получить рекомендуемый размер файлового кэша</summary>
+		/// <param name="local_cancel_token">Токен отмены задачи</param>
+		/// <returns>Размер в байтах</returns>
+		public async Task<long> GetRecommendedCacheSizeAsync(CancellationToken local_cancel_token)
+		{
+			long size = 0;
+			await UseServiceReferenceAsync(async p_client =>
+			{
+				size = await p_client.GetRecommendedCacheSizeAsync().ConfigureAwait(false);
+			}, local_cancel_token).ConfigureAwait(false);
+			return size;
 		}
 
 		/// <summary>Получить изображение превью</summary>

@@ -35,6 +35,13 @@ namespace Extensions.Enums.FrontEnd
         /// <summary>
         /// Shown when the application is closing; it has no summary, unlike the other pages.
         /// </summary>
-        PageCloseApplicationView = 5
+        PageCloseApplicationView = 5,
+
+        // Other names the callers use for the same pages.
+        Authorization = PageAuthorizationView, PageAuthorization = PageAuthorizationView, PageLogin = PageAuthorizationView,
+        ConfirmationEmail = PageConfirmationEmailView, ConfirmationEmailPage = PageConfirmationEmailView,
+        Main = PageMainView, PageMain = PageMainView,
+        Registration = PageRegistrationView, PageRegistration = PageRegistrationView,
+        CloseApplication = PageCloseApplicationView, Closing = PageCloseApplicationView
     }
 }

@@ -60,6 +60,24 @@ namespace Extensions.Enums.FrontEnd
         /// <summary>
         /// Настройки
         /// </summary>
-        PageSettingsControlView = 10
+        PageSettingsControlView = 10,
+
+        /// <summary>
+        /// Контакты: no page of its own; navigation accepts it and does nothing.
+        /// </summary>
+        Contacts = 11,
+
+        // Other names the callers use for the same pages.
+        PageChannels = PageChannelsView, Channel = PageChannelsView, Channels = PageChannelsView, ChannelPage = PageChannelsView,
+        PageAnalytics = PageAnalyticsView, Analytic = PageAnalyticsView, Analytics = PageAnalyticsView, AnalyticPage = PageAnalyticsView,
+        PagePrivats = PagePrivatsView, Private = PagePrivatsView, Privates = PagePrivatsView, MyDialogs = PagePrivatsView, MessengerPage = PagePrivatsView,
+        PageProjects = PageProjectsView, Project = PageProjectsView, Projects = PageProjectsView, TaskPage = PageProjectsView,
+        PageFiles = PageFilesView, Files = PageFilesView, FileManager = PageFilesView, FileStoragePage = PageFilesView, FilePlacementPage = PageFilesView,
+        TabFileManagerPage = PageFilesView, PageMainFiles = PageFilesView, MainPage = PageFilesView,
+        PageProfiles = PageProfilesView, Profile = PageProfilesView,
+        PageLetters = PageLettersView, Mailbox = PageLettersView, Mailboxes = PageLettersView, MailboxPage = PageLettersView,
+        MailboxListPage = PageLettersView, Letters = PageLettersView, LettersIM = PageLettersView,
+        PageControl = PageControlPanelView, ControlPanel = PageControlPanelView,
+        PageSettings = PageSettingsControlView, Settings = PageSettingsControlView
     }
 }
