@@ -194,7 +194,7 @@ namespace ClientExtensions.Helpers
     /// <summary>
     /// Depth-first search returning the first match; parent itself is not tested.
     /// </summary>
-    public static T GetVisualChild<T>(Visual parent) where T : Visual
+    public static T GetVisualChild<T>(this Visual parent) where T : Visual
     {
 
       T child = default(T);

@@ -19,7 +19,7 @@ namespace ClientExtensions.Helpers
         ? mail_box.MailBoxType switch
         {
           CommonMailbox.EMailBoxType.User => UserMailboxTemplate,
-          CommonMailbox.EMailBoxType.Proj => ProjectMailboxTemplate,
+          CommonMailbox.EMailBoxType.Project => ProjectMailboxTemplate,
           _ => throw new ArgumentOutOfRangeException()
         }
         : null;

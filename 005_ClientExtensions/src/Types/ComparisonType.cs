@@ -7,6 +7,13 @@ namespace ClientExtensions.Types
 	{
 		None,
 		LessThanEqual,
-		GreaterThanEqual
+		GreaterThanEqual,
+		LessThan,
+		GreaterThan,
+		Less = LessThan,
+		Greater = GreaterThan,
+		MoreThan = GreaterThan,
+		LessOrEqual = LessThanEqual,
+		GreaterOrEqual = GreaterThanEqual
 	}
 }

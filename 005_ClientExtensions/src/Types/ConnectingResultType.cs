@@ -9,6 +9,12 @@ namespace ClientExtensions.Types
 		Connected,
 		InvalidUsernameOrPassword,
 		OperationCanceled,
-		FatalError
+		FatalError,
+		MailNotConfirm,
+		Success = Connected,
+		Successful = Connected,
+		Failed = InvalidUsernameOrPassword,
+		Cancel = OperationCanceled,
+		FatalApplication = FatalError
 	}
 }

@@ -11,6 +11,23 @@ namespace ClientExtensions.Types
 		DialogInDialog,
 		Feedback,
 		DialogAbsenceHours,
-		DialogInDialogAbsenceHours
+		DialogInDialogAbsenceHours,
+		None = Empty,
+		Main,
+		ChildWindow,
+		ClientLocalizationDialog,
+		ConfirmationControl,
+		DialogBaseAsync,
+		DialogCustomControl,
+		DialogInner,
+		DialogSpecifiedKit,
+		DialogsContainerUC,
+		ExecutorMessage,
+		FolderInformationControl,
+		MessageBox,
+		OkMessageBox,
+		OneButton,
+		Other,
+		TasksMain
 	}
 }

@@ -10,6 +10,13 @@ namespace ClientExtensions.Types
 		Paused,
 		HasError,
 		Complited,
-		Close
+		Close,
+		Active = Run,
+		Pause = Paused,
+		Error = HasError,
+		EndOperation = Complited,
+		End = Complited,
+		Closed = Close,
+		Vanish = Close
 	}
 }

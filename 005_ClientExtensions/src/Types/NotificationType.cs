@@ -12,6 +12,17 @@ namespace ClientExtensions.Types
 		Privat,
 		Letter,
 		Project,
-		System
+		System,
+		NoErrors = Main,
+		EasySequenceDiagrams = Main,
+		DefaultNew = System,
+		Analytic = System,
+		ChannelMessage = Channel,
+		ChannelMessageReceived = Channel,
+		PrivateMessage = Privat,
+		PrivatMessageReceived = Privat,
+		Mailbox = Letter,
+		LetterReceived = Letter,
+		ProjectMessageReceived = Project
 	}
 }

@@ -7,6 +7,8 @@ namespace ClientExtensions.Types
 	{
 		None,
 		Kit,
-		Empty
+		Empty,
+		Change,
+		Documentation
 	}
 }

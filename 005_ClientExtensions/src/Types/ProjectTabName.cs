@@ -8,6 +8,9 @@ namespace ClientExtensions.Types
 		About,
 		Graph,
 		ProjectGipTable,
-		ProjectControl
+		ProjectControl,
+		General = About,
+		Scheduling = Graph,
+		ProjectControlTab = ProjectControl
 	}
 }

@@ -9,6 +9,8 @@ namespace ClientExtensions.Types
 		Top,
 		Bottom,
 		Left,
-		Right
+		Right,
+		Up = Top,
+		Backward = Bottom
 	}
 }

@@ -10,6 +10,16 @@ namespace ClientExtensions.Types
 		Searching,
 		Stoped,
 		SearchComplited,
-		Closed
+		Closed,
+		Idle,
+		NothingFound,
+		OPENED = Opened,
+		SEARCHING = Searching,
+		Search = Searching,
+		STOPPED = Stoped,
+		Stop = Stoped,
+		DONE = SearchComplited,
+		Done = SearchComplited,
+		CLOSED = Closed
 	}
 }

@@ -8,6 +8,7 @@ namespace ClientExtensions.Types
 		None,
 		Path,
 		Kit,
-		Reply
+		Reply,
+		Local = Path
 	}
 }

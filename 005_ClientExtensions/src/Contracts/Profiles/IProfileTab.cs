@@ -1,4 +1,3 @@
-using Extensions.ProfilesItems;
 using ClientExtensions.Types.Profiles;
 
 namespace ClientExtensions.Contracts.Profiles

@@ -1,0 +1,12 @@
+namespace ClientExtensions.Types.Letters
+{
+	/// <summary>
+	/// Folders of a mailbox.
+	/// </summary>
+	public enum FolderType
+	{
+		Входящие,
+		Исходящие,
+		ОснованиеДляИзменений
+	}
+}

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using ClientExtensions.ExcelReporting.Utilities;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using Xunit;
+
+namespace Client.Tests.ClientExtensions
+{
+    public class ExcelReportTests
+    {
+        public class Inner
+        {
+            public string Code { get; set; }
+        }
+
+        public class Row
+        {
+            [Excel(2, ColumnName = "Имя")]
+            public string Name { get; set; }
+
+            [Excel(1, ColumnName = "Дата", OnlyDate = true)]
+            public DateTime Day { get; set; }
+
+            [Excel(3, ColumnName = "Доля", WithPercent = true, ManualOrder = 1)]
+            public double Share { get; set; }
+
+            [Excel(4, ColumnName = "Код", NestedDataPropertyName = "Inner.Code", CellStyleIndex = 114)]
+            public Inner Inner { get; set; }
+
+            [Excel(5, ColumnName = "Скрыто")]
+            public int Hidden { get; set; }
+        }
+
+        private static (string[] headers, Cell[] cells, int formats) Read(byte[] bytes)
+        {
+            using var document = SpreadsheetDocument.Open(new MemoryStream(bytes), false);
+            var workbook_part = document.WorkbookPart;
+            var sheet = workbook_part.Workbook.Descendants<Sheet>().Single();
+            Assert.Equal("Отчёт", sheet.Name.Value);
+            var worksheet = ((WorksheetPart)workbook_part.GetPartById(sheet.Id)).Worksheet;
+            var rows = worksheet.Descendants<DocumentFormat.OpenXml.Spreadsheet.Row>().ToArray();
+            var headers = rows[0].Elements<Cell>().Select(c => c.CellValue.Text).ToArray();
+            var formats = workbook_part.WorkbookStylesPart.Stylesheet.CellFormats.Elements<CellFormat>().Count();
+            return (headers, rows[1].Elements<Cell>().ToArray(), formats);
+        }
+
+        [Fact]
+        public void Report_orders_columns_reads_nested_values_and_styles_cells()
+        {
+            var day = new DateTime(2024, 2, 3);
+            var provider = new ExcelProvider();
+            provider.Generate(new[] { new Row { Name = "Иванов", Day = day, Share = 12.5, Inner = new Inner { Code = "К-1" }, Hidden = 7 } },
+                new[] { "hidden" }, "Отчёт");
+
+            var (headers, cells, formats) = Read(provider.File);
+
+            // ManualOrder 1 puts the share first; the rest follow Order; the excluded column is gone.
+            Assert.Equal(new[] { "Доля", "Дата", "Имя", "Код" }, headers);
+            Assert.Equal("0.125", cells[0].CellValue.Text);
+            Assert.Equal(115U, cells[0].StyleIndex.Value);
+            Assert.Equal(day.ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture), cells[1].CellValue.Text);
+            Assert.Equal(24U, cells[1].StyleIndex.Value);
+            Assert.Equal("Иванов", cells[2].CellValue.Text);
+            Assert.Equal("К-1", cells[3].CellValue.Text);
+            Assert.Equal(114U, cells[3].StyleIndex.Value);
+            // Every style index the report writes exists in the stylesheet.
+            Assert.True(formats > 118);
+        }
+
+        [Fact]
+        public void Empty_list_gives_a_readable_workbook_without_headers()
+        {
+            var bytes = WorksheetUtilities.CreateGenericReport(new Row[0], null, "Отчёт");
+            using var document = SpreadsheetDocument.Open(new MemoryStream(bytes), false);
+            Assert.Empty(document.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Cell>());
+        }
+    }
+}
