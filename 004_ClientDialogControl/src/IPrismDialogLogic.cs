@@ -52,12 +52,12 @@ namespace ClientDialogControl
         /// Overlay dialog that closes on an outside click by default; the token allows the caller
         /// to cancel waiting.
         /// </summary>
-        Task<IDialogResult> ShowDialog(String dialog_view_name, CancellationToken token, DialogParameters parameters = null, bool close_on_outside_click = true);
+        Task<IDialogResult> ShowDialog(String dialog_view_name, CancellationToken token = default, DialogParameters parameters = null, bool close_on_outside_click = true);
         /// <summary>
         /// Opens in a separate window rather than as an overlay, so there is no outside-click
         /// option.
         /// </summary>
-        Task<IDialogResult> ShowExternalDialog(String dialog_view_name, CancellationToken token, DialogParameters parameters = null);
+        Task<IDialogResult> ShowExternalDialog(String dialog_view_name, CancellationToken token = default, DialogParameters parameters = null);
 
         /// <summary>
         /// The bool? result can be null when the dialog ends without a button, for example on an
@@ -65,7 +65,7 @@ namespace ClientDialogControl
         /// </summary>
         Task<bool?> ShowInfoDialog(string message, CancellationToken token, string title = "Внимание", string accept_button = "Ок");
         Task<bool?> ShowConfirmationDialog(string message, CancellationToken token, string title = "Внимание", string accept_button = "Ок", string cancel_button = "Отмена");
-        Task<bool?> ShowInfoBlackDialog(string message, CancellationToken token, string title = "Внимание", string accept_button = "Ок", bool close_on_outside_click = true);
+        Task<bool?> ShowInfoBlackDialog(string message, CancellationToken token = default, string title = "Внимание", string accept_button = "Ок", bool close_on_outside_click = true);
         Task<bool?> ShowConfirmationBlackDialog(string message, CancellationToken token, string title = "Внимание", string accept_button = "Ок", string cancel_button = "Отмена", bool close_on_outside_click = true);
 
         /// <summary>

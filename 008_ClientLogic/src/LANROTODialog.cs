@@ -1,5 +1,7 @@
 using ClientDialogControl;
 using ClientDialogControl.Logic;
+using ClientExtensions.Contracts.GipTable;
+using ClientExtensions.Contracts.Logic.Dialog;
 using CoreLogicC;
 using Prism.Ioc;
 using Prism.Services.Dialogs;
@@ -19,7 +21,18 @@ namespace ClientLogic
 
         private bool dialog_logic_loaded_fully;
 
+        private IDialogCommonLogic dialog_common_logic;
+
+        private IDialogGipTableLogic dialog_gip_table_logic;
+
         public static LANROTODialog Instace => instance.Value;
+
+        /// <summary>
+        /// The common dialogs (information, confirmation, text input) over PrismDialogLogic.
+        /// </summary>
+        public IDialogCommonLogic DialogCommonLogic => dialog_common_logic ?? (dialog_common_logic = new PublicLogic.Dialog.DialogCommonLogic());
+
+        public IDialogGipTableLogic DialogGipTableLogic => dialog_gip_table_logic ?? (dialog_gip_table_logic = new PublicLogic.Dialog.DialogGipTableLogic());
 
         public IPrismDialogLogic PrismDialogLogic
         {

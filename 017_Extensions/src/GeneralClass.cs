@@ -964,6 +964,17 @@ namespace Extensions
             list.Insert(new_index, item);
         }
 
+        /// <summary>
+        /// Добавляет элементы по порядку и возвращает ту же коллекцию
+        /// </summary>
+        public static ICollection<T> AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items.ToList())
+                collection.Add(item);
+
+            return collection;
+        }
+
         public static void Swap<T>(this IList<T> list, int old_index, int new_index)
         {
             var item1 = list[old_index];

@@ -31,7 +31,7 @@ namespace ClientAnalyticsProjectHours.Models
         {
             // The list is fetched first, so if the fetch or the filter setup throws, the current
             // projects stay in place.
-            var my_projects = await general_info_logic.GetMyProjectAsync();
+            var my_projects = await general_info_logic.GetMyProjectAsync(System.Threading.CancellationToken.None);
             await Filtration.InitializeAsync(my_projects, general_info_logic);
             Projects.Clear();
             foreach (var common_project in my_projects)

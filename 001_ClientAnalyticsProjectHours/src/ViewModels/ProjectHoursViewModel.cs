@@ -64,6 +64,18 @@ namespace ClientAnalyticsProjectHours.ViewModels
         public SyncCommand ClearAllFilterCommand { get; }
 
         public SyncCommand<string> CheckSortingMemberPathCommand { get; }
+
+        public ProjectHoursViewModel()
+        {
+            ProjectsCollection = new ObservableCollection<ProjectEx>();
+            update_semaphore_slim = new SemaphoreSlim(1, 1);
+            filter_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(FilterTimerElapsed, TimeSpan.FromMilliseconds(300));
+            FilteringCommand = new SyncCommand(filter_interrupter.StartOrRestartTimer);
+            CellSelectionChangedCommand = new SyncCommand<IEnumerable<DataGridCellInfo>>(CellSelectionChanged);
+            ReloadTableCommand = new AsyncCommand(ReloadTableExecuteAsync);
+            ClearAllFilterCommand = new SyncCommand(ClearAllFilters);
+            CheckSortingMemberPathCommand = new SyncCommand<string>(CheckSortingMemberPath);
+        }
         /// <summary>
         /// The button name passed in is the radio button's x:Name. Abs sets absolute hours as the
         /// sort member and % sets percentage; any other name changes nothing.
@@ -158,7 +170,7 @@ namespace ClientAnalyticsProjectHours.ViewModels
                             var project_ex = new ProjectEx(common_project);
                             // The GIP user is looked up per project, so a long list costs one call
                             // per project.
-                            project_ex.UserGip = await Model.general_info_logic.GetUserByIdAsync(project_ex.Project.IdUserGIP);
+                            project_ex.UserGip = await Model.general_info_logic.GetUserByIdAsync(project_ex.Project.IdUserGIP, CancellationToken.None);
                             Filtration.FilterProject(project_ex);
                             ProjectsCollection.Add(project_ex);
                         }
@@ -186,7 +198,7 @@ namespace ClientAnalyticsProjectHours.ViewModels
                             }
 
                             var project_ex = new ProjectEx(common_project2);
-                            project_ex.UserGip = await Model.general_info_logic.GetUserByIdAsync(project_ex.Project.IdUserGIP);
+                            project_ex.UserGip = await Model.general_info_logic.GetUserByIdAsync(project_ex.Project.IdUserGIP, CancellationToken.None);
                             Filtration.FilterProject(project_ex);
                             ProjectsCollection.Add(project_ex);
                         }

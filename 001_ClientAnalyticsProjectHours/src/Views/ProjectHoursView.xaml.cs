@@ -28,6 +28,11 @@ namespace ClientAnalyticsProjectHours.Views
 
         private readonly ITimerActionInterrupter interrupter;
 
+        private void CurrentDataGrid_OnSelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e)
+        {
+            (DataContext as ViewModels.ProjectHoursViewModel)?.CellSelectionChangedCommand.Execute(CurrentDataGrid.SelectedCells);
+        }
+
         private void RadioButton_OnClick(object sender, RoutedEventArgs e)
         {
             interrupter.StartOrRestartTimer();

@@ -87,9 +87,9 @@ namespace ClientAnalyticsWorkReport.Extentions
 			foreach (var statement in all_users_statements)
 			{
 				if (statement.IdUser == user.CommonUser.Id && (statement.StatementType ==
-					Extensions.Enums.BackEnd.StatementType.Wackation || statement.StatementType ==
-					Extensions.Enums.BackEnd.StatementType.SickList || statement.StatementType ==
-					Extensions.Enums.BackEnd.StatementType.Other))
+					Extensions.Enums.BackEnd.StatementType.DayOff || statement.StatementType ==
+					Extensions.Enums.BackEnd.StatementType.SickLeave || statement.StatementType ==
+					Extensions.Enums.BackEnd.StatementType.Vacation))
 				{
 					Statements.Add(statement);
 				}
@@ -129,7 +129,7 @@ namespace ClientAnalyticsWorkReport.Extentions
 			// Wackation hours are counted per whole hour from StartPeriod up to but excluding
 			// EndPeriod, taking hours 8–16 except 12. A full day 08:00–17:00 gives 8 hours
 			// (8,9,10,11,13,14,15,16); 09:30–11:30 gives 09:30 and 10:30, so 2.
-			if (Statements.Any(statement => statement.StatementType == Extensions.Enums.BackEnd.StatementType.Wackation))
+			if (Statements.Any(statement => statement.StatementType == Extensions.Enums.BackEnd.StatementType.DayOff))
 			{
 				// Id -1 and a null is_project mark this synthetic row; a null flag also makes the
 				// constructor accept every cost, but it is passed an empty list.
@@ -138,7 +138,7 @@ namespace ClientAnalyticsWorkReport.Extentions
 				var list = new List<LaborCostsEx>();
 
 				foreach (var statement in
-					Statements.Where(statement => statement.StatementType == Extensions.Enums.BackEnd.StatementType.Wackation))
+					Statements.Where(statement => statement.StatementType == Extensions.Enums.BackEnd.StatementType.DayOff))
 				{
 					var start = statement.StartPeriod;
 					var end = statement.EndPeriod;
@@ -172,7 +172,7 @@ namespace ClientAnalyticsWorkReport.Extentions
 			// SickList and Other statements fill whole days at 8 hours each. A day already present
 			// is skipped, so when statements overlap the first one decides the sick-leave flag.
 			foreach (var statement in
-				Statements.Where(statement => statement.StatementType != Extensions.Enums.BackEnd.StatementType.Wackation))
+				Statements.Where(statement => statement.StatementType != Extensions.Enums.BackEnd.StatementType.DayOff))
 			{
 				var list = Extensions.GeneralClass.GetAllDatesBetween(statement.StartPeriod, statement.EndPeriod);
 
@@ -183,7 +183,7 @@ namespace ClientAnalyticsWorkReport.Extentions
 						WackationAndSickList.Add(new LaborCostsEx(date_time)
 						{
 							Amount = 8,
-							IsSickLeaveStatementTime = statement.StatementType == Extensions.Enums.BackEnd.StatementType.SickList
+							IsSickLeaveStatementTime = statement.StatementType == Extensions.Enums.BackEnd.StatementType.SickLeave
 						});
 					}
 				}

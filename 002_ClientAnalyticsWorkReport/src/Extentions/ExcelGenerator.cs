@@ -95,8 +95,8 @@ namespace ClientAnalyticsWorkReport.Extentions
                     // Style 19 marks rows for active or finished projects; everything else,
                     // including reports with no project, gets style 3.
                     uint style_index = work_report.LaborCosts.CommonProject != null &&
-                    (work_report.LaborCosts.CommonProject.ProjectStatus.ProjectStatus == ProjectStatuses.IsActive ||
-                    work_report.LaborCosts.CommonProject.ProjectStatus.ProjectStatus == ProjectStatuses.IsDone) ? 19u : 3u;
+                    (work_report.LaborCosts.CommonProject.ProjectStatus.ProjectStatus == ProjectStatuses.InTheWork ||
+                    work_report.LaborCosts.CommonProject.ProjectStatus.ProjectStatus == ProjectStatuses.Closed) ? 19u : 3u;
 
                     OpenXMLHelper.InsertCell(row_index, 1, sheet_data, style_index, work_report.LaborCosts.CommonUser.FullNameLong);
                     OpenXMLHelper.InsertCell(row_index, 2, sheet_data, style_index, work_report.LaborCosts.CommonUser.CommonDepartment != null ?
@@ -404,8 +404,8 @@ namespace ClientAnalyticsWorkReport.Extentions
                         style_index = 15;
                     }
                     else if (labor_cost.Project != null && 
-                    (labor_cost.Project.ProjectStatus.ProjectStatus == ProjectStatuses.IsActive ||
-                    labor_cost.Project.ProjectStatus.ProjectStatus == ProjectStatuses.IsDone))
+                    (labor_cost.Project.ProjectStatus.ProjectStatus == ProjectStatuses.InTheWork ||
+                    labor_cost.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Closed))
                     {
                         style_index = 19;
                     }
@@ -448,8 +448,8 @@ namespace ClientAnalyticsWorkReport.Extentions
                             style_index = 15;
                         }
                         else if (labor_cost.Project != null &&
-                        (labor_cost.Project.ProjectStatus.ProjectStatus == ProjectStatuses.IsActive ||
-                        labor_cost.Project.ProjectStatus.ProjectStatus == ProjectStatuses.IsDone))
+                        (labor_cost.Project.ProjectStatus.ProjectStatus == ProjectStatuses.InTheWork ||
+                        labor_cost.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Closed))
                         {
                             style_index = 19;
                         }

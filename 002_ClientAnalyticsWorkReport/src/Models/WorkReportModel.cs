@@ -280,7 +280,7 @@ namespace ClientAnalyticsWorkReport.Models
 
 			// show_deleted is true, so deleted entries are included in the totals.
 			var labor_costs_totals = await labor_cost_logic.GetLaborCostsTotalByDateAsync(
-				selected_date_start, selected_date_end, show_deleted: true).HandleMethodExceptions();
+				selected_date_start, selected_date_end, true, CancellationToken.None).HandleMethodExceptions();
 			{
 				if (labor_costs_totals == null) return;
 			}

@@ -152,6 +152,28 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 		public IAsyncCommand ShowStatementsCommand { get; }
 
+		public WorkReportViewModel()
+		{
+			ReportsCollection = new ObservableCollection<WorkReport>();
+			SelectedDateStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+			SelectedDateEnd = DateTime.Today;
+
+			interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(() =>
+			{
+				interrupter.StopTimer();
+				GeneralClass.ForgetSafely(Initialization());
+			}, TimeSpan.FromMilliseconds(500));
+			filter_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(OnFilterTimerElapsed, TimeSpan.FromMilliseconds(300));
+
+			FilteringCommand = new SyncCommand(filter_interrupter.StartOrRestartTimer);
+			SelectedDatesChangedCommand = new SyncCommand(interrupter.StartOrRestartTimer);
+			CellSelectionChangedCommand = new SyncCommand<IEnumerable<DataGridCellInfo>>(CellSelectionChanged);
+			CreateExcelCommand = new AsyncCommand(_ => CreateExcelAsync());
+			ReloadTableCommand = new AsyncCommand(_ => ReloadTableAsync());
+			ClearAllFilterCommand = new SyncCommand(ClearAllFilter);
+			ShowStatementsCommand = new AsyncCommand(_ => ShowStatementsAsync());
+		}
+
 		private async Task ShowStatementsAsync()
 		{
 			TableLoading = true;
@@ -434,7 +456,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 					// Only sick-leave, vacation and day-off statements go into the timesheet.
 					IEnumerable<CommonStatement> statements = ( await ClientExceptionHandler.HandleMethodExceptions(Model.GetStatementsAsync(common_user.Id, SelectedDateStart, SelectedDateEnd)) )
-						.Where(statement => ( statement.StatementType == StatementType.Sick ) || ( statement.StatementType == StatementType.Vacation) || (statement.StatementType == StatementType.DayOff))
+						.Where(statement => ( statement.StatementType == StatementType.SickLeave ) || ( statement.StatementType == StatementType.Vacation) || (statement.StatementType == StatementType.DayOff))
 						.Select(statement => statement);
 					
 					user_statements.AddRange(statements);
@@ -468,7 +490,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 						u_l_c.AddRange(labor_costs_users);
 
 						IEnumerable<CommonStatement> statements = ( await ClientExceptionHandler.HandleMethodExceptions(Model.GetStatementsAsync(common_user.Id, SelectedDateStart, SelectedDateEnd)) )
-							.Where(statement => ( statement.StatementType == StatementType.Sick ) || ( statement.StatementType == StatementType.Vacation) || (statement.StatementType == StatementType.DayOff))
+							.Where(statement => ( statement.StatementType == StatementType.SickLeave ) || ( statement.StatementType == StatementType.Vacation) || (statement.StatementType == StatementType.DayOff))
 							.Select(statement => statement);
 
 						u_s.AddRange(statements);
@@ -559,7 +581,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 				List<DateTime> dates_in_statements = new List<DateTime>();
 
-				foreach ( CommonStatement statement in statements.Where(statement => statement.StatementType == StatementType.Sick) )
+				foreach ( CommonStatement statement in statements.Where(statement => statement.StatementType == StatementType.SickLeave) )
 				{
 					DateTime start_period = statement.StartPeriod;
 					DateTime end_period = statement.EndPeriod;
@@ -663,7 +685,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 				{
 					WorkReport sick_work_report = new WorkReport(new LaborCostsTotal(user, null, null, vacation_labor_costs));
 
-					sick_work_report.WorkReasonName = DayOffString;
+					sick_work_report.WorkReasonName = VacationString;
 
 					sick_work_report.Order = StatementString;
 
@@ -671,30 +693,6 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 					// New filters are added already selected, so the added statement rows stay
 					// visible after filtering.
-					if ( Filtration.ProjectsFilters.All(filter => filter.Name != DayOffString) )
-					{
-						Filter filter = new Filter();
-
-						filter.Name = DayOffString;
-
-						filter.IsSelected = true;
-
-						Filtration.ProjectsFilters.Add(filter);
-					}
-				}
-
-
-
-				if ( sick_labor_costs > 0 )
-				{
-					WorkReport sick_work_report = new WorkReport(new LaborCostsTotal(user, null, null, sick_labor_costs));
-
-					sick_work_report.WorkReasonName = VacationString;
-
-					sick_work_report.Order = StatementString;
-
-					ReportsCollection.Add(sick_work_report);
-
 					if ( Filtration.ProjectsFilters.All(filter => filter.Name != VacationString) )
 					{
 						Filter filter = new Filter();
@@ -708,21 +706,45 @@ namespace ClientAnalyticsWorkReport.ViewModels
 				}
 
 
-				if ( day_offs_labor_costs > 0 )
+
+				if ( sick_labor_costs > 0 )
 				{
-					WorkReport vacation_work_report = new WorkReport(new LaborCostsTotal(user, null, null, day_offs_labor_costs));
+					WorkReport sick_work_report = new WorkReport(new LaborCostsTotal(user, null, null, sick_labor_costs));
 
-					vacation_work_report.WorkReasonName = SickLeaveString;
+					sick_work_report.WorkReasonName = SickLeaveString;
 
-					vacation_work_report.Order = StatementString;
+					sick_work_report.Order = StatementString;
 
-					ReportsCollection.Add(vacation_work_report);
+					ReportsCollection.Add(sick_work_report);
 
 					if ( Filtration.ProjectsFilters.All(filter => filter.Name != SickLeaveString) )
 					{
 						Filter filter = new Filter();
 
 						filter.Name = SickLeaveString;
+
+						filter.IsSelected = true;
+
+						Filtration.ProjectsFilters.Add(filter);
+					}
+				}
+
+
+				if ( day_offs_labor_costs > 0 )
+				{
+					WorkReport vacation_work_report = new WorkReport(new LaborCostsTotal(user, null, null, day_offs_labor_costs));
+
+					vacation_work_report.WorkReasonName = DayOffString;
+
+					vacation_work_report.Order = StatementString;
+
+					ReportsCollection.Add(vacation_work_report);
+
+					if ( Filtration.ProjectsFilters.All(filter => filter.Name != DayOffString) )
+					{
+						Filter filter = new Filter();
+
+						filter.Name = DayOffString;
 
 						filter.IsSelected = true;
 
@@ -787,6 +809,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 			if ( Model == null )
 			{
+				Model = new WorkReportModel();
 				// Loading starts without being awaited, so navigation is not blocked. Loading runs
 				// only while Model is null.
 				GeneralClass.ForgetSafely(Initialization());

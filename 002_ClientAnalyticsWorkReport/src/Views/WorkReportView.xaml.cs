@@ -1,3 +1,4 @@
+using System.Windows.Controls;
 using System.Windows.Data;
 using ClientAnalyticsWorkReport.CommonItems;
 
@@ -11,6 +12,16 @@ namespace ClientAnalyticsWorkReport.Views
         public WorkReportView()
         {
             InitializeComponent();
+        }
+
+        private void DatePicker_OnSelectedDateChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as ViewModels.WorkReportViewModel)?.SelectedDatesChangedCommand.Execute(null);
+        }
+
+        private void DataGrid_OnSelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e)
+        {
+            (DataContext as ViewModels.WorkReportViewModel)?.CellSelectionChangedCommand.Execute(((DataGrid)sender).SelectedCells);
         }
 
         private void ViewSource_OnFilter(object sender, FilterEventArgs e)

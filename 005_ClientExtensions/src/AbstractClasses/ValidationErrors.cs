@@ -12,7 +12,7 @@ namespace ClientExtensions.AbstractClasses
 	/// Errors per property, found by the validation attributes of the owner's properties; shared
 	/// by the validable base classes.
 	/// </summary>
-	internal sealed class ValidationErrors
+	public sealed class ValidationErrors
 	{
 		private readonly object owner;
 		private readonly Action<string> raise_errors_changed;
@@ -63,5 +63,19 @@ namespace ClientExtensions.AbstractClasses
 
 		public Task<bool> ValidateAsync(object value, string property_name)
 			=> Task.Run(() => Validate(value, property_name));
+
+		/// <summary>
+		/// Drops every stored error; listeners hear of each property that had one.
+		/// </summary>
+		public void Clear()
+		{
+			string[] names;
+			lock (sync)
+			{
+				names = errors.Keys.ToArray();
+				errors.Clear();
+			}
+			foreach (var name in names) raise_errors_changed(name);
+		}
 	}
 }

@@ -16,6 +16,8 @@ namespace ClientExtensions.Helpers
 		private bool is_visible = true;
 		private object additional_data;
 		private ObservableCollection<Filter> collection_for_sub_filters;
+		private Types.IconType icon_type;
+		private bool changed;
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
@@ -24,6 +26,10 @@ namespace ClientExtensions.Helpers
 		public bool IsVisible { get => is_visible; set => Set(ref is_visible, value); }
 		public object AdditionalData { get => additional_data; set => Set(ref additional_data, value); }
 		public ObservableCollection<Filter> CollectionForSubFilters { get => collection_for_sub_filters; set => Set(ref collection_for_sub_filters, value); }
+		/// <summary>Icon shown beside a sorting entry (its direction arrow).</summary>
+		public Types.IconType IconType { get => icon_type; set => Set(ref icon_type, value); }
+		/// <summary>Direction flag of a sorting entry, flipped on each press.</summary>
+		public bool Changed { get => changed; set => Set(ref changed, value); }
 
 		public override string ToString() => Name;
 

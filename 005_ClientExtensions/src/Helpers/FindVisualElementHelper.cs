@@ -96,7 +96,7 @@ namespace ClientExtensions.Helpers
     /// Lazy depth-first pre-order walk that also yields matches nested inside other matches. The
     /// tree is read while enumerating.
     /// </summary>
-    public static IEnumerable<T> FindVisualChildren<T>(DependencyObject dep_obj) where T : DependencyObject
+    public static IEnumerable<T> FindVisualChildren<T>(this DependencyObject dep_obj) where T : DependencyObject
     {
       if (dep_obj != null)
       {

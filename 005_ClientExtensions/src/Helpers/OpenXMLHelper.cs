@@ -229,7 +229,7 @@ namespace ClientExtensions.Helpers
 		/// <param name="workbook_part"></param>
 		/// <param name="worksheet_part"></param>
 		/// <returns></returns>
-		public static List<Sheet> GetSheetFromWorkSheet(WorkbookPart workbook_part, WorksheetPart worksheet_part)
+		public static List<Sheet> GetSheetFromWorkSheet(this WorkbookPart workbook_part, WorksheetPart worksheet_part)
 		{
 			string relationship_id = workbook_part.GetIdOfPart(worksheet_part);
 			if(workbook_part.Workbook.Sheets != null)

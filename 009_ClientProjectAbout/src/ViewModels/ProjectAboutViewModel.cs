@@ -1,12 +1,9 @@
 using ClientCommand;
-using ClientDialogControl.CustomControls.BlackCustomDialog;
 using ClientExtensions;
 using ClientExtensions.AbstractClasses;
 using ClientExtensions.Contracts.AdditionalTabParameters;
-using ClientExtensions.DTOConverters.ProjectType;
 using ClientExtensions.Helpers;
 using ClientExtensions.Helpers.MessageConverter;
-using ClientExtensions.Models.Message;
 using ClientExtensions.Models.ProjectType;
 using ClientLogic;
 using CoreLogicC;

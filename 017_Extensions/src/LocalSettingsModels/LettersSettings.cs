@@ -8,7 +8,7 @@ namespace Extensions.LocalSettingsModels
     /// <summary>
     /// Настройка клиента Документооборота
     /// </summary>
-    public sealed class LettersSettings : IExpandedItems
+    public sealed class LettersSettings : IExpandedItems, IPinnedItems
     {
         /// <summary>
         /// Record key; lists may be null when not yet saved.
@@ -26,6 +26,11 @@ namespace Extensions.LocalSettingsModels
         /// Ids of expanded items, implementing IExpandedItems.
         /// </summary>
         public IList<int> ExpandedItemsList { set; get; }
+
+        /// <summary>
+        /// Ids of pinned mailboxes, implementing IPinnedItems.
+        /// </summary>
+        public IList<int> PinnedItemsList { set; get; }
 
         /// <summary>
         /// A reserved letter number with the date it was created.

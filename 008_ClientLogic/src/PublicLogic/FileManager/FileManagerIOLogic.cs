@@ -6,11 +6,6 @@ using ClientExtensions.Types;
 using CoreLogicC;
 using Extensions.CommonTypes.FileType;
 using Extensions.Enums.FrontEnd;
-using Extensions.Enums.MainServer.MainServerMessage;
-using Extensions.Enums.MainServer.MainServerService;
-using Extensions.Messages.FileManager;
-using Extensions.Messages.FileManager.DTO;
-using Extensions.Types;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Services.Dialogs;
@@ -70,7 +65,7 @@ namespace ClientLogic.PublicLogic.FileManager
         }
         public event EventHandler<string> OnOpenRequest;
         public event EventHandler<string[]> OnDeleteRequest;
-        public event EventHandler<(string[] sources, string destination, bool move)> OnCopyMoveRequest;
+        public event EventHandler<(string[], string, bool)> OnCopyMoveRequest;
         #endregion
         #region Private
         ///<summary><paramref name="is_directory"/> = true -> Create directory, false -> Create file</summary>

@@ -884,7 +884,7 @@ namespace ClientLogic.PublicLogic.Navigation
 					await LANROTODialog
 					      .Instace
 					      .PrismDialogLogic
-					      .ShowInfoBlackDialog("Путь не найден", token_source: CancellationToken.None);
+					      .ShowInfoBlackDialog("Путь не найден", token: CancellationToken.None);
 				}
 
 				return;
@@ -894,7 +894,7 @@ namespace ClientLogic.PublicLogic.Navigation
 			// The flag is set before CreateTab, so the new tab can tell it was opened from a chat
 			// link.
 			LANROTOFileManager.Instace.FileManagerClientLogic.ActivePanel.IsStepFromChat = true;
-			LANROTOFileManager.Instace.FileManagerClientLogic.ActivePanel.CreateTab(full_path, initialize: true);
+			LANROTOFileManager.Instace.FileManagerClientLogic.ActivePanel.CreateTab(full_path, activate: true);
 		}
 
 		private async Task OpenKitAsync(string url)
@@ -923,7 +923,7 @@ namespace ClientLogic.PublicLogic.Navigation
 			using (Extensions.Interfaces.Logic.MainServer.IGeneralInfoLogic general_logic =
 				CoreLogicFactory.Instance.GeneralInfoLogic)
 			{
-				var my_projects = await general_logic.GetMyProjectAsync();
+				var my_projects = await general_logic.GetMyProjectAsync(CancellationToken.None);
 				// The project is matched by ShortName with a case-sensitive Equals. If none of the
 				// user's projects match, an access message is shown instead.
 				var my_project = my_projects.FirstOrDefault(project => project.ShortName.Equals(project_name));
@@ -934,7 +934,7 @@ namespace ClientLogic.PublicLogic.Navigation
 					      .Instace
 					      .PrismDialogLogic
 					      .ShowInfoBlackDialog("У вас нет прав доступа к этому проекту",
-						      token_source: CancellationToken.None);
+						      token: CancellationToken.None);
 
 					return;
 				}

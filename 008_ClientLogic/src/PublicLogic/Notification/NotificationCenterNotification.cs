@@ -28,7 +28,7 @@ namespace ClientLogic.PublicLogic.Notification {
 			// The window flash and the push are shown only while the main window is hidden. The
 			// in-app event fires either way.
 			if(!LANROTOGeneral.Instace.MainWindowStateLogic.IsVisible) {
-				FlashWindow.Flash();
+				FlashWindow.Flash(3);
 				notification_logic.push_notification.CustomPush(push_common_message, icon_type, action);
 			}
 			OnNewNotificationCenterNotification?.Invoke(this, EventArgs.Empty);

@@ -30,6 +30,15 @@ namespace ClientLogic.PublicLogic.Settings
 		}
 
 
+		/// <summary>
+		/// Over the given settings store rather than the session's.
+		/// </summary>
+		internal ChannelsSettingsLogic(ILocalSettingsLogic local_settings)
+		{
+			this.local_settings = local_settings;
+		}
+
+
 		private ChannelsSettingsV3 GetState() => local_settings.GetState<ChannelsSettingsV3>(typeof(ChannelsSettingsV3));
 
 

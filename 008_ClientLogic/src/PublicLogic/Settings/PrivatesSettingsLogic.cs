@@ -24,6 +24,12 @@ namespace ClientLogic.PublicLogic.Settings {
 		public PrivatesSettingsLogic() {
 			local_settings = LANROTOGeneral.Instace.LocalSettingsLogic;
 		}
+		/// <summary>
+		/// Over the given settings store rather than the session's.
+		/// </summary>
+		internal PrivatesSettingsLogic(ILocalSettingsLogic local_settings) {
+			this.local_settings = local_settings;
+		}
 		private PrivateSettingsV2 GetState() => local_settings.GetState<PrivateSettingsV2>(typeof(PrivateSettingsV2));
 		private void SaveState(PrivateSettingsV2 settings) => local_settings.SaveState(settings);
 		public async Task SaveMessageToDraftAsync(int id_item, string message) {
@@ -40,7 +46,7 @@ namespace ClientLogic.PublicLogic.Settings {
 				// Trailing line breaks are dropped before encryption, so "hi\r\n" is stored and
 				// returned as "hi".
 				message = message.TrimEnd('\r', '\n');
-				byte[] message_bytes = await CryptographicClass.SecureSerializationAsync(message);
+				byte[] message_bytes = await CryptographicClass.SecureSerializationAsync(message, CryptographicClass.ProtectionScope.CurrentUser);
 				// Drafts are kept as Base64 text because the settings dictionary holds strings,
 				// not bytes.
 				string bytes_as_string = Convert.ToBase64String(message_bytes);
@@ -61,7 +67,7 @@ namespace ClientLogic.PublicLogic.Settings {
 			if(settings.MessageDrafts is null) settings.MessageDrafts = new Dictionary<int, string>();
 			if(settings.MessageDrafts.TryGetValue(id_item, out var crypt_message)) {
 				byte[] message_bytes = Convert.FromBase64String(crypt_message);
-				string open_message = await CryptographicClass.SecureDeSerializationAsync<string>(message_bytes);
+				string open_message = await CryptographicClass.SecureDeSerializationAsync<string>(message_bytes, CryptographicClass.ProtectionScope.CurrentUser);
 				return open_message;
 			}
 			else return string.Empty;

@@ -13,7 +13,7 @@ public sealed class CommonLeagueInfo
     /// None is 0, so a default or unset league value reads as None rather than Gold.
     /// </summary>
     [Serializable]
-    public enum ELeagueType { None = 0, Gold, Silver, Bronze, }
+    public enum ELeagueType { None = 0, Gold, Silver, Bronze, Successful, NotRanking, }
 
     /// <summary>
     /// Records compare by value, so two colours with equal Id, Name and HexCode are equal.

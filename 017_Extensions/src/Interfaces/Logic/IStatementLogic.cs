@@ -78,7 +78,7 @@ namespace Extensions.Interfaces.Logic
 		/// <summary>
 		/// Returns the statements where the current user is the accepting user.
 		/// </summary>
-		Task<CommonStatement[]> GetStatementByAcceptingUserAsync(CancellationToken local_cancel_token);
+		Task<CommonStatement[]> GetStatementByAcceptingUserAsync(CancellationToken local_cancel_token = default);
 
 		Task<CommonTypes.ShortProjectInfo> GetShortProjectInfoByIdAsync(int id_project,
 			CancellationToken local_cancel_token);

@@ -28,7 +28,7 @@ namespace Extensions.Interfaces.Logic.LoginServer
 		/// <summary>
 		/// Checks whether this computer is part of a domain, as needed for domain authorization.
 		/// </summary>
-		Task<bool> PartOfDomain(CancellationToken local_cancel_token);
+		Task<bool> PartOfDomain(CancellationToken local_cancel_token = default);
 
 		string GetUserDomainName();
 

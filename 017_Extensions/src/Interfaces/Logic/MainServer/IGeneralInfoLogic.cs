@@ -115,7 +115,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="using_cache">Загрузка данных из кэша</param>
         /// <returns>Свой профиль</returns>
         Task<CommonUser> GetMyProfileAsync(
-            System.Threading.CancellationToken local_cancel_token, bool using_cache = true);
+            System.Threading.CancellationToken local_cancel_token = default, bool using_cache = true);
         /// <summary>
         /// Получает свои проекты
         /// </summary>
@@ -186,7 +186,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="local_cancel_token"></param>
         /// <returns>Пользователи</returns>
         Task<CommonUser[]> SearchUsersAsync(string search_word, 
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получает смайлы
         /// </summary>

@@ -30,7 +30,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Получить таймер ожидания для пользователя по идентификатору на сводной таблице
         /// </summary>
-        Task<(DateTime? end_time, CommonStatement common_statement_s)> GetPendingStatusAsync(int id_user_p, CancellationToken local_cancel_token);
+        Task<(DateTime? end_time, CommonStatement common_statement_s)> GetPendingStatusAsync(int id_user_p, CancellationToken local_cancel_token = default);
         /// <summary>Получить все филиалы</summary>
         Task<CommonDepartment[]> GetAllDepartmentsAsync(CancellationToken local_cancel_token);
         /// <summary>Изменить личные данные</summary>
@@ -59,35 +59,35 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// Проверка привязан ли к пользователю домен
         /// </summary>
         /// <returns>Привязан пользователь к домену?</returns>
-        Task<bool> LinkedDomainAsync(CancellationToken local_cancel_token);
+        Task<bool> LinkedDomainAsync(CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получить статус почты пользователя
         /// </summary>
         /// <returns><see cref="MailStatus"/></returns>
         Task<MailStatus> GetMailStatusAsync(CancellationToken local_cancel_token);
         /// <summary>Получить пользователя</summary>
-        Task<CommonUser> GetUserAsync(CancellationToken local_cancel_token);
+        Task<CommonUser> GetUserAsync(CancellationToken local_cancel_token = default);
         /// <summary>Получить аватар пользователя</summary>
         Task<CommonAvatar> GetAvatarAsync(CancellationToken local_cancel_token);
         /// <summary>Установить аватар пользователя</summary>
         /// <param name="body">Файл аватара</param>
-        Task<CommonAvatar> SetUserAvatarAsync(byte[] body, CancellationToken local_cancel_token);
+        Task<CommonAvatar> SetUserAvatarAsync(byte[] body, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Call this before offering profile editing to the user.
         /// </summary>
-        Task<bool> CanEditProfileAsync(CancellationToken local_cancel_token);
+        Task<bool> CanEditProfileAsync(CancellationToken local_cancel_token = default);
         /// <summary>
         /// Запросить разрешение открыть страницу "приватного профиля"
         /// </summary>
-        Task<bool> CanLoadPrivateProfileAsync(CancellationToken local_cancel_token);
+        Task<bool> CanLoadPrivateProfileAsync(CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получить всю информацию о приватном профиле пользователя (выполняется проверка id_user при запросе <see cref="CanLoadPrivateProfileAsync"/>)
         /// </summary>
-        Task<CommonPrivateProfileInfo> GetPrivateProfileAsync(CancellationToken local_cancel_token);
+        Task<CommonPrivateProfileInfo> GetPrivateProfileAsync(CancellationToken local_cancel_token = default);
         /// <summary>
         /// Сокращённое получение информации о <see cref="CommonPrivateProfileInfo"/>
         /// </summary>
-        Task<CommonPrivateProfileInfoSlim> GetPrivateProfileSlimAsync(CancellationToken local_cancel_token);
+        Task<CommonPrivateProfileInfoSlim> GetPrivateProfileSlimAsync(CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получить ранговую информацию.
         /// </summary>
@@ -95,6 +95,6 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Получить значение внутренних часов пользователя. Связана с событиями <see cref="OnBonusChange"/>
         /// </summary>
-        Task<bool> GetMyBonusAsync(CancellationToken local_cancel_token);
+        Task<bool> GetMyBonusAsync(CancellationToken local_cancel_token = default);
     }
 }

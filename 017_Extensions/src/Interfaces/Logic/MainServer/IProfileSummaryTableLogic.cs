@@ -52,6 +52,6 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Returns one aggregate across all users, not per-user entries.
         /// </summary>
-        Task<CommonPrivateProfileInfo.RSumScoreAllUsers> GetSumScoreAllUsersAsync(CancellationToken local_cancel_token);
+        Task<CommonPrivateProfileInfo.RSumScoreAllUsers> GetSumScoreAllUsersAsync(CancellationToken local_cancel_token = default);
     }
 }

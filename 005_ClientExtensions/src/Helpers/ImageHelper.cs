@@ -1,0 +1,66 @@
+using System.IO;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+namespace ClientExtensions.Helpers
+{
+    /// <summary>
+    /// Conversions between image bytes, bitmaps and rendered controls.
+    /// </summary>
+    public static class ImageHelper
+    {
+        /// <summary>
+        /// Decodes image bytes into a frozen bitmap; decode_width, when given, scales it down to that
+        /// width in pixels. Null or empty bytes give null.
+        /// </summary>
+        public static BitmapImage ToBitmapImage(byte[] bytes, int decode_width = 0)
+        {
+            if (bytes == null || bytes.Length == 0) return null;
+
+            var image = new BitmapImage();
+            using (var stream = new MemoryStream(bytes))
+            {
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                if (decode_width > 0) image.DecodePixelWidth = decode_width;
+                image.StreamSource = stream;
+                image.EndInit();
+            }
+            image.Freeze();
+            return image;
+        }
+
+        /// <summary>
+        /// Encodes a bitmap as JPEG with the given quality (1..100).
+        /// </summary>
+        public static byte[] ConvertToJpgBytes(BitmapSource source, int quality)
+        {
+            if (source == null) return null;
+
+            var encoder = new JpegBitmapEncoder { QualityLevel = quality };
+            encoder.Frames.Add(BitmapFrame.Create(source));
+            using var stream = new MemoryStream();
+            encoder.Save(stream);
+            return stream.ToArray();
+        }
+
+        /// <summary>
+        /// Renders a measured and arranged control at its actual size into a PNG-backed bitmap.
+        /// </summary>
+        public static BitmapImage GetImageFromControl(FrameworkElement control)
+        {
+            var width = (int)System.Math.Ceiling(control.ActualWidth);
+            var height = (int)System.Math.Ceiling(control.ActualHeight);
+            if (width <= 0 || height <= 0) return null;
+
+            var render = new RenderTargetBitmap(width, height, 96, 96, PixelFormats.Pbgra32);
+            render.Render(control);
+            var encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(render));
+            using var stream = new MemoryStream();
+            encoder.Save(stream);
+            return ToBitmapImage(stream.ToArray());
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using ClientLogic.Events.User;
+using Extensions.CommonTypes.GeneralType;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Mvvm;
+using System;
+
+namespace ClientLogic.AbstractClasses
+{
+    /// <summary>
+    /// Base of the list items that show a user. The user's online and idle flags follow the
+    /// UserStatusChangedEvent that ServerEventsMediator publishes; each change raises
+    /// PropertyChanged for User.
+    /// </summary>
+    public abstract class UserBase : BindableBase
+    {
+        private CommonUser user;
+
+        public CommonUser User
+        {
+            get => user;
+            protected set => SetProperty(ref user, value);
+        }
+
+        protected UserBase(CommonUser user)
+        {
+            this.user = user ?? throw new ArgumentNullException(nameof(user));
+            ContainerLocator.Current?.Resolve<IEventAggregator>().GetEvent<UserStatusChangedEvent>().Subscribe(OnUserStatusChanged);
+        }
+
+        private void OnUserStatusChanged((int, bool, bool) status)
+        {
+            (int id_user, bool is_online, bool is_idle) = status;
+            if (User.Id != id_user) return;
+
+            User.IsOnline = is_online;
+            User.Idle = is_idle;
+            RaisePropertyChanged(nameof(User));
+        }
+    }
+}

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using ClientExtensions.Contracts;
+using ClientExtensions.Contracts.Logic;
+using ClientLogic.PublicLogic;
+using ClientLogic.PublicLogic.FileManager;
+using ClientLogic.PublicLogic.Navigation;
+using ClientLogic.PublicLogic.Settings;
+using ClientLogic.PublicLogic.UtilHelpers;
+using CoreLogicC;
+using Extensions.CommonTypes.LicenseType;
+using Extensions.Enums.FrontEnd;
+using Extensions.LocalSettingsModels;
+using Prism.Regions;
+using Xunit;
+
+namespace Client.Tests.ClientLogic
+{
+    /// <summary>Settings store in memory: GetState hands back the object last saved.</summary>
+    internal sealed class MemorySettings : ILocalSettingsLogic
+    {
+        private readonly Dictionary<Type, object> states = new Dictionary<Type, object>();
+        public event EventHandler<Type> SettingsChanged;
+        public T GetState<T>(Type type) where T : class, new() => states.TryGetValue(type, out object state) ? (T)state : new T();
+        public void SaveState<T>(T value) where T : class { states[value.GetType()] = value; SettingsChanged?.Invoke(this, value.GetType()); }
+        public T[] GetForCurrentUser<T>(string key) => throw new NotSupportedException();
+        public void AddOrUpdateForCurrentUser<T>(string key, T value) => throw new NotSupportedException();
+        public void DeleteForCurrentUser<T>(string key, int db_id) => throw new NotSupportedException();
+        public void SetUserId(int user_id) => throw new NotSupportedException();
+    }
+
+    public class ClientLogicRulesTests
+    {
+        private sealed class Item : IPinnable
+        {
+            public Item(int id) => IdItemInfo = id;
+            public int IdItemInfo { get; }
+            public bool IsFavorite { get; set; }
+        }
+
+        private sealed class NoRegions : IRegionManager
+        {
+            public IRegionCollection Regions => throw new NotSupportedException();
+            public IRegionManager CreateRegionManager() => throw new NotSupportedException();
+            public void RequestNavigate(string regionName, string source) => throw new NotSupportedException();
+            public void RequestNavigate(string regionName, string source, NavigationParameters navigationParameters) => throw new NotSupportedException();
+            public void RegisterViewWithRegion(string regionName, Type viewType) => throw new NotSupportedException();
+            public void RegisterViewWithRegion<TView>(string regionName) => throw new NotSupportedException();
+            public void RegisterViewWithRegion(string regionName, Func<object> getContentDelegate) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void Selected_item_is_active_only_while_its_page_is_the_current_one()
+        {
+            var info = new NavigationInfoLogic();
+            info.SetSelectedItemInMainPage(MainPageName.Channels, 5);
+            Assert.False(info.IsActiveItem(MainPageName.Channels, 5));
+
+            info.SetMainPageName(MainPageName.Channels);
+            Assert.True(info.IsActiveItem(MainPageName.Channels, 5));
+            Assert.False(info.IsActiveItem(MainPageName.Channels, 6));
+
+            info.SetMainPageName(MainPageName.Privates);
+            Assert.False(info.IsActiveItem(MainPageName.Privates, 5));
+        }
+
+        [Fact]
+        public void List_width_outside_100_to_600_is_stored_as_350()
+        {
+            var channels = new ChannelsSettingsLogic(new MemorySettings());
+            channels.SaveChannelsListWidth(700);
+            Assert.Equal(350, channels.GetChannelsListWidth());
+            channels.SaveChannelsListWidth(250);
+            Assert.Equal(250, channels.GetChannelsListWidth());
+            Assert.Throws<ArgumentOutOfRangeException>(() => channels.SaveChannelsListWidth(0));
+        }
+
+        [Fact]
+        public void Pins_stored_while_pinning_give_the_same_order_on_the_next_load()
+        {
+            var store = new MemorySettings();
+            var pin_helper = new PinHelper(store);
+            var items = new ObservableCollection<Item> { new Item(1), new Item(2), new Item(3) };
+
+            pin_helper.PinFavoriteItem<Item, ChannelsSettingsV3>(items[2], items);
+            pin_helper.PinFavoriteItem<Item, ChannelsSettingsV3>(items[2], items);
+            Assert.Equal(new[] { 2, 3, 1 }, items.Select(i => i.IdItemInfo));
+
+            var reloaded = new ObservableCollection<Item> { new Item(1), new Item(2), new Item(3) };
+            pin_helper.SetPinsToItemsOnLoad<Item, ChannelsSettingsV3>(reloaded);
+            Assert.Equal(new[] { 2, 3, 1 }, reloaded.Select(i => i.IdItemInfo));
+            Assert.Equal(new[] { true, true, false }, reloaded.Select(i => i.IsFavorite));
+            Assert.Equal(2, pin_helper.GetFirstFreeIndex(reloaded));
+        }
+
+        [Fact]
+        public void Only_the_chosen_file_manager_panel_is_active()
+        {
+            var client_logic = new FileManagerClientLogic();
+            var changes = new List<string>();
+            client_logic.OnActivePanelChanged += (sender, name) => changes.Add(name);
+            client_logic.AddPanel("First", new NoRegions());
+            client_logic.AddPanel("Second", new NoRegions());
+
+            client_logic.SetActivePanel("Second");
+            client_logic.SetActivePanel("First");
+            client_logic.SetActivePanel("First");
+            client_logic.SetActivePanel("Missing");
+
+            Assert.Same(client_logic.Panels["First"], client_logic.ActivePanel);
+            Assert.True(client_logic.Panels["First"].IsActive);
+            Assert.False(client_logic.Panels["Second"].IsActive);
+            Assert.Equal(new[] { "Second", "First" }, changes);
+        }
+    }
+
+    /// <summary>
+    /// DBSettings keeps its file, and Mono its data protection keys, under ApplicationData, which
+    /// Mono takes from XDG_CONFIG_HOME.
+    /// </summary>
+    [Collection("DBSettings")]
+    public class SettingsStoreTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "clientlogic-" + Guid.NewGuid().ToString("N"));
+        private readonly string old_config_home = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
+        public SettingsStoreTests() => Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old_config_home);
+            if (Directory.Exists(root)) Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public async Task Drafts_are_kept_encrypted_and_come_back_without_trailing_line_breaks()
+        {
+            var store = new MemorySettings();
+            var channels = new ChannelsSettingsLogic(store);
+            var privates = new PrivatesSettingsLogic(store);
+
+            await channels.SaveMessageToDraftAsync(3, "привет\r\n");
+            await privates.SaveMessageToDraftAsync(3, "hi\n");
+
+            Assert.DoesNotContain("привет", store.GetState<ChannelsSettingsV3>(typeof(ChannelsSettingsV3)).MessageDrafts[3]);
+            Assert.Equal("привет", await channels.GetMessageDraftAsync(3));
+            Assert.Equal("hi", await privates.GetMessageDraftAsync(3));
+            Assert.Equal(string.Empty, await channels.GetMessageDraftAsync(4));
+
+            privates.OnClosePrivate(3);
+            Assert.Equal(string.Empty, await privates.GetMessageDraftAsync(3));
+            Assert.Equal("привет", await channels.GetMessageDraftAsync(3));
+        }
+
+        [Fact]
+        public void Settings_need_a_user_and_each_user_reads_the_last_state_saved()
+        {
+            CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(new CommonServerInfo { Name = "ClientLogicTests" });
+            var settings = new LocalSettingsLogic();
+            var other_user = new LocalSettingsLogic();
+            Assert.Throws<InvalidOperationException>(() => settings.GetState<ChannelsSettingsV3>(typeof(ChannelsSettingsV3)));
+            settings.SetUserId(7);
+            settings.SetUserId(8);
+            other_user.SetUserId(8);
+
+            var state = settings.GetState<ChannelsSettingsV3>(typeof(ChannelsSettingsV3));
+            state.MessageDrafts = new Dictionary<int, string> { { 1, "a" } };
+            settings.SaveState(state);
+            state = settings.GetState<ChannelsSettingsV3>(typeof(ChannelsSettingsV3));
+            state.MessageDrafts[1] = "b";
+            settings.SaveState(state);
+
+            Assert.Equal("b", settings.GetState<ChannelsSettingsV3>(typeof(ChannelsSettingsV3)).MessageDrafts[1]);
+            Assert.Null(other_user.GetState<ChannelsSettingsV3>(typeof(ChannelsSettingsV3)).MessageDrafts);
+        }
+    }
+}
