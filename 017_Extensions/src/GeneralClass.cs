@@ -975,6 +975,27 @@ namespace Extensions
             return collection;
         }
 
+        /// <summary>
+        /// Выполняет действие для каждого элемента по порядку
+        /// </summary>
+        public static void Foreach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+                action(item);
+        }
+
+        /// <summary>
+        /// Делит элементы по порядку: Item1 - первый из каждой группы равных, Item2 - его повторы
+        /// </summary>
+        public static (List<T>, List<T>) GetSameAndUniqueItems<T>(this IEnumerable<T> items, IEqualityComparer<T> comparer)
+        {
+            var unique = new List<T>();
+            var same = new List<T>();
+            foreach (var item in items)
+                (unique.Contains(item, comparer) ? same : unique).Add(item);
+            return (unique, same);
+        }
+
         public static void Swap<T>(this IList<T> list, int old_index, int new_index)
         {
             var item1 = list[old_index];

@@ -1,8 +1,7 @@
 using ClientExtensions;
 using ClientExtensions.Types;
 using ClientLogic;
-using ClientLogic.MainComponents;
-using ClientProjects.Interfaces;
+using ClientExtensions.Contracts;
 using ClientProjects.Models;
 using Extensions.Enums.BackEnd;
 using ClientCommand;

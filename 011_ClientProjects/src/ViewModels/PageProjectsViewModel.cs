@@ -21,7 +21,6 @@ using System.ComponentModel.DataAnnotations;
 using Extensions;
 using Extensions.Enums.FrontEnd;
 using ClientLogic;
-using Extensions.GeneralExtensions;
 using ClientDialogControl.Extentions;
 using ClientExtensions.Contracts.AdditionalTabParameters;
 using ClientCommand;
@@ -293,6 +292,38 @@ namespace ClientProjects.ViewModels
         public SyncCommand StartFilteringCommand { get; }
         #endregion
 
+        #region Конструктор
+        /// <summary>
+        /// The page starts in its first load. A typed search goes to the filter manager and is
+        /// applied once typing pauses; filter check boxes run StartFilteringCommand directly.
+        /// </summary>
+        public PageProjectsViewModel()
+        {
+            IsFirstLoad = true;
+            Projects = new ObservableCollection<ProjectElement>();
+            Filtering = new FilterManager();
+            navigation_logic = LANROTONavigation.Instace.NavigationLogic;
+            interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(StartFiltering, TimeSpan.FromMilliseconds(500));
+
+            HelpLinkCommand = new AsyncCommand(async _ => await HelpLinkAsync());
+            CreateProjectCommand = new AsyncCommand(async _ => await CreateProjectAsync());
+            ProjectListboxSizeChangedCommand = new SyncCommand<double>(ProjectListboxSizeChanged);
+            NavigateOnSelectedProjectViewCommand = new SyncCommand(() => NavigateOnSelectedProjectView(SelectedProject));
+            MouseEnterProjectElementCommand = new SyncCommand<ListBoxItem>(MouseEnterProjectElement);
+            MouseLeaveProjectElementCommand = new SyncCommand<ListBoxItem>(MouseLeaveProjectElement);
+            ClearFiltersCommand = new SyncCommand(ClearFilters);
+            ListBoxLoadedCommand = new SyncCommand<ListBox>(list_box => CurrentListBox = list_box);
+            StartFilteringCommand = new SyncCommand(StartFiltering);
+
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName != nameof(Search)) return;
+                Filtering.SearchString = Search;
+                interrupter.StartOrRestartTimer();
+            };
+        }
+        #endregion
+
         #region Приватные методы
         /// <summary>
         /// Начать процесс фильтрации (интерраптер)
@@ -410,7 +441,7 @@ namespace ClientProjects.ViewModels
             Model.Projects.CollectionChanged += Model_Projects_CollectionChanged;
 
             //Проверка, может ли пользователь создавать проект (не замГИП и не ГИП)
-            CanCreateProject = await Model.general_info_logic.CanCreateProjectAsync().HandleMethodExceptions();
+            CanCreateProject = await Model.general_info_logic.CanCreateProjectAsync(System.Threading.CancellationToken.None).HandleMethodExceptions();
 
             navigation_logic.OnOpenProject += Navigation_logic_OnOpenProject;
 

@@ -42,8 +42,8 @@ namespace Extensions.CommonTypes.FileType
         /// UTC for the local-time properties.
         /// </summary>
         public CommonFileSystemEntry(string full_path_s, bool readonly_b, CommonFileSystemEntry[] common_file_system_entries,
-            string name_s, int? id, bool is_directory, DateTime edit_date_time, DateTime creation_date_time,
-            DateTime last_access_time, FileAttributes file_attributes, string md5, long? crc32_c, long file_size, int? id_descriptor)
+            string name_s, int? id, bool is_directory, DateTime edit_date_time = default, DateTime creation_date_time = default,
+            DateTime last_access_time = default, FileAttributes file_attributes = default, string md5 = null, long? crc32_c = null, long file_size = 0, int? id_descriptor = null)
         {
             this.full_path_s = full_path_s ?? throw new ArgumentNullException(nameof(full_path_s));
             this.readonly_b = readonly_b;

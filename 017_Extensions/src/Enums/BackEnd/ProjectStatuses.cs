@@ -49,5 +49,26 @@ namespace Extensions.Enums.BackEnd
         /// Архивный проект
         /// </summary>
         Archive = 9,
+
+        /// <summary>
+        /// Names the projects page and its dialogs use: a project not yet started is one in
+        /// creation, one in progress is in work.
+        /// </summary>
+        NoStarted = ProcessOfCreation,
+        InProgrss = InTheWork,
+
+        /// <summary>
+        /// Employer-side states the projects list groups and highlights (ClientProjects.ProjectElement);
+        /// codes after the server's nine.
+        /// </summary>
+        Working = 10,
+        WorkInAcceptance = 11,
+        Revision = 12,
+        NotCompleted = 13,
+        Debt = 14,
+        Completed = 15,
+        Suspended = 16,
+        CorrectionNotCompleted = 17,
+        Corrections = 18,
     }
 }

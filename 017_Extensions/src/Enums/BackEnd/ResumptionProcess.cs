@@ -11,6 +11,18 @@ namespace Extensions.Enums.BackEnd
         Skip,
         Resume,
         Replace,
-        Rename
+        Rename,
+        /// <summary>
+        /// Go on with the next file after a pause.
+        /// </summary>
+        AfterFile,
+        /// <summary>
+        /// Run the file that failed once more.
+        /// </summary>
+        FromCatchBlock,
+        /// <summary>
+        /// The kind of error is remembered, but no action is chosen for it yet.
+        /// </summary>
+        Save
     }
 }

@@ -53,7 +53,7 @@ namespace Extensions.Interfaces.Logic
 		/// </summary>
 		Task<CommonStatement> CreateStatementWorkAfterHoursAsync(DateRange[] date_range,
 			 string manager_name, StatementType statement_type, string user_text,
-			CancellationToken local_cancel_token);
+			CancellationToken local_cancel_token = default);
 
 		/// <summary>
 		/// Для получения callback об своем бонусе.
@@ -68,7 +68,7 @@ namespace Extensions.Interfaces.Logic
 		/// <returns></returns>
 		Task<CommonStatement> CreateStatementAndLinkProjectAsync(DateTime start_period,
 			DateTime end_period, string manager_name, StatementType statement_type, string user_text,
-			int id_project, CancellationToken local_cancel_token);
+			int id_project, CancellationToken local_cancel_token = default);
 
 		/// <summary>
 		/// Returns the statements created by the current user.
@@ -81,7 +81,7 @@ namespace Extensions.Interfaces.Logic
 		Task<CommonStatement[]> GetStatementByAcceptingUserAsync(CancellationToken local_cancel_token = default);
 
 		Task<CommonTypes.ShortProjectInfo> GetShortProjectInfoByIdAsync(int id_project,
-			CancellationToken local_cancel_token);
+			CancellationToken local_cancel_token = default);
 
 		/// <summary>
 		/// Applies the accepting user's resolution to the statement with the given id.
@@ -130,7 +130,7 @@ namespace Extensions.Interfaces.Logic
 		/// Lists every reason that can be passed as id_bill25_reason to
 		/// CreateStatementAndLinkIssueAsync.
 		/// </summary>
-		Task<Bill25Reason[]> GetAllBill25ReasonsAsync(CancellationToken local_cancel_token);
+		Task<Bill25Reason[]> GetAllBill25ReasonsAsync(CancellationToken local_cancel_token = default);
 		/// <summary>
 		/// Fetches a single reason by its id.
 		/// </summary>

@@ -6,7 +6,7 @@ namespace Extensions.Interfaces.Logic
 	/// <summary>
 	///     Логика таймера.
 	/// </summary>
-	public interface ITimeEventLogic
+	public interface ITimeEventLogic : IDisposable
 	{
 		#region События.
 

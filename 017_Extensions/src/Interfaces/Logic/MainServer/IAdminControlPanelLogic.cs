@@ -45,10 +45,10 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// Returns a string rather than a user, unlike the other per-user calls.
         /// </summary>
         Task<string> ResetPasswordAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonUser> RenameUserAsync(
             int id_user, string name, string surname, string patronymic, 
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// The type_sn value is passed on with the text, so the caller chooses which kind of system
         /// notification the message becomes.
@@ -57,11 +57,11 @@ namespace Extensions.Interfaces.Logic.MainServer
             CommonSystemNotification.TypeSN type_sn, string message, 
             System.Threading.CancellationToken local_cancel_token);
         Task SetAdminRightsAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task SetCreateProjectRightsAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task SetCustomerAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// The token comes first here, unlike in most members, so positional callers must keep this
         /// order. expiry_date and clients_count are passed as given.
@@ -70,17 +70,17 @@ namespace Extensions.Interfaces.Logic.MainServer
             System.Threading.CancellationToken local_cancel_token, int id_user, 
             string name, string description, DateTime expiry_date, int clients_count);
         Task AddUserToProjectCreatorGroupAsync(
-            int id_user, int id_project, System.Threading.CancellationToken local_cancel_token);
+            int id_user, int id_project, System.Threading.CancellationToken local_cancel_token = default);
         Task AddUserToDepartmentHeadGroupAsync(
-            int id_user, int id_department, System.Threading.CancellationToken local_cancel_token);
+            int id_user, int id_department, System.Threading.CancellationToken local_cancel_token = default);
         Task AddUserToLetterManagersGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task AddUserToCancelSorterGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromCancelSorterGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonUser[]> GetAllUserFromCancelSorterGroupAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task AddUserToProfilePivotTableUserGroupAsync(
             int id_user, System.Threading.CancellationToken local_cancel_token);
         Task DeleteUserFromProfilePivotTableUserGroupAsync(
@@ -109,36 +109,36 @@ namespace Extensions.Interfaces.Logic.MainServer
         Task<CommonUser[]> GetAllUserFromPersonnelOfficerGroupAsync(
             System.Threading.CancellationToken local_cancel_token);
         Task DeleteCreateProjectRightsAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonUser[]> GetAllCreateProjectRightsAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonUser[]> GetAllProjectCreatorAsync(
-            int id_project, System.Threading.CancellationToken local_cancel_token);
+            int id_project, System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromDepartmentHeadGroupAsync(
-            int id_user, int id_department, System.Threading.CancellationToken local_cancel_token);
+            int id_user, int id_department, System.Threading.CancellationToken local_cancel_token = default);
         Task<DepartmentHead[]> GetAllUserFromDepartmentHeadGroupAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromLetterManagersGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// Returns bare user ids, while the sibling group queries return full CommonUser objects.
         /// </summary>
         Task<int[]> GetAllUserFromLetterManagersGroupAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromCustomerGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonUser[]> GetAllUserFromCustomerGroupAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromAdministratorsGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonUser[]> GetAllUserFromAdministratorsGroupAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task AddUserToModeratorGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromModeratorGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonUser[]> GetAllUserFromModeratorGroupAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task BlockedUsersAsync(
             int id_user, System.Threading.CancellationToken local_cancel_token);
         Task UnblockUserAsync(
@@ -160,26 +160,26 @@ namespace Extensions.Interfaces.Logic.MainServer
         Task SetDepartmentWorkScheduleAsync(int id_department, TimeSpan start_work,
             TimeSpan end_work, System.Threading.CancellationToken local_cancel_token);
         Task DeleteProjectCreatorAsync(
-            int id_user, int id_project, System.Threading.CancellationToken local_cancel_token);
+            int id_user, int id_project, System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// Removes id_user as project creator for id_project and names id_new_gip in the same call.
         /// CanUsingDeleteProjectCreatorWithReplacementAsync answers whether this call is available
         /// for that project.
         /// </summary>
         Task DeleteProjectCreatorWithReplacementAsync(
-            int id_user, int id_new_gip, int id_project, System.Threading.CancellationToken local_cancel_token);
+            int id_user, int id_new_gip, int id_project, System.Threading.CancellationToken local_cancel_token = default);
         Task AddUserToArchivistGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromArchivistGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonUser[]> GetAllUserFromArchivistGroupAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task  SystemMessageToChannelAsync(int id_project, string message, 
             System.Threading.CancellationToken local_cancel_token);
         Task<CommonUser[]> GetAllUserFromContractorsGroupAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromContractorsGroupAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteUserFromAllProjectsAsync(
             int id_user, System.Threading.CancellationToken local_cancel_token);
         /// <summary>
@@ -189,22 +189,22 @@ namespace Extensions.Interfaces.Logic.MainServer
         Task<ControlPanelAccess> GetControlPanelFunctionalityAsync(
             System.Threading.CancellationToken local_cancel_token);
         Task AddBill25Async(string reason_name, string description, 
-            System.Threading.CancellationToken local_cancel_token);
-        Task DeleteBill25Async(int id_bill25, System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
+        Task DeleteBill25Async(int id_bill25, System.Threading.CancellationToken local_cancel_token = default);
         Task<Bill25Reason[]> GetAllBill25ReasonsControlPanelAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task UnbindDomainAccountAsync(
             int id_user, System.Threading.CancellationToken local_cancel_token);
         Task<CommonStatement> ConfirmOfStatementAsync(
-            int id_statement, System.Threading.CancellationToken local_cancel_token);
+            int id_statement, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonStatement> ApprovalOfStatementAsync(
-            int id_statement, System.Threading.CancellationToken local_cancel_token);
+            int id_statement, System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// This overload is filtered by period. The token-only overload that follows takes no
         /// period.
         /// </summary>
         Task<CommonStatement[]> GetStatementsForDecisionMakingAsync(DateTime start_period, 
-            DateTime end_period, System.Threading.CancellationToken local_cancel_token);
+            DateTime end_period, System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonStatement[]> GetStatementsForDecisionMakingAsync(
             System.Threading.CancellationToken local_cancel_token);
         Task<CommonUser[]> GetUsersWithDomainAccountAsync(
@@ -223,9 +223,9 @@ namespace Extensions.Interfaces.Logic.MainServer
         Task<bool> CanShowGIPControlAsync(
             int id_project, System.Threading.CancellationToken local_cancel_token);
         Task<bool> CanUsingDeleteProjectCreatorWithReplacementAsync(
-            int id_project, System.Threading.CancellationToken local_cancel_token);
+            int id_project, System.Threading.CancellationToken local_cancel_token = default);
         Task<bool> CanUsingDeleteProjectCreatorAsync(
-            int id_project, System.Threading.CancellationToken local_cancel_token);
+            int id_project, System.Threading.CancellationToken local_cancel_token = default);
         Task DeleteTardinessByIdAsync(
             int id_tardiness, System.Threading.CancellationToken local_cancel_token);
         /// <summary>
@@ -259,36 +259,36 @@ namespace Extensions.Interfaces.Logic.MainServer
         Task<CommonStatement> CreateStatementAsync(int id_user,
             DateTime start_period_local, DateTime end_period_local, string manager_name,
             StatementType statement_type, string user_text,
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonStatement> CreateStatementAndLinkProjectAsync(int id_user,
             DateTime start_period_local, DateTime end_period_local, string manager_name,
             StatementType statement_type, string user_text, int id_project,
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonStatement> CreateStatementMentorshipAsync(int id_user,
             DateTime start_period_local, DateTime end_period_local, string manager_name,
             StatementType statement_type, string user_text, int id_beginner_user,
             EngineerCategory engineer_category,
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// Takes an array of local ranges instead of one start and end pair.
         /// </summary>
         Task<CommonStatement> CreateStatementWorkAfterHoursAsync(int id_user,
             DateRange[] date_range_local, string manager_name,
             StatementType statement_type, string user_text,
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task<CommonStatement> CreateStatementAndLinkIssueAsync(int id_user,
             DateTime start_period_local, DateTime end_period_local, string manager_name,
             StatementType statement_type, string user_text, int? id_bill25_reason,
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         Task RejectStatementAsync(int id_statement, 
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// The only synchronous member, returning the available statement types without a server
         /// round trip.
         /// </summary>
         StatementType[] GetAvailableStatements();
         Task<CommonProject[]> GetProjectsAvailableForUserToEditGipAsync(
-            int id_user, System.Threading.CancellationToken local_cancel_token);
+            int id_user, System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// size_cache is a plain int set per user. The getters below return null when the value
         /// cannot be given.

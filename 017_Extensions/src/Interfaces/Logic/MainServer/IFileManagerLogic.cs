@@ -66,7 +66,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <returns>id транзакции</returns>
         Guid Copy(string[] old_path_s, string new_path_s, IProgress<(int percent,
             int processed_files_count, long processed_bytes, string path_file, string new_file_name, bool is_current_file)> progress,
-            System.Threading.CancellationToken cancellation_token);
+            System.Threading.CancellationToken breake_token);
         /// <summary>
         /// Перемещает файлы в другое хранилище
         /// </summary>
@@ -77,7 +77,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <returns>идентификатор транзакции</returns>
         Guid Move(string[] old_paths_s, string new_path_s, IProgress<(int percent,
             int processed_files_count, long processed_bytes, string path_file, string new_file_name, bool is_current_file)> progress,
-            System.Threading.CancellationToken cancellation_token);
+            System.Threading.CancellationToken breake_token);
         /// <summary>
         /// Переименовывает файл
         /// </summary>
@@ -92,7 +92,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="cancellation_token"></param>
         /// <returns>идентификатор транзакции</returns>
         Guid Delete(string[] path_s, IProgress<(int percent, string path,
-            string new_name, bool is_current_file)> progress, System.Threading.CancellationToken cancellation_token);
+            string new_name, bool is_current_file)> progress, System.Threading.CancellationToken breake_token);
         /// <summary>
         /// Создаёт папку по указанному пути
         /// </summary>
@@ -111,7 +111,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="cancellation_token"></param>
         Guid Open(string path_file_s, IProgress<(int percent, string path,
             string new_name, bool is_current_file)> progress,
-            System.Threading.CancellationToken cancellation_token);
+            System.Threading.CancellationToken cancellation_token = default);
         /// <summary>
         /// получает список предидущих версий файла
         /// </summary>
@@ -119,7 +119,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="local_cancel_token"></param>
         /// <returns></returns>
         Task<CommonFileEditInfo[]> GetPreviousVersionsAsync(
-            int id_file, System.Threading.CancellationToken local_cancel_token);
+            int id_file, System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// востанавливает предидущую версию файла
         /// </summary>
@@ -127,7 +127,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="id_recoverable_entry">id файла который нужно открыть</param>
         /// <param name="local_cancel_token"></param>
         Task RestorePreviousVersionAsync(string new_name, int id_recoverable_entry,
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получает операцию по ID
         /// </summary>
@@ -137,7 +137,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// информация о файле(имя и пути)
         /// </summary>
         Task<CommonFileEditInfo[]> GetCommonFileEditInfoAsync(
-            int id_file, System.Threading.CancellationToken local_cancel_token);
+            int id_file, System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// Возвращает иконку соответствующую расширению
         /// </summary>

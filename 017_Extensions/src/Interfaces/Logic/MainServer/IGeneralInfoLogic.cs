@@ -122,7 +122,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="local_cancel_token"></param>
         /// <returns>Свои проекты</returns>
         Task<CommonProject[]> GetMyProjectAsync(
-            System.Threading.CancellationToken local_cancel_token);
+            System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получает всех людей, 
         /// которые находятся в тех же проектах, что и тот пользователь, 
@@ -140,7 +140,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="local_cancel_token"></param>
         /// <returns>пользователь</returns>
         Task<CommonUser> GetUserByIdAsync(
-            int id, System.Threading.CancellationToken local_cancel_token);
+            int id, System.Threading.CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получает проект по id
         /// </summary>

@@ -76,7 +76,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="index_number">Порядковый номер</param>
         /// <param name="id_separator">Ссылка на разделитель</param>
         /// <returns>Идентификатор родительского комплекта, к которому принадлежит созданный комплект</returns>
-        Task<int> CreateProjectKitAsync(int id_project_stage, string code, ushort index_number, int? id_separator, CancellationToken local_cancel_token);
+        Task<int> CreateProjectKitAsync(int id_project_stage, string code, ushort index_number, int? id_separator = null, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Создать дочерний комплект чертежей
         /// </summary>
@@ -86,7 +86,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="index_number">Порядковый номер родительского комплекта, для получения файла дат</param>
         /// <param name="id_separator">Ссылка на разделитель</param>
         /// <returns>Идентификатор дачернего комплекта</returns>
-        Task<int> CreateProjectKitAsync(int id_project_stage, string code, string name, ushort index_number, int? id_separator, CancellationToken local_cancel_token);
+        Task<int> CreateProjectKitAsync(int id_project_stage, string code, string name, ushort index_number, int? id_separator = null, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Редактировать наименование комплекта
         /// </summary>
@@ -110,7 +110,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Открыть файлы на запись(начать процесс мутации)
         /// </summary>
-        Task AddChangesAsync(int[] id_kits, int[] id_letter, CancellationToken local_cancel_token);
+        Task AddChangesAsync(int[] id_kits, int[] id_letter, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Поиск комплектов по шифру
         /// </summary>
@@ -184,14 +184,14 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="id_letter">Идентификатор письма</param>
         /// <param name="questions">Вопросы</param>
         /// <param name="answers">Ответы</param>
-        Task AddUsersResponsesAsync(int id_letter, string questions, string answers, CancellationToken local_cancel_token);
+        Task AddUsersResponsesAsync(int id_letter, string questions, string answers, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Отредактировать ответ пользователя
         /// </summary>
         /// <param name="id_user_response">Идентификатор ответа письма</param>
         /// <param name="questions">Вопросы</param>
         /// <param name="answers">Ответы</param>
-        Task EditUsersResponsesAsync(int id_user_response, string questions, string answers, CancellationToken local_cancel_token);
+        Task EditUsersResponsesAsync(int id_user_response, string questions, string answers, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Удалить ответ пользователя
         /// </summary>
@@ -201,7 +201,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// Получить все ответы пользователя на письма
         /// </summary>
         /// <param name="id_letter">Идентификатор письма</param>
-        Task<CommonUserResponse[]> GetUserResponsesByLetterIdAsync(int id_letter, CancellationToken local_cancel_token);
+        Task<CommonUserResponse[]> GetUserResponsesByLetterIdAsync(int id_letter, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Создать финальный ответ(Отправить ответ на моё письмо)
         /// </summary>
@@ -230,7 +230,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Переиндексация комплектов
         /// </summary>
-        Task RenumberingKitsAsync(RenumberingKitValue[] project_kits, CancellationToken local_cancel_token);
+        Task RenumberingKitsAsync(RenumberingKitValue[] project_kits, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получить комплект по пути до него
         /// </summary>

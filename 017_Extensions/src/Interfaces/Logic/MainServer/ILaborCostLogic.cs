@@ -28,7 +28,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="id_project">Идентификатор проекта, к которому привязываются трудозатраты. Если не указан, то данные не затрагивают проекты</param>
         /// <param name="id_bill_reason">Причина переработки. Если не указан, то данные не затрагивают зарплаты.</param>
         /// <param name="local_cancel_token">Токен отмены выполнения операции.</param>
-        Task SendLaborCostsAsync(DateTime date_time, int? id_project, int? id_bill_reason, CancellationToken local_cancel_token);
+        Task SendLaborCostsAsync(DateTime date_time, int? id_project, int? id_bill_reason, CancellationToken local_cancel_token = default);
 
         #region requests
 

@@ -39,11 +39,11 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Получить письмо по идентификатору письма и по направлению
         /// </summary>
-        Task<CommonLetter> GetLetterAsync(int id_letter, CommonLetter.LDirection l_direction, CancellationToken local_cancel_token);
+        Task<CommonLetter> GetLetterAsync(int id_letter, CommonLetter.LDirection l_direction, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Получить текст письма в формате HTML по идентификатору письма
         /// </summary>
-        Task<string> GetBodyLetterByIdAsync(int id_letter, CancellationToken local_cancel_token);
+        Task<string> GetBodyLetterByIdAsync(int id_letter, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Загрузить вложение по идентификатору
         /// </summary>
@@ -51,7 +51,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Открыть файл по идентификатору
         /// </summary>
-        Task OpenFileByIdAsync(int id_file, string file_name, CancellationToken local_cancel_token);
+        Task OpenFileByIdAsync(int id_file, string file_name, CancellationToken local_cancel_token = default);
         /// <summary>
         /// Загрузить вложение
         /// </summary>
@@ -105,6 +105,6 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// another.
         /// </summary>
         Task<bool> CanCreateLetterAsync(int id_mailbox, CancellationToken local_cancel_token);
-        Task<bool> CanManageLetterAsync(CancellationToken local_cancel_token);
+        Task<bool> CanManageLetterAsync(CancellationToken local_cancel_token = default);
     }
 }

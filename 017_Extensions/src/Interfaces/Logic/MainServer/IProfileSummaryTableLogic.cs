@@ -17,7 +17,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Получить список профилей из сводной таблицы
         /// </summary>
-        Task<CommonPrivateProfileInfo[]> GetPrivateProfilesAsync(CancellationToken local_cancel_token);
+        Task<CommonPrivateProfileInfo[]> GetPrivateProfilesAsync(CancellationToken local_cancel_token = default);
         /// <summary>Получить все проекты с заданиями где все разделы заполнены и проект не закрыт</summary>
         Task<Dictionary<int, InvalidProject[]>> GetInvalidProjectsAsync(CancellationToken local_cancel_token);
         /// <summary>Получить все проекты по идентификатору пользователя с заданиями где все разделы заполнены и проект не закрыт</summary>
@@ -48,7 +48,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Получить ранговую информацию.
         /// </summary>
-        Task<CommonLeagueInfo[]> GetCommonLeagueInfosAsync(CancellationToken local_cancel_token);
+        Task<CommonLeagueInfo[]> GetCommonLeagueInfosAsync(CancellationToken local_cancel_token = default);
         /// <summary>
         /// Returns one aggregate across all users, not per-user entries.
         /// </summary>

@@ -38,7 +38,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>Установить стадии проекта</summary>
         Task SetStagesAsync(CommonProjectStage[] common_project_stages, CancellationToken local_cancel_token);
         /// <summary>Получить участников проекта</summary>
-        Task<CommonUser[]> GetProjectUsersAsync(CancellationToken local_cancel_token);
+        Task<CommonUser[]> GetProjectUsersAsync(CancellationToken local_cancel_token = default);
         /// <summary>Получить моих подчинённых</summary>
         Task<CommonUser[]> GetMyUsersAsync(CancellationToken local_cancel_token);
         /// <summary>Установить участника в проект</summary>
