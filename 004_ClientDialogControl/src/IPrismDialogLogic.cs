@@ -63,10 +63,10 @@ namespace ClientDialogControl
         /// The bool? result can be null when the dialog ends without a button, for example on an
         /// outside click or cancellation.
         /// </summary>
-        Task<bool?> ShowInfoDialog(string message, CancellationToken token, string title = "Внимание", string accept_button = "Ок");
+        Task<bool?> ShowInfoDialog(string message, CancellationToken token = default, string title = "Внимание", string accept_button = "Ок");
         Task<bool?> ShowConfirmationDialog(string message, CancellationToken token, string title = "Внимание", string accept_button = "Ок", string cancel_button = "Отмена");
         Task<bool?> ShowInfoBlackDialog(string message, CancellationToken token = default, string title = "Внимание", string accept_button = "Ок", bool close_on_outside_click = true);
-        Task<bool?> ShowConfirmationBlackDialog(string message, CancellationToken token, string title = "Внимание", string accept_button = "Ок", string cancel_button = "Отмена", bool close_on_outside_click = true);
+        Task<bool?> ShowConfirmationBlackDialog(string message, CancellationToken token = default, string title = "Внимание", string accept_button = "Ок", string cancel_button = "Отмена", bool close_on_outside_click = true);
 
         /// <summary>
         /// text_amount limits the input length, 8000 by default; forbidden_symbols lists characters

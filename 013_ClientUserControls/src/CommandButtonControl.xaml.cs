@@ -1,5 +1,4 @@
 using ClientExtensions;
-using ClientUserControls.WebBrowser;
 using CoreLogic;
 using CoreLogic.DataInfo;
 using CoreLogic.DataInfo.IniFile;

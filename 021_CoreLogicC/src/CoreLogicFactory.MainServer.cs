@@ -38,6 +38,7 @@ namespace CoreLogicC
         public IFileManagerLogic FileManagerLogic => new FileManagerLogic(MainCallbacks);
         public IKitLogic GetKitLogicInterface(int id_project) => new KitLogic(MainCallbacks, id_project);
         public IProjectInfoLogic GetProjectInfoLogicInterface(int id_project) => new ProjectInfoLogic(MainCallbacks, id_project);
+        public IProjectMilestoneLogic GetProjectMilestoneLogicInterface(int id_project) => new ProjectMilestoneLogic(MainCallbacks, id_project);
         public IProfileLogic GetProfileLogic(int id_user) => new ProfileLogic(MainCallbacks, id_user);
         public ILaborCostLogic LaborCostLogic => labor_cost_logic.Value;
         public IProfileSummaryTableLogic ProfileSummaryTableLogic => profile_summary_table_logic.Value;

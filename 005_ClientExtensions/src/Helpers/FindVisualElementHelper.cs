@@ -16,7 +16,7 @@ namespace ClientExtensions.Helpers
     /// back at the root. GetParent throws InvalidOperationException for non-visual input such as a
     /// content element, which becomes null.
     /// </summary>
-    public static T FindParent<T>(DependencyObject current_element) where T : DependencyObject
+    public static T FindParent<T>(this DependencyObject current_element) where T : DependencyObject
     {
 
       try
@@ -37,7 +37,7 @@ namespace ClientExtensions.Helpers
     /// <summary>
     /// Ancestors of type T with another name are passed over and the walk continues upward.
     /// </summary>
-    public static T FindParent<T>(DependencyObject current_element, string element_name) where T : FrameworkElement
+    public static T FindParent<T>(this DependencyObject current_element, string element_name) where T : FrameworkElement
     {
 
       try
@@ -114,7 +114,7 @@ namespace ClientExtensions.Helpers
     /// <summary>
     /// Checks direct children only and returns the first match.
     /// </summary>
-    public static T GetChildrenElement<T>(DependencyObject current_element) where T : DependencyObject
+    public static T GetChildrenElement<T>(this DependencyObject current_element) where T : DependencyObject
     {
 
       if (current_element == null) return default(T);
@@ -177,7 +177,7 @@ namespace ClientExtensions.Helpers
       return foundElement;
     }
 
-    public static bool IsElementVisible(FrameworkElement element, FrameworkElement container)
+    public static bool IsElementVisible(this FrameworkElement element, FrameworkElement container)
     {
 
       if (element == null || container == null) return false;

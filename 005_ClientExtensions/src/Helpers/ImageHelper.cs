@@ -14,7 +14,7 @@ namespace ClientExtensions.Helpers
         /// Decodes image bytes into a frozen bitmap; decode_width, when given, scales it down to that
         /// width in pixels. Null or empty bytes give null.
         /// </summary>
-        public static BitmapImage ToBitmapImage(byte[] bytes, int decode_width = 0)
+        public static BitmapImage ToBitmapImage(this byte[] bytes, int decode_width = 0)
         {
             if (bytes == null || bytes.Length == 0) return null;
 

@@ -59,7 +59,7 @@ namespace ClientExtensions.Helpers
 		/// <param name="cell_value"></param>
 		/// <param name="is_shared_string"></param>
 		/// <param name="is_inline_string"></param>
-		public static void InsertCell(uint row_index, int column_index, SheetData sheet_data, uint style_index, object cell_value, bool is_shared_string = false, bool is_inline_string = false, ByteValue grouping_level = null)
+		public static void InsertCell(uint row_index, int column_index, SheetData sheet_data, uint style_index, object cell_value = null, bool is_shared_string = false, bool is_inline_string = false, ByteValue grouping_level = null)
 		{
 			// ищем нужную строку в существующих данных
 			Row row = sheet_data.Elements<Row>().FirstOrDefault(r => r.RowIndex == row_index);

@@ -9,7 +9,7 @@ public static class SetDialogWindowSizeHelper
     /// gives (600, 400). Application.Current.MainWindow must exist. Before layout, ActualWidth and
     /// ActualHeight are 0, so the result is (0, 0).
     /// </summary>
-    public static (double, double) SetDialogWindowSize(this double percentage)
+    public static (double width, double height) SetDialogWindowSize(this double percentage)
     {
         Window main_window = Application.Current.MainWindow;
 

@@ -208,6 +208,7 @@ namespace ClientExtensions.Types
 		fa_times,
 		file_read,
 		file_write,
-		spescial_notification
+		spescial_notification,
+		ChevronUp
 	}
 }

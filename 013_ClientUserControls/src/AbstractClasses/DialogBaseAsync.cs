@@ -1,9 +1,10 @@
+using ClientExtensions;
 namespace ClientUserControls.AbstractClasses
 {
 	///<summary>
 	/// Базовый класс для диалоговых окон.
 	///</summary>	
-	public abstract class DialogBaseAsync<TResult> : ClientWpfExtensions.ViewModels.BaseClasses.DialogBase<TResult>
+	public abstract class DialogBaseAsync<TResult> : DialogBase<TResult>
 	{
 
 		protected bool show_bottom_button_panel;

@@ -324,7 +324,7 @@ namespace ClientUserControls.AbstractClasses
             }
         }
 
-        public event EventHandler<(Guid guid, FileManagerTaskStatus status)> OnStatusChanged;
+        public event EventHandler<(Guid TaskGuid, FileManagerTaskStatus FileStatus)> OnStatusChanged;
 
         public SyncCommand PauseCommand { get; }
         public SyncCommand ResumeCommand { get; }

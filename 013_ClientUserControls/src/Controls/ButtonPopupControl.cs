@@ -12,6 +12,7 @@ namespace ClientUserControls.Controls
     /// paths do nothing, and ShowPopupCommand fails.
     /// </summary>
     [TemplatePart(Name = PART_Popup, Type = typeof(Popup))]
+    [System.Windows.Markup.ContentProperty(nameof(PopupContent))]
     public class ButtonPopupControl : Control
     {
         private const string PART_Popup = "PART_Popup";

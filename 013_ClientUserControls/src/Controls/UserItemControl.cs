@@ -1,6 +1,7 @@
 using ClientCommand;
 using CoreLogicC;
 using Extensions.CommonTypes;
+using GeneralType = Extensions.CommonTypes.GeneralType;
 using Extensions.Interfaces.Logic.MainServer;
 using System;
 using System.Windows;

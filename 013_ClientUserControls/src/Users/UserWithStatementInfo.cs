@@ -1,6 +1,5 @@
 using ClientCommand;
 using ClientLogic.AbstractClasses;
-using ClientLogic.LANROTOProfile.AuxiliaryClasses;
 using CoreLogicC;
 using Extensions.CommonTypes.Analytics;
 using Extensions.CommonTypes.GeneralType;
@@ -126,18 +125,18 @@ namespace ClientUserControls.Users
                     case StatementType.BusinessTrip:
                         declension_statement_type = "Командировка";
                         break;
-                    case StatementType.Exit:
+                    case StatementType.DayOff:
                         declension_statement_type = "Отгул";
                         break;
                     case StatementType.Vacation:
                         declension_statement_type = "Отпуск";
                         break;
-                    case StatementType.Sick:
+                    case StatementType.SickLeave:
                         declension_statement_type = "Больничный";
                         break;
                     // Undefined and any other type leave the label null, which the final
                     // assignment turns into an empty string.
-                    case StatementType.Undefined:
+                    case StatementType.None:
                         break;
                 }
 
@@ -158,7 +157,7 @@ namespace ClientUserControls.Users
             // processing runs inside the using block.
             using (IProfileLogic profile_logic = CoreLogicFactory.Instance.GetProfileLogic(id_user))
             {
-                var pending_status =
+                (DateTime? last_visit, CommonStatement nearest_statement) pending_status =
                     await profile_logic.GetPendingStatusAsync(id_user, CancellationToken.None);
 
                 NearestStatement = pending_status.nearest_statement;

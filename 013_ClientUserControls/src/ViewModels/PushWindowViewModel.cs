@@ -5,8 +5,6 @@ using Extensions.AbstractClasses;
 using Extensions.CommonTypes.GeneralType;
 using ClientExtensions.Types;
 using Extensions.Enums.FrontEnd;
-using Extensions.Interfaces.Services;
-using ClientUserControls.ViewModels.Common;
 using System;
 using System.Collections.Generic;
 using ClientExtensions.Types.Records.Chat;

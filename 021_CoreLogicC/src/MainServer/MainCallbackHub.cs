@@ -6,6 +6,7 @@ using Extensions.CommonTypes.ChatType;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.LetterType;
 using Extensions.CommonTypes.ProjectKit;
+using Extensions.CommonTypes.ProjectMilestone;
 using Extensions.CommonTypes.ProjectType;
 using Extensions.Enums.BackEnd;
 using Extensions.Interfaces.Internal;
@@ -58,6 +59,10 @@ namespace CoreLogicC.MainServer
         public event Action<(TimeSpan startAp, string userMess)> ClientRestart;
         public event Action<LaborCostsRequestInfo> LaborCostRequestInfo;
         public event Action<CommonProjectKit[]> ChangedAllProjectKit;
+        public event Action<CommonProjectMilestone> ChangedProjectMilestone;
+        public event Action<(int IdProject, int IdProjectMilestone)> DeleteProjectMilestone;
+        public event Action<CommonProjectMilestoneAction> ChangedProjectMilestoneAction;
+        public event Action<(int IdProject, int IdProjectMilestone, int IdProjectMilestoneAction)> DeleteProjectMilestoneAction;
 
         /// <summary>
         /// Points the callbacks of a (new) main proxy at this hub.
@@ -107,6 +112,10 @@ namespace CoreLogicC.MainServer
             callback.ActClientRestart = a => ClientRestart?.Invoke(a);
             callback.ActLaborCostRequestInfo = a => LaborCostRequestInfo?.Invoke(a);
             callback.ActChangedAllProjectKit = a => ChangedAllProjectKit?.Invoke(a);
+            callback.ActChangedProjectMilestone = a => ChangedProjectMilestone?.Invoke(a);
+            callback.ActDeleteProjectMilestone = a => DeleteProjectMilestone?.Invoke(a);
+            callback.ActChangedProjectMilestoneAction = a => ChangedProjectMilestoneAction?.Invoke(a);
+            callback.ActDeleteProjectMilestoneAction = a => DeleteProjectMilestoneAction?.Invoke(a);
         }
     }
 }

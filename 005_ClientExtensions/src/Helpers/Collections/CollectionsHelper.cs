@@ -29,5 +29,19 @@ namespace ClientExtensions.Helpers.Collections
 			foreach (var item in items.ToList())
 				collection.Add(item);
 		}
+
+		/// <summary>
+		/// Inserts the item before the first one that the comparer puts after it, so a sorted
+		/// collection stays sorted and equal items keep their order of arrival.
+		/// </summary>
+		public static void AddSorted<T>(this ObservableCollection<T> collection, T item, IComparer<T> comparer)
+		{
+			if (collection == null) throw new ArgumentNullException(nameof(collection));
+			if (comparer == null) throw new ArgumentNullException(nameof(comparer));
+			int index = 0;
+			while (index < collection.Count && comparer.Compare(collection[index], item) <= 0)
+				index++;
+			collection.Insert(index, item);
+		}
 	}
 }

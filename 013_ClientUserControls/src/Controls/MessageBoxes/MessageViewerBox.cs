@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Extensions;
@@ -73,7 +74,7 @@ namespace ClientUserControls.Controls.MessageBoxes
 					e.NewValue as string,
 					LANROTOGeneral.Instace.DriveLable,
 					null,
-					(box.DataContext as IMessageImagesCollection)?.GetImage);
+					box.DataContext is IMessageImagesCollection images ? (Func<int, IModelImage>)images.GetImage : null);
 				box.CaretPosition = box.Document.ContentEnd;
 			}
 		}

@@ -1,6 +1,3 @@
-using ClientLogic.Classes.AuxiliaryClasses.ChatAux;
-using ClientLogic.LANROTOMessenger;
-using ClientLogic.LANROTOMessenger.Holders;
 using ClientUserControls.Events.Chat.ClassesForEvents;
 using ClientExtensions.Types.Records.Chat;
 using Prism.Events;
@@ -70,12 +67,12 @@ namespace ClientUserControls.Events.Chat.ClassesForEvents
         /// is_edit_my_last_message defaults to false and images to null, so plain edits need only
         /// the first four arguments.
         /// </summary>
-        public MessageEditEventData(int id_message, int id_owner, bool is_channel_message, string message, bool is_edit_my_last_message = false, int[] images = null)
+        public MessageEditEventData(int message_id, int owner_id, bool is_channel, string Message, bool is_edit_my_last_message = false, int[] images = null)
         {
-            IdMessage = id_message;
-            IdOwner = id_owner;
-            IsChannelMessage = is_channel_message;
-            Message = message;
+            IdMessage = message_id;
+            IdOwner = owner_id;
+            IsChannelMessage = is_channel;
+            this.Message = Message;
             IsEditMyLastMessage = is_edit_my_last_message;
             Images = images;
 

@@ -15,7 +15,7 @@ namespace ClientUserControls.Events.Letters
     /// <summary>
     /// Класс события выбора письма
     /// </summary>
-    class SelectedLetterItemEvent : PubSubEvent<(int id_imap_message, CommonLetter common_letter)> { }
+    class SelectedLetterItemEvent : PubSubEvent<(int id, CommonLetter letter)> { }
     /// <summary>
     /// Класс события очистки списка сообщений
     /// </summary>

@@ -197,7 +197,7 @@ namespace ClientUserControls.Helpers.Applications
             Phrase phrase = new Phrase();
 
             while (lines-- > 0)
-                phrase.Add(Chunk.NEWLINE);
+                phrase.Add(Chunk.Newline);
 
             return phrase;
         }
@@ -224,7 +224,7 @@ namespace ClientUserControls.Helpers.Applications
             Phrase phrase = new Phrase();
 
             while (count-- > 0)
-                phrase.Add(@" ");
+                phrase.Add(new Chunk(@" "));
 
             return phrase;
         }

@@ -253,7 +253,7 @@ namespace ClientUserControls.Models.Letters
                 
                 DateTime universal_time = date_time.ToUniversalTime();
                 await CoreLogicFactory.Instance.LettersLogic
-                    .CreateLetterAsync(CommonLetter.LType.Letter, ext_number,
+                    .CreateLetterAsync(CommonLetter.LType.Normal, ext_number,
                         direction, letter_theme, html_text, attachments_id,
                         MailboxToAdd.First().Id, sender, recipient, trimmed_letter_number,
                         universal_time, is_notify, default);

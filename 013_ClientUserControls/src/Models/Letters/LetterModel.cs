@@ -223,7 +223,7 @@ namespace ClientUserControls.Models.Letters
 
             string link_code = GetLinkCodeFromBody(Body);
 
-            await ClientExceptionHandler.HandleMethodExceptions(statement_logic.ConfirmationOfStatementAsync(link_code, StatementStatus.Одобрено, System.Threading.CancellationToken.None));
+            await ClientExceptionHandler.HandleMethodExceptions(statement_logic.ConfirmationOfStatementAsync(link_code, StatementStatus.Accepted, System.Threading.CancellationToken.None));
 
             IsStatementsButtonVisible = false;
         }
@@ -234,7 +234,7 @@ namespace ClientUserControls.Models.Letters
             if (answer != true) return;
 
             string link_code = GetLinkCodeFromBody(Body);
-            await ClientExceptionHandler.HandleMethodExceptions(statement_logic.ConfirmationOfStatementAsync(link_code, StatementStatus.Отклонено, System.Threading.CancellationToken.None));
+            await ClientExceptionHandler.HandleMethodExceptions(statement_logic.ConfirmationOfStatementAsync(link_code, StatementStatus.Rejected, System.Threading.CancellationToken.None));
 
             IsStatementsButtonVisible = false;
         }
@@ -315,7 +315,7 @@ namespace ClientUserControls.Models.Letters
             bool result = (can_confirm
                 && Body != null
                 && selected_folder.FolderType == FolderType.Входящие
-                && Letter.LetterType == CommonLetter.LType.Заявление)
+                && Letter.LetterType == CommonLetter.LType.Statement)
                 && is_link_code_valid;
 
             return result;

@@ -7,8 +7,6 @@ using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Extensions.CommonTypes.ProjectMilestone;
-using Extensions.CommonTypes.Project;
-using Extensions.CommonTypes.Profile;
 using Prism.Mvvm;
 using ClientExtensions.AbstractClasses;
 using ClientUserControls.Models.ProjectManager;

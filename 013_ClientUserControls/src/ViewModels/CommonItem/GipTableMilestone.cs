@@ -5,14 +5,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using Extensions.AbstractClasses;
 using Extensions.CommonTypes.ProjectMilestone;
-using Extensions.CommonTypes.File;
-using Extensions.CommonTypes.File.Exchange.FileUpload;
-using Extensions.CommonTypes.File.Exchange.FileDownload;
-using Extensions.Constants;
 using Extensions.Exceptions.Net;
-using Extensions.Net;
 using Extensions;
-using Extensions.Types;
 using Extensions.Logger;
 using ClientExtensions;
 using ClientExtensions.Models;
@@ -233,7 +227,7 @@ namespace ClientUserControls.ViewModels.CommonItem
             Log.Instance.ForMethod().Debug($"Begin {nameof(ShowGipTableProofLoaderAsync)}: ProjectGipTableModel model={model};");
 
             if (this.CreatedAction.CreatedAction.ResultType 
-                == CommonProjectMilestoneAction.EResultType.Mixed)
+                == CommonProjectMilestoneAction.EResultType.LetterOrFile)
             {
                 bool is_dialog_res = false;
 
@@ -248,7 +242,7 @@ namespace ClientUserControls.ViewModels.CommonItem
                    {
                        await LANROTODialog.Instace.DialogGipTableLogic.
                             ShowGipTableProofLoaderAsync(model, this.CreatedAction.CreatedAction
-                            , CommonProjectMilestoneAction.EResultType.File);
+                            , CommonProjectMilestoneAction.EResultType.UploadDocument);
                    }
                    else
                    {

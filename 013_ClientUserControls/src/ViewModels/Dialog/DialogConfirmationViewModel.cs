@@ -1,4 +1,3 @@
-using ClientExtensions.Extensions;
 using ClientExtensions.Models;
 using ClientUserControls.AbstractClasses;
 

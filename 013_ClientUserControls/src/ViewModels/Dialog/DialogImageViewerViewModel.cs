@@ -6,7 +6,6 @@ using ClientLogic;
 using ClientUserControls.Models.Dialog;
 using Extensions;
 using Prism.Services.Dialogs;
-using Extensions.System;
 using Extensions.CommonTypes.FileType;
 using System.Collections.Generic;
 

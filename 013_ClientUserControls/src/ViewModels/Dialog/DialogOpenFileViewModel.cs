@@ -8,7 +8,6 @@ using Extensions.CommonTypes.FileType;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.Enums.BackEnd;
 using Extensions.Interfaces.Logic.MainServer;
-using Extensions.Properties;
 using ReactiveUI;
 
 namespace ClientUserControls.ViewModels.Dialog
@@ -161,7 +160,7 @@ namespace ClientUserControls.ViewModels.Dialog
             IsOpening = true;
 
             // Accept retries the waiting operation after an error rather than closing the dialog.
-            file_operation.Resume(ResumptionProcess.RunAfterSuccess);
+            file_operation.Resume(ResumptionProcess.TryAgain);
         }
 
         protected override void Cancel()
@@ -173,7 +172,7 @@ namespace ClientUserControls.ViewModels.Dialog
             // result still comes only from the end event.
             if (HasError)
             {
-                file_operation.Resume(ResumptionProcess.RunAfterFail);
+                file_operation.Resume(ResumptionProcess.Break);
 
                 return;
             }

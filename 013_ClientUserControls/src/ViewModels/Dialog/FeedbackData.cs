@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.IO;
 using System.Linq;
 using ClientExtensions.AbstractClasses;
+using Extensions;
 
 namespace ClientUserControls.ViewModels.Dialog
 {

@@ -1,6 +1,5 @@
 using ClientCommand;
 using ClientExtensions;
-using ClientExtensions.Commands;
 using ClientExtensions.Contracts;
 using ClientExtensions.Contracts.FileManager;
 using ClientExtensions.Contracts.Logic;

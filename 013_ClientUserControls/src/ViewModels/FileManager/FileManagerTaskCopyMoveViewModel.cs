@@ -1,6 +1,5 @@
 using ClientCommand;
 using ClientExtensions.Contracts.Logic.FileManager;
-using ClientExtensions.Delegates;
 using ClientExtensions.Types;
 using ClientLogic.PublicLogic;
 using CoreLogicC;

@@ -1,6 +1,5 @@
 using ClientCommand;
 using ClientExtensions.Contracts.Logic.FileManager;
-using ClientExtensions.Delegates;
 using ClientExtensions.Types;
 using ClientLogic.PublicLogic;
 using CoreLogicC;
@@ -8,7 +7,6 @@ using Extensions.CommonTypes.GeneralType;
 using Extensions.Interfaces.Logic.MainServer;
 using Prism.Ioc;
 using System;
-using System.Runtime.Caching;
 
 namespace ClientUserControls.ViewModels.FileManager
 {

@@ -1,8 +1,8 @@
 using ClientCommand;
 using ClientExtensions.Contracts.FileManager;
 using ClientExtensions.Contracts.Logic.FileManager;
-using ClientExtensions.Delegates;
 using ClientExtensions.Types;
+using ClientLogic;
 using ClientLogic.PublicLogic;
 using CoreLogicC;
 using Extensions;

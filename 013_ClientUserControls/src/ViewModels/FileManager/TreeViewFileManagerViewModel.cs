@@ -1,7 +1,6 @@
 using ClientCommand;
 using ClientLogic;
 using ClientUserControls.ViewModels.CommonItem.FileManager;
-using Extensions.Exceptions.ClientLogic;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using ClientCommand;
-using ClientExtensions.Contracts.BaseInfo;
 using ClientExtensions.Contracts.Letters;
 using ClientExtensions.Helpers;
 using ClientUserControls.Events.Letters;

@@ -2,7 +2,6 @@
 using ClientCommand;
 using ClientExtensions.AbstractClasses;
 using ClientExtensions.Contracts;
-using ClientExtensions.Contracts.BaseInfo;
 using ClientExtensions.Contracts.Letters;
 using ClientExtensions.Helpers;
 using ClientLogic;
@@ -11,7 +10,6 @@ using ClientUserControls.Models.Letters;
 using Extensions;
 using Extensions.CommonTypes.LetterType;
 using Extensions.Enums.FrontEnd;
-using Extensions.Interfaces.User;
 using Extensions.LocalSettingsModels;
 using Prism.Events;
 using Prism.Ioc;

@@ -2,6 +2,7 @@ using ClientCommand;
 using ClientDialogControl;
 using ClientDialogControl.Extentions;
 using ClientLogic;
+using CoreLogicC;
 using ClientUserControls.Events.Letters;
 using Extensions;
 using Extensions.Interfaces.Logic.MainServer;

@@ -38,7 +38,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 		private static void NavigateInTALDANEX(string arg) {
 			LANROTONavigation.Instace.NavigationLogic.OpenTaldanexUrl(arg);
 			// After opening in the app, the stored navigate type becomes DefaultBrowser.
-			MessageSenderSettings.Settings.SetNavigateType(Extensions.LocalSettingsModels.MessageSenderSettings.NavigateTypes.DefaultBrowser);
+			MessageSenderSettings.Settings.SetNavigateType(Extensions.LocalSettingsModels.MessageSenderSettings.NavigateTypes.FileManager);
 		}
 		private static async Task NavigateAsync(string arg) {
 			try {
@@ -55,7 +55,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 				await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Ссылка не действительна либо не удалось запустить связанное со ссылкой приложение, приложение не найдено или оно отсутствует в списке программ по умолчанию.", CancellationToken.None, "Ошибка перехода по ссылке", "Ок", true);
 			}
 			// This runs whether the launch succeeded or the error dialog was shown.
-			MessageSenderSettings.Settings.SetNavigateType(Extensions.LocalSettingsModels.MessageSenderSettings.NavigateTypes.SystemBrowser);
+			MessageSenderSettings.Settings.SetNavigateType(Extensions.LocalSettingsModels.MessageSenderSettings.NavigateTypes.DefaultProgram);
 		}
 		/// <summary>
 		/// FileDrop lets Explorer paste the file itself, and UnicodeText lets text fields paste the

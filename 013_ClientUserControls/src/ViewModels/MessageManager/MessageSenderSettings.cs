@@ -8,7 +8,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 	/// Shared settings for sending messages, resolved once when the class is first used.
 	/// </summary>
 	internal static class MessageSenderSettings {
-		private static readonly IMessageSenderSettingsLogic settings = ClientLogic.LANROTOSettings.Instace.MessageSenderSettings;
+		private static readonly IMessageSenderSettingsLogic settings = ClientLogic.LANROTOSettings.Instance.MessageSenderSettingsLogic;
 		/// <summary>
 		/// Resolved from the container by the property's own name, so renaming IsCodeMessageEditor
 		/// changes the key.

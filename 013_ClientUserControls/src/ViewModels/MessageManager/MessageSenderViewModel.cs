@@ -18,6 +18,7 @@ using Extensions.Exceptions.Net;
 using Extensions.Helpers;
 using Extensions.Interfaces.Logic.MainServer;
 using Extensions.Logger;
+using Logger = Extensions.Logger;
 using Microsoft.Win32;
 using Prism.Events;
 using Prism.Ioc;
@@ -381,7 +382,7 @@ namespace ClientUserControls.ViewModels.MessageManager
                   {
                     Logger.Log.Instance.ForMethod().Debug($"Begin SendMessageAsync with images");
                     var images = Images.Select(i => new CommonChatContent(i.Id, i.Bytes)).ToArray();
-                    GeneralClass.ForgetSafely(send_message_logic.SendMessageAsync(input, BaseChatMessage.EOptionalType.NeedConvert,CancellationToken.None, images));
+                    GeneralClass.ForgetSafely(send_message_logic.SendMessageAsync(input, BaseChatMessage.EOptionalType.None,CancellationToken.None, images));
                     Logger.Log.Instance.ForMethod().Debug($"End SendMessageAsync with images");
                   }
                   catch (FaultException<AccessDeniedException> ex)

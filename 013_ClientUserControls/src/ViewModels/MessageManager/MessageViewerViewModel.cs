@@ -265,7 +265,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 			ShowNewMessagesCommand	= new SyncCommand(() => {
 				HasNewMessages = false;
 				IsHistory = false;
-				ForgetSafely(LoadLatestMessagesAsync());
+				GeneralClass.ForgetSafely(LoadLatestMessagesAsync());
 			});
 			OpenPrivatCommand		= new SyncCommand<int>(id => LANROTONavigation.Instace.NavigationLogic.OpenPrivate(id));
 			GoToEndCommand			= new SyncCommand(() => scroll_viewer.ScrollToEnd());
@@ -381,7 +381,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 		public MessageViewerViewModel(CommonProject project) : this() {
 			is_channel				= true;
 			channels_settings		= LANROTOSettings.Instance.ChannelsSettingsLogic;
-			ForgetSafely(InitializeChannelLogicAsync(project));
+			GeneralClass.ForgetSafely(InitializeChannelLogicAsync(project));
 			general_info_logic		= CoreLogicFactory.Instance.GeneralInfoLogic;
 			general_info_logic.OnDeletedFromProject	+= GeneralInfoLogic_OnDeletedFromProject;
 		}
@@ -390,7 +390,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 		/// Private mode. ProjectUsers stays null and channels_settings is never set.
 		/// </summary>
 		public MessageViewerViewModel(PrivatItemViewModel sender_profile) : this() {
-			ForgetSafely(InitializeUserLogicAsync(sender_profile.User));
+			GeneralClass.ForgetSafely(InitializeUserLogicAsync(sender_profile.User));
 		}
 
 		/// <summary>
@@ -401,7 +401,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 			SearchHistoryMessages2.Clear();
 			IsSearchMessagesPanelVisible	= false;
 			Messages?.Clear();
-			ForgetSafely(FirstLoadMessagesAsync());
+			GeneralClass.ForgetSafely(FirstLoadMessagesAsync());
 		}
 
 		private async Task InitializeUserLogicAsync(CommonUser user) {
@@ -452,7 +452,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 			// The event carries the message id and the owner id. Requests meant for other chats
 			// are ignored.
 			if (e.UserObject2 != owner_id) return;
-			ForgetSafely(LoadFindedMessageWithSurraundingMessagesAsync(e.UserObject));
+			GeneralClass.ForgetSafely(LoadFindedMessageWithSurraundingMessagesAsync(e.UserObject));
 		}
 
 		private async Task LoadFindedMessageWithSurraundingMessagesAsync(int id_message) {
@@ -565,7 +565,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 			// the content is taller than the viewport. Otherwise a short chat would keep
 			// reloading.
 			if (vertical_offset == 0 && !IsLoading && height < scroll_viewer.ExtentHeight) {
-				ForgetSafely(LoadOldMessagesAsync());
+				GeneralClass.ForgetSafely(LoadOldMessagesAsync());
 			}
 
 			// Высота контента + вертикальный отступ прокрутки.
@@ -577,7 +577,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 					if (IsHistory) {
 						// In history mode, reaching the bottom pulls the next newer page.
 						// Otherwise the view is pinned to the end.
-						ForgetSafely(LoadNewMessagesAsync());
+						GeneralClass.ForgetSafely(LoadNewMessagesAsync());
 					}
 					else {
 						((ScrollViewer)sender).ScrollToEnd();

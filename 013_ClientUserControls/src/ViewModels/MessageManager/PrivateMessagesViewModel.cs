@@ -5,7 +5,6 @@ using Prism.Mvvm;
 using Prism.Regions;
 
 using Extensions.Interfaces.Logic.MainServer;
-using Extensions.CommonTypes.StatusType;
 using Extensions.CommonTypes.ChatType;
 
 using ClientLogic;

@@ -12,11 +12,9 @@ using CoreLogicC;
 
 using WpfAnimatedGif;
 
-using ClientUserControls.ModalForms;
 using ClientExtensions;
 using Extensions;
 using Extensions.Interfaces.Logic.MainServer;
-using Extensions.Models;
 
 namespace ClientUserControls.ViewModels.MessageManager
 {

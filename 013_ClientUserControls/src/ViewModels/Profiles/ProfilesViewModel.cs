@@ -476,7 +476,7 @@ namespace ClientUserControls.ViewModels.Profiles
 		/// </summary>
 		private async Task ProcessStatementInfoAsync(CommonStatement nearest_statement)
 		{
-			if (nearest_statement == null || nearest_statement.StatementType == StatementType.NotSet)
+			if (nearest_statement == null || nearest_statement.StatementType == StatementType.None)
 			{
 				StatementInfo = null;
 				return;
@@ -489,26 +489,26 @@ namespace ClientUserControls.ViewModels.Profiles
 				string declension_statement_type;
 				switch (nearest_statement.StatementType)
 				{
-					case StatementType.Trip:
+					case StatementType.BusinessTrip:
 						declension_statement_type = "в командировке";
 						break;
-					case StatementType.Truant:
+					case StatementType.DayOff:
 						declension_statement_type = "в отгуле";
 						break;
 					case StatementType.Vacation:
 						declension_statement_type = "в отпуске";
 						break;
-					case StatementType.Hospital:
+					case StatementType.SickLeave:
 						declension_statement_type = "на больничном";
 						break;
-					case StatementType.UnplannedWork:
+					case StatementType.UnrecordedWork:
 						declension_statement_type = "неучтенная работа";
 						break;
-					case StatementType.BasedOnCast25:
+					case StatementType.Bill25:
 						declension_statement_type = "основание по счету 25";
 						break;
 					case StatementType.None:
-					case StatementType.BasedOnIllnessAbroad:
+					case StatementType.WorkAfterHours:
 						declension_statement_type = null;
 						break;
 					default:
@@ -522,7 +522,7 @@ namespace ClientUserControls.ViewModels.Profiles
 				// gap.
 				StatementInfo = declension_statement_type == null ? string.Empty : final_string;
 			}
-			else if (nearest_statement.StatementType != StatementType.None && nearest_statement.StatementType != StatementType.BasedOnIllnessAbroad)
+			else if (nearest_statement.StatementType != StatementType.None && nearest_statement.StatementType != StatementType.WorkAfterHours)
 			{
 				StatementInfo = $"Ближайшее заявление - {nearest_statement.StatementType.GetEnumDescription().ToLower()}, c {nearest_statement.StartPeriod:g} по {nearest_statement.EndPeriod:g} (всего {total_time})";
 			}

@@ -468,32 +468,29 @@ namespace ClientUserControls.ViewModels.Profiles
 
 		#region public and private methods
 
-		private async Task InitializeAsync(int user_id)
+		internal async Task InitializeAsync(int user_id)
 		{
 			using (var profile_logic = CoreLogicFactory.Instance.GetProfileLogic(user_id))
 			{
 				// All five requests start before any await so they run concurrently; each result
 				// is awaited only where it is first needed.
-				var user_task = profile_logic.GetUserInfoAsync();
-				var online_task = profile_logic.GetUserOnlineInfoAsync();
-				var statement_task = profile_logic.GetNearestStatementAsync();
-				var departments_task = Task.Run(LANROTOGeneral.Instace.CommonLogic.GetCompanyDepartments);
-				var avatar_task = Task.Run(LANROTOGeneral.Instace.CommonLogic.GetAvatar);
+				var user_task = profile_logic.GetUserAsync();
+				var online_task = profile_logic.GetPendingStatusAsync(user_id);
+				var statement_task = online_task;
+				var departments_task = profile_logic.GetAllDepartmentsAsync(System.Threading.CancellationToken.None);
+				var avatar_task = profile_logic.GetAvatarAsync(System.Threading.CancellationToken.None);
 
 				User = await user_task;
 
-				// The user's own avatar is shown first and is then replaced by the GetAvatar
-				// result once that task completes.
-				AvatarImage = ImageHelper.ToBitmapImage(User.Avatar.Bytes);
 				// Resetting to null marks the avatar as unchanged, so saving without a new pick
 				// sends no avatar.
 				AvatarBytes = null;
 
 				var avatars = await avatar_task;
-				AvatarImage = ImageHelper.ToBitmapImage(avatars.Bytes);
+				AvatarImage = ImageHelper.ToBitmapImage(avatars.Body);
 
 				Town = User.Town;
-				Birthdate = User.Birthday;
+				Birthdate = User.Birthdate;
 				Phone = User.Phone;
 
 				var departments = await departments_task;
@@ -517,42 +514,42 @@ namespace ClientUserControls.ViewModels.Profiles
 
 				// Contacts are set only when present, so missing ones keep their earlier value
 				// (null on a fresh instance).
-				if (User.ContactVk != null)
+				if (User.Vk != null)
 				{
-					Vk = CommonDataContact.GetOnlyUserName(User.ContactVk);
+					Vk = CommonDataContact.GetOnlyUserName(User.Vk);
 				}
 
-				if (User.ContactFacebook != null)
+				if (User.Facebook != null)
 				{
-					Facebook = CommonDataContact.GetOnlyUserName(User.ContactFacebook);
+					Facebook = CommonDataContact.GetOnlyUserName(User.Facebook);
 				}
 
-				if (User.ContactViber != null)
+				if (User.Viber != null)
 				{
-					Viber = CommonDataContact.GetOnlyUserName(User.ContactViber);
+					Viber = CommonDataContact.GetOnlyUserName(User.Viber);
 				}
 
-				if (User.ContactWhatsApp != null)
+				if (User.WhatsApp != null)
 				{
-					WhatsApp = CommonDataContact.GetOnlyUserName(User.ContactWhatsApp);
+					WhatsApp = CommonDataContact.GetOnlyUserName(User.WhatsApp);
 				}
 
-				if (User.ContactTelegram != null)
+				if (User.Telegram != null)
 				{
-					Telegram = CommonDataContact.GetOnlyUserName(User.ContactTelegram);
+					Telegram = CommonDataContact.GetOnlyUserName(User.Telegram);
 				}
 
-				if (User.ContactSkype != null)
+				if (User.Skype != null)
 				{
-					Skype = CommonDataContact.GetOnlyUserName(User.ContactSkype);
+					Skype = CommonDataContact.GetOnlyUserName(User.Skype);
 				}
 
-				FLEducation = User.FLEducation;
-				FLSpeciality = User.FLSpeciality;
-				FLExperience = User.FLExperience;
-				FLCourses = User.FLCourses;
-				FLWorks = User.FLWorks;
-				FLSoftware = User.FLSoftware;
+				FLEducation = User.FlEducation;
+				FLSpeciality = User.FlSpeciality;
+				FLExperience = User.FlExperience;
+				FLCourses = User.FlCourses;
+				FLWorks = User.FlWorks;
+				FLSoftware = User.FlSoftware;
 
 				// The dirty flag is hooked only after every field has been filled, so loading the
 				// profile does not count as an edit; the handler is attached once per
@@ -587,7 +584,7 @@ namespace ClientUserControls.ViewModels.Profiles
 		private async Task ProcessStatementInfoAsync(CommonStatement nearest_statement)
 		{
 			// No statement, or a Standard one, clears the text so nothing about absence is shown.
-			if (nearest_statement == null || nearest_statement.StatementType == StatementType.Standard)
+			if (nearest_statement == null || nearest_statement.StatementType == StatementType.None)
 			{
 				StatementInfo = null;
 				return;
@@ -609,23 +606,23 @@ namespace ClientUserControls.ViewModels.Profiles
 						// Each type sets its phrase and then jumps to the shared formatting
 						// branch, which holds the one return for this block.
 						goto case StatementType.None;
-					case StatementType.Break:
+					case StatementType.DayOff:
 						declension_statement_type = "в отгуле";
 						goto case StatementType.None;
 					case StatementType.Vacation:
 						declension_statement_type = "в отпуске";
 						goto case StatementType.None;
-					case StatementType.SickList:
+					case StatementType.SickLeave:
 						declension_statement_type = "на больничном";
 						goto case StatementType.None;
-					case StatementType.Overtime:
+					case StatementType.UnrecordedWork:
 						declension_statement_type = "неучтенная работа";
 						goto case StatementType.None;
-					case StatementType.Check:
+					case StatementType.Bill25:
 						declension_statement_type = "основание по счету 25";
 						goto case StatementType.None;
 
-					case StatementType.Extra:
+					case StatementType.WorkAfterHours:
 					// Extra and None arrive here with a null phrase, so StatementInfo becomes
 					// empty rather than a sentence with a gap.
 					case StatementType.None:
@@ -644,7 +641,7 @@ namespace ClientUserControls.ViewModels.Profiles
 
 			// A future None or Extra statement leaves StatementInfo unchanged.
 			if (nearest_statement.StatementType != StatementType.None &&
-				nearest_statement.StatementType != StatementType.Extra)
+				nearest_statement.StatementType != StatementType.WorkAfterHours)
 				StatementInfo = $"Ближайшее заявление - {nearest_statement.StatementType.GetEnumDescription().ToLower()}, " +
 				                $"c {nearest_statement.StartPeriod:g} по {nearest_statement.EndPeriod:g} (всего {total_time})";
 		}

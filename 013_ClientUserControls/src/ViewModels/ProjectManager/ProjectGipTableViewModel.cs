@@ -196,9 +196,9 @@ namespace ClientUserControls.ViewModels.ProjectManager
 
 			// The project counts as ready only in the Created or Archived status. Both flags are
 			// computed again below after loading, and again on every status change event.
-			IsProjectReady   =  Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Created ||
-			                                  Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archived;
-			IsArchiveProject = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archived;
+			IsProjectReady   =  Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.InTheWork ||
+			                                  Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archive;
+			IsArchiveProject = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archive;
 
 			foreach( CommonAvailableProjectMilestone available_group in Model.AvailableGroups )
 			{
@@ -271,10 +271,10 @@ namespace ClientUserControls.ViewModels.ProjectManager
 
 			Model.project_info_logic.OnProjectStatusChanged           += Project_info_logic_OnProjectStatusChanged;
 
-			IsProjectReady = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Created ||
-			                Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archived;
+			IsProjectReady = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.InTheWork ||
+			                Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archive;
 			IsArchiveProject = Model.Project.ProjectStatus.ProjectStatus ==
-			                   ProjectStatuses.Archived;
+			                   ProjectStatuses.Archive;
 			// An archived project is never editable, whatever the server says. The server is asked
 			// about edit rights only when the project is not archived.
 			IsCurrentUserHaveRights = IsArchiveProject == false &&
@@ -302,10 +302,10 @@ namespace ClientUserControls.ViewModels.ProjectManager
 			// Status events for other projects are ignored.
 			if( Model.Project.Id == e.UserObject )
 			{
-				IsProjectReady = e.UserObject2.ProjectStatus == ProjectStatuses.Created ||
-				                e.UserObject2.ProjectStatus == ProjectStatuses.Archived;
+				IsProjectReady = e.UserObject2.ProjectStatus == ProjectStatuses.InTheWork ||
+				                e.UserObject2.ProjectStatus == ProjectStatuses.Archive;
 				IsArchiveProject = e.UserObject2.ProjectStatus ==
-				                   ProjectStatuses.Archived;
+				                   ProjectStatuses.Archive;
 				// Edit rights are asked for again here, and the result is waited for synchronously
 				// inside the event handler. An archived status always gives false without asking
 				// the server.
@@ -414,7 +414,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
 			// types not listed here do nothing.
 			switch( action.CreatedAction.CreatedAction.ClientResultType )
 				{
-					case CommonProjectMilestoneAction.EResultType.Attachment:
+					case CommonProjectMilestoneAction.EResultType.UploadDocument:
 					{
 						using( IFileManagerLogic file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic )
 						{
@@ -455,7 +455,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
 						break;
 					}
 
-					case CommonProjectMilestoneAction.EResultType.KitDescription:
+					case CommonProjectMilestoneAction.EResultType.CompleteKits:
 					{
 						using( IKitLogic kit_logic = CoreLogicFactory.Instance.GetKitLogicInterface( Model.Project.Id ) )
 						{
@@ -547,7 +547,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
 						{
 							switch( proof_letter.Direction )
 							{
-								case CommonLetter.LDirection.Income:
+								case CommonLetter.LDirection.Incoming:
 								{
 									ClientLogic.LANROTONavigation.Instace.NavigationLogic.OpenLetter(
 										Model.Project.IdMailbox, new IncomingFolder(), common_letter.Id );
@@ -567,7 +567,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
 						break;
 					}
 
-					case CommonProjectMilestoneAction.EResultType.LinkToResource:
+					case CommonProjectMilestoneAction.EResultType.FolderLink:
 					{
 						using( IFileManagerLogic file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic )
 						{
@@ -593,7 +593,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
 						break;
 					}
 
-					case CommonProjectMilestoneAction.EResultType.Percent:
+					case CommonProjectMilestoneAction.EResultType.RightContractor:
 					{
 						using( IKitLogic kit_logic = CoreLogicFactory.Instance.GetKitLogicInterface( Model.Project.Id ) )
 						{
@@ -627,7 +627,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
 						break;
 					}
 
-					case CommonProjectMilestoneAction.EResultType.ReferenceToKit:
+					case CommonProjectMilestoneAction.EResultType.RightContractorAndApproval:
 					{
 						using( IKitLogic kit_logic = CoreLogicFactory.Instance.GetKitLogicInterface( Model.Project.Id ) )
 						{

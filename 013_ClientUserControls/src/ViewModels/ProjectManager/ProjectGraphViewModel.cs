@@ -18,11 +18,8 @@ using Extensions.Exceptions;
 using Extensions.CommonTypes;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.ProjectType;
-using Extensions.Interfaces.Initializable;
 
 using ClientUserControls.AbstractClasses;
-using ClientUserControls.Interfaces;
-using ClientUserControls.Interfaces.Initializable;
 using ClientExtensions.Contracts.AdditionalTabParameters;
 using ClientUserControls.ViewModels.Graph;
 
@@ -90,7 +87,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
             // handled.
             if (e.UserObject != project_id) return;
 
-            if (e.UserObject2.ProjectStatus == ProjectStatuses.AGREED)
+            if (e.UserObject2.ProjectStatus == ProjectStatuses.InTheWork)
                 UpdateOnStatusChangedAsync().ForgetSafely();
         }
 

@@ -190,7 +190,7 @@ namespace ClientUserControls.ViewModels.TopRightPanel
             {
                 switch (system_notification.TypeSn)
                 {
-                    case CommonSystemNotification.TypeSN.Info:
+                    case CommonSystemNotification.TypeSN.Information:
                         // Inserting each at index 0 puts the last item of the batch at the top, so
                         // the server order is reversed.
                         Notifications.Insert(0, new NotificationCenterItemViewModel(InformationTitle, system_notification.Message, IconType.Check, system_notification.UtcDateTime));
@@ -201,7 +201,7 @@ namespace ClientUserControls.ViewModels.TopRightPanel
                         break;
 
                     // NotExist and unknown types are shown exactly like Info.
-                    case CommonSystemNotification.TypeSN.NotExist:
+                    case CommonSystemNotification.TypeSN.None:
                         Notifications.Insert(0, new NotificationCenterItemViewModel(InformationTitle, system_notification.Message, IconType.Check, system_notification.UtcDateTime));
                         break;
 

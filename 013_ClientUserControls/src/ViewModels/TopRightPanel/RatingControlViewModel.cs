@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Extensions;
 using Prism.Mvvm;
 using ClientCommand;
 using Extensions.CommonTypes.Analytics;
@@ -12,7 +13,7 @@ using Extensions.Interfaces.Logic;
 using System.ServiceModel;
 using ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.PropertyClasses.LastMonth;
 using System.Collections.ObjectModel;
-using ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.PrivateProfileInfo;
+using static ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.PrivateProfileInfo;
 using ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.Rating;
 using ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.CommonItem.FlagDynamicData;
 using System.ComponentModel;
@@ -176,7 +177,7 @@ namespace ClientUserControls.ViewModels.TopRightPanel
                 using (var general_info_logic = CoreLogicFactory.Instance.GeneralInfoLogic)
                 {
                     var my_profile = await general_info_logic
-                        .GetMyProfileAsync(full_info: true);
+                        .GetMyProfileAsync(using_cache: true);
 
                     // Each missing piece hides the panel and stops loading, so a partial rating is
                     // never shown.

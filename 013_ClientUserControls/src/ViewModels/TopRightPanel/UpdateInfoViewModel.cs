@@ -5,7 +5,6 @@ using ClientLogic;
 using CoreLogicC;
 using Extensions;
 using Extensions.CommonTypes.FileType;
-using Extensions.Interfaces.UpdateExecutor;
 using Prism.Mvvm;
 
 namespace ClientUserControls.ViewModels.TopRightPanel

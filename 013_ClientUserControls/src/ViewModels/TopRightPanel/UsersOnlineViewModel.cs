@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using ClientExtensions.Helpers.Timers.ActionInterrupters;
 using System;
 using ClientCommand;
-using ClientExtensions.Types.LocalSettings;
 using ClientLogic;
 using ClientUserControls.Helpers;
 using CoreLogicC;
@@ -15,7 +14,6 @@ using Extensions.LocalSettingsModels;
 using Prism.Mvvm;
 using System.Collections.Generic;
 using System.Linq;
-using Extensions.Enums.Local;
 using Humanizer;
 
 namespace ClientUserControls.ViewModels.TopRightPanel

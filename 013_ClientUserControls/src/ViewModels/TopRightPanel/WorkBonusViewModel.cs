@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using ClientCommand;
 using ClientExtensions.Helpers.Timers.ActionInterrupters;
-using ClientExtensions.Types.LocalSettings;
 using ClientLogic;
 using CoreLogicC;
 using Extensions;
@@ -66,7 +65,7 @@ namespace ClientUserControls.ViewModels.TopRightPanel
                 var parameters = new DialogParameters();
                 // The dialog reads the statement type and returns the created statement under
                 // these parameter keys.
-                parameters.Add("Enum1", StatementType.Overwork);
+                parameters.Add("Enum1", StatementType.WorkAfterHours);
                 var dialog_result = await LANROTODialog.Instace.PrismDialogLogic.ShowDialog(@"DialogCreateApplicationView", parameters: parameters);
                 // The returned statement is read but not used here.
                 CommonStatement new_application = dialog_result.Parameters.GetValue<CommonStatement>("Object1");

@@ -22,7 +22,7 @@ namespace ClientUserControls.Views.MessageManager
             // the search box.
             if (SearchButtonEx.Icon == IconType.TimesCircle && DataContext is ISearchableMassagesViewModel idSearchPanelOpened)
             {
-                idSearchPanelOpened.CloseSearchMessagesResultPanel.Execute();
+                idSearchPanelOpened.CloseSearchMessagesResultPanel.Execute(null);
 
                 SearchTextBoxEx.Text = string.Empty;
                 SearchButtonEx.Icon = IconType.SearchDisabled;
@@ -51,7 +51,7 @@ namespace ClientUserControls.Views.MessageManager
                 // Escape reads the view model from the sender's DataContext and does nothing if it
                 // isn't searchable.
                 case Key.Escape when ((Controls.TextBoxEx)sender).DataContext is ISearchableMassagesViewModel idSearchPanelOpened:
-                    idSearchPanelOpened.CloseSearchMessagesResultPanel.Execute();
+                    idSearchPanelOpened.CloseSearchMessagesResultPanel.Execute(null);
 
                     SearchTextBoxEx.Text = string.Empty;
                     SearchButtonEx.Icon = IconType.SearchDisabled;

@@ -20,7 +20,7 @@ namespace ClientUserControls.Views.MessageManager
             // next click closes it instead of searching again.
             if (SearchButtonEx.Icon == IconType.Close && DataContext is ISearchableMassagesViewModel searchableMassagesViewModel)
             {
-                searchableMassagesViewModel.CloseSearchMessagesResultPanel.Execute();
+                searchableMassagesViewModel.CloseSearchMessagesResultPanel.Execute(null);
                 SearchTextBoxEx.Text = string.Empty;
                 SearchButtonEx.Icon = IconType.Search;
             }
@@ -52,7 +52,7 @@ namespace ClientUserControls.Views.MessageManager
                 // Escape does nothing unless the box's own DataContext is searchable.
                 case Key.Escape when ((TextBoxEx)sender).DataContext is ISearchableMassagesViewModel searchableMassagesViewModel:
                     {
-                        searchableMassagesViewModel.CloseSearchMessagesResultPanel.Execute();
+                        searchableMassagesViewModel.CloseSearchMessagesResultPanel.Execute(null);
                         SearchTextBoxEx.Text = string.Empty;
                         SearchButtonEx.Icon = IconType.Search;
                         break;

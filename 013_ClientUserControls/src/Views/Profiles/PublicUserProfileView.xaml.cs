@@ -27,7 +27,7 @@ namespace ClientUserControls.Views.Profiles
 		{
 			PublicUserProfileGrid.Visibility = Visibility.Collapsed;
 			EditPublicUserProfileView.Visibility = Visibility.Visible;
-			(EditPublicUserProfileView.DataContext as EditPublicUserProfileViewModel)?.InitializeAsync(
+			(EditPublicUserProfileView.DataContext as PublicUserProfileSecondViewModel)?.InitializeAsync(
 				((PublicUserProfileViewModel)DataContext).User.Id);
 		}
 	}

@@ -110,7 +110,7 @@ namespace ClientUserControls.Models.ProjectManager.ProjectControl
             private set => SetProperty(ref project_mail_box_id, value);
         }
 
-        public List<(int, ushort)> StageIdMaxIndex
+        public List<(int IdStage, ushort MaxIndex)> StageIdMaxIndex
         {
             get => stage_id_max_index;
             private set => SetProperty(ref stage_id_max_index, value);
@@ -216,23 +216,23 @@ namespace ClientUserControls.Models.ProjectManager.ProjectControl
 
             switch (e.UserObject2.ProjectStatus)
             {
-                case Extensions.Enums.BackEnd.ProjectStatuses.Waiting:
+                case Extensions.Enums.BackEnd.ProjectStatuses.None:
                     break;
-                case Extensions.Enums.BackEnd.ProjectStatuses.Drafting:
+                case Extensions.Enums.BackEnd.ProjectStatuses.InTheWork:
                     await this.UpdateStagesAsync();
                     await UpdateAllUsersAsync();
                     break;
-                case Extensions.Enums.BackEnd.ProjectStatuses.Review:
+                case Extensions.Enums.BackEnd.ProjectStatuses.Closed:
                     break;
-                case Extensions.Enums.BackEnd.ProjectStatuses.Approval:
+                case Extensions.Enums.BackEnd.ProjectStatuses.ConfirmCreation:
                     break;
                 case Extensions.Enums.BackEnd.ProjectStatuses.Revision:
                     break;
-                case Extensions.Enums.BackEnd.ProjectStatuses.Termination:
+                case Extensions.Enums.BackEnd.ProjectStatuses.ProcessOfCreation:
                     break;
-                case Extensions.Enums.BackEnd.ProjectStatuses.Finished:
+                case Extensions.Enums.BackEnd.ProjectStatuses.ConfirmOfChangeStages:
                     break;
-                case Extensions.Enums.BackEnd.ProjectStatuses.Met:
+                case Extensions.Enums.BackEnd.ProjectStatuses.ConfirmOfChangeMember:
                     break;
                 default:
                     break;
@@ -395,7 +395,7 @@ namespace ClientUserControls.Models.ProjectManager.ProjectControl
             foreach (var element in this.KitsList.Where(kit => kit.IndexNumber > index && kit.IdStage == stage_id))
             {
                 var ind = element.IndexNumber;
-                moved_elements.Add(new RenumberingKitValue(RenumberingKitValue.EType.first, element.Id, --ind));
+                moved_elements.Add(new RenumberingKitValue(RenumberingKitValue.EType.Kit, element.Id, --ind));
             }
             await this.kit_logic.RenumberingKitsAsync(moved_elements.ToArray(), CancellationToken.None);
         }
@@ -518,7 +518,7 @@ namespace ClientUserControls.Models.ProjectManager.ProjectControl
 
             this.RemarkLettersList.Clear();
             this.RemarkLettersList.AddRange(
-            await this.letters_logic.GetLettersAsync(this.ProjectMailBoxId, CommonLetter.LDirection.incoming,
+            await this.letters_logic.GetLettersAsync(this.ProjectMailBoxId, CommonLetter.LDirection.Incoming,
                 null, null, CancellationToken.None));
 
             Log.Instance.ForMethod().Debug("End GetProjectRemarkLettersAsync: Return void");

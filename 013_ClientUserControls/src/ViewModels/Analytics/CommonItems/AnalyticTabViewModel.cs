@@ -1,7 +1,6 @@
 using ClientCommand;
 using ClientExtensions.Contracts.Analytics;
 using ClientExtensions.Contracts.Common;
-using ClientExtensions.Resources;
 using ClientExtensions.Types;
 using ClientExtensions.Types.Analytics;
 using ClientLogic;
@@ -96,10 +95,10 @@ namespace ClientUserControls.ViewModels.Analytics.CommonItems
 					{
 						// The dialog gets a default token, so it cannot be cancelled from here.
 						await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(
-							dialog_text: "Не удалось осуществить переход по ссылке.",
-							cts: default,
-							dialog_name: "Предупреждение",
-							ok_button_text: "Ок");
+							message: "Не удалось осуществить переход по ссылке.",
+							token: default,
+							title: "Предупреждение",
+							accept_button: "Ок");
 					}
 				}
 			});

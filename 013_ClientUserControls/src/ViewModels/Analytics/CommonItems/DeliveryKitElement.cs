@@ -10,6 +10,7 @@ using static Extensions.CommonTypes.ProjectKit.CommonProjectKit;
 using Extensions.Interfaces.Logic.MainServer;
 using CoreLogicC;
 using Extensions.CommonTypes.GeneralType;
+using Extensions;
 
 namespace ClientUserControls.ViewModels.Analytics.CommonItems
 {

@@ -7,7 +7,6 @@ using Extensions.CommonTypes.Analytics;
 using Extensions.Interfaces.Logic.MainServer;
 using CoreLogicC;
 using System.Threading;
-using Extensions.Interfaces.Logic.AuxiliaryServer;
 using ClientLogic.PublicLogic;
 
 namespace ClientUserControls.ViewModels.Analytics.CommonItems
@@ -103,11 +102,11 @@ namespace ClientUserControls.ViewModels.Analytics.CommonItems
             {
 				// When the request fails, the text shown goes back to the stored note;
 				// ElementNote.Note is not updated here when it succeeds.
-				await ClientExceptionHandler.HandleMethodExceptions(project_stage_by_month_logic.EditProjectNoteAsync(ElementNote.Id, Note, CancellationToken.None), catch_delegate_2: async () => { Note = ElementNote.Note; });
+				await ClientExceptionHandler.HandleMethodExceptions(project_stage_by_month_logic.EditProjectNoteAsync(ElementNote.Id, Note, CancellationToken.None), task_after_catch: async () => { Note = ElementNote.Note; });
             }
 			else if(project_by_gip_logic != null)
             {
-				await ClientExceptionHandler.HandleMethodExceptions(project_by_gip_logic.EditProjectNoteAsync(ElementNote.Id, Note, CancellationToken.None), catch_delegate_2: async () => { Note = ElementNote.Note; });
+				await ClientExceptionHandler.HandleMethodExceptions(project_by_gip_logic.EditProjectNoteAsync(ElementNote.Id, Note, CancellationToken.None), task_after_catch: async () => { Note = ElementNote.Note; });
 			}
         }
 

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Forms;
 using ClientCommand;
-using ClientDialogControl.CustomDialogClass;
 using ClientExtensions;
 using ClientExtensions.AbstractClasses;
 using ClientExtensions.Contracts.Logic;
@@ -591,12 +590,12 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
                     }
                     catch (DirectoryNotFoundException e)
                     {
-                        await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(e.Message, CancellationToken.None, header: "Предупреждение", ok_text: "Ок", show_ok: true);
+                        await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(e.Message, CancellationToken.None, title: "Предупреждение", accept_button: "Ок", close_on_outside_click: true);
                     }
                 }
                 return;
             }
-            await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Дождитесь окончания загрузки таблицы", CancellationToken.None, header: "Внимание", ok_text: "Ок", show_ok: true);
+            await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Дождитесь окончания загрузки таблицы", CancellationToken.None, title: "Внимание", accept_button: "Ок", close_on_outside_click: true);
         }
 
         private void CheckFilters()

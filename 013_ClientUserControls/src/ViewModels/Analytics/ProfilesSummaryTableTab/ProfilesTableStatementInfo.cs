@@ -83,7 +83,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab
 		/// </summary>
 		public ProfilesTableStatementInfo(CommonStatement common_statement)
 		{
-			if (common_statement == null || common_statement.StatementType == StatementType.NonWorkingDayType)
+			if (common_statement == null || common_statement.StatementType == StatementType.None)
 			{
 				this.FormattedShortCellTextInfo = string.Empty;
 				return;
@@ -123,25 +123,25 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab
 			{
 				switch (this.Statement.StatementType)
 				{
-				case StatementType.Holiday:
+				case StatementType.Vacation:
 					short_type = "в отпуске";
 					break;
 				case StatementType.DayOff:
 					short_type = "в отгуле";
 					break;
-				case StatementType.Business:
+				case StatementType.BusinessTrip:
 					short_type = "в командировке";
 					break;
 				case StatementType.SickLeave:
 					short_type = "на больничном";
 					break;
-				case StatementType.UncountedOvertimeWork:
+				case StatementType.UnrecordedWork:
 					short_type = "неучтенная работа";
 					break;
-				case StatementType.Account25:
+				case StatementType.Bill25:
 					short_type = "основание по счёту 25";
 					break;
-				case StatementType.ClosedReason:
+				case StatementType.WorkAfterHours:
 					break;
 				case StatementType.None:
 					break;
@@ -155,7 +155,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab
 				// types give an empty tooltip.
 				return (short_type == null) ? string.Empty : res;
 			}
-			if (this.Statement.StatementType == StatementType.None || this.Statement.StatementType == StatementType.ClosedReason)
+			if (this.Statement.StatementType == StatementType.None || this.Statement.StatementType == StatementType.WorkAfterHours)
 			{
 				return string.Empty;
 			}
@@ -180,25 +180,25 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab
 			string short_type = null;
 			switch (this.Statement.StatementType)
 			{
-			case StatementType.Holiday:
+			case StatementType.Vacation:
 				short_type = "Отп.";
 				break;
 			case StatementType.DayOff:
 				short_type = "Отг.";
 				break;
-			case StatementType.Business:
+			case StatementType.BusinessTrip:
 				short_type = "Ком.";
 				break;
 			case StatementType.SickLeave:
 				short_type = "Бол.";
 				break;
-			case StatementType.UncountedOvertimeWork:
+			case StatementType.UnrecordedWork:
 				short_type = "н-раб.";
 				break;
-			case StatementType.Account25:
+			case StatementType.Bill25:
 				short_type = "счёт 25";
 				break;
-			case StatementType.ClosedReason:
+			case StatementType.WorkAfterHours:
 				break;
 			case StatementType.None:
 				break;
@@ -211,7 +211,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab
 				// Types without a label give an empty cell instead of a text with a blank prefix.
 				return (short_type == null) ? string.Empty : res;
 			}
-			if (this.Statement.StatementType == StatementType.None || this.Statement.StatementType == StatementType.ClosedReason)
+			if (this.Statement.StatementType == StatementType.None || this.Statement.StatementType == StatementType.WorkAfterHours)
 			{
 				return string.Empty;
 			}

@@ -6,6 +6,7 @@ using Extensions.CommonTypes.ProjectType;
 using Prism.Mvvm;
 using System;
 using System.Windows.Media;
+using Logger = Extensions.Logger;
 
 namespace ClientUserControls.ViewModels.CommonItem.ControlPanel
 {

@@ -231,13 +231,13 @@ namespace ClientUserControls.ViewModels.CommonItem.FileManager
                         case BasePermissionUnion.EPermission.None:
                             enable_none = true;
                             break;
-                        case BasePermissionUnion.EPermission.Read:
+                        case BasePermissionUnion.EPermission.ReadFile:
                             enable_read = true;
                             break;
-                        case BasePermissionUnion.EPermission.Write:
+                        case BasePermissionUnion.EPermission.WriteFile:
                             enable_write = true;
                             break;
-                        case BasePermissionUnion.EPermission.SetRights:
+                        case BasePermissionUnion.EPermission.SettingFilePermissions:
                             enable_set_rights = true;
                             break;
                         default:
@@ -253,13 +253,13 @@ namespace ClientUserControls.ViewModels.CommonItem.FileManager
                         case BasePermissionUnion.EPermission.None:
                             disable_none = true;
                             break;
-                        case BasePermissionUnion.EPermission.Read:
+                        case BasePermissionUnion.EPermission.ReadFile:
                             disable_read = true;
                             break;
-                        case BasePermissionUnion.EPermission.Write:
+                        case BasePermissionUnion.EPermission.WriteFile:
                             disable_write = true;
                             break;
-                        case BasePermissionUnion.EPermission.SetRights:
+                        case BasePermissionUnion.EPermission.SettingFilePermissions:
                             disable_set_rights = true;
                             break;
                         default:
@@ -278,9 +278,9 @@ namespace ClientUserControls.ViewModels.CommonItem.FileManager
             public BasePermissionUnion.EPermission GetEnablePermissions()
             {
                 var result = BasePermissionUnion.EPermission.None;
-                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.Read, EnableRead);
-                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.Write, EnableWrite);
-                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.SetRights, EnableSetRights);
+                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.ReadFile, EnableRead);
+                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.WriteFile, EnableWrite);
+                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.SettingFilePermissions, EnableSetRights);
 
                 return result;
             }
@@ -292,9 +292,9 @@ namespace ClientUserControls.ViewModels.CommonItem.FileManager
             public BasePermissionUnion.EPermission GetNegatePermissions()
             {
                 var result = BasePermissionUnion.EPermission.None;
-                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.Read, DisableRead);
-                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.Write, DisableWrite);
-                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.SetRights, DisableSetRights);
+                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.ReadFile, DisableRead);
+                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.WriteFile, DisableWrite);
+                BasePermissionUnion.SetFlag(ref result, BasePermissionUnion.EPermission.SettingFilePermissions, DisableSetRights);
 
                 return result;
             }

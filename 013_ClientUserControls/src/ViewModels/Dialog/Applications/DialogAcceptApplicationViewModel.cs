@@ -91,7 +91,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications
 				// The error callback adds null and closes the dialog. Execution then continues and
 				// adds "Boolean1" again and closes a second time, so the order of these calls
 				// decides what the caller receives.
-				await ClientExceptionHandler.HandleMethodExceptions(CoreLogicFactory.Instance.StatementLogic.ResolutionActionAsync(statement.Id, CommonStatement.AcceptingUser.EResolution.Accepted, CancellationToken.None),
+				await ClientExceptionHandler.HandleMethodExceptions(CoreLogicFactory.Instance.StatementLogic.ResolutionActionAsync(statement.Id, CommonStatement.AcceptingUser.EResolution.Accept, CancellationToken.None),
 				null,
 				async () =>
 				{
@@ -107,7 +107,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications
 			{
 				DialogParameters parameters = new DialogParameters();
 
-				await ClientExceptionHandler.HandleMethodExceptions(CoreLogicFactory.Instance.StatementLogic.ResolutionActionAsync(statement.Id, CommonStatement.AcceptingUser.EResolution.Cancelled, CancellationToken.None),
+				await ClientExceptionHandler.HandleMethodExceptions(CoreLogicFactory.Instance.StatementLogic.ResolutionActionAsync(statement.Id, CommonStatement.AcceptingUser.EResolution.Reject, CancellationToken.None),
 				null,
 				async () =>
 				{
@@ -144,7 +144,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications
 			if (StatementBase.Statement.IdBill25Reason != null)
 				Bill25Reason = await CoreLogicFactory.Instance.StatementLogic.GetBill25ReasonAsync((int)StatementBase.Statement.IdBill25Reason, CancellationToken.None);
 
-			if (StatementBase.Statement.StatementType == StatementType.Менторство)
+			if (StatementBase.Statement.StatementType == StatementType.Mentorship)
 			{
 				IsMentorshipInfoVisible = true;
 

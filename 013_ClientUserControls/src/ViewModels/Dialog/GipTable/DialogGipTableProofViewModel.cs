@@ -367,7 +367,7 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
 
             switch (SelectedProofType)
             {
-                case BaseProjectMilestoneAction.EResultType.FileResult:
+                case BaseProjectMilestoneAction.EResultType.UploadDocument:
                 {
                     // If several entries are checked, only the first found in tree order is used;
                     // for example, checking a folder and a file inside it uses the folder.
@@ -383,7 +383,7 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                 }
                 break;
 
-                case BaseProjectMilestoneAction.EResultType.StandartKitResult:
+                case BaseProjectMilestoneAction.EResultType.CompleteKits:
                 {
                     // ChangeSelectionInKits keeps at most one kit selected, so the first selected
                     // one is the choice.
@@ -396,7 +396,7 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                 }
                 break;
 
-                case BaseProjectMilestoneAction.EResultType.LettersKitResult:
+                case BaseProjectMilestoneAction.EResultType.Letter:
                 {
                     var selected_letter = LettersCollection.FirstOrDefault(element => element.IsChecked);
 
@@ -407,7 +407,7 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                 }
                 break;
 
-                case BaseProjectMilestoneAction.EResultType.RequirementFileResult:
+                case BaseProjectMilestoneAction.EResultType.FolderLink:
                 {
                     if (SelectedEntriesPaths.Count > 0)
                     {
@@ -421,7 +421,7 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                 }
                 break;
 
-                case BaseProjectMilestoneAction.EResultType.RequirementStandartKitResult:
+                case BaseProjectMilestoneAction.EResultType.RightContractor:
                 {
                     var selected_kit = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
 
@@ -432,7 +432,7 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                 }
                 break;
 
-                case BaseProjectMilestoneAction.EResultType.ClaimStandartKitResult:
+                case BaseProjectMilestoneAction.EResultType.RightContractorAndApproval:
                 {
                     var selected_kit = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
 
@@ -580,11 +580,11 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
             // loaded; if the outgoing request fails, incoming ones are kept.
             try
             {
-                var in_letters = await letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.In, null, null, CancellationToken.None);
+                var in_letters = await letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.Incoming, null, null, CancellationToken.None);
 
                 LettersCollection.AddRange(in_letters.Select(letter => new KitLetterElement(letter, false)));
 
-                var out_letters = await letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.Out, null, null, CancellationToken.None);
+                var out_letters = await letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.Outgoing, null, null, CancellationToken.None);
 
                 LettersCollection.AddRange(out_letters.Select(letter => new KitLetterElement(letter, false)));
             }
@@ -621,8 +621,8 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                     Cancel();
                     break;
 
-                case BaseProjectMilestoneAction.EResultType.FileResult:
-                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.FileResult);
+                case BaseProjectMilestoneAction.EResultType.UploadDocument:
+                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.UploadDocument);
 
                     file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic;
 
@@ -633,16 +633,16 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                     await CreateFileManagerEntryAsync();
                     break;
 
-                case BaseProjectMilestoneAction.EResultType.StandartKitResult:
-                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.StandartKitResult);
+                case BaseProjectMilestoneAction.EResultType.CompleteKits:
+                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.CompleteKits);
 
                     await GetKitsAsync();
 
                     window_size_percent = 80;  // for better view
                     break;
 
-                case BaseProjectMilestoneAction.EResultType.LettersKitResult:
-                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.LettersKitResult);
+                case BaseProjectMilestoneAction.EResultType.Letter:
+                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.Letter);
 
                     letters_logic = CoreLogicFactory.Instance.LettersLogic;
 
@@ -653,14 +653,14 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
 
                 // This type loads no data and GetProofId has no case for it, so Accept always
                 // shows the "not selected" warning.
-                case BaseProjectMilestoneAction.EResultType.RequirementDocument:
-                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.RequirementDocument);
+                case BaseProjectMilestoneAction.EResultType.LetterOrFile:
+                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.LetterOrFile);
 
                     window_size_percent = 80;  // for better view
                     break;
 
-                case BaseProjectMilestoneAction.EResultType.RequirementFileResult:
-                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.RequirementFileResult);
+                case BaseProjectMilestoneAction.EResultType.FolderLink:
+                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.FolderLink);
 
                     file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic;
 
@@ -671,16 +671,16 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                     await CreateFileManagerEntryAsync();
                     break;
 
-                case BaseProjectMilestoneAction.EResultType.RequirementStandartKitResult:
-                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.RequirementStandartKitResult);
+                case BaseProjectMilestoneAction.EResultType.RightContractor:
+                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.RightContractor);
 
                     await GetKitsAsync();
 
                     window_size_percent = 80;  // for better view
                     break;
 
-                case BaseProjectMilestoneAction.EResultType.ClaimStandartKitResult:
-                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.ClaimStandartKitResult);
+                case BaseProjectMilestoneAction.EResultType.RightContractorAndApproval:
+                    ProofTypeDescription = Extensions.GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.RightContractorAndApproval);
 
                     await GetKitsAsync();
 

@@ -54,9 +54,9 @@ namespace ClientUserControls.ViewModels.Dialog.Items
 				can_select = false;
 				RejectionCause = "Нельзя выбрать проект с планируемыми трудозатратами равными нулю.";
 			}
-			else if (project.ProjectStatus.ProjectStatus != ProjectStatuses.Работает
-							&& project.ProjectStatus.ProjectStatus != ProjectStatuses.Испытания
-							&& project.ProjectStatus.ProjectStatus != ProjectStatuses.Тендер)
+			else if (project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork
+							&& project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork
+							&& project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork)
 			{
 				can_select = false;
 				RejectionCause = "Нельзя списать трудозатраты на проект, который не находится в работе.";

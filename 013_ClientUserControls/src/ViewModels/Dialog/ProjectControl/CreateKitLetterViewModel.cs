@@ -266,9 +266,9 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                         LocalDate = LocalDate.Date == DateTime.Now.Date ? DateTime.Now : LocalDate.AddHours(12);
 
                     await CoreLogicFactory.Instance.LettersLogic.CreateLetterAsync(
-                        CommonLetter.LType.Outgoing,
+                        CommonLetter.LType.BasisForChange,
                         null,
-                        CommonLetter.LDirection.Contractor,
+                        CommonLetter.LDirection.Outgoing,
                         letter_theme,
                         html_text,
                         new int[0],

@@ -231,7 +231,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                     // with 3 new codes and ind = 4, sets at indexes 4 and 5 move to 7 and 8.
                     current_index += (ushort)FreshKitsCollection.Count(element => !string.IsNullOrWhiteSpace(element.Code));
 
-                    renumbered.Add(new RenumberingKitValue(RenumberingKitValue.EType.MoveComplectaion, common_kit.Id, current_index));
+                    renumbered.Add(new RenumberingKitValue(RenumberingKitValue.EType.Kit, common_kit.Id, current_index));
                 }
             }
 

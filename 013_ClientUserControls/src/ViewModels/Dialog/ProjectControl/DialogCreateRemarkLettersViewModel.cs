@@ -10,10 +10,7 @@ using ReactiveUI;
 using ClientUserControls.Models.ProjectManager.ProjectControl;
 using Extensions.CommonTypes.ProjectKit;
 using System.ServiceModel;
-using ClientCommon;
 using Extensions.Exceptions.Net;
-using Logic;
-using Common;
 using ClientExtensions.Models;
 using ClientExtensions.Contracts.ExternalWindow;
 using ClientExtensions.Helpers;
@@ -132,7 +129,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
 			LettersCollection = new ObservableCollection<KitLetterElement>(Model.RemarkLettersList.Select(letter => new KitLetterElement(letter, false)).OrderBy(element=>element.Mail.CreateDate));
 
 			// First throws if a set refers to a stage missing from StagesList.
-			var all_kits = Model.KitsList.Where(common_project_kit => common_project_kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.APPROVED || common_project_kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.ON_WORK).Select
+			var all_kits = Model.KitsList.Where(common_project_kit => common_project_kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Agreed || common_project_kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.InDesigning).Select
 				(common_project_kit => new ShortKitElement(common_project_kit, Model.StagesList.First(stage => stage.Id == common_project_kit.IdStage))).ToList();
 			// Sets are ordered by stage order, then by their index inside the stage.
 			KitsCollection.AddRange(all_kits.OrderBy(element=>element.Stage.OrderNumber).ThenBy(element=>element.Kit.IndexNumber));
@@ -219,7 +216,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
 					if (kit != null)
 					{
 						// Unlike the initial load, any status other than closed is admitted here.
-						if (kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.CLOSED)
+						if (kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Archived)
 						{
 							KitsCollection.Add(new ShortKitElement(kit, Model.StagesList.First(stage => stage.Id == kit.IdStage)));
 						}
@@ -246,7 +243,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
 						// A replaced set is refreshed only if it is already listed and not closed;
 						// it is re-added at the end, losing its sorted place, and a set that
 						// became closed stays listed.
-						if (new_kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.CLOSED && current_kit!=null)
+						if (new_kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Archived && current_kit!=null)
 						{
 							KitsCollection.Remove(current_kit);
 							KitsCollection.Add(new ShortKitElement(new_kit, Model.StagesList.First(stage => stage.Id == new_kit.IdStage)));

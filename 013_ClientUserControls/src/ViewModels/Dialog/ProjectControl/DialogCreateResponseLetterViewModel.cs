@@ -7,12 +7,9 @@ using System.Linq;
 using ReactiveUI;
 using System.ServiceModel;
 using System;
-using ClientCommon;
 using Extensions.Exceptions.Net;
-using Logic;
 using ClientExtensions.Models;
 using ClientExtensions;
-using Common;
 using ClientExtensions.Contracts.ExternalWindow;
 
 namespace ClientUserControls.ViewModels.Dialog.ProjectControl

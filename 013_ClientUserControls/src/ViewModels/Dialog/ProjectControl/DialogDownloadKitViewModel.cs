@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using ClientCommand;
-using ClientExtensions.Enums.BackEnd;
 using ClientExtensions.Helpers;
 using ClientExtensions.Models;
 using ClientExtensions.Contracts.Logic.Dialog;
@@ -23,13 +22,7 @@ using Extensions;
 using Extensions.AbstractClasses;
 using Extensions.CommonTypes.FileType;
 using Extensions.CommonTypes.ProjectKit;
-using Extensions.CommonTypes.DataBaseRecord.UploadFileInfo;
 using Extensions.CommonTypes.ProjectKit.Sorter;
-using Extensions.Contracts.Models.Configuration.Factory.Request;
-using Extensions.Contracts.Models.Configuration.Section.Request;
-using Extensions.Contracts.Models.Filter;
-using Extensions.Contracts.Models.Processor.Request;
-using Extensions.Contracts.ServiceOperations;
 using Extensions.Enums.BackEnd;
 using Extensions.Exceptions.Net;
 using Extensions.Interfaces.Logic.MainServer;
@@ -316,8 +309,8 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
             CanDownload = !string.IsNullOrWhiteSpace(Comment) &&
                           SelectedEntriesList.Count > 0 &&
                           Previews.All(preview => preview.ErrorsCollection.All(error => 
-                                                    error.ErrorType == SorterError.SorterSuccess || 
-                                                    error.ErrorType == SorterError.CanDownloadKit));
+                                                    error.ErrorType == SorterError.None || 
+                                                    error.ErrorType == SorterError.DestinationNotDetermined));
             IsCommentCorrect = !string.IsNullOrWhiteSpace(Comment);
             Log.Instance.ForMethod().Debug("End CheckAccess: Return void");
         }

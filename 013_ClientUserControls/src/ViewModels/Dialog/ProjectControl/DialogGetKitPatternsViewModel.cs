@@ -154,9 +154,9 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                 
                 // If no entry matches, this yields the element type's default value. That is
                 // detected below by comparing stage_id rather than by testing for null.
-                var index = this.Model.StageIdMaxIndex.FirstOrDefault(ind => ind.stage_id == this.StageId);
+                var index = this.Model.StageIdMaxIndex.FirstOrDefault(ind => ind.Item1 == this.StageId);
 
-                if (index.stage_id != this.StageId)
+                if (index.Item1 != this.StageId)
                 {
                     await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(DialogControlName.MessageBox, new DialogBaseData("Предупреждение", "Не удалось добавить комплекты в этап. Этап не найден", "Ок"));
                     return;
@@ -165,7 +165,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                 try
                 {
                     // max_index is passed so that the new kits continue the stage's numbering.
-                    await this.Model.kit_logic.ApplyTemplateAsync(this.StageId, common_project_kits, CancellationToken.None, index.max_index);
+                    await this.Model.kit_logic.ApplyTemplateAsync(this.StageId, common_project_kits, CancellationToken.None, index.Item2);
                 }
                 catch (FaultException<FileAlreadyExistException> ex)
                 {

@@ -9,7 +9,6 @@ using ClientExtensions.Models;
 using ClientUserControls.AbstractClasses;
 using ClientUserControls.Models.ProjectManager.ProjectControl;
 using ClientUserControls.Views.Dialog.ProjectControl;
-using ClientUserControls.Views.Dialog.ProjectControl.SelectKitPrimitivesControl;
 using Extensions.AbstractClasses;
 using Extensions.CommonTypes.ProjectKit;
 using ReactiveUI;
@@ -81,7 +80,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
             // the Add and Replace handling below.
             foreach (var common_project_kit in this.Model.KitsList)
             {
-                if (common_project_kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Deleted
+                if (common_project_kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Obsolete
                     || common_project_kit.IdStage != stage_id)
                     continue;
                 this.StageKitsList.Add(new ShortKitElement(common_project_kit, this.Model.StagesList.First(stage => stage.Id == common_project_kit.IdStage)));
@@ -115,7 +114,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                     {
                         if (new_kit.IdStage == this.StageId)
                         {
-                            if (new_kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Deleted)
+                            if (new_kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Obsolete)
                             {
                                 this.StageKitsList.Add(new ShortKitElement(new_kit, this.Model.StagesList.First(stage => stage.Id == new_kit.IdStage)));
                             }
@@ -141,7 +140,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                     {
                         if (replaced_kit.IdStage == this.StageId)
                         {
-                            if (replaced_kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Deleted)
+                            if (replaced_kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Obsolete)
                             {
                                 var first = this.StageKitsList.First(element => element.Kit.Id == replaced_kit.Id);
                                 var index_of = this.StageKitsList.IndexOf(first);

@@ -2,7 +2,6 @@ using ClientCommand;
 using ClientExtensions.Contracts.ExternalWindow;
 using ClientExtensions.Types;
 using ClientLogic;
-using ClientLogic.ViewModels.Dialog;
 using ClientUserControls.Models.Letters.Data;
 using CoreLogicC;
 using Extensions;

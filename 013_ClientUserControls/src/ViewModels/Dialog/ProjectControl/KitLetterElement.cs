@@ -1,7 +1,6 @@
 using ClientCommand;
 using ClientExtensions.Contracts.ExternalWindow;
 using ClientExtensions.Contracts.Logic;
-using ClientExtensions.Contracts.Security;
 using ClientExtensions.Helpers;
 using ClientLogic;
 using ClientUserControls.Views.Dialog.ProjectControl;
@@ -95,7 +94,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
 			external_window_logic = LANROTOExternalWindow.Instace.GetNewLogic(1);
 			IsVisible = true;
 			Mail = letter;
-			DirectionName = Mail.Direction == CommonLetter.LDirection.In ? "Входящее" : "Исходящее";
+			DirectionName = Mail.Direction == CommonLetter.LDirection.Incoming ? "Входящее" : "Исходящее";
 			IsChecked = is_checked;
 			GetLetterBodyAsync().ForgetSafely();
 			OpenLetterCommand = new SyncCommand(() =>

@@ -1,7 +1,6 @@
 using Extensions;
 using Extensions.CommonTypes.ProjectKit;
 using Extensions.Enums.BackEnd;
-using Extensions.Types.ProjectKit;
 using Prism.Mvvm;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -102,7 +102,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
 				{
 					ILettersLogic letters_logic = CoreLogicFactory.Instance.LettersLogic;
 					// The remark letter is always fetched as incoming.
-					CommonLetter letter = await letters_logic.GetLetterAsync(RemarkAndResponseLetter.IdLetter, CommonLetter.LDirection.In);
+					CommonLetter letter = await letters_logic.GetLetterAsync(RemarkAndResponseLetter.IdLetter, CommonLetter.LDirection.Incoming);
 					IExternalWindow external_window = external_window_logic.CreateExternalWindow<ElementShowLetterContentView, ElementShowLetterContentViewModel>(letter);
 					external_window.Open();
 				}

@@ -109,7 +109,7 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
 			ApplicationBase new_application = ApplicationsClientLogic.GetApplication(common_statement);
 			// Removing a null old_application from the collection returns false and changes
 			// nothing, so these branches are harmless when the item was never listed.
-			if (common_statement.StatementStatus == StatementStatus.AcceptingUserReadStatement)
+			if (common_statement.StatementStatus == StatementStatus.Accepted)
 			{
 				AcceptList.Remove(old_application);
 			}
@@ -171,9 +171,9 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
 		{
 			// SingleOrDefault throws if this user appears more than once with an unresolved entry.
 			CommonStatement.AcceptingUser my_accept_user = statement.AcceptingUsers.SingleOrDefault(u =>
-				u.IdUser == my_profile.Id && u.Resolution == CommonStatement.AcceptingUser.EResolution.Null);
-			return my_accept_user != null && statement.StatementStatus != StatementStatus.Reject &&
-				statement.StatementStatus != StatementStatus.AcceptingUserReadStatement;
+				u.IdUser == my_profile.Id && u.Resolution == CommonStatement.AcceptingUser.EResolution.None);
+			return my_accept_user != null && statement.StatementStatus != StatementStatus.Rejected &&
+				statement.StatementStatus != StatementStatus.Accepted;
 		}
 
 		/// <summary>

@@ -4,7 +4,6 @@ using Extensions;
 using Extensions.CommonTypes.Analytics;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.Enums.BackEnd;
-using Extensions.Enums.DataSource;
 using Extensions.Interfaces.Logic;
 using System;
 using System.Collections.ObjectModel;

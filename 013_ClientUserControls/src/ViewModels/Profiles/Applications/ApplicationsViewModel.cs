@@ -4,7 +4,6 @@ using System;
 using Prism.Regions;
 using ClientCommand;
 using ClientExtensions.AbstractClasses;
-using ClientExtensions.Constants;
 using ClientExtensions.Contracts.Logic;
 using ClientExtensions.Contracts.Settings;
 using ClientExtensions.Helpers;

@@ -13,7 +13,6 @@ using Extensions;
 using Extensions.CommonTypes.Analytics;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.Enums.BackEnd;
-using Extensions.Enums.DataSource;
 using Extensions.Interfaces.Logic;
 using ClientUserControls.ViewModels.Profiles.Applications.ApplicationLogic.Additional;
 using ClientUserControls.ViewModels.Profiles.Applications.ApplicationLogic;
@@ -70,7 +69,7 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
             {
                 var parameters = new Prism.Services.Dialogs.DialogParameters
                 {
-                    { "Enum1", StatementType.Firing }
+                    { "Enum1", StatementType.None }
                 };
                 await LANROTODialog.Instace.PrismDialogLogic.ShowExternalDialog("DialogCreateApplicationView", CancellationToken.None, parameters);
             });

@@ -131,7 +131,7 @@ public class EditUserProfileEmailModel: BindableValidableBase, IEquatable<EditUs
         // together with Valid can be tested.
         var value = mail_status.ExtractEnums<MailStatus>(true);
 
-        if (value.Contains(MailStatus.Exist) && value.Contains(MailStatus.Valid))
+        if (value.Contains(MailStatus.Visible) && value.Contains(MailStatus.Edit))
         {
             // Going through the setter after the field was already written still raises change and
             // runs validation on the address.
@@ -142,7 +142,7 @@ public class EditUserProfileEmailModel: BindableValidableBase, IEquatable<EditUs
         }
         else
         {
-            if (value.Contains(MailStatus.NotExist) && value.Contains(MailStatus.Valid))
+            if (value.Contains(MailStatus.Hide) && value.Contains(MailStatus.Edit))
             {
                 // No linked address: the field is cleared through the backing field, so bindings
                 // are not told that Email changed.
@@ -153,7 +153,7 @@ public class EditUserProfileEmailModel: BindableValidableBase, IEquatable<EditUs
             }
             else
             {
-                if (value.Contains(MailStatus.Exist) && value.Contains(MailStatus.NotVerified))
+                if (value.Contains(MailStatus.Visible) && value.Contains(MailStatus.ReadOnly))
                 {
                     this.Email = email;
                     // An address that exists but is not verified is shown and linked but cannot be

@@ -14,16 +14,19 @@ using Extensions;
 using Extensions.CommonTypes.Analytics;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.ProjectKit;
+using Extensions.CommonTypes.ProjectType;
+using ClientUserControls.Models.ProjectManager.ProjectControl;
 using Extensions.Enums.BackEnd;
 using Extensions.Exceptions.Net;
 using Extensions.Interfaces.Logic.MainServer;
 using Prism.Commands;
 using Logger = Extensions.Logger;
-using Models = ClientExtensions.Models;
 
 
 namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
 {
+    using Models = ClientExtensions.Models;
+
     /// <summary>
     /// View model for one document set row in the control screen; the base class supplies the
     /// editable Code, Name and PlannedTerm, the column collections and the permission flags set
@@ -126,6 +129,34 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
         #endregion
 
         #endregion
+
+        internal ProjectControlKit(ProjectControlModel model, CommonProjectStage stage, CommonProjectKit kit)
+            : base(model, stage)
+        {
+            Type = ProjectControlKitType.Kit;
+            Kit = kit ?? throw new ArgumentNullException(nameof(kit));
+            Code = kit.Code;
+            Name = kit.Name;
+            KitIndex = kit.IndexNumber;
+            PlannedTerm = kit.PlannedTerm.ToShortDateString();
+
+            ResponsibleUsers = new ObservableCollection<ProjectControlUser>();
+            MatchingUsers = new ObservableCollection<ProjectControlUser>();
+            ExecutorUsers = new ObservableCollection<ProjectControlUser>();
+
+            CanUserEdit = model.CanEditKit;
+            CanUserCreate = model.CanCreateKit;
+
+            CancelEditDateCommand = new SyncCommand(CancelEditDate);
+            SetKitSuspendedStatusCommand = new AsyncCommand(async _ => await SetKitSuspendedStatusAsync());
+            EditKitCodeCommand = new AsyncCommand(async _ => await EditKitCodeAsync());
+            EditKitNameCommand = new AsyncCommand(async _ => await EditKitNameAsync());
+            CancelEditCodeCommand = new SyncCommand(CancelEditCode);
+            CancelEditNameCommand = new SyncCommand(CancelEditName);
+
+            this.PropertyChanged += ProjectControlKit_PropertyChanged;
+        }
+
         #region public Method
 
         /// <summary>
@@ -135,7 +166,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
         public async Task InitializeAsync()
         {
             KitComments = string.Empty;
-            if (this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Closed)
+            if (this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Obsolete)
             {
                 CheckDelay();
                 // Assignees must be loaded before the user columns, because GetAllUsersAsync marks
@@ -228,7 +259,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
             // A blank code, a closed set or a validation error reverts the field locally without
             // asking the server.
             if (string.IsNullOrWhiteSpace(Code) ||
-                this.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Closed ||
+                this.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Obsolete ||
                 HasErrors)
             {
                 Code = this.Kit.Code;
@@ -394,7 +425,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
             PlannedTermDelay = this.Kit.PlannedTerm.Date < DateTime.Today.Date;
             switch (this.Kit.KitStat.Uid)
             {
-                case CommonProjectKit.KitStatus.UID.Done:
+                case CommonProjectKit.KitStatus.UID.Archived:
                 case CommonProjectKit.KitStatus.UID.Suspended:
                     PlannedTermDelay = false;
                     break;
@@ -468,7 +499,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
             #region 1 "Отвественный инженер раздела(ов)"
 
             ResponsibleUsers.Clear();
-            List<CommonUser> common_responsile_users =
+            CommonUser[] common_responsile_users =
                 await
                 Model.kit_logic.GetResponsibleUsersByIdKitAsync(this.Kit.Id, new System.Threading.CancellationToken());
             foreach (CommonUser common_user in common_responsile_users)
@@ -483,7 +514,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
             #region 2 "Исполнитель(и)"
 
             ExecutorUsers.Clear();
-            List<CommonUser> common_executor_users =
+            CommonUser[] common_executor_users =
                 await Model.kit_logic.GetExecutorUsersByIdKitAsync(this.Kit.Id, new System.Threading.CancellationToken());
             foreach (CommonUser common_user in common_executor_users)
             {
@@ -497,7 +528,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
             #region 3 "Отдел/Отделы"
 
             MatchingUsers.Clear();
-            List<CommonProjectKit.MatchingUser> common_matching_users =
+            CommonProjectKit.MatchingUser[] common_matching_users =
                 await
                 Model.kit_logic.GetMatchingUserAsync(this.Kit.Id, new System.Threading.CancellationToken());
             foreach (CommonProjectKit.MatchingUser matching_user in common_matching_users)
@@ -512,7 +543,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
 
                 // Only the current user's own row may approve, and only while the set is in the
                 // Matching status.
-                project_control_user.CanMatchKit = Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Matching &&
+                project_control_user.CanMatchKit = Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.InternalConfirmation &&
                     matching_user.CommonUser.Id == my_profile.Id;
 
                 #endregion
@@ -579,20 +610,20 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
                     case StatementType.DayOff:
                         declension_statement_type = "в отгуле";
                         break;
-                    case StatementType.Holiday:
+                    case StatementType.Vacation:
                         declension_statement_type = "в отпуске";
                         break;
                     case StatementType.SickLeave:
                         declension_statement_type = "на больничном";
                         break;
-                    case StatementType.UnaccountentWork:
+                    case StatementType.UnrecordedWork:
                         declension_statement_type = "неучтенная работа";
                         break;
-                    case StatementType.Registry25:
+                    case StatementType.Bill25:
                         declension_statement_type = "основание по счету 25";
                         break;
-                    case StatementType.Missed:
-                    case StatementType.Other:
+                    case StatementType.WorkAfterHours:
+                    case StatementType.Mentorship:
                         break;
                     default:
                         // Any statement type not listed here throws, so adding a value to
@@ -610,7 +641,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
 
             // Missed and Other are never announced as upcoming either, matching the
             // current-absence branch.
-            return (nearest_statement.StatementType != StatementType.Missed && nearest_statement.StatementType != StatementType.Other)
+            return (nearest_statement.StatementType != StatementType.WorkAfterHours && nearest_statement.StatementType != StatementType.Mentorship)
                 ? string.Format("Ближайшее заявление - {0}, c {1:g} по {2:g} (всего {3})",
                     nearest_statement.StatementType.GetEnumDescription().ToLower(),
                     nearest_statement.StartPeriod, nearest_statement.EndPeriod, total_time)
@@ -665,7 +696,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
 
             #region Активность возможности открытия папки
 
-            CanTravelToKitFolder = this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Created && this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Suspended;
+            CanTravelToKitFolder = this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.InDesigning && this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Suspended;
 
             #endregion
 
@@ -673,7 +704,7 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
 
             // True only while Matching and the current user is an approver who has not yet
             // answered.
-            CanMatchKit = Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Matching && MatchingUsers.Any(user => user.IsMyProfile && !user.IsConfirmed.HasValue);
+            CanMatchKit = Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.InternalConfirmation && MatchingUsers.Any(user => user.IsMyProfile && !user.IsConfirmed.HasValue);
 
             #endregion
 
@@ -687,13 +718,13 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
 
             #region Отображение кнопоки Папка проекта
 
-            IsDocsLoaded = this.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Matching || this.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Done;
+            IsDocsLoaded = this.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.InternalConfirmation || this.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived;
             CanCreateChange = IsDocsLoaded;
             #endregion
 
             #region Останавливать/Возобновлять комплект
 
-            CanBeStoped = Model.CanCreateKit && this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Suspended && this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Closed;
+            CanBeStoped = Model.CanCreateKit && this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Suspended && this.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Obsolete;
 
             CanBeResumed = Model.CanEditKit && this.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Suspended;
 

@@ -3,9 +3,6 @@ using ClientCommand;
 using Extensions.CommonTypes.GeneralType;
 using Prism.Mvvm;
 using System;
-using Extensions.CommonTypes.Interface;
-using Extensions.CommonTypes.OrganizationStructureType;
-using Extensions.CommonTypes.OperativePlanType;
 using Extensions.CommonTypes.ProjectType;
 
 namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl

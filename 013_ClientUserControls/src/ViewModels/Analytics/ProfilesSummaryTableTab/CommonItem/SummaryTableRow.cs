@@ -2,7 +2,6 @@ using ClientExtensions;
 using ClientExtensions.Contracts.Analytics.ProfilesSummaryTableTab;
 using ClientExtensions.ExcelReporting.Utilities;
 using ClientExtensions.Types.Profiles;
-using ClientExtensions.Utils;
 using ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.PropertyClasses.LastMonth;
 using Extensions.CommonTypes;
 using Extensions.CommonTypes.Analytics;
@@ -16,13 +15,11 @@ using System.Threading.Tasks;
 
 using ClientCommand;
 using ClientDialogControl;
-using ClientExtensions.ProjectsAliases.AdditionalTypes.Project2;
 using ClientLogic;
 using ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.CommonItem.FlagDynamicData;
 using ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League;
 using Extensions.CommonTypes.GeneralType;
 using Prism.Services.Dialogs;
-using ClientExtensions.Utils.Augment;
 using Extensions.Enums.FrontEnd.Analytic;
 using System.Collections.Generic;
 
@@ -650,7 +647,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 
             if (payload.projects != null && payload.projects.Length > 0)
             {
-                var existing_warning = Warnings.SingleOrDefault(w => w.WarningType == AnalyticWarningType.InvalidProject);
+                var existing_warning = Warnings.SingleOrDefault(w => w.WarningType == AnalyticWarningType.InvalidProjects);
                 if (existing_warning != null)
                 {
                     Warnings.Remove(existing_warning);
@@ -667,7 +664,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
             {
                 // This runs only for an empty array, since null was rejected above. The exported
                 // WarningInfos text is left as it is.
-                var stale_warning = Warnings.SingleOrDefault(w => w.WarningType == AnalyticWarningType.InvalidProject);
+                var stale_warning = Warnings.SingleOrDefault(w => w.WarningType == AnalyticWarningType.InvalidProjects);
                 if (stale_warning != null)
                     Warnings.Remove(stale_warning);
             }

@@ -22,11 +22,11 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 				// the end instead of sorting by their enum value.
 				if (this.SortDirection == ListSortDirection.Ascending)
 				{
-					if (league_type_x == CommonLeagueInfo.ELeagueType.NotApplied)
+					if (league_type_x == CommonLeagueInfo.ELeagueType.None)
 					{
 						result = 1;
 					}
-					else if (league_type_y == CommonLeagueInfo.ELeagueType.NotApplied)
+					else if (league_type_y == CommonLeagueInfo.ELeagueType.None)
 					{
 						result = -1;
 					}
@@ -35,11 +35,11 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 						result = league_type_x.CompareTo(league_type_y);
 					}
 				}
-				else if (league_type_y == CommonLeagueInfo.ELeagueType.NotApplied)
+				else if (league_type_y == CommonLeagueInfo.ELeagueType.None)
 				{
 					result = 1;
 				}
-				else if (league_type_x == CommonLeagueInfo.ELeagueType.NotApplied)
+				else if (league_type_x == CommonLeagueInfo.ELeagueType.None)
 				{
 					result = -1;
 				}

@@ -71,7 +71,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Report
         private void AddDefaultMidaViaFontSettings(MainDocumentPart main_part)
         {
             var styles_part = main_part.AddNewPart<StyleDefinitionsPart>();
-            var style = new Styles();
+            var style = new DocumentFormat.OpenXml.Wordprocessing.Styles();
 
             var default_paragraph_style = new Style()
             {

@@ -3,7 +3,6 @@ using Extensions;
 using Extensions.Interfaces.Logic;
 using Extensions.Logger;
 using System;
-using Extensions.Mediators;
 
 namespace ClientUserControls.ViewModels.CommonItem.Channels.Mute
 {

@@ -3,13 +3,12 @@ using ClientCommand;
 using ClientExtensions;
 using ClientExtensions.AbstractClasses;
 using Extensions;
-using Extensions.LocalSettingsModels.ChannelsSettingsV3;
+using static Extensions.LocalSettingsModels.ChannelsSettingsV3;
 using Extensions.Logger;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
-using Extensions.Mediators;
 
 namespace ClientUserControls.ViewModels.CommonItem.Channels.Mute
 {

@@ -6,6 +6,7 @@ using ClientLogic;
 using ClientWpfCharts.LineChart;
 using Extensions.CommonTypes;
 using Extensions.CommonTypes.GeneralType;
+using Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -3,7 +3,7 @@ using ClientUserControls.ViewModels.Dialog.Analytics.ProfilesSummaryTableTab.Com
 using ClientWpfCharts.LineChart;
 using Extensions.CommonTypes;
 using Extensions.CommonTypes.GeneralType;
-using Extensions.Logic;
+using Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,7 +2,7 @@ using ClientDialogControl.Extentions;
 using ClientWpfCharts.LineChart;
 using Extensions.CommonTypes;
 using Extensions.CommonTypes.GeneralType;
-using Extensions.Logic;
+using Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -76,7 +76,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
         /// selected, or any attribute validation fails.
         /// </summary>
         public override bool HasError => string.IsNullOrWhiteSpace(ManagerName)
-                                  || SelectedStatementHolder == StatementType.Empty
+                                  || SelectedStatementHolder == StatementType.None
                                   || SelectedBill25 == null
                                   || HasErrors;
 
@@ -106,7 +106,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
 			// Notation that is blank or only whitespace is sent as null. SelectedBill25 cannot be
 			// null here because HasError blocks the accept command.
 			CommonStatement common_statement = await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-				CoreLogicFactory.Instance.StatementLogic.CreateStatementAndLinkIssueAsync(SelectedStartDate, SelectedEndDate, ManagerName, StatementType.Счет25, string.IsNullOrWhiteSpace(Notation) ? null : Notation, SelectedBill25.Id, CancellationToken.None));
+				CoreLogicFactory.Instance.StatementLogic.CreateStatementAndLinkIssueAsync(SelectedStartDate, SelectedEndDate, ManagerName, StatementType.Bill25, string.IsNullOrWhiteSpace(Notation) ? null : Notation, SelectedBill25.Id, CancellationToken.None));
 
 			return common_statement;
         }

@@ -52,7 +52,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
             {
                 selected_start_date = value;
 
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
 
                 RaisePropertyChanged(nameof(SelectedStartDate));
                 Validate(SelectedStartDate, nameof(SelectedStartDate));
@@ -72,7 +72,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
             {
                 selected_end_date = value;
 
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
 
                 RaisePropertyChanged(nameof(SelectedEndDate));
                 Validate(SelectedEndDate, nameof(SelectedEndDate));
@@ -146,7 +146,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
 
             // Projects load in the background; searches made before the load finishes filter an
             // empty list.
-            _ = GeneralClass.ForgetSafely(InitAsync());
+            GeneralClass.ForgetSafely(InitAsync());
         }
         #endregion
 

@@ -56,7 +56,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
 
                 // The recalculation runs through the base TotalCalculationTimeAsync. Mentorship is
                 // not among the exempt types, so its dates are also forced to 8:00–17:00.
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
             }
         }
 
@@ -77,7 +77,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
 
                 // The recalculation is started before the change is raised and validated, so it
                 // reads the new value already stored in the field.
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
 
                 RaisePropertyChanged(nameof(SelectedStartDate));
                 Validate(SelectedStartDate, nameof(SelectedStartDate));
@@ -103,7 +103,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
             {
                 selected_end_date = value;
 
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
 
                 RaisePropertyChanged(nameof(SelectedEndDate));
                 Validate(SelectedEndDate, nameof(SelectedEndDate));
@@ -133,7 +133,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
                 selected_engineer_category = value;
 
                 // Unlike other overrides, a category change restarts the total calculation.
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
 
                 RaisePropertyChanged(nameof(SelectedEngineerCategory));
                 ValidateAsync(SelectedEngineerCategory, nameof(SelectedEngineerCategory));
@@ -238,7 +238,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
 
             timer.Stop();
 
-            _ = GeneralClass.ForgetSafely(SearchingAsync());
+            GeneralClass.ForgetSafely(SearchingAsync());
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
                 ValidateAsync(Notation, nameof(Notation));
                 // Fire-and-forget: the total is recomputed in the background and TotalTimeSelected
                 // updates when it completes; overlapping calls may finish in any order.
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
             }
         }
 
@@ -112,7 +112,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
                 // This recalculation calls CreateMissedTimeManager, which may assign
                 // SelectedStartDate again. That runs this setter once more, but the second pass
                 // finds 8:00 already set and stops.
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
             }
         }
 
@@ -138,7 +138,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
                 Validate(SelectedEndDate, nameof(SelectedEndDate));
                 Validate(SelectedStartDate, nameof(SelectedStartDate));
 
-                _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+                GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
             }
         }
         private DateTime selected_end_date;
@@ -214,7 +214,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
             selected_start_date = DateTime.Now;
             selected_end_date = DateTime.Now;
 
-            _ = GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
+            GeneralClass.ForgetSafely(TotalCalculationTimeAsync());
         }
 
         protected async Task TotalCalculationTimeAsync()  

@@ -1,9 +1,7 @@
 using ClientExtensions.AbstractClasses;
 using ClientExtensions.Helpers.Attributes;
-using ClientUserControls.Controls.Profiles.Applications;
 using CoreLogicC;
 using Extensions.Enums.BackEnd;
-using ClientExtensions.Styles;
 using Prism.Commands;
 using System;
 using System.Collections.ObjectModel;
@@ -181,6 +179,22 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
             // The manager name is restored here from settings, since the new data object starts
             // empty.
             StatementData.ManagerName = statements_settings_logic.GetManagerName();
+        }
+
+        /// <summary>
+        /// Fills the types the server offers; overwork and Bill25 statements only where the
+        /// server allows them.
+        /// </summary>
+        private void InitStatements()
+        {
+            foreach (var statement_type in CoreLogicFactory.Instance.StatementLogic.GetAvailableStatements())
+            {
+                if (statement_type == StatementType.WorkAfterHours && server_can?.OverWorkStatement != true
+                    || statement_type == StatementType.Bill25 && server_can?.Bill25Statement != true)
+                    continue;
+
+                StatementTypes.Add(statement_type);
+            }
         }
 
         internal async Task<CommonStatement> CreateStatementAsync()

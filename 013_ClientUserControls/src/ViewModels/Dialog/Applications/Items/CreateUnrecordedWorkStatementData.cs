@@ -1,6 +1,5 @@
 using ClientUserControls.ViewModels.Dialog.Items;
 using CoreLogicC;
-using Exceptions.Exceptions;
 using Extensions;
 using Extensions.CommonTypes.ProjectType;
 using Extensions.Enums.BackEnd;

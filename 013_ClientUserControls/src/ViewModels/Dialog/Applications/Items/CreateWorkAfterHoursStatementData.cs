@@ -9,16 +9,13 @@ using System.Windows;
 using ClientCommand;
 using ClientExtensions.Helpers;
 using ClientLogic;
-using ClientLogic.LANROTOLogic;
 using ClientUserControls.Helpers.PrivateProfile;
 using ClientUserControls.ViewModels.Profiles.Applications.ApplicationLogic;
-using Exceptions.Exceptions;
 using Extensions;
 using Extensions.CommonTypes;
 using Extensions.CommonTypes.Analytics;
 using Extensions.Enums.BackEnd;
 using Extensions.Interfaces.Logic.MainServer;
-using Extensions.LocalSettingsModels.StatementsSettingsV2;
 using Humanizer;
 using CoreLogicC;
 

@@ -11,7 +11,6 @@ using ClientCommand;
 using ClientDialogControl.Extentions;
 
 using ClientLogic;
-using ClientLogic.Managers.Settings;
 
 using Extensions;
 using Extensions.CommonTypes;

@@ -44,17 +44,17 @@ internal static class ApplicationsClientLogic
                 return new VacationApplication(common_statement);
             case StatementType.SickLeave:
                 return new SickLeave(common_statement);
-            case StatementType.RegularWork:
+            case StatementType.UnrecordedWork:
                 return new UnrecordedWorkApplication(common_statement);
             case StatementType.Mentorship:
                 return new MentorshipApplication(common_statement);
-            case StatementType.Overwork:
+            case StatementType.WorkAfterHours:
                 return new WorkAfterHoursApplication(common_statement);
             case StatementType.Bill25:
                 return new Bill25Application(common_statement);
             // Default is rejected explicitly, so a statement whose type was never set cannot reach
             // a renderer.
-            case StatementType.Default:
+            case StatementType.None:
                 throw new ArgumentOutOfRangeException();
             default:
                 throw new ArgumentOutOfRangeException(nameof(common_statement),
@@ -95,8 +95,8 @@ internal static class ApplicationsClientLogic
             };
             paragraph_body.Add(PdfHelper.GetChunk("Прошу предоставить мне отпуск     ",
                 new Font(PdfHelper.base_font, 14, Font.BOLD)));
-            paragraph_body.Add(Chunk.NEWLINE);
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
+            paragraph_body.Add(Chunk.Newline);
             paragraph_body.Add(PdfHelper.GetChunk("продолжительностью "));
             // The duration is padded with three spaces on each side and underlined.
             // SetUnderline(1, -2) draws a line 1 unit thick, 2 units below the baseline, so the
@@ -114,7 +114,7 @@ internal static class ApplicationsClientLogic
             paragraph_body.Add(PdfHelper.GetChunk("по "));
             paragraph_body.Add(PdfHelper.GetChunk(Statement.EndPeriod.ToShortDateString() ?? ""));
             paragraph_body.Add(PdfHelper.GetChunk(".г "));
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
             return paragraph_body;
         }
     }
@@ -140,8 +140,8 @@ internal static class ApplicationsClientLogic
             };
             paragraph_body.Add(PdfHelper.GetChunk("Прошу предоставить мне отгул     ",
                 new Font(PdfHelper.base_font, 14, Font.BOLD)));
-            paragraph_body.Add(Chunk.NEWLINE);
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
+            paragraph_body.Add(Chunk.Newline);
             paragraph_body.Add(PdfHelper.GetChunk("продолжительностью "));
             paragraph_body.Add(PdfHelper.GetChunk(PdfHelper.SetWhiteSpaces(3) +
                                                   await CalculateTotalSelectedTimeAsync(Statement.StartPeriod,
@@ -155,7 +155,7 @@ internal static class ApplicationsClientLogic
             paragraph_body.Add(PdfHelper.GetChunk($"{Statement.StartPeriod:dd.MM.yyyyг HH:mm} "));
             paragraph_body.Add(PdfHelper.GetChunk("по "));
             paragraph_body.Add(PdfHelper.GetChunk($"{Statement.EndPeriod:dd.MM.yyyyг HH:mm}"));
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
             return paragraph_body;
         }
     }
@@ -182,8 +182,8 @@ internal static class ApplicationsClientLogic
             };
             paragraph_body.Add(PdfHelper.GetChunk("Прошу предоставить мне больничный     ",
                 new Font(PdfHelper.base_font, 14, Font.BOLD)));
-            paragraph_body.Add(Chunk.NEWLINE);
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
+            paragraph_body.Add(Chunk.Newline);
             paragraph_body.Add(PdfHelper.GetChunk("продолжительностью "));
             paragraph_body.Add(PdfHelper.GetChunk(PdfHelper.SetWhiteSpaces(3) +
                                                   await CalculateTotalSelectedTimeAsync(Statement.StartPeriod,
@@ -196,7 +196,7 @@ internal static class ApplicationsClientLogic
             paragraph_body.Add(PdfHelper.GetChunk("по "));
             paragraph_body.Add(PdfHelper.GetChunk(Statement.EndPeriod.ToShortDateString() ?? ""));
             paragraph_body.Add(PdfHelper.GetChunk(".г "));
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
             return paragraph_body;
         }
     }
@@ -223,8 +223,8 @@ internal static class ApplicationsClientLogic
             };
             paragraph_body.Add(PdfHelper.GetChunk("Прошу предоставить мне командировку     ",
                 new Font(PdfHelper.base_font, 14, Font.BOLD)));
-            paragraph_body.Add(Chunk.NEWLINE);
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
+            paragraph_body.Add(Chunk.Newline);
             paragraph_body.Add(PdfHelper.GetChunk("продолжительностью "));
             paragraph_body.Add(PdfHelper.GetChunk(PdfHelper.SetWhiteSpaces(3) +
                                                   await CalculateTotalSelectedTimeAsync(Statement.StartPeriod,
@@ -235,14 +235,14 @@ internal static class ApplicationsClientLogic
             paragraph_body.Add(PdfHelper.GetChunk($"{Statement.StartPeriod:dd.MM.yyyyг HH:mm} "));
             paragraph_body.Add(PdfHelper.GetChunk("по "));
             paragraph_body.Add(PdfHelper.GetChunk($"{Statement.EndPeriod:dd.MM.yyyyг HH:mm}"));
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
             // The project lookup runs only when IdProject has a value. The extra NEWLINE keeps a
             // blank line between the period and the project line.
             if (Statement.IdProject.HasValue) {
                 var project_info = await CoreLogicFactory.Instance.StatementLogic.GetShortProjectInfoByIdAsync(
                     Statement.IdProject.Value,
                     CancellationToken.None);
-                paragraph_body.Add(Chunk.NEWLINE);
+                paragraph_body.Add(Chunk.Newline);
                 paragraph_body.Add(PdfHelper.GetChunk("Принадлежность проекту: " + project_info.ShortName));
             }
 
@@ -272,8 +272,8 @@ internal static class ApplicationsClientLogic
             };
             paragraph_body.Add(PdfHelper.GetChunk("Прошу предоставить мне время на неучтенную работу     ",
                 new Font(PdfHelper.base_font, 14, Font.BOLD)));
-            paragraph_body.Add(Chunk.NEWLINE);
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
+            paragraph_body.Add(Chunk.Newline);
             paragraph_body.Add(PdfHelper.GetChunk("продолжительностью "));
             paragraph_body.Add(PdfHelper.GetChunk(PdfHelper.SetWhiteSpaces(3) +
                                                   await CalculateTotalSelectedTimeAsync(Statement.StartPeriod,
@@ -284,12 +284,12 @@ internal static class ApplicationsClientLogic
             paragraph_body.Add(PdfHelper.GetChunk($"{Statement.StartPeriod:dd.MM.yyyyг HH:mm} "));
             paragraph_body.Add(PdfHelper.GetChunk("по "));
             paragraph_body.Add(PdfHelper.GetChunk($"{Statement.EndPeriod:dd.MM.yyyyг HH:mm}"));
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
             if (Statement.IdProject.HasValue) {
                 var project_info = await CoreLogicFactory.Instance.StatementLogic.GetShortProjectInfoByIdAsync(
                     Statement.IdProject.Value,
                     CancellationToken.None);
-                paragraph_body.Add(Chunk.NEWLINE);
+                paragraph_body.Add(Chunk.Newline);
                 paragraph_body.Add(PdfHelper.GetChunk("Принадлежность проекту: " + project_info.ShortName));
             }
 
@@ -490,8 +490,8 @@ internal static class ApplicationsClientLogic
             paragraph_body.Add(PdfHelper.GetChunk(
                 $"Прошу предоставить мне возможность осуществлять наставничество над {engineer_category} {beginner.FullNameLong}     ",
                 new Font(PdfHelper.base_font, 14, Font.BOLD)));
-            paragraph_body.Add(Chunk.NEWLINE);
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
+            paragraph_body.Add(Chunk.Newline);
             paragraph_body.Add(PdfHelper.GetChunk("продолжительностью "));
             paragraph_body.Add(PdfHelper.GetChunk(PdfHelper.SetWhiteSpaces(3) +
                                                   await CalculateTotalSelectedTimeAsync(Statement.StartPeriod,
@@ -504,7 +504,7 @@ internal static class ApplicationsClientLogic
             paragraph_body.Add(PdfHelper.GetChunk("по "));
             paragraph_body.Add(PdfHelper.GetChunk(Statement.EndPeriod.ToShortDateString() ?? ""));
             paragraph_body.Add(PdfHelper.GetChunk(".г "));
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
             return paragraph_body;
         }
     }
@@ -577,8 +577,8 @@ internal static class ApplicationsClientLogic
             };
             paragraph_body.Add(PdfHelper.GetChunk("Прошу разрешения на переработку в следующие даты:",
                 new Font(PdfHelper.base_font, 14, Font.BOLD)));
-            paragraph_body.Add(Chunk.NEWLINE);
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
+            paragraph_body.Add(Chunk.Newline);
             paragraph_body.Add(PdfHelper.GetChunk("продолжительностью "));
             // The precomputed per-day sum is used here, not CalculateTotalSelectedTimeAsync,
             // because the days need not be contiguous.
@@ -586,7 +586,7 @@ internal static class ApplicationsClientLogic
                                                   TotalOverworkString +
                                                   PdfHelper.SetWhiteSpaces(3),
                 new Font(PdfHelper.base_font, 14, Font.BOLD)).SetUnderline(1, -2));
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
 
             // cols fixes both the header count and the length of each row array. Changing it means
             // changing the four header cells and the row fill together.
@@ -826,8 +826,8 @@ internal static class ApplicationsClientLogic
             };
             paragraph_body.Add(PdfHelper.GetChunk("Прошу согласовать мне общепроизводственные работы     ",
                 new Font(PdfHelper.base_font, 14, Font.BOLD)));
-            paragraph_body.Add(Chunk.NEWLINE);
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
+            paragraph_body.Add(Chunk.Newline);
             paragraph_body.Add(PdfHelper.GetChunk("продолжительностью "));
             paragraph_body.Add(PdfHelper.GetChunk(PdfHelper.SetWhiteSpaces(3) +
                                                   await CalculateTotalSelectedTimeAsync(Statement.StartPeriod,
@@ -838,7 +838,7 @@ internal static class ApplicationsClientLogic
             paragraph_body.Add(PdfHelper.GetChunk($"{Statement.StartPeriod:dd.MM.yyyyг HH:mm} "));
             paragraph_body.Add(PdfHelper.GetChunk("по "));
             paragraph_body.Add(PdfHelper.GetChunk($"{Statement.EndPeriod:dd.MM.yyyyг HH:mm}"));
-            paragraph_body.Add(Chunk.NEWLINE);
+            paragraph_body.Add(Chunk.Newline);
 
             // The reason lookup runs only when IdBill25Reason has a value. Otherwise the paragraph
             // ends after the period.
@@ -846,7 +846,7 @@ internal static class ApplicationsClientLogic
                 var reason = await CoreLogicFactory.Instance.StatementLogic.GetBill25ReasonAsync(
                     Statement.IdBill25Reason.Value,
                     CancellationToken.None);
-                paragraph_body.Add(Chunk.NEWLINE);
+                paragraph_body.Add(Chunk.Newline);
                 paragraph_body.Add(
                     PdfHelper.GetChunk("Основание: " + reason.Description));
             }

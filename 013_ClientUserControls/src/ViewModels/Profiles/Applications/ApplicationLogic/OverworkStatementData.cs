@@ -6,7 +6,7 @@ using ClientExtensions.Helpers;
 using ClientExtensions.Helpers.Attributes;
 using ClientLogic;
 using Extensions.CommonTypes;
-using Extensions.LocalSettingsModels.StatementsSettingsV2;
+using static Extensions.LocalSettingsModels.StatementsSettingsV2;
 using System.Collections.Generic;
  
 namespace ClientUserControls.ViewModels.Profiles.Applications.ApplicationLogic

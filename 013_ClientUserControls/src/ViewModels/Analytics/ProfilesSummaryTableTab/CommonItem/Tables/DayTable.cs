@@ -1,13 +1,9 @@
 using ClientExtensions;
 using ClientUserControls.AbstractClasses.ProfilesSummaryTable;
-using ClientUserControls.Enums.Panels.Analytics;
-using ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.CommonItem.ProfilePropClasses;
 using ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.PropertyClasses.LastMonth;
 using CoreLogicC;
 using Extensions;
 using Extensions.CommonTypes.Analytics;
-using Extensions.Enums.Analytics;
-using Extensions.StaticClasses;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

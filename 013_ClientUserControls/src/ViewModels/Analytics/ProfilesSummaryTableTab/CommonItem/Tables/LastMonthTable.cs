@@ -8,21 +8,17 @@ using ClientDialogControl;
 using ClientExtensions;
 using ClientExtensions.Helpers;
 using ClientUserControls.AbstractClasses.ProfilesSummaryTable;
-using ClientUserControls.Enums;
 using ClientUserControls.Helpers.PrivateProfile;
 using ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.CommonItem.FlagDynamicData;
 using ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.PropertyClasses.LastMonth;
-using ClientUserControls.ViewModels.Profiles.CommonItems.Projects;
 using ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League;
 using ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.Positions;
-using ClientUserControls.ViewModels.TopRightPanel.YourLastManths;
 using CoreLogicC;
 using Extensions;
 using Extensions.CommonTypes.Analytics;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.Enums;
 using Extensions.Enums.BackEnd;
-using Extensions.Enums.ProjectsData;
 using Extensions.Helpers;
 using Extensions.Interfaces.Logic.MainServer;
 using Humanizer;
@@ -219,7 +215,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
                 // Productivity over time and rating histories are independent and run
                 // concurrently; the later steps run one after another.
                 await Task.WhenAll(InitProductivityOverTimeAsync(),
-                    InitHistoriesRatingAsync(DateScope.LastMonth));
+                    InitHistoriesRatingAsync(DateScope.Month));
                 
 
                 await InitInvalidProjectsAsync();

@@ -381,8 +381,8 @@ namespace ClientUserControls.ViewModels.Dialog.TALDANEX.AbsenceHours.AbsenceHour
 				absence_hour_data = new NotFilledHour(payload);
 
 			//Проект?
-			else if ((labor_costs.FillingType == FillingType.Delete ||
-			     labor_costs.FillingType == FillingType.SkipСonfirmation) && labor_costs.IdProject != null)
+			else if ((labor_costs.FillingType == FillingType.Automatic ||
+			     labor_costs.FillingType == FillingType.Manual) && labor_costs.IdProject != null)
 			{
 				//Сам проект или созданное прошедшее событие (BUG, но нужно отображать)
 				var common_project =
@@ -412,8 +412,8 @@ namespace ClientUserControls.ViewModels.Dialog.TALDANEX.AbsenceHours.AbsenceHour
 			}
 
 			//25
-			else if ((labor_costs.FillingType == FillingType.Delete ||
-			     labor_costs.FillingType == FillingType.SkipСonfirmation) && labor_costs.IdBillReason != null)
+			else if ((labor_costs.FillingType == FillingType.Automatic ||
+			     labor_costs.FillingType == FillingType.Manual) && labor_costs.IdBillReason != null)
 			{
 				// This branch is reached only without a project id; when both ids are set, the
 				// project branch wins.

@@ -116,9 +116,9 @@ namespace ClientUserControls.ViewModels.Dialog.TALDANEX.AbsenceHours.AttachedCau
                 can_select = false;
                 RejectionCause = "Нельзя выбрать проект с планируемыми трудозатратами равными нулю.";
             }
-            else if (project.ProjectStatus.ProjectStatus != ProjectStatuses.Project &&
-                     project.ProjectStatus.ProjectStatus != ProjectStatuses.Project_poor_assessment_of_labor_costs &&
-                     project.ProjectStatus.ProjectStatus != ProjectStatuses.Project_internal_work)
+            else if (project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork &&
+                     project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork &&
+                     project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork)
             {
                 // Only the three working statuses listed above allow booking hours; any other
                 // status rejects the project.

@@ -1,9 +1,8 @@
 using System;
 using System.Windows.Media;
 using Extensions.CommonTypes;
-using Extensions.CommonTypes.Analytics.CommonStatement.AcceptingUser;
+using static Extensions.CommonTypes.Analytics.CommonStatement.AcceptingUser;
 using Extensions.CommonTypes.GeneralType;
-using static Extensions.CommonTypes.Analytics.CommonStatement.AcceptingUser.CommonAcceptingStatementUser;
 
 namespace ClientUserControls.ViewModels.Profiles.Applications.ApplicationLogic.Additional
 {
@@ -53,15 +52,15 @@ namespace ClientUserControls.ViewModels.Profiles.Applications.ApplicationLogic.A
 			// afterwards; any new EResolution value must be added here or construction throws.
 			switch (resolution)
 			{
-				case EResolution.Accepted:
+				case EResolution.Accept:
 					ResolutionColor = new SolidColorBrush(Colors.Green);
 					ResolutionColor.Freeze();
 					break;
-				case EResolution.Cancelled:
+				case EResolution.Reject:
 					ResolutionColor = new SolidColorBrush(Colors.Red);
 					ResolutionColor.Freeze();
 					break;
-				case EResolution.Undefined:
+				case EResolution.None:
 					ResolutionColor = new SolidColorBrush(Colors.Black);
 					ResolutionColor.Freeze();
 					break;

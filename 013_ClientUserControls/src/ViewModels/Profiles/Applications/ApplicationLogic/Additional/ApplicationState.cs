@@ -3,7 +3,7 @@ using Extensions;
 using Extensions.Enums.BackEnd;
 using System.Windows.Media;
 using Prism.Mvvm;
-using Extensions.CommonTypes.Analytics.CommonStatement;
+using static Extensions.CommonTypes.Analytics.CommonStatement;
 
 namespace ClientUserControls.ViewModels.Profiles.Applications.ApplicationLogic.Additional
 {
@@ -70,10 +70,10 @@ namespace ClientUserControls.ViewModels.Profiles.Applications.ApplicationLogic.A
                 case StatementStatus.Rejected:
                     StatusColor = new SolidColorBrush(Colors.Red);
                 break;
-                case StatementStatus.Wait:
+                case StatementStatus.Created:
                     StatusColor = new SolidColorBrush(Colors.DarkGray);
                 break;
-                case StatementStatus.Wait_Again:
+                case StatementStatus.InTheProcessOfApproval:
                     StatusColor = new SolidColorBrush(Colors.DarkOrange);
                 break;
                 case StatementStatus.None:

@@ -7,7 +7,7 @@ using Extensions.CommonTypes.Analytics;
 
 namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.Positions
 {
-	public class CurrentLeaguePosition : IComparable, INotifyPropertyChanged
+	public partial class CurrentLeaguePosition : IComparable, INotifyPropertyChanged
 	{
 		private int position;
 		public int Position
@@ -37,12 +37,6 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
 
 				SetField(ref display_position, value);
 			}
-		}
-
-		public CurrentLeaguePosition(int position, string display_position)
-		{
-			Position = position; 
-			DisplayPosition = display_position;
 		}
 
 		#region IComparable override

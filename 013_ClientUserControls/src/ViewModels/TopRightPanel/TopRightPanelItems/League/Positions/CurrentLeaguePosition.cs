@@ -7,9 +7,8 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
 	/// Position is the numeric place, where 0 means none. PositionToString is the text shown for
 	/// it, and it must not be null.
 	/// </summary>
-	public class CurrentLeaguePosition
+	public partial class CurrentLeaguePosition
 	{
-		public int Position { get; set; }
 		public string PositionToString { get; set; }
 
 		/// <summary>
@@ -20,6 +19,7 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
 		public CurrentLeaguePosition(int position_value, string position_to_string)
 		{
 			Position = position_value;
+			DisplayPosition = position_to_string;
 			PositionToString = position_to_string ?? throw new ArgumentNullException(nameof(position_to_string));
 		}
 	}

@@ -18,10 +18,10 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
 		/// </summary>
 		private static Dictionary<CommonLeagueInfo.ELeagueType, int> order = new Dictionary<CommonLeagueInfo.ELeagueType, int>()
 		{
-			{ CommonLeagueInfo.ELeagueType.NL, 1},
-			{ CommonLeagueInfo.ELeagueType.NCL, 2},
-			{ CommonLeagueInfo.ELeagueType.EL, 3},
-			{ CommonLeagueInfo.ELeagueType.NONE, 0}
+			{ CommonLeagueInfo.ELeagueType.Bronze, 1},
+			{ CommonLeagueInfo.ELeagueType.Silver, 2},
+			{ CommonLeagueInfo.ELeagueType.Gold, 3},
+			{ CommonLeagueInfo.ELeagueType.None, 0}
 		};
 
 		public CommonLeagueInfo.ELeagueType LeagueType { get; }

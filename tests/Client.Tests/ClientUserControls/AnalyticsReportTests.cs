@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Reports;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using Xunit;
+
+namespace Client.Tests.ClientUserControls
+{
+    public class AnalyticsReportTests
+    {
+        [Fact]
+        public void Bonus_order_lists_the_employees_with_their_bonus()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            var employees = new List<BonusEmployee>
+            {
+                new BonusEmployee { Position = 1, FullName = "Иванов Иван Иванович", PersonnelNumber = "0042", Contribution = 12.5, Bonus = BonusEmployee.MonthBonuses[0] },
+                new BonusEmployee { Position = 2, FullName = "Петров Пётр Петрович", PersonnelNumber = "0043", Contribution = 10, Bonus = BonusEmployee.MonthBonuses[1] }
+            };
+            try
+            {
+                new BonusOrderGenerator().GenerateBonusOrder(path, employees, new DateTime(2024, 3, 5), 1, "Февраль", 2024);
+
+                using var document = WordprocessingDocument.Open(path, false);
+                Body body = document.MainDocumentPart.Document.Body;
+                string text = body.InnerText;
+                Assert.Contains("феврале", text);
+                Assert.Contains("февраль", text);
+                TableRow[] rows = body.Descendants<Table>().Single().Elements<TableRow>().ToArray();
+                Assert.Equal(3, rows.Length);
+                Assert.Contains("Иванов Иван Иванович", rows[1].InnerText);
+                Assert.Contains("0042", rows[1].InnerText);
+                Assert.Contains(14000.ToString("N0"), rows[1].InnerText);
+                Assert.Contains(13500.ToString("N0"), rows[2].InnerText);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void Bonus_order_rejects_a_month_index_out_of_range()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            try
+            {
+                Assert.Throws<IndexOutOfRangeException>(() => new BonusOrderGenerator()
+                    .GenerateBonusOrder(path, new List<BonusEmployee>(), DateTime.Today, 12, "декабрь", 2024));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
