@@ -38,9 +38,8 @@ namespace Client.Tests.ClientUserControls
                     new[] { Path.Combine(source, "a.txt"), Path.Combine(source, "b.txt") }, destination, false);
 
                 // The existing a.txt stops the copy and offers replace, rename and auto-continuation.
-                WaitUntil(() => task.HasError);
+                WaitUntil(() => task.HasError && task.CanReplace && task.CanRename && task.CanAutoContinuation);
                 Assert.Equal(Path.Combine(source, "a.txt"), task.ErrorPath);
-                Assert.True(task.CanReplace && task.CanRename && task.CanAutoContinuation);
 
                 task.AutoContinuation = true;
                 task.SkipCommand.Execute(null);
