@@ -9,12 +9,10 @@ using ClientCommand;
 using ClientExtensions;
 using ClientExtensions.AbstractClasses;
 using ClientExtensions.Contracts.AdditionalTabParameters;
-using ClientGipTable.CommonItems;
-using ClientGipTable.Model;
+using ClientUserControls.ViewModels.CommonItem;
+using GipTableModel = ClientUserControls.Models.ProjectManager.ProjectGipTableModel;
 using ClientLogic;
 using ClientLogic.PublicLogic;
-using ClientLogic.PublicLogic.Files.Items.Files;
-using ClientLogic.PublicLogic.Letters.Items.Letters;
 using CoreLogicC;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.LetterType;
@@ -190,8 +188,8 @@ namespace ClientGipTable.ViewModels
 
             // Archived projects still count as ready so their table can be viewed, while
             // IsArchiveProject keeps them read-only.
-            IsProjectReady = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Work || Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.ProjectArchive;
-            IsArchiveProject = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.ProjectArchive;
+            IsProjectReady = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.InTheWork || Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archive;
+            IsArchiveProject = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archive;
 
             // Every available group gets a row object first; created groups below are matched to
             // these by AvailableGroup.Id.
@@ -258,8 +256,8 @@ namespace ClientGipTable.ViewModels
             Model.project_info_logic.OnProjectStatusChanged += Project_info_logic_OnProjectStatusChanged;
 
             // Recomputed because the status may have changed while the table was being loaded.
-            IsProjectReady = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Work || Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.ProjectArchive;
-            IsArchiveProject = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.ProjectArchive;
+            IsProjectReady = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.InTheWork || Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archive;
+            IsArchiveProject = Model.Project.ProjectStatus.ProjectStatus == ProjectStatuses.Archive;
             // Archived projects never grant edit rights, and the server check is skipped for them
             // by the short-circuit.
             IsCurrentUserHaveRights = !IsArchiveProject && await Model.project_milestone_logic.CanEditProjectMilestoneTableAsync(CancellationToken.None);
@@ -288,8 +286,8 @@ namespace ClientGipTable.ViewModels
         {
             if (Model.Project.Id == e.UserObject)
             {
-                IsProjectReady = e.UserObject2.ProjectStatus == ProjectStatuses.Work || e.UserObject2.ProjectStatus == ProjectStatuses.ProjectArchive;
-                IsArchiveProject = e.UserObject2.ProjectStatus == ProjectStatuses.ProjectArchive;
+                IsProjectReady = e.UserObject2.ProjectStatus == ProjectStatuses.InTheWork || e.UserObject2.ProjectStatus == ProjectStatuses.Archive;
+                IsArchiveProject = e.UserObject2.ProjectStatus == ProjectStatuses.Archive;
                 // Blocks on .Result inside an event handler, so the calling thread waits for the
                 // rights check.
                 IsCurrentUserHaveRights = !IsArchiveProject && Model.project_milestone_logic.CanEditProjectMilestoneTableAsync(CancellationToken.None).Result;
@@ -303,6 +301,8 @@ namespace ClientGipTable.ViewModels
 
         private void LoadSettings()
         {
+            // A settings record never saved holds no expanded states yet; the view reads them.
+            Model.gip_table_settings.MilestoneExpandedStates ??= new Dictionary<int, bool>();
         }
 
         /// <summary>
@@ -361,7 +361,7 @@ namespace ClientGipTable.ViewModels
         {
             switch (action.CreatedAction.CreatedAction.ClientResultType)
             {
-                case CommonProjectMilestoneAction.EResultType.File:
+                case CommonProjectMilestoneAction.EResultType.UploadDocument:
                     {
                         using (IFileManagerLogic file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic)
                         {
@@ -389,7 +389,7 @@ namespace ClientGipTable.ViewModels
                         }
                     }
                     break;
-                case CommonProjectMilestoneAction.EResultType.Kit:
+                case CommonProjectMilestoneAction.EResultType.CompleteKits:
                     {
                         using (IKitLogic kit_logic = CoreLogicFactory.Instance.GetKitLogicInterface(Model.Project.Id))
                         {
@@ -448,7 +448,7 @@ namespace ClientGipTable.ViewModels
 
                         // Journal letters open in their own folder; others open in Incoming or
                         // Outgoing according to direction.
-                        if (proof_letter.LetterType == CommonLetter.LType.FromJournal)
+                        if (proof_letter.LetterType == CommonLetter.LType.BasisForChange)
                         {
                             LANROTONavigation.Instace.NavigationLogic.OpenLetter(Model.Project.IdMailbox,
                                 new ClientLogic.PublicLogic.Letters.Items.Folders.BasisForChangeFolder(), common_letter.Id);
@@ -468,7 +468,7 @@ namespace ClientGipTable.ViewModels
                         }
                     }
                     break;
-                case CommonProjectMilestoneAction.EResultType.Image:
+                case CommonProjectMilestoneAction.EResultType.FolderLink:
                     {
                         using (IFileManagerLogic file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic)
                         {
@@ -486,7 +486,7 @@ namespace ClientGipTable.ViewModels
                         }
                     }
                     break;
-                case CommonProjectMilestoneAction.EResultType.Schema:
+                case CommonProjectMilestoneAction.EResultType.RightContractor:
                     {
                         using (IKitLogic kit_logic = CoreLogicFactory.Instance.GetKitLogicInterface(Model.Project.Id))
                         {
@@ -514,7 +514,7 @@ namespace ClientGipTable.ViewModels
                         }
                     }
                     break;
-                case CommonProjectMilestoneAction.EResultType.Cutting:
+                case CommonProjectMilestoneAction.EResultType.RightContractorAndApproval:
                     {
                         using (IKitLogic kit_logic = CoreLogicFactory.Instance.GetKitLogicInterface(Model.Project.Id))
                         {

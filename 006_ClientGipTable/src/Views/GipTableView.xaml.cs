@@ -8,7 +8,7 @@ namespace ClientGipTable.Views {
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
-    using ClientGipTable.CommonItems;
+    using ClientUserControls.ViewModels.CommonItem;
     using ClientGipTable.ViewModels;
     using ClientUserControls.Controls;
     using Extensions.AbstractClasses;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using ClientExtensions.Helpers;
 using ClientLinearGraph.TimeGraph;
+using TimeGraphItems = ClientLinearGraph.TimeGraph.TimeGraphItems;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;

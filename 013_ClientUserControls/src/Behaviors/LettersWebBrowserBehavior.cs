@@ -31,6 +31,15 @@ namespace ClientUserControls.Behaviors
         {
             dp.SetValue(BodyProperty, value);
         }
+        /// <summary>
+        /// Shows the body set before the browser was attached.
+        /// </summary>
+        protected override void OnAttached()
+        {
+            if (GetBody(this) is string body)
+                SetLetterBody(body);
+        }
+
         void SetLetterBody(string body)
         {
             // Before the behavior is attached there is no browser, and a body set then is not

@@ -60,6 +60,13 @@ namespace ClientUserControls.Controls
             CheckBoxUnCheckedCommand = new AsyncCommand<CheckBox>(CheckBoxCheckedChanged);
             CheckBoxClickCommand = new SyncCommand<CheckBox>(CheckBoxClick);
             ExpandedCommand = new AsyncCommand<ITreeViewFileManagerEntry>(Expanded);
+            // An opened folder of the tree in the template loads its entries: the item's Expanded
+            // event bubbles up to this control.
+            AddHandler(TreeViewItem.ExpandedEvent, new RoutedEventHandler((sender, e) =>
+            {
+                if (e.OriginalSource is TreeViewItem { DataContext: ITreeViewFileManagerEntry entry })
+                    ExpandedCommand.Execute(entry);
+            }));
         }
         private async System.Threading.Tasks.Task Expanded(ITreeViewFileManagerEntry entry)
         {

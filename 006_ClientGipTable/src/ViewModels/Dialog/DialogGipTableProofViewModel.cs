@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using ClientCommand;
 using ClientDialogControl.Extentions;
 using ClientExtensions.Contracts.FileManager;
-using ClientGipTable.Model;
+using GipTableModel = ClientUserControls.Models.ProjectManager.ProjectGipTableModel;
 using ClientLogic;
 using ClientLogic.PublicLogic;
 using ClientUserControls.ViewModels.CommonItem;
@@ -171,34 +171,34 @@ namespace ClientGipTable.ViewModels.Dialog
       int proof_id = -1;
       switch (SelectedProofType)
       {
-        case BaseProjectMilestoneAction.EResultType.file:
+        case BaseProjectMilestoneAction.EResultType.UploadDocument:
           if (SelectedEntriesPaths.Count > 0 &&
               SelectedEntriesPaths[0].BaseEntry.Id is int dummy_file_id)
             proof_id = dummy_file_id;
           break;
-        case BaseProjectMilestoneAction.EResultType.kit:
+        case BaseProjectMilestoneAction.EResultType.CompleteKits:
           ExtendedStandartKit ? selected_kit = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
           if (selected_kit != null)
             proof_id = selected_kit.Kit.Id;
           break;
-        case BaseProjectMilestoneAction.EResultType.letter:
+        case BaseProjectMilestoneAction.EResultType.Letter:
           KitLetterElement? selected_element = LettersCollection.FirstOrDefault(element => element.IsChecked.GetValueOrDefault());
           if (selected_element != null)
             proof_id = selected_element.Mail.Id;
           break;
-        case BaseProjectMilestoneAction.EResultType.dir:
+        case BaseProjectMilestoneAction.EResultType.FolderLink:
           if (SelectedEntriesPaths.Count > 0 &&
           SelectedEntriesPaths[0].BaseEntry.Id is int dummy_dir_id)
             proof_id = dummy_dir_id;
           break;
         // kdnl_control_cell and kdnl_process take their ids from the same kit list as kit, because
         // InitializeAsync loads kits for all three.
-        case BaseProjectMilestoneAction.EResultType.kdnl_control_cell:
+        case BaseProjectMilestoneAction.EResultType.RightContractor:
           ExtendedStandartKit? selected_kdnl_control_cell = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
           if (selected_kdnl_control_cell != null)
             proof_id = selected_kdnl_control_cell.Kit.Id;
           break;
-        case BaseProjectMilestoneAction.EResultType.kdnl_process:
+        case BaseProjectMilestoneAction.EResultType.RightContractorAndApproval:
           ExtendedStandartKit? selected_kdnl_process = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
           if (selected_kdnl_process != null)
             proof_id = selected_kdnl_process.Kit.Id;
@@ -257,7 +257,7 @@ namespace ClientGipTable.ViewModels.Dialog
                      ClientExtensions.Types.TreeViewFileManagerSelectionMods.FileSelected :
                      ClientExtensions.Types.TreeViewFileManagerSelectionMods.DirectorySelected);
       start_entry.IsExpanded = true;
-      _ = await start_entry.ExploreEntry(file_manager_logic, is_file ?
+      await start_entry.ExploreEntry(file_manager_logic, is_file ?
                 ClientExtensions.Types.TreeViewFileManagerSelectionMods.FileSelected :
                 ClientExtensions.Types.TreeViewFileManagerSelectionMods.DirectorySelected);
 
@@ -298,15 +298,15 @@ namespace ClientGipTable.ViewModels.Dialog
     {
       //Входящие
       CommonLetter[] in_letters = await ClientExceptionHandler.HandleMethodExceptions(
-        letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.In));
+        letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.Incoming, null, null, CancellationToken.None));
       LettersCollection.AddRange(
-        in_letters.Select(letter => new KitLetterElement(letter)));
+        in_letters.Select(letter => new KitLetterElement(letter, false)));
 
       //Исходящие
       CommonLetter[] out_letters = await ClientExceptionHandler.HandleMethodExceptions(
-        letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.Out));
+        letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.Outgoing, null, null, CancellationToken.None));
       LettersCollection.AddRange(
-        out_letters.Select(letter => new KitLetterElement(letter)));
+        out_letters.Select(letter => new KitLetterElement(letter, false)));
     }
     /// <summary>
     /// Each result type loads only the data its picker needs. NotSettled shows a warning and
@@ -317,49 +317,49 @@ namespace ClientGipTable.ViewModels.Dialog
     {
       switch (SelectedProofType)
       {
-        case BaseProjectMilestoneAction.EResultType.NotSettled:
+        case BaseProjectMilestoneAction.EResultType.None:
           ProofTypeDescription =
-                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.NotSettled);
+                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.None);
                     _ = await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Тип результата работы не определён", System.Threading.CancellationToken.None, "Предупреждение");
           Cancel();
           break;
-        case BaseProjectMilestoneAction.EResultType.file:
+        case BaseProjectMilestoneAction.EResultType.UploadDocument:
           ProofTypeDescription =
-                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.file);
+                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.UploadDocument);
           file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic;
           file_manager_io_logic = LANROTOFileManager.Instace.FileManagerIOLogic;
           await CreateFileManagerEntryAsync(true);
           break;
-        case BaseProjectMilestoneAction.EResultType.kit:
+        case BaseProjectMilestoneAction.EResultType.CompleteKits:
           ProofTypeDescription=
-                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.kit);
+                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.CompleteKits);
           await GetKitsAsync();
           break;
-        case BaseProjectMilestoneAction.EResultType.letter:
+        case BaseProjectMilestoneAction.EResultType.Letter:
           ProofTypeDescription =
-                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.letter);
+                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.Letter);
           letters_logic = CoreLogicFactory.Instance.LettersLogic;
           await GetLettersAsync();
           break;
-        case BaseProjectMilestoneAction.EResultType.answer_letter:
+        case BaseProjectMilestoneAction.EResultType.LetterOrFile:
           ProofTypeDescription =
-                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.answer_letter);
+                        GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.LetterOrFile);
           break;
-        case BaseProjectMilestoneAction.EResultType.dir:
+        case BaseProjectMilestoneAction.EResultType.FolderLink:
           ProofTypeDescription =
-            GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.dir);
+            GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.FolderLink);
           file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic;
           file_manager_io_logic = LANROTOFileManager.Instace.FileManagerIOLogic;
           await CreateFileManagerEntryAsync(false);
           break;
-        case BaseProjectMilestoneAction.EResultType.kdnl_control_cell:
+        case BaseProjectMilestoneAction.EResultType.RightContractor:
           ProofTypeDescription =
-            GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.kdnl_control_cell);
+            GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.RightContractor);
           await GetKitsAsync();
           break;
-        case BaseProjectMilestoneAction.EResultType.kdnl_process:
+        case BaseProjectMilestoneAction.EResultType.RightContractorAndApproval:
           ProofTypeDescription =
-            GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.kdnl_process);
+            GeneralClass.GetEnumDescription(BaseProjectMilestoneAction.EResultType.RightContractorAndApproval);
           await GetKitsAsync();
           break;
       }

@@ -27,29 +27,29 @@ namespace ClientLinearGraph.TimeGraph.Settings
             // fallback label.
             switch ((CommonKitStatus.UID) id)
             {
-                case (CommonKitStatus.UID.DEVELOPMENT):
+                case (CommonKitStatus.UID.InDesigning):
                     return "В разработке";
-                case (CommonKitStatus.UID.APPROVEMENT):
+                case (CommonKitStatus.UID.OnConfirmation):
                     return "На согласовании";
-                case CommonKitStatus.UID.APPROVED:
+                case CommonKitStatus.UID.Agreed:
                     return "Согласован";
-                case CommonKitStatus.UID.PAUSED:
+                case CommonKitStatus.UID.Suspended:
                     return "Приостановлен";
-                case CommonKitStatus.UID.CANCELED:
+                case CommonKitStatus.UID.Obsolete:
                     return "Аннулирован";
-                case CommonKitStatus.UID.ON_UPDATE:
+                case CommonKitStatus.UID.ReDesigning:
                     return "На доработке";
-                case CommonKitStatus.UID.INTERNAL_CHECK:
+                case CommonKitStatus.UID.InternalConfirmation:
                     return "Внутреннее соглаование";
-                case CommonKitStatus.UID.EXTERNAL_CHECK:
+                case CommonKitStatus.UID.ExternalConfirmation:
                     return "Внешнее согласование";
-                case CommonKitStatus.UID.DIGITAL_SIGNING:
+                case CommonKitStatus.UID.OnDigitalSignature:
                     return "На ЭЦП";
-                case CommonKitStatus.UID.ON_STORAGE:
+                case CommonKitStatus.UID.OnRegArchive:
                     return "На регистрации в архив";
-                case CommonKitStatus.UID.STORAGED:
+                case CommonKitStatus.UID.Archived:
                     return "В архиве";
-                case CommonKitStatus.UID.DELIVERED:
+                case CommonKitStatus.UID.IssuedToCustomer:
                     return "Выдан заказчику";
                 default:
                     return "Статус комплекта не найден";

@@ -27,23 +27,23 @@ namespace ClientLinearGraph.TimeGraph.Settings
             // default label.
             switch ((ProjectStatuses) id)
             {
-                case (ProjectStatuses.CONVERGENCE_START):
+                case (ProjectStatuses.InTheWork):
                     return "В работе";
-                case (ProjectStatuses.CLOSE):
+                case (ProjectStatuses.Closed):
                     return "Закрыт";
-                case ProjectStatuses.CONVERGENCE_CREATE:
+                case ProjectStatuses.ConfirmCreation:
                     return "Согласование создания";
-                case ProjectStatuses.CONVERGENCE_OPEN:
+                case ProjectStatuses.ConfirmOpen:
                     return "Согласование открытия";
-                case ProjectStatuses.CREATE_PROCESS:
+                case ProjectStatuses.ProcessOfCreation:
                     return "Процесс создания";
-                case ProjectStatuses.CONVERGENCE_EDIT_STAGES:
+                case ProjectStatuses.ConfirmOfChangeStages:
                     return "Согласование изменения этапов";
-                case ProjectStatuses.CONVERGENCE_EDIT_MEMBERS:
+                case ProjectStatuses.ConfirmOfChangeMember:
                     return "Согласование изменения состава участников проекта";
-                case ProjectStatuses.DELETED:
+                case ProjectStatuses.Deleted:
                     return "Удалён";
-                case ProjectStatuses.ARCHIVE:
+                case ProjectStatuses.Archive:
                     return "Проект в Архиве";
                 default:
                     return "Статус проекта не найден";

@@ -4,6 +4,7 @@ using ClientLogic;
 using ClientUserControls.Models;
 using ClientUserControls.Models.SettingsManager;
 using ClientUserControls.ViewModels.SettingsManager;
+using Extensions;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -99,10 +99,10 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 
             // Dates are compared through ToDate, which suggests day granularity, so a kit due
             // today is not flagged until the day after.
-            NonLoadedError = KitStat?.Uid == CommonProjectKit.KitStatus.UID.Bound
+            NonLoadedError = KitStat?.Uid == CommonProjectKit.KitStatus.UID.InDesigning
                 && ToDate(DateTime.Now) > ToDate(data_kit.PlannedTerm);
 
-            NonMatchingError = KitStat?.Uid == CommonProjectKit.KitStatus.UID.Loaded
+            NonMatchingError = KitStat?.Uid == CommonProjectKit.KitStatus.UID.InternalConfirmation
                 && ToDate(DateTime.Now) > ToDate(data_kit.PlannedTerm);
 
             // Three-state flag: true once the term has passed, false while it is more than 7 days
@@ -118,8 +118,8 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
             // A matched or approved kit is never reported overdue, whatever its term.
             switch (data.KitStat.Uid)
             {
-                case CommonProjectKit.KitStatus.UID.Matched:
-                case CommonProjectKit.KitStatus.UID.Approved:
+                case CommonProjectKit.KitStatus.UID.ExternalConfirmation:
+                case CommonProjectKit.KitStatus.UID.Agreed:
                     planned_term_overdue = false;
                     break;
             }
@@ -144,7 +144,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
             {
                 using (var file_manager_logic = CoreLogicFactory.Instance.FileManagerLogic)
                 {
-                    var file = await file_manager_logic.GetFileSystemEntryByIdAsync(idf);
+                    var file = await file_manager_logic.GetFileSystemEntryByIdAsync(idf, CancellationToken.None);
                     creation_date = file?.CreationDateTimeLocal ?? new DateTime();
                 }
             }
@@ -168,16 +168,16 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
         /// </summary>
         public async Task LoadCreateFirstFileAsync()
         {
-            var first_file = await logic.GetDateTimeCreateFirstFileByIdKitAsync(Id);
+            var first_file = await logic.GetDateTimeCreateFirstFileByIdKitAsync(Id, CancellationToken.None);
             creation_first_file_date = first_file?.ToLocalTime();
         }
 
         public void CalcKitCompletion()
         {
             // Matched, browsed and waiting-for-approval kits count as complete.
-            if (DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Matched
-                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Browsed
-                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.WaitingApprove)
+            if (DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.ExternalConfirmation
+                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived
+                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.OnDigitalSignature)
             {
                 completion_percentage = 100;
                 return;

@@ -197,11 +197,11 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
                 // When no kits are passed they are fetched from the server by stage id; a null
                 // result leaves the stage empty. All Kit objects are built before any is inserted,
                 // so the collection changes only after every await has finished.
-                if ((data_kits ?? (data_kits = await logic.GetKitsByProjectStageIdAsync(Id))) is { } data)
+                if ((data_kits ?? (data_kits = await logic.GetKitsByProjectStageIdAsync(Id, CancellationToken.None))) is { } data)
                 {
                     // Kits already marked as deleted are never loaded; a kit without a status is
                     // kept.
-                    var kits = data.Where(k => k.KitStat?.Uid != CommonProjectKit.KitStatus.UID.Deleted).ToArray();
+                    var kits = data.Where(k => k.KitStat?.Uid != CommonProjectKit.KitStatus.UID.Obsolete).ToArray();
 
                     var add_kits = new Kit[kits.Length];
                     for (int i = 0; i < kits.Length; i++)
@@ -241,7 +241,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 
             // A stage with no kits is never completed. Every kit must be in PrepareTZ, Done or
             // Completed.
-            if (Kits.Any() && Kits.All(kit => kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.PrepareTZ || kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Done || kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Completed))
+            if (Kits.Any() && Kits.All(kit => kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.OnRegArchive || kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived || kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.IssuedToCustomer))
             {
                 stage_completed = true;
             }
@@ -314,7 +314,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
             {
                 if (kits[i].Id == kit.Id)
                 {
-                    if (kit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.Deleted)
+                    if (kit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.Obsolete)
                     {
                         Model.Dispatcher.Invoke(() => kits.RemoveAt(i));
                     }
@@ -327,7 +327,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
                 }
             }
 
-            if (kit.KitStat?.Uid != CommonProjectKit.KitStatus.UID.Deleted)
+            if (kit.KitStat?.Uid != CommonProjectKit.KitStatus.UID.Obsolete)
             {
                 Model.Dispatcher.Invoke(() => kits.Add(kit));
             }

@@ -98,7 +98,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 		/// All four dates go through here so the stored fields, end-of-range values and bar sizes
 		/// never disagree. If nothing changed, no notifications are raised.
 		/// </summary>
-		protected void TimeRangesSetter(DateTime? start_plan, DateTime? end_plan, DateTime? start_fact, DateTime? end_fact)
+		protected void TimeRangesSetter(DateTime? start_plan, DateTime? end_plan, DateTime? start_fact = null, DateTime? end_fact = null)
 		{
 			List<string> changed_list = new List<string>();
 			if (start_plan_date != start_plan)

@@ -382,6 +382,11 @@ namespace ClientUserControls.ViewModels.Profiles
 
 		#endregion
 
+		public PublicUserProfileViewModel()
+		{
+			LinkDomainAccountAsyncCommand = new AsyncCommand(LinkDomainAccountAsync);
+		}
+
 
 		#region Private
 

@@ -167,5 +167,16 @@ namespace ClientUserControls.Views.MessageManager
         }
 
         #endregion
+
+        /// <summary>
+        /// The editors accept only text by themselves; files dragged over the sender are let in, so
+        /// the drop reaches DropImagesCommand.
+        /// </summary>
+        private void OnPreviewDragOver(object sender, System.Windows.DragEventArgs e)
+        {
+            if (!e.Data.GetDataPresent(System.Windows.DataFormats.FileDrop)) return;
+            e.Effects = System.Windows.DragDropEffects.Copy;
+            e.Handled = true;
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace ClientUserControls.Views.Letters.ComposeLetterItems
 {
     public partial class EditorView : UserControl
     {
-        public static readonly DependencyProperty BodyDocumentProperty = DependencyProperty.Register("BodyDocument", typeof(FlowDocument), typeof(EditorView), new PropertyMetadata(default(FlowDocument)));
+        public static readonly DependencyProperty BodyDocumentProperty = DependencyProperty.Register("BodyDocument", typeof(FlowDocument), typeof(EditorView), new PropertyMetadata(default(FlowDocument), OnBodyDocumentChanged));
 
         /// <summary>
         /// This default array is one instance shared by every EditorView, so replace the whole
@@ -37,6 +37,17 @@ namespace ClientUserControls.Views.Letters.ComposeLetterItems
         {
             get { return (FlowDocument)GetValue(BodyDocumentProperty); }
             set { SetValue(BodyDocumentProperty, value); }
+        }
+
+        /// <summary>
+        /// The bound document (the view model's letter text) becomes the editor's document, so what
+        /// the user types is written into it. A null one (the view model letting it go) leaves the
+        /// editor as it is.
+        /// </summary>
+        private static void OnBodyDocumentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (e.NewValue is FlowDocument document)
+                ((EditorView)d).LetterText.Document = document;
         }
 
         public double[] FontSizes
