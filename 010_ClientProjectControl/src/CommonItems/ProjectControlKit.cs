@@ -440,6 +440,7 @@ namespace ClientProjectControl.CommonItems
         /// </summary>
         internal async Task InitializeAsync()
         {
+            IsChecking = true;
             CheckDelay();
             if (!IsEmpty)
             {
@@ -449,7 +450,11 @@ namespace ClientProjectControl.CommonItems
             await GetKitUsersAsync();
             await SetRights();
             await LoadDocumentationDownloadHistory();
+            IsChecking = false;
         }
+
+        /// <summary>The row is still loading its users and checking its rights.</summary>
+        public bool IsChecking { get; private set; }
 
         /// <summary>
         /// The placeholder row has no set id, so nothing is requested for it.
@@ -582,7 +587,7 @@ namespace ClientProjectControl.CommonItems
                         IsConfirmed = matching_user.IsConfirmed,
                         CanReplaced = matching_user.CanReplaced,
                         IsMyProfile = matching_user.CommonUser.Id == LANROTOGeneral.Instace.MyProfile.Id,
-                        CanMatchKit = Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Approval
+                        CanMatchKit = Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.InternalConfirmation
                             && matching_user.CommonUser.Id == LANROTOGeneral.Instace.MyProfile.Id,
                         IsSelected = true,
                         ApprovalComment = user_approval_comment
@@ -622,7 +627,7 @@ namespace ClientProjectControl.CommonItems
         private async System.Threading.Tasks.Task<string> ProcessStatementInfoAsync(CommonStatement nearest_statement)
         {
             // No statement or a plain day off produces no text.
-            if (nearest_statement == null || nearest_statement.StatementType == StatementType.Dayoff) return string.Empty;
+            if (nearest_statement == null || nearest_statement.StatementType == StatementType.None) return string.Empty;
 
             string total_time = await ApplicationBase.CalculateTotalSelectedTimeAsync(nearest_statement.StartPeriod, nearest_statement.EndPeriod, nearest_statement.StatementType, false);
             // A statement that has already started is reported as the current absence, and one not
@@ -638,13 +643,13 @@ namespace ClientProjectControl.CommonItems
                     case StatementType.BusinessTrip:
                         declension_statement_type = "в командировке";
                         break;
-                    case StatementType.Sickness:
+                    case StatementType.SickLeave:
                         declension_statement_type = "на больничном";
                         break;
                     case StatementType.Vacation:
                         declension_statement_type = "в отпуске";
                         break;
-                    case StatementType.DayoffWithoutPay:
+                    case StatementType.DayOff:
                         declension_statement_type = "в отгуле";
                         break;
                 }
@@ -655,7 +660,7 @@ namespace ClientProjectControl.CommonItems
             else
             {
                 // Upcoming statements of the "none" and "other use" types are not announced.
-                if(nearest_statement.StatementType == StatementType.None || nearest_statement.StatementType == StatementType.OtherUse)
+                if(nearest_statement.StatementType == StatementType.None || nearest_statement.StatementType == StatementType.Bill25)
                 {
                     return string.Empty;
                 }
@@ -676,13 +681,9 @@ namespace ClientProjectControl.CommonItems
                 return;
             PlannedTermDelay = Kit.KitStat.Uid switch
             {
-                CommonProjectKit.KitStatus.UID.Lost => false,
-                CommonProjectKit.KitStatus.UID.LossConfirmed => false,
-                CommonProjectKit.KitStatus.UID.Completed => false,
-                CommonProjectKit.KitStatus.UID.InDevelopmentAccepted => false,
-                CommonProjectKit.KitStatus.UID.Invalid => false,
-                CommonProjectKit.KitStatus.UID.Postponed => false,
-                CommonProjectKit.KitStatus.UID.Delete => false,
+                CommonProjectKit.KitStatus.UID.Archived => false,
+                CommonProjectKit.KitStatus.UID.Obsolete => false,
+                CommonProjectKit.KitStatus.UID.Suspended => false,
                 _ => Kit.PlannedTerm < DateTime.Today
             };
         }
@@ -715,29 +716,29 @@ namespace ClientProjectControl.CommonItems
 
             // Obsolete sets are not excluded here. The folder is closed only while the set is
             // being prepared or is postponed.
-            CanTravelToKitFolder = !IsEmpty && Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.InDevelopmentPrepare && Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Postponed;
+            CanTravelToKitFolder = !IsEmpty && Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.None && Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Suspended;
 
             // Matching requires the current user to be an approver with no decision yet.
             CanMatchKit = !IsEmpty
                           && !IsObsolete
-                          && Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Approval
+                          && Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.InternalConfirmation
                           && AllMatchingUsers.Any(user => user.IsMyProfile && user.IsConfirmed == null);
 
             IsDocsLoaded = !IsEmpty &&
-                           Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Approval
-                           || Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Completed;
+                           Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.InternalConfirmation
+                           || Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived;
 
             // Stop and resume are mutually exclusive for one set, since they split on the
             // postponed status.
             CanBeStopped = !IsEmpty &&
                            !IsObsolete &&
                            Model.AccessRights.CanUserEditKits &&
-                           Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Postponed;
+                           Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Suspended;
 
             CanBeResumed = !IsEmpty &&
                            !IsObsolete &&
                            Model.AccessRights.CanUserEditKits &&
-                           Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Postponed;
+                           Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Suspended;
 
             // The server check runs only for a real, current set. The && stops evaluation earlier
             // otherwise.
@@ -821,9 +822,8 @@ namespace ClientProjectControl.CommonItems
             ApprovalHistoryList.AddRange(histories.OrderBy(history => history.DateTime).ThenBy(history => history.CommonUser.FullName));
             // The end date is set only for completed, deleted or lost sets. It takes the latest
             // history timestamp, and stays unset if there is no history.
-            if (Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Completed
-                || Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Delete
-                || Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Lost)
+            if (Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived
+                || Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Obsolete)
             {
                 if (ApprovalHistoryList != null && ApprovalHistoryList.Any())
                 {

@@ -13,7 +13,10 @@ using Extensions;
 using Extensions.CommonTypes.ProjectType;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using static Extensions.GlobalVariables;
+using Font = iTextSharp.text.Font;
+using HeaderFooter = DocumentFormat.OpenXml.Spreadsheet.HeaderFooter;
+using StringValue = DocumentFormat.OpenXml.StringValue;
+using Extensions.GlobalVariables;
 using static ClientExtensions.Helpers.OpenXMLHelper;
 using Application = System.Windows.Application;
 

@@ -2,7 +2,6 @@ using ClientExtensions.Helpers;
 using ClientLogic;
 using ClientProjectControl.CommonItems;
 using Extensions.CommonTypes.GeneralType;
-using Extensions.ComplexTypes;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

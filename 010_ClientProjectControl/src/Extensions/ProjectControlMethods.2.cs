@@ -12,8 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Extensions;
-using Extensions.Enums.Project;
-using Extensions.Enums.Storage;
 using Application = System.Windows.Application;
 using Clipboard = System.Windows.Clipboard;
 using ClientExtensions.Helpers;
@@ -27,6 +25,7 @@ using Extensions.CommonTypes.ProjectType;
 using Extensions.Enums.FrontEnd;
 using MessageBox = System.Windows.MessageBox;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
+using GlobalVariables = Extensions.GlobalVariables;
 
 namespace ClientProjectControl.Extensions
 {
@@ -105,7 +104,7 @@ namespace ClientProjectControl.Extensions
             List<ProjectControlKit> selected_kits = GetSelectedKits(false, true);
 
             bool? action = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog("Выгрузить весь этап или выбранные комплекты?",
-                CancellationToken.None, "Внимание", "Этап", "Комплекты", need_process: true);
+                CancellationToken.None, "Внимание", "Этап", "Комплекты", close_on_outside_click: true);
 
             if (action == null)
             {
@@ -140,7 +139,7 @@ namespace ClientProjectControl.Extensions
             List<ProjectControlKit> selected_kits = GetSelectedKits(false, true);
 
             bool? action = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog("Выгрузить весь проект или выбранные комплекты?",
-                CancellationToken.None, "Внимание", "Проект", "Комплекты", need_process: true);
+                CancellationToken.None, "Внимание", "Проект", "Комплекты", close_on_outside_click: true);
 
             if (action == null)
             {
@@ -180,7 +179,7 @@ namespace ClientProjectControl.Extensions
                     else
                     {
                         await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Не удалось выгрузить этап",
-                            CancellationToken.None, "Внимание", "Ок", need_process: true);
+                            CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
                     }                 
                     break;
                 }
@@ -193,7 +192,7 @@ namespace ClientProjectControl.Extensions
                     else
                     {
                         await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Комплекты не выбран",
-                            CancellationToken.None, "Внимание", "Ок", need_process: true);
+                            CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
                     }
                 
                     break;
@@ -255,7 +254,7 @@ namespace ClientProjectControl.Extensions
                             if (save_file_dialog.FileName == reserved_name)
                             {
                                 await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Недопустимое имя проекта",
-                                    CancellationToken.None, "Внимание", "Ок", need_process: true);
+                                    CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
 
                                 // Every early return must reset IsPdfCreationInProcess.
                                 // TransferStageToPdf sets the flag before this is called.
@@ -306,7 +305,7 @@ namespace ClientProjectControl.Extensions
                             if (project_name == reserved_name)
                             {
                                 await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Недопустимое имя проекта",
-                                    CancellationToken.None, "Внимание", "Ок", need_process: true);
+                                    CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
 
                                 Model.AccessRights.IsPdfCreationInProcess = false;
 
@@ -336,7 +335,7 @@ namespace ClientProjectControl.Extensions
                 {
                     // The zero-kit branch returns without resetting IsPdfCreationInProcess.
                     await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Не выбраны комплекты. Операция отменена",
-                        CancellationToken.None, "Внимание", "Ок", need_process: true);
+                        CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
 
                     return;
                 }
@@ -397,7 +396,7 @@ namespace ClientProjectControl.Extensions
             {
                 await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(
                     "Не выбраны комплекты, либо выбраны аннулированые комплекты. Операция прервана.",
-                    CancellationToken.None, "Внимание", "Ок", need_process: true);
+                    CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
 
                 Model.AccessRights.IsPdfCreationInProcess = false;
 
@@ -420,7 +419,7 @@ namespace ClientProjectControl.Extensions
 
                 bool? open_folder =
                     await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(message,
-                        CancellationToken.None, "Внимание", "Да", "Нет", need_process: true);
+                        CancellationToken.None, "Внимание", "Да", "Нет", close_on_outside_click: true);
 
                 if (open_folder != null && (bool) open_folder)
                 {
@@ -462,7 +461,7 @@ namespace ClientProjectControl.Extensions
 
             bool? confirmation_delete_dialog = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Удалить комплекты?",
-                CancellationToken.None, "Подтвердите действие", "Ок", "Отмена", need_process: true);
+                CancellationToken.None, "Подтвердите действие", "Ок", "Отмена", close_on_outside_click: true);
 
             if (confirmation_delete_dialog == null || confirmation_delete_dialog != true)
             {
@@ -494,7 +493,7 @@ namespace ClientProjectControl.Extensions
                     else
                     {
                         CommonFileSystemEntryFileManager base_entry = await fm_logic.GetFileSystemEntryAsync(folder_name, CancellationToken.None);
-                        bool have_files = await GetHaveFiles(base_entry);
+                        bool have_files = await CheckForAvailableNestings(fm_logic, base_entry);
 
                         if (have_files)
                         {
@@ -519,7 +518,7 @@ namespace ClientProjectControl.Extensions
                 // finishes, in whatever order the tasks complete.
                 GeneralClass.ForgetSafelyLimit(async () =>
                 {
-                    await Model.AddTask(ProjectControlTasks.GetDeleteKitTask(deleted_kit)); 
+                    await DeleteKit(deleted_kit);
            
                     Model.Kits.Remove(deleted_kit);
 
@@ -547,7 +546,7 @@ namespace ClientProjectControl.Extensions
             }
 
             bool? confirmation_dialog = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(message,
-                CancellationToken.None, "Подтвердите действие", "Ок", "Отмена", need_process: true);
+                CancellationToken.None, "Подтвердите действие", "Ок", "Отмена", close_on_outside_click: true);
 
             if (confirmation_dialog == null || confirmation_dialog != true)
             {
@@ -562,7 +561,7 @@ namespace ClientProjectControl.Extensions
             {
                 GeneralClass.ForgetSafelyLimit(async () =>
                 {
-                    await Model.AddTask(ProjectControlTasks.GetDeleteKitTask(deleted_kit)); 
+                    await DeleteKit(deleted_kit);
 
                     Model.Kits.Remove(deleted_kit);
 
@@ -584,7 +583,7 @@ namespace ClientProjectControl.Extensions
             List<ProjectControlKit> kits = GetSelectedKits(false, false);
 
             bool? confirmation = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog("Откатить изменение комплектов?",
-                CancellationToken.None, "Подтвердите действие", "Ок", "Отмена", need_process: true);
+                CancellationToken.None, "Подтвердите действие", "Ок", "Отмена", close_on_outside_click: true);
 
             if (confirmation == null || confirmation != true)
             {
@@ -595,16 +594,8 @@ namespace ClientProjectControl.Extensions
             {
                 GeneralClass.ForgetSafelyLimit(async () =>
                 {
-                    // A kit in pre-release status is rolled back as if it were completed. Every
-                    // other kit passes its own status.
-                    if (kit.Kit.KitStat.Uid == CommonProjectKit.KitStatus.GetPreReleaseStatus().Uid)
-                    {
-                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.RollBackChangesAsync(kit.Kit.Id, CommonProjectKit.KitStatus.GetCompletedStatus(), CancellationToken.None));
-                    }
-                    else
-                    {
-                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.RollBackChangesAsync(kit.Kit.Id, kit.Kit.KitStat, CancellationToken.None));
-                    }
+                    // The server rolls back by kit id alone; it keeps the kit's status itself.
+                    await RollBackChanges(kit);
                 });
             }
         }
@@ -618,23 +609,15 @@ namespace ClientProjectControl.Extensions
 
             foreach (ProjectControlKit kit in kits)
             {
-                // Only frozen kits are resumed. Since a frozen kit cannot also be pre-release, the
-                // branch inside always passes the kit's own status.
-                if (kit.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Frozen)
+                // Only frozen kits are resumed.
+                if (kit.Kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Suspended)
                 {
                     continue;
                 }
 
                 GeneralClass.ForgetSafelyLimit(async () =>
                 {
-                    if (kit.Kit.KitStat.Uid == CommonProjectKit.KitStatus.GetPreReleaseStatus().Uid)
-                    {
-                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.ResumeAsync(kit.Kit.Id, CommonProjectKit.KitStatus.GetCompletedStatus(), CancellationToken.None));
-                    }
-                    else
-                    {
-                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.ResumeAsync(kit.Kit.Id, kit.Kit.KitStat, CancellationToken.None));
-                    }
+                    await ResumeKit(kit);
                 });
             }
         }
@@ -649,14 +632,14 @@ namespace ClientProjectControl.Extensions
             foreach (ProjectControlKit kit in kits)
             {
                 // Frozen kits are skipped, so freezing twice sends no request.
-                if (kit.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Frozen)
+                if (kit.Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Suspended)
                 {
                     continue;
                 }
 
                 GeneralClass.ForgetSafelyLimit(async () =>
                 {
-                    await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.FreezeAsync(kit.Kit.Id, kit.Kit.KitStat, CancellationToken.None));
+                    await SetStatusSuspended(kit);
                 });
             }
         }
@@ -688,14 +671,14 @@ namespace ClientProjectControl.Extensions
                 if (RecentlySelectedDate.Year < 1761 || RecentlySelectedDate.Year > 9000)
                 {
                     await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Неверно выбрана дата(Неправильный год)",
-                        CancellationToken.None, "Внимание", "Ок", need_process: true);
+                        CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
 
                     break;
                 }
 
                 GeneralClass.ForgetSafelyLimit(async () =>
                 {
-                    await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.SetPlannedTermAsync(kit.Kit.Id, RecentlySelectedDate, CancellationToken.None));
+                    await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.EditPlannedTermAsync(kit.Kit.Id, RecentlySelectedDate, CancellationToken.None));
                 });
             }
         }
@@ -720,7 +703,7 @@ namespace ClientProjectControl.Extensions
             string comment = string.Empty;
             var result = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowExternalInputEditTextDialog(
                 $"Комментарий к комплекту: " + kit.Kit.Name.TruncateRight(50),
-                "Добавление комментария", CancellationToken.None, comment, show_error: true);
+                "Добавление комментария", CancellationToken.None, comment, allow_empty_text: true);
 
             // Boolean1 is the dialog's confirmation flag and String1 is the entered text.
             // Cancelling leaves confirmation false and nothing is sent.
@@ -732,7 +715,7 @@ namespace ClientProjectControl.Extensions
             if (string.IsNullOrWhiteSpace(comment) && confirmation)
             {
                 continue_without_comment = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog("Не введен комментарий. Согласовать комплект?",
-                    CancellationToken.None, "Внимание", "Ок", "Отмена", need_process: true);
+                    CancellationToken.None, "Внимание", "Ок", "Отмена", close_on_outside_click: true);
             }
 
             if (continue_without_comment == true && confirmation)
@@ -757,11 +740,11 @@ namespace ClientProjectControl.Extensions
                     {
                         // The request uses the Id of the kit selected earlier, not the one found
                         // again above.
-                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.MatchAsync(kit.Kit.Id, comment, CancellationToken.None));
+                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.ApproveKitAsync(kit.Kit.Id, true, comment, CancellationToken.None));
                     }
                     else
                     {
-                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.MismatchAsync(kit.Kit.Id, comment, CancellationToken.None));
+                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.ApproveKitAsync(kit.Kit.Id, false, comment, CancellationToken.None));
                     }
                 });
             }

@@ -5,12 +5,10 @@ using ClientLogic.PublicLogic;
 using ClientProjectControl.CommonItems;
 using ClientProjectControl.Models;
 using ClientProjectControl.ViewModels;
-using Extensions.CommonTypes.Events;
 using Extensions.CommonTypes.FileType;
-using Extensions.CommonTypes.LocalUser;
 using Extensions.CommonTypes.ProjectKit;
 using Extensions.Enums;
-using Extensions.LocalSettingsModels.ProjectControlTableSettingsV3;
+using static Extensions.LocalSettingsModels.ProjectControlTableSettingsV3;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -89,8 +87,8 @@ namespace ClientProjectControl.Extensions
 
       foreach (var kit in moved_kits_to_log)
       {
-        moved_kits.Add(new RenumberingKitValue(type: RenumberingKitValue.EType.KIT,
-                                                idKit: kit.Kit.Id,
+        moved_kits.Add(new RenumberingKitValue(type: RenumberingKitValue.EType.Kit,
+                                                id_kit: kit.Kit.Id,
                                                 index: (ushort)kit.KitIndex));
       }
 
@@ -104,7 +102,7 @@ namespace ClientProjectControl.Extensions
         // ищем все комплекты с этим комплектом как родитель
         var renumbering_kit_values = Model.Kits
             .Where(kit => !kit.IsEmpty && kit.Kit.IdParent == moved_kit.IdKit)
-            .Select(kit => new RenumberingKitValue(RenumberingKitValue.EType.KIT, kit.Kit.Id, moved_kit.Index));
+            .Select(kit => new RenumberingKitValue(RenumberingKitValue.EType.Kit, kit.Kit.Id, moved_kit.Index));
 
         moved_obsolete_kit_values.AddRange(renumbering_kit_values);
       }
@@ -176,7 +174,7 @@ namespace ClientProjectControl.Extensions
 
     private async Task CreateMainKitListExcel()
     {
-      var all_brand_kits = await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.GetAllBrandKitsAsync(), null, null, null);
+      var all_brand_kits = await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.GetAllBrandKitsAsync(default), null, null, null);
 
       // A null result means loading failed, so the export stops before the folder dialog opens.
       if (all_brand_kits == null) return;

@@ -1,16 +1,9 @@
 using ClientProjectControl.CommonItems;
 using Extensions.AbstractClasses;
-using Extensions.AppServices;
 using Extensions.CommonTypes.FileType;
-using Extensions.DataStorage;
-using Extensions.DeliveryServer;
 using Extensions.Enums;
-using Extensions.GeneralClass;
-using Extensions.GeneralInterfaces;
-using Extensions.InternalDataTemplates;
+using static Extensions.GeneralClass;
 using Extensions.Interfaces.Logic.MainServer;
-using Extensions.Interfaces.Logic.ProjectControl;
-using Extensions.LogicCommonTypes.ProjectControlLogic;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -72,7 +65,7 @@ namespace ClientProjectControl.Extensions
                 (entry.FileAttributes & FileAttributes.System) == 0 &&
                 (entry.FileAttributes & FileAttributes.Hidden) == 0 && (entry.FileAttributes & FileAttributes.Temporary) == 0 && entry.Name != "~"))
                 {
-                    (long, long, long) result = await fm_logic.GetDirSize(child_entry.FullPath);
+                    (long, long, long) result = await fm_logic.GetDirSize(child_entry.FullPath, default);
                     // Only the second value of the GetDirSize result is read here; a child with a
                     // count above zero ends the search at once.
                     long files_count = result.Item2;
@@ -101,7 +94,7 @@ namespace ClientProjectControl.Extensions
         public async Task ApproveKit(ProjectControlKit kit, bool is_matched, string comment)
         {
             await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-                Model.kit_logic.ApproveKitAsync(kit.Kit.Id, is_matched, comment));
+                Model.kit_logic.ApproveKitAsync(kit.Kit.Id, is_matched, comment, default));
         }
 
         public async Task EditKitCode(ProjectControlKit kit)
@@ -109,7 +102,7 @@ namespace ClientProjectControl.Extensions
             // The code is trimmed before it is sent; the callback passed with it sets the
             // displayed code back to the stored Kit.Code.
             await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-                Model.kit_logic.EditKitCodeAsync(kit.Kit.Id, kit.KitCode.Trim()), async () => kit.KitCode = kit.Kit.Code);
+                Model.kit_logic.EditKitCodeAsync(kit.Kit.Id, kit.KitCode.Trim(), default), async () => kit.KitCode = kit.Kit.Code);
         }
 
         public async Task EditPlannedTerm(ProjectControlKit kit)
@@ -117,44 +110,44 @@ namespace ClientProjectControl.Extensions
             // The date sent is RecentlySelectedDate, not kit.PlannedDate; the callback passed in
             // third position sets the displayed date back to the stored planned term.
             await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-                Model.kit_logic.EditPlannedTermAsync(kit.Kit.Id, RecentlySelectedDate), null, async () => kit.PlannedDate = kit.Kit.PlannedTerm.ToShortDateString());
+                Model.kit_logic.EditPlannedTermAsync(kit.Kit.Id, RecentlySelectedDate, default), null, async () => kit.PlannedDate = kit.Kit.PlannedTerm.ToShortDateString());
         }
 
         public async Task SetStatusSuspended(ProjectControlKit kit)
         {
             await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-                Model.kit_logic.SetStatusSuspendedAsync(kit.Kit.Id));
+                Model.kit_logic.SetStatusSuspendedAsync(kit.Kit.Id, default));
         }
 
         public async Task ResumeKit(ProjectControlKit kit)
         {
             await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-                Model.kit_logic.ResumeKitAsync(kit.Kit.Id));
+                Model.kit_logic.ResumeKitAsync(kit.Kit.Id, default));
         }
 
         public async Task RollBackChanges(ProjectControlKit kit)
         {
             await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-                Model.kit_logic.RollBackChangesAsync(kit.Kit.Id));
+                Model.kit_logic.RollBackChangesAsync(kit.Kit.Id, default));
         }
 
         public async Task DeleteKit(ProjectControlKit deleted_kit)
         {
             await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-                Model.kit_logic.DeleteKitAsync(deleted_kit.Kit.Id));
+                Model.kit_logic.DeleteKitAsync(deleted_kit.Kit.Id, default));
         }
 
         public async Task DeleteKits()
         {
             // Kits still checking are left out, and the selection is copied first so the loop does
             // not walk SelectedKits itself.
-            ObservableCollection<ProjectControlKit> deleted_kits = new ObservableCollection<ProjectControlKit>(SelectedKits.Where(kit => !kit.IsChecking));
+            ObservableCollection<ProjectControlKit> deleted_kits = new ObservableCollection<ProjectControlKit>(GetSelectedKits().Where(kit => !kit.IsChecking));
 
             foreach (ProjectControlKit deleted_kit in deleted_kits)
             {
                 // Each deletion is awaited in turn, one request at a time.
                 await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
-                    Model.kit_logic.DeleteKitAsync(deleted_kit.Kit.Id));
+                    Model.kit_logic.DeleteKitAsync(deleted_kit.Kit.Id, default));
             }
         }
     }

@@ -13,19 +13,16 @@ using ClientExtensions;
 
 using Extensions.Interfaces.Logic.MainServer;
 using Extensions.AbstractClasses;
+using Extensions.CommonTypes.ProjectKit;
 
 using ClientWebConverter;
 
 using ClientExtensions.AbstractClasses;
 
-using ClientExtensions.Helpers.Paths;
 
 
 using Prism.Regions;
-using ClientWebConverter.EventArguments;
 
-using ViewModelStates;
-using ClientDialogControl.Enums;
 
 namespace ClientProjectControl.Extensions
 {
@@ -52,13 +49,13 @@ namespace ClientProjectControl.Extensions
                 {
                     // The cast truncates max_kit_index to 16 bits, so negative or larger values
                     // wrap. On failure the code is cleared so the row reads as not created.
-                    await HandleMethodExceptions(Model.kit_logic.CreateProjectKitAsync(kit.Stage.Id.Value, kit.KitCode.Trim(), kit.KitName.Trim(), (ushort)max_kit_index),
-                        catch_action_async: async () => { kit.KitCode = string.Empty; });
+                    await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.CreateProjectKitAsync(kit.Stage.Id.Value, kit.KitCode.Trim(), kit.KitName.Trim(), (ushort)max_kit_index),
+                        task_before_catch: async () => { kit.KitCode = string.Empty; });
                 }
                 else
                 {
-                    await HandleMethodExceptions(Model.kit_logic.CreateProjectKitAsync(kit.Stage.Id.Value, kit.KitCode.Trim(), (ushort)max_kit_index),
-                        catch_action_async: async () => { kit.KitCode = string.Empty; });
+                    await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.CreateProjectKitAsync(kit.Stage.Id.Value, kit.KitCode.Trim(), (ushort)max_kit_index),
+                        task_before_catch: async () => { kit.KitCode = string.Empty; });
                 }
             }
         }
@@ -70,9 +67,9 @@ namespace ClientProjectControl.Extensions
         public async Task EditKitNameAsync(ProjectControlKit kit)
         {
             // On failure the edited name is reset to the name last held in Kit.
-            await HandleMethodExceptions(
-                Model.kit_logic.EditKitNameAsync(kit.Kit.Id, kit.KitName),
-                catch_action_async: async () => { kit.KitName = kit.Kit.Name; });
+            await ClientExceptionHandler.HandleMethodExceptions(
+                Model.kit_logic.EditKitNameAsync(kit.Kit.Id, kit.KitName, default),
+                task_before_catch: async () => { kit.KitName = kit.Kit.Name; });
         }
         #endregion
 
@@ -86,8 +83,8 @@ namespace ClientProjectControl.Extensions
             // it.
             DateTime temp = Convert.ToDateTime(kit.PlannedDate);
             // On failure the displayed date falls back to the stored term, in short date format.
-            await HandleMethodExceptions(Model.kit_logic.EditPlannedTermAsync(kit.Kit.Id, temp),
-                catch_action_async: async () => kit.PlannedDate = kit.Kit.PlannedTerm.ToShortDateString());
+            await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.EditPlannedTermAsync(kit.Kit.Id, temp, default),
+                task_before_catch: async () => kit.PlannedDate = kit.Kit.PlannedTerm.ToShortDateString());
         }
         #endregion
 
@@ -99,11 +96,11 @@ namespace ClientProjectControl.Extensions
         /// <returns>Task</returns>
         public async Task RemoveKitAsync()
         {
-            await HandleMethodExceptions(Model.kit_logic.RemoveProjectKitAsync(CurrentKit.Kit.Id));
+            await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.DeleteKitAsync(GetSelectedKits().Single().Kit.Id, default));
             // Kits is checked after the removal call returns, so this prompt appears only once the
             // collection no longer holds any kit.
-            if (Kits.Count == 0)
-                Model.kit_prompt.PublishPrompt("Вы удалили все комплекты. Если редактируемый проект построен по блочной структуре, то обязателно загрузите в него исходную спецификацию перед дальнейшими действиями!");
+            if (Model.Kits.Count == 0)
+                await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Вы удалили все комплекты. Если редактируемый проект построен по блочной структуре, то обязателно загрузите в него исходную спецификацию перед дальнейшими действиями!");
         }
         #endregion
 
@@ -112,13 +109,13 @@ namespace ClientProjectControl.Extensions
         {
             // The whole renumbering loop runs inside one handler with an empty catch, so a failure
             // on one kit stops the rest, and kits already renumbered stay renumbered.
-            await HandleMethodExceptions(
+            await ClientExceptionHandler.HandleMethodException(
                   async () =>
                   {
                       ushort index = 0;
                       // Only kits whose stage id is null count as free; they are renumbered in
                       // their current index order, so relative order is kept.
-                      var kits = Kits.Where(item => item.Kit.Stage.Id == null).OrderBy(item => item.KitIndex);
+                      var kits = Model.Kits.Where(item => item.Stage.Id == null).OrderBy(item => item.KitIndex);
 
                       foreach (var kit in kits)
                       {
@@ -128,10 +125,10 @@ namespace ClientProjectControl.Extensions
                           // kits whose index differs. Example: indexes 2, 5, 6 become 1, 2, 3,
                           // with three calls.
                           if (kit.KitIndex != index)
-                              await Model.kit_logic.EditProjectKitIndexAsync(kit.Kit.Id, index);
+                              await Model.kit_logic.RenumberingKitsAsync(new[] { new RenumberingKitValue(RenumberingKitValue.EType.Kit, kit.Kit.Id, index) });
                       }
                   },
-                  catch_action: () => { });
+                  task_before_catch: async () => { });
         }
         #endregion
 
@@ -146,9 +143,9 @@ namespace ClientProjectControl.Extensions
         {
             ViewModel.NoticeString = "Изменение списков согласующих..";
 
-            await HandleMethodExceptions(
-                Model.kit_logic.EditMatchingUsersAsync(kit.Kit.Id, new_selected_users.Select(user => user.User.Id).ToHashSet()),
-                catch_action_async: async () => CheckAllUsersVisibility(kit)
+            await ClientExceptionHandler.HandleMethodExceptions(
+                Model.kit_logic.EditMatchingUsersAsync(kit.Kit.Id, new_selected_users.Select(user => user.User.Id).ToHashSet(), default),
+                task_before_catch: async () => CheckAllUsersVisibility(kit)
                 );
 
             // The notice is cleared even when the call failed, because failures are handled inside
@@ -167,9 +164,9 @@ namespace ClientProjectControl.Extensions
         {
             ViewModel.NoticeString = "Замена согласующего..";
 
-            await HandleMethodExceptions(
-                Model.kit_logic.ReplaceMatchingUserAsync(kit.Kit.Id, new_selected_users.Select(user => user.User.Id).First()),
-                catch_action_async: async () => CheckAllUsersVisibility(kit)
+            await ClientExceptionHandler.HandleMethodExceptions(
+                Model.kit_logic.ReplaceMatchingUserAsync(kit.Kit.Id, new_selected_users.Select(user => user.User.Id).First(), default),
+                task_before_catch: async () => CheckAllUsersVisibility(kit)
                 );
 
             ViewModel.NoticeString = string.Empty;
@@ -186,9 +183,9 @@ namespace ClientProjectControl.Extensions
         {
             ViewModel.NoticeString = "Изменение списков исполнителей..";
 
-            await HandleMethodExceptions(
-                Model.kit_logic.EditExecutorUserAsync(kit.Kit.Id, new_selected_users.Select(user => user.User.Id).ToHashSet()),
-                catch_action_async: async () => CheckAllUsersVisibility(kit)
+            await ClientExceptionHandler.HandleMethodExceptions(
+                Model.kit_logic.EditExecutorUserAsync(kit.Kit.Id, new_selected_users.Select(user => user.User.Id).ToHashSet(), default),
+                task_before_catch: async () => CheckAllUsersVisibility(kit)
                 );
 
             ViewModel.NoticeString = string.Empty;

@@ -1,4 +1,3 @@
-using ClientProjectControl.Dialogs.AdditionalDialogs;
 using ClientLogic.PublicLogic;
 using ClientProjectControl.CommonItems;
 using ClientExtensions.Helpers.Collections;
@@ -9,8 +8,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Extensions.AbstractClasses;
-using ClientProjectControl.Dialogs.PublicItems;
-using ClientLogic.LANROTODialog.Instace;
 using System.Windows;
 using static ClientLogic.PublicLogic.ClientExceptionHandler;
 
@@ -30,7 +27,7 @@ namespace ClientProjectControl.Extensions
 
             // The third handler only sets the notice that asks the user to add kits to the
             // project.
-            await HandleMethodExceptions(Model.kit_logic.EditResponsibleUserAsync(kit.Kit.Id, new_selected_users.Select(user => user.User.Id).ToHashSet(), System.Threading.CancellationToken.None),
+            await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.EditResponsibleUserAsync(kit.Kit.Id, new_selected_users.Select(user => user.User.Id).ToHashSet(), System.Threading.CancellationToken.None),
                 null, async () => //Сообшение о пустой библиоете (выводит только нотификатор)
                     ViewModel.NoticeString = "Внимание, пожалуйста, добавьте комплекты в проект", null);
             // The notice is cleared after the call, which also clears that warning.
@@ -84,14 +81,14 @@ namespace ClientProjectControl.Extensions
                     {
                         // After the edit call is handled, the displayed date is refreshed from
                         // kit.Kit.PlannedTerm in short date format.
-                        await HandleMethodExceptions(Model.kit_logic.EditPlannedTermAsync(kit.Kit.Id, SelectedDateForAllKitsInStage, System.Threading.CancellationToken.None),
+                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.EditPlannedTermAsync(kit.Kit.Id, SelectedDateForAllKitsInStage, System.Threading.CancellationToken.None),
                             null, async () => kit.PlannedDate = kit.Kit.PlannedTerm.ToShortDateString(), null);
                     }
 
                     // Each kit update is started without awaiting it, so the loop does not wait
                     // for one kit to finish before starting the next, and this method returns
                     // before the updates finish.
-                    _ = global::Extensions.GeneralClass.ForgetSafelyLimit(KitEditing, true);
+                    global::Extensions.GeneralClass.ForgetSafelyLimit(KitEditing, true);
                 }
             }
         }

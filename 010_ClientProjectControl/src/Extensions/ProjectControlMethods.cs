@@ -2,6 +2,7 @@ using ClientCommand;
 using ClientExtensions.Helpers;
 using ClientExtensions.Helpers.Timers.ActionInterrupters;
 using ClientLogic;
+using ClientLogic.PublicLogic;
 using ClientProjectControl.CommonItems;
 using ClientProjectControl.Models;
 using ClientProjectControl.ViewModels;
@@ -12,7 +13,7 @@ using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.ProjectKit;
 using Extensions.CommonTypes.ProjectType;
 using Extensions.Enums.FrontEnd;
-using Extensions.LocalSettingsModels.ProjectControlTableSettingsV3;
+using static Extensions.LocalSettingsModels.ProjectControlTableSettingsV3;
 using Prism.Services.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 
 namespace ClientProjectControl.Extensions
 {
@@ -77,6 +79,129 @@ namespace ClientProjectControl.Extensions
         public IAsyncCommand StartSortingCommand { get; }
         public SyncCommand<bool> UndoEditCommand { get; }
 
+        public ProjectControlMethods(ProjectControlModel model, ProjectControlViewModel view_model)
+        {
+            Model = model;
+            ViewModel = view_model;
+            dragging_task_completion_source = new TaskCompletionSource<bool>();
+            filter_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(OnStartFiltering);
+
+            StageGroupLoadedCommand = new SyncCommand<ToggleButton>(StageGroupLoaded);
+            StageGroupCheckedCommand = new SyncCommand<ToggleButton>(SaveStageGroupState);
+            StageGroupUncheckedCommand = new SyncCommand<ToggleButton>(SaveStageGroupState);
+            BlockTableCommand = new SyncCommand<bool>(is_blocked => Model.AccessRights.IsDataGridActive = !is_blocked);
+            SetTableEditCommand = new SyncCommand<bool>(is_editing => Model.AccessRights.IsTableEditing = is_editing);
+            ChangeResponsibleCommand = new SyncCommand(() => ChangeUsers(ViewModel.AllUsersForResponsibleColumnCollection, kit => kit.AllResponsibleUsers, EditProjectControlUserKit));
+            ChangeExecutorsCommand = new SyncCommand(() => ChangeUsers(ViewModel.AllUsersForExecutorsColumnCollection, kit => kit.AllExecutorUsers, EditExecutorUserAsync));
+            ChangeMatchingCommand = new SyncCommand(() => ChangeUsers(ViewModel.AllUsersForMatchingColumnCollection, kit => kit.AllMatchingUsers,
+                Model.AccessRights.CanOnlyReplaceMatching ? ReplaceMatchingUserAsync : EditMatchingUsersAsync));
+            CreateMultipleKitChangesCommand = new AsyncCommand(OnCreateEvents, CanCreateEvents);
+            DownloadDocumentationCommand = new AsyncCommand(OnDownloadDoc, CanDownloadDoc);
+            GoToKitFolderCommand = new AsyncCommand(OnGoToKitFolder, CanGoToKitFolder);
+            MatchKitCommand = new AsyncCommand(OnMatch, CanMatch);
+            UnMatchKitCommand = new AsyncCommand(OnUnmatch, CanUnmatch);
+            SetPlannedDateCommand = new AsyncCommand(OnSetPlannedDate);
+            StopKitCommand = new SyncCommand(StopKit, CanStopKit);
+            ResumeKitCommand = new SyncCommand(ResumeKit, CanResumeKit);
+            ReturnToPreviousVersionCommand = new AsyncCommand(OnReturnToPreviousVersion, CanReturnToPreviousVersion);
+            DeleteCommand = new AsyncCommand(OnDeleteKit, CanDeleteKit);
+            CreateKitPathCommand = new SyncCommand(CreateKitPath, CanCopyPath);
+            TransferTableToExcelCommand = new AsyncCommand<ProjectControlKit>(TransferTableToExcel);
+            TransferStageToPdfCommand = new AsyncCommand<string>(TransferStageToPdf);
+            TransferTableToPdfCommand = new AsyncCommand(OnTransferTableToPdf);
+            TransferMainKitsToExcelCommand = new AsyncCommand(OnCreateMainKitListExcel);
+            OpenKitPatternsCommand = new AsyncCommand(OnOpenDrafts, CanOpenDrafts);
+            ChangeAllDatesInStageCommand = new AsyncCommand<GroupItem>(EditPlannedTermOfEveryKitInSelectedStage);
+            OpenKitHistoryCommand = new AsyncCommand(OnOpenKitHistory);
+            StartFilteringCommand = new SyncCommand(filter_interrupter.StartOrRestartTimer);
+            ClearFiltersCommand = new SyncCommand(ClearFilters);
+            GoToStageFolderCommand = new SyncCommand<string>(GoToStageFolder);
+            ShowAllUsersInStageCommand = new SyncCommand<string>(ShowAllUsersInStage);
+            CheckResponsibleUserListVisibilityCommand = new SyncCommand<ProjectControlKit>(CheckResponsibleUserListVisibility);
+            CheckExecutorsUserListVisibilityCommand = new SyncCommand<ProjectControlKit>(CheckExecutorsUserListVisibility);
+            CheckMatchingUserListVisibilityCommand = new SyncCommand<ProjectControlKit>(CheckMatchingUserListVisibility);
+            ShowAddNewRowCommand = new SyncCommand<ProjectControlKit>(ShowAddNewRow);
+            CreateKitsCommand = new AsyncCommand<ProjectControlKit>(CreateKits);
+            TableSelectionChangedCommand = new SyncCommand(TableSelectionChanged);
+            RemoveDraftsCommand = new SyncCommand(RemoveDrafts);
+            StartSortingCommand = new AsyncCommand(OnSortObjects, ProjectHasStages);
+            UndoEditCommand = new SyncCommand<bool>(UndoEdit);
+        }
+
+        /// <summary>
+        /// Ends an edit of the code cell: a draft row creates the stage's drafts, a working kit gets
+        /// its new code. The focus then returns to the row.
+        /// </summary>
+        internal async Task EditCreateKit(ProjectControlKit kit)
+        {
+            if (kit.IsEmpty)
+                await CreateKits(kit);
+            else
+                await EditKitCode(kit);
+
+            Model.event_aggregator.GetEvent<ReturnKitFocus>().Publish(kit);
+        }
+
+        /// <summary>Sends one renumbering batch.</summary>
+        private async Task MoveKits(List<RenumberingKitValue> kit_values)
+        {
+            await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.RenumberingKitsAsync(kit_values.ToArray()));
+        }
+
+        /// <summary>Opens the upload dialog for the one selected kit.</summary>
+        private async Task DownloadDocumentation()
+        {
+            DialogParameters parameters = new();
+            parameters.Add("Object1", Model);
+            parameters.Add("Int1", GetSelectedKits().Single().Kit.Id);
+            await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowExternalDialog("DialogDownloadDocumentationView", CancellationToken.None, parameters);
+        }
+
+        /// <summary>Opens the dialog that joins remark letters to kits as the ground for their changes.</summary>
+        private async Task CreateMultipleKitChanges()
+        {
+            DialogParameters parameters = new();
+            parameters.Add("Object1", Model);
+            await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowExternalDialog("DialogCreateMultipleKitChangesView", CancellationToken.None, parameters);
+        }
+
+        /// <summary>
+        /// Gives each selected working kit the users ticked in the column list: a ticked user is set,
+        /// an unticked one taken off, and a half-ticked one (null) stays as the kit has it.
+        /// </summary>
+        private void ChangeUsers(IEnumerable<ProjectControlUser> column_users, Func<ProjectControlKit, IEnumerable<ProjectControlUser>> kit_users,
+            Func<ProjectControlKit, List<ProjectControlUser>, Task> send)
+        {
+            foreach (ProjectControlKit kit in GetSelectedKits())
+            {
+                List<ProjectControlUser> new_users = column_users
+                    .Where(user => user.IsSelected == true
+                                   || (user.IsSelected == null && kit_users(kit).Any(kit_user => kit_user.User.Id == user.User.Id)))
+                    .ToList();
+                GeneralClass.ForgetSafelyLimit(() => send(kit, new_users));
+            }
+        }
+
+        /// <summary>Restores a stage group's open or closed state saved for the project; checked means closed.</summary>
+        private void StageGroupLoaded(ToggleButton toggle_button)
+        {
+            if (toggle_button?.DataContext is CollectionViewGroup { Name: string stage_name }
+                && Model.GetCurrentSettings().GroupExpanderStates.TryGetValue(stage_name, out bool is_open))
+            {
+                toggle_button.IsChecked = !is_open;
+            }
+        }
+
+        private void SaveStageGroupState(ToggleButton toggle_button)
+        {
+            if (toggle_button?.DataContext is CollectionViewGroup { Name: string stage_name })
+            {
+                ProjectControlSettingsArgs settings = Model.GetCurrentSettings();
+                settings.GroupExpanderStates[stage_name] = toggle_button.IsChecked != true;
+                Model.SaveSettings(settings);
+            }
+        }
+
         private async Task StartSorting()
         {
             // Если все комплекты пустые, то выходим
@@ -122,7 +247,7 @@ namespace ClientProjectControl.Extensions
                 {
                     // Each inner list is sent as one renumbering batch, one call per list. The
                     // index is narrowed to ushort, so values above 65535 wrap.
-                    kit_values.Add(new RenumberingKitValue(RenumberingKitValue.EType.SetIndex, moved_kit.Kit.Id, (ushort)moved_kit.KitIndex));
+                    kit_values.Add(new RenumberingKitValue(RenumberingKitValue.EType.Kit, moved_kit.Kit.Id, (ushort)moved_kit.KitIndex));
                 }
                 await MoveKits(kit_values);
             }

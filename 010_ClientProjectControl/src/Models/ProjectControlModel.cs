@@ -1,4 +1,3 @@
-using ClientDialogControl.Models;
 using ClientDialogControl.Views;
 using ClientExtensions.Contracts.Logic;
 using ClientExtensions.Helpers;
@@ -56,6 +55,8 @@ namespace ClientProjectControl.Models
         internal readonly IEventAggregator event_aggregator;
 
         internal FilterManager FilterManager { get; set; }
+
+        internal ProjectControlWidgets Widgets { get; } = new ProjectControlWidgets();
 
         internal ProjectControlRights AccessRights
         {
@@ -482,7 +483,7 @@ namespace ClientProjectControl.Models
             // statuses are ignored.
             switch (e.UserObject2.ProjectStatus)
             {
-                case ProjectStatuses.Work:
+                case ProjectStatuses.InTheWork:
                     await UpdateStagesAsync();
                     await UpdateAllUsersAsync();
                     CheckMaxKitIndex();
@@ -567,7 +568,7 @@ namespace ClientProjectControl.Models
 
         private void Letters_logic_OnNewLetter(object sender, CommonEventArgs<(int id_mailbox, CommonLetter letter)> e)
         {
-            if (e.UserObject.letter.LetterType == CommonLetter.LType.PROJECT_REMARK)
+            if (e.UserObject.letter.LetterType == CommonLetter.LType.Remark)
             {
                 UpdateProjectLetters(e.UserObject.letter);
             }
@@ -576,7 +577,7 @@ namespace ClientProjectControl.Models
         public async Task GetProjectRemarkLettersAsync()
         {
             RemarkLetters.Clear();
-            CommonLetter[] common_letters = await ClientExceptionHandler.HandleMethodExceptions(letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.OUT));
+            CommonLetter[] common_letters = await ClientExceptionHandler.HandleMethodExceptions(letters_logic.GetLettersAsync(Project.IdMailbox, CommonLetter.LDirection.Outgoing, null, null, cancellation_token_source.Token));
 
             RemarkLetters.AddRange(common_letters);
         }

@@ -129,7 +129,7 @@ namespace ClientProjectControl.Views
 					case 1:
 					{
 						if (!control_kit.IsEmpty && !Keyboard.IsKeyDown(Key.Escape))
-							view_model.CommandsAndMethodsControl.EditKitName(control_kit).ForgetSafely();
+							view_model.CommandsAndMethodsControl.EditKitNameAsync(control_kit).ForgetSafely();
 						else if (Keyboard.IsKeyDown(Key.Escape))
 							view_model.CommandsAndMethodsControl.UndoEditCommand.Execute(false);
 						else if (Keyboard.IsKeyDown(Key.Tab) && !string.IsNullOrWhiteSpace(control_kit.KitCode))
@@ -148,7 +148,7 @@ namespace ClientProjectControl.Views
 					{
 						// A draft's date is not saved from this column.
 						if (!control_kit.IsEmpty)
-							view_model.CommandsAndMethodsControl.EditKitDate(control_kit).ForgetSafely();
+							view_model.CommandsAndMethodsControl.EditKitTermAsync(control_kit).ForgetSafely();
 						break;
 					}
 				}
@@ -283,6 +283,18 @@ namespace ClientProjectControl.Views
 			finally { navigation_semaphore_slim.Release(); }
 		}
 		
+		private void Table_OnSelectionChanged(object sender, SelectionChangedEventArgs e) =>
+			view_model.CommandsAndMethodsControl.TableSelectionChangedCommand.Execute(null);
+
+		private void GroupToggle_OnLoaded(object sender, RoutedEventArgs e) =>
+			view_model.CommandsAndMethodsControl.StageGroupLoadedCommand.Execute(sender);
+
+		private void GroupToggle_OnChecked(object sender, RoutedEventArgs e) =>
+			view_model.CommandsAndMethodsControl.StageGroupCheckedCommand.Execute(sender);
+
+		private void GroupToggle_OnUnchecked(object sender, RoutedEventArgs e) =>
+			view_model.CommandsAndMethodsControl.StageGroupUncheckedCommand.Execute(sender);
+
 		/// <summary>
 		/// Commits the pending cell edit before the add button handles its click.
 		/// </summary>

@@ -12,12 +12,10 @@ using ClientExtensions.Contracts.Logic;
 using CoreLogicC;
 using Extensions.CommonTypes.LetterType;
 using Extensions.Exceptions.Net;
-using Extensions.Extensions;
 using Extensions.LocalSettingsModels;
 using System.ServiceModel;
 using Extensions.Interfaces.Logic.MainServer;
 using Extensions.CommonTypes.ProjectType;
-using Extensions.CommonTypes.UserDataType;
 using ClientLogic.PublicLogic;
 using ClientLogic;
 using Environment = System.Environment;
@@ -218,10 +216,10 @@ namespace  ClientProjectControl.Dialogs.ViewModels
                                     // letter with no attachments, in the project's mailbox, with
                                     // the date sent in UTC.
                                     await CoreLogicFactory.Instance.LettersLogic.CreateLetterAsync(
-                                        CommonLetter.LType.InformationInternal, null,
+                                        CommonLetter.LType.BasisForChange, null,
                                         CommonLetter.LDirection.Incoming, letter_theme, html_text, new int[] { }, Project.IdMailbox,
                                         recipient, string.Empty, trimmed_letter_number, LocalDate.ToUniversalTime(),
-                                        true);
+                                        true, default);
 
                                 }
                                 catch (FaultException<AccessDeniedException> access_e)
@@ -327,7 +325,7 @@ namespace  ClientProjectControl.Dialogs.ViewModels
             var date_time_utc = date_time.ToUniversalTime();
             // Failures from the server call go through the shared client handler before the result
             // is used.
-            string booked_letter_number = await ClientExceptionHandler.HandleMethodExceptions(letters_logic.BookLetterNumberAsync(date_time_utc));
+            string booked_letter_number = await ClientExceptionHandler.HandleMethodExceptions(letters_logic.BookLetterNumberAsync(date_time_utc, default));
 
             letters_settings.BookedLetterData.Add(new LettersSettings.BookedData
             {

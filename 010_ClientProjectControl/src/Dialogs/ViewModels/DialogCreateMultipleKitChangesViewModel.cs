@@ -2,23 +2,15 @@ using ClientCommand;
 using ClientDialogControl.Extentions;
 using ClientExtensions.Helpers;
 using ClientLogic;
-using ClientLogic.PublicLogic.ClientSettings;
-using ClientLogic.Service.ProjectKit;
-using ClientLogic.Service.ProjectRemark;
 using ClientProjectControl.CommonItems;
 using ClientProjectControl.Models;
-using ClientProjectControl.ProjectControlItems;
-using ClientProjectControl.Services;
-using ClientUserControls.Interfaces;
 using ClientUserControls.ViewModels.CommonItem;
-using ClientUserControls.ViewModels.ProjectControlViewModels;
 using ClientWebConverter.Helpers;
 using CoreLogicC.Sources.ProjectObjects.Kit;
 using CoreLogicC.Sources.ProjectObjects.Remark;
 using Extensions;
 using Extensions.CommonTypes.FileType;
 using Extensions.CommonTypes.LetterType;
-using Extensions.ServiceClasses;
 using Prism.Services.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -308,7 +300,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
             foreach (ProjectControlKit kit in Model.Kits.Where((kit) => kit.IsEmpty == false))
             {
                 // Only non-empty kits with status ROUTE or CREATED are offered.
-                if (kit.Kit.KitStat.Uid == (KitStatus.UID)KitStatus.ROUTE || kit.Kit.KitStat.Uid == (KitStatus.UID)KitStatus.CREATED)
+                if (kit.Kit.KitStat.Uid == KitStatus.UID.InternalConfirmation || kit.Kit.KitStat.Uid == KitStatus.UID.InDesigning)
                 {
                     ProjectControlKitEx kit_ex = new ProjectControlKitEx(kit, 0);
                     kit_ex.IsSelected = kit.IsSelected;
@@ -321,6 +313,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
             // Letters added to the model later show up here. The handler is removed again in
             // Dispose.
             Model.RemarkLetters.CollectionChanged += RemarkLettersList_CollectionChanged;
+            Model.Kits.CollectionChanged += KitsList_CollectionChanged;
 
         }
 
@@ -361,7 +354,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
                     // new kit so later merges find an entry.
                     if (e.NewItems[0] is ProjectControlKit kit)
                     {
-                        if (kit.IsEmpty == false && kit.Kit.KitStat.Uid != (KitStatus.UID)KitStatus.SENT)
+                        if (kit.IsEmpty == false && kit.Kit.KitStat.Uid != KitStatus.UID.IssuedToCustomer)
                         {
                             KitsCollection.Add(new ProjectControlKitEx(kit, 0));
                             if (!KitIdSelectedLettersId.ContainsKey(kit.Kit.Id))

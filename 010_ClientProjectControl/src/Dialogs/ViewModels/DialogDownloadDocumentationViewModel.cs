@@ -18,16 +18,13 @@ using ClientLogic.PublicLogic;
 using CoreLogicC;
 using Extensions;
 using Extensions.AbstractClasses;
-using Extensions.ApiModels;
 using Extensions.CommonTypes.FileType;
 using Extensions.CommonTypes.ProjectKit;
 using Extensions.CommonTypes.ProjectKit.Sorter;
 using Extensions.Enums;
 using Extensions.Enums.BackEnd;
-using Extensions.GeneralExtensions;
 using Extensions.Interfaces.Logic.MainServer;
-using Extensions.LocalSettingsModels.ProjectControlTableSettingsV3;
-using Extensions.Names;
+using static Extensions.LocalSettingsModels.ProjectControlTableSettingsV3;
 using Prism.Services.Dialogs;
 
 namespace ClientProjectControl.Dialogs.ViewModels
@@ -239,7 +236,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
             CanDownload = !string.IsNullOrWhiteSpace(Comment) &&
                           SelectedEntriesList.Count > 0 &&
                           Previews.All(preview => preview.ErrorsCollection.All(
-                              error => error.ErrorType==SorterError.NoErrors || error.ErrorType == SorterError.OmittedFile));
+                              error => error.ErrorType==SorterError.None || error.ErrorType == SorterError.DestinationNotDetermined));
             IsCommentCorrect = !string.IsNullOrWhiteSpace(Comment);
         }
 
@@ -255,7 +252,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
                 Model.kit_logic.GetPathToDraftDirAsync(Kit.Id, CancellationToken.None));
             CommonFileSystemEntryFileManager? common_file_system_entry_file_manager = await ClientExceptionHandler.HandleMethodExceptions(
                 file_manager_logic.GetFileSystemEntryAsync(
-                    path_to_draft_dir, CancellationToken.None), canceledCallback: async () =>
+                    path_to_draft_dir, CancellationToken.None), task_before_catch: async () =>
                 {
                     Cancel();
                 });
@@ -284,7 +281,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
             await SetSelectedItemsAsync(ItemsCollection[0]);
 
             ConfigOptionsCollection.Clear();
-            ConfigOptionsCollection.AddRange(await Model.kit_logic.GetConfigurationsAsync());
+            ConfigOptionsCollection.AddRange(await Model.kit_logic.GetConfigurationsAsync(CancellationToken.None));
 
             bool? can_cancel_sorting = await ClientExceptionHandler.HandleMethodExceptions(
                 Model.kit_logic.CanCancelSorterAsync(CancellationToken.None));
@@ -348,7 +345,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
 
             CommonMoveFileInfo[]? common_previews = await ClientExceptionHandler.HandleMethodExceptions(
                 Model.kit_logic.SortPreviewAsync(ids.ToArray(), Kit.Id,
-                    SelectedConfigOption?.Guid), canceledCallback: async () =>
+                    SelectedConfigOption?.Guid, CancellationToken.None), task_before_catch: async () =>
                 {
                     CanDownload = false;
                 });

@@ -5,7 +5,7 @@ using ClientProjectControl.CommonItems;
 using ClientProjectControl.Models;
 using Extensions.CommonTypes.ProjectKit;
 using Extensions.CommonTypes.ProjectType;
-using Extensions.LocalSettingsModels.ProjectControlTableSettingsV3;
+using static Extensions.LocalSettingsModels.ProjectControlTableSettingsV3;
 using Microsoft.Win32;
 using Prism.Services.Dialogs;
 using System;
@@ -15,6 +15,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using ClientDialogControl.Extentions;
+using ClientUserControls.ViewModels.Dialog.ProjectControl;
+using ClientExtensions.Helpers.Collections;
 
 namespace ClientProjectControl.Dialogs.ViewModels
 {
@@ -125,9 +127,9 @@ namespace ClientProjectControl.Dialogs.ViewModels
 			// Only the checked sets are written. If none are checked, an empty array is still
 			// passed to SaveTemplateAsync.
 			CommonProjectKit[] common_project_kits = SelectedStage.SavePatternInfo.Where(element => element.IsSelected).Select(element =>element.Kit).ToArray();
-			await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.SaveTemplateAsync(common_project_kits, PatternPath));
+			await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.SaveTemplateAsync(common_project_kits, PatternPath, default));
 
-			bool? res = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationDialog("Шаблон создан. Открыть папку?");
+			bool? res = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationDialog("Шаблон создан. Открыть папку?", default);
 
 			if (res == true)
 			{
@@ -156,7 +158,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
 					.ToArray();
 
 				// The stage's max index is passed on as a ushort.
-				await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.ApplyTemplateAsync(stage.Stage.Id.Value, project_kits, max_index: (ushort)max_index));
+				await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.ApplyTemplateAsync(stage.Stage.Id.Value, project_kits, default, index_number: (ushort)max_index));
 			}
 		}
 
@@ -303,7 +305,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
 			// Cleared first, so picking another file replaces the list rather than adding to it.
 			SelectedStage.LoadPatternInfo.Clear();
 
-			List<CommonProjectKit> kits = new List<CommonProjectKit>(await ClientExceptionHandler.HandleMethodExceptions<CommonProjectKit[]>(Model.kit_logic.LoadTemplateAsync(PatternPath)));
+			List<CommonProjectKit> kits = new List<CommonProjectKit>(await ClientExceptionHandler.HandleMethodExceptions<CommonProjectKit[]>(Model.kit_logic.LoadTemplateAsync(PatternPath, default)));
 
 			List<ShortKitElement> ordered_list = new List<ShortKitElement>();
 			foreach (CommonProjectKit common_project_kit in kits)

@@ -1,4 +1,5 @@
 using Extensions.CommonTypes.ProjectKit;
+using Extensions;
 using Extensions.Enums.BackEnd;
 using Prism.Mvvm;
 using System;
@@ -43,7 +44,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
             Preview = preview;
             // Matching is exact and case-sensitive, so an extension that differs from the list
             // entries only in letter case leaves IsArchive false.
-            IsArchive = Extensions.GlobalVariables.General.ArchiveExtentions.Any(ext => ext.Equals(Preview.Extension));
+            IsArchive = global::Extensions.GlobalVariables.General.ArchiveExtentions.Any(ext => ext.Equals(Preview.Extension));
             var errors = preview.SorterError.ExtractEnums<SorterError>(false);
             foreach (var error in errors)
             {
@@ -51,13 +52,13 @@ namespace ClientProjectControl.Dialogs.ViewModels
             }
             // True only when some error other than Zero exists; with Zero alone the list keeps
             // that single entry.
-            var zero_error = ErrorsCollection.Any(error => error.ErrorType != SorterError.Zero);
+            var zero_error = ErrorsCollection.Any(error => error.ErrorType != SorterError.None);
             //будем удалять ошибку 0 только в том случае, если есть хотя бы одна другая ошибка. потому что объект "найден" равен флагу "ошибка не зафиксирована"
             if (zero_error)
             {
                 // First throws if no Zero entry exists, so this relies on the extracted flags
                 // always including Zero alongside any other error.
-                ErrorsCollection.Remove(ErrorsCollection.First(error => error.ErrorType == SorterError.Zero));
+                ErrorsCollection.Remove(ErrorsCollection.First(error => error.ErrorType == SorterError.None));
             }
         }
     }

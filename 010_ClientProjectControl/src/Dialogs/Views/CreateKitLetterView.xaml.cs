@@ -14,5 +14,12 @@ namespace ClientProjectControl.Dialogs.Views
         {
             InitializeComponent();
         }
+
+        /// <summary>The letter body is the view model's document, edited in place.</summary>
+        private void LetterText_OnLoaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (DataContext is ViewModels.CreateKitLetterViewModel view_model)
+                LetterText.Document = view_model.Text;
+        }
     }
 }

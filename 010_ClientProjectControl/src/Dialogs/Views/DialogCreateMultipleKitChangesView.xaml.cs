@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Data;
 using ClientExtensions.Behaviors;
@@ -12,6 +13,10 @@ namespace ClientProjectControl.Dialogs.Views
         {
             InitializeComponent();
         }
+
+        /// <summary>Hands the kits selected in the grid to the view model.</summary>
+        private void LeftDataGrid_OnSelectionChanged(object sender, SelectionChangedEventArgs e) =>
+            (DataContext as DialogCreateMultipleKitChangesViewModel)?.SelectedKitChangedCommand.Execute(LeftDataGrid.SelectedItems.Cast<object>().ToList());
 
         /// <summary>
         /// Items that are not ProjectControlKitEx keep the default Accepted value (true). Kits are

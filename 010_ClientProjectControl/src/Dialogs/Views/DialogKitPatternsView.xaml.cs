@@ -11,5 +11,14 @@ namespace ClientProjectControl.Dialogs.Views
         {
             InitializeComponent();
         }
+
+        private void ZeroColumn_OnSelectionChanged(object sender, SelectionChangedEventArgs e) =>
+            (DataContext as ViewModels.DialogKitPatternsViewModel)?.StageSelectionChangedCommand.Execute(null);
+
+        private void TabControlName_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource == TabControlName)
+                (DataContext as ViewModels.DialogKitPatternsViewModel)?.TabChangedCommand.Execute(null);
+        }
     }
 }
