@@ -2,7 +2,6 @@ using ClientCommand;
 using ClientControlPanel.BaseClasses;
 using ClientControlPanel.CommonItems;
 using ClientDialogControl.ViewModels;
-using ClientLogic.CLFlepsService;
 using ClientLogic.PublicLogic;
 using Extensions.CommonTypes.GeneralType;
 using Prism.Services.Dialogs;
@@ -53,11 +52,11 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             // confirmation dialog still appears.
             if (int.TryParse(user.LocalCacheSize, out int cache_size))
                 await ClientExceptionHandler.HandleMethodExceptions(Model.admin_control_panel_logic.SetFileCacheSizeAsync(
-                    user.User.Id, cache_size, CancellationToken.None), catch_clause_exception: () =>
+                    user.User.Id, cache_size, CancellationToken.None), task_before_catch: () =>
                 {
                     success = false;
                     // The error path only clears the flag so the success dialog is not shown.
-                    return default;
+                    return Task.CompletedTask;
                 });
 
             if (success)
@@ -118,7 +117,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             bool success = true;
             await ClientExceptionHandler.HandleMethodExceptions(
                 Model.admin_control_panel_logic.ClearFileCacheAsync(user.User.Id, CancellationToken.None),
-                catch_clause_exception: () =>
+                task_before_catch: () =>
                 {
                     success = false;
                     return Task.CompletedTask;
@@ -136,7 +135,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             bool success = true;
             await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(
                 Model.admin_control_panel_logic.ClearCacheAsync(CancellationToken.None),
-                catch_clause_exception: () =>
+                task_before_catch: () =>
                 {
                     success = false;
                     return Task.CompletedTask;

@@ -4,7 +4,6 @@ using ClientControlPanel.CommonItems;
 using ClientDialogControl.ViewModels;
 using ClientExtensions.Helpers.Timers;
 using ClientExtensions.Helpers.Timers.ActionInterrupters;
-using ClientLogic.CLFlepsService;
 using ClientLogic.PublicLogic;
 using Extensions.CommonTypes.GeneralType;
 using Prism.Ioc;
@@ -28,6 +27,12 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         public SyncCommand SearchUserOrEmailCommand { get; }
 
         private readonly ITimerActionInterrupter interrupter;
+
+        public ConfirmEmailViewModel()
+        {
+            ConfirmEmailCommand = new AsyncCommand<UserEx>(ConfirmEmailAsync);
+            SearchUserOrEmailCommand = new SyncCommand(() => _ = SearchUserOrEmailAsync());
+        }
 
         /// <summary>
         /// Hides users whose full name or e-mail does not match; a query of one character or less

@@ -1,6 +1,5 @@
 using ClientCommand;
 using ClientControlPanel.BaseClasses;
-using ClientLogic.CLFlepsService;
 using ClientLogic.PublicLogic;
 using Prism.Services.Dialogs;
 using System;

@@ -4,7 +4,6 @@ using ClientControlPanel.CommonItems;
 using ClientDialogControl.ViewModels;
 using ClientExtensions.Helpers.Timers;
 using ClientExtensions.Helpers.Timers.ActionInterrupters;
-using ClientLogic.CLFlepsService;
 using ClientLogic.PublicLogic;
 using Extensions.CommonTypes.GeneralType;
 using Prism.Services.Dialogs;
@@ -38,6 +37,14 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
         public SyncCommand SearchInDepartmentsCommand { get; }
         public IAsyncCommand<DepartmentEx> ChangeDepartmentScheduleCommand { get; }
+
+        public DepartmentScheduleViewModel()
+        {
+            DepartmentsCollection = new ObservableCollection<DepartmentEx>();
+            interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(RunDepartmentSearch, TimeSpan.FromMilliseconds(ClientControlPanel.ApplicationGlobalNames.UserSearchTriggeringInterval));
+            SearchInDepartmentsCommand = new SyncCommand(interrupter.StartOrRestartTimer);
+            ChangeDepartmentScheduleCommand = new AsyncCommand<DepartmentEx>(ChangeDepartmentScheduleAsync);
+        }
 
         internal override async Task InitializeAsync()
         {

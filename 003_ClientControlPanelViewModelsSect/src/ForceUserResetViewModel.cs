@@ -28,7 +28,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             bool is_eroor = false;
             await ClientExceptionHandler.HandleMethodExceptions(
                 Model.admin_control_panel_logic.ClientRestartAsync(user.User.Id, calc_time_span, user.RestartMessage, CancellationToken.None),
-                catch_clause_exception: async () =>
+                task_before_catch: async () =>
                 {
                     is_eroor = true;
                 });

@@ -1,20 +1,14 @@
 using ClientCommand;
 using ClientExtensions.Helpers.Timers.ActionInterrupters;
 using ClientLogic;
-using ClientLogic.LANROTO;
 using ClientLogic.PublicLogic;
 using ClientControlPanel.BaseClasses;
 using ClientControlPanel.CommonItems;
-using ClientControlPanel.CommonItems.CommonItemsInterfaces;
 using ClientControlPanel.Extentions;
 using Extensions;
-using Extensions.AttributesTypes;
 using Extensions.CommonTypes;
-using Extensions.CommonTypes.ClaimContainerProxyType;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.LaborCostsType;
-using Extensions.CommonTypes.ProjectHistoryType;
-using Model;
 using Prism.Mvvm;
 using CoreLogicC;
 using CoreLogicC.ClaimRelationsLogicNamespace;
@@ -182,6 +176,48 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
 
         public IAsyncCommand EditCommand { get; }
+
+        public LaborCostsViewModel()
+        {
+            UsersCollection = new ObservableCollection<CommonUser>();
+            LaborCostsCollection = new ObservableCollection<LaborCostEx>();
+            NewLaborCostsCollection = new ObservableCollection<LaborCostEx>();
+            AvailableReasonsCollection = new ObservableCollection<LaborCostReason>();
+            Filtration = new LaborCostsFilterManager();
+            CanUserSearch = true;
+            // The current month is shown at first.
+            SelectedDateStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            SelectedDateEnd = DateTime.Today.GetLastDaysOfMonths();
+
+            var interval = TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval);
+            user_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(() => StartUserSearchAsync().ForgetSafely(), interval);
+            user_date_selection_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(() => SelectedDatesOrUserChanged().ForgetSafely(), interval);
+            filter_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(StartFiltering, interval);
+            available_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(() => SearchAvailableReason().ForgetSafely(), interval);
+
+            SearchUserCommand = new SyncCommand(user_search_interrupter.StartOrRestartTimer);
+            FilteringCommand = new SyncCommand(filter_interrupter.StartOrRestartTimer);
+            // A month step reloads like a change of the dates.
+            MonthForwardCommand = new SyncCommand(() => { MonthForward(); user_date_selection_interrupter.StartOrRestartTimer(); });
+            MonthBackCommand = new SyncCommand(() => { MonthBack(); user_date_selection_interrupter.StartOrRestartTimer(); });
+            SelectedDatesChangedCommand = new SyncCommand(user_date_selection_interrupter.StartOrRestartTimer);
+            SelectedUserChangedCommand = new SyncCommand(user_date_selection_interrupter.StartOrRestartTimer);
+            AddNewLaborCostCommand = new AsyncCommand(_ => AddNewLaborCost());
+            LaborCostsSelectedTabChangedCommand = new SyncCommand<TabItem>(LaborCostsSelectedTabChanged);
+            SetSelectedReasonForNewCostCommand = new SyncCommand<LaborCostReason>(SetSelectedReasonForNewCost);
+            CreateNewLaborCostsCommand = new AsyncCommand(_ => CreateNewLaborCostsAsync(), _ => SelectedUser != null);
+            DeleteNewLaborCostCommand = new SyncCommand<LaborCostEx>(DeleteNewLaborCost);
+            DuplicateNewLaborCostCommand = new AsyncCommand<LaborCostEx>(DuplicateNewLaborCost);
+            SetSelectedNewLaborCostCommand = new SyncCommand<DataGridCellInfo>(SetSelctedNewLaborCost);
+            LostFocusNewLaborCostCommand = new SyncCommand<LaborCostEx>(LostFocusNewLaborCost);
+            RemoveLaborCostCommand = new AsyncCommand<LaborCostEx>(RemoveLaborCostAsync);
+            SetSelectedLaborCostCommand = new SyncCommand<DataGridCellInfo>(SetSelectedLaborCost);
+            UpdateTableCommand = new SyncCommand(UpdateTable, () => SelectedUser != null);
+            ClearSearchCommand = new SyncCommand(ClearSearch);
+            ClearAvailableReasonVisibilityCommand = new SyncCommand(ClearAvailableReasonVisibility);
+            SearchAvailableReasonCommand = new SyncCommand<string>(PrepareSearchAvailableReason);
+            EditCommand = new AsyncCommand(_ => EditAsync());
+        }
 
 
         private void ClearAvailableReasonVisibility()

@@ -66,7 +66,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         {
             var result = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Сбросить счётчик неудачных попыток входа для пользователя \"{user.User.FullNameLong}\"?",
-                CancellationToken.None, button2Name: "Нет", userCanClose: true);
+                CancellationToken.None, cancel_button: "Нет", close_on_outside_click: true);
 
             // A null result means the dialog was closed without choosing, which counts the same as
             // "No".

@@ -64,7 +64,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         {
             var result = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Выдать права кадровика для пользователя \"{user.User.FullNameLong}\"?",
-                CancellationToken.None, button2Name: "Нет", userCanClose: true);
+                CancellationToken.None, cancel_button: "Нет", close_on_outside_click: true);
 
             if (result == null || !result.Value) 
                 return;
@@ -90,7 +90,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         {
             var result = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Забрать права кадровика у пользователя \"{user.User.FullNameLong}\"?",
-                CancellationToken.None, button2Name: "Нет", userCanClose: true);
+                CancellationToken.None, cancel_button: "Нет", close_on_outside_click: true);
 
             if (result == null || !result.Value) 
                 return;

@@ -136,6 +136,30 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         public SyncCommand BlockedServerSearchCommand { get; }
         #endregion
 
+        #region Constructor
+        public PrivateChannelBlackListViewModel()
+        {
+            ChatOwnerCollection = new ObservableCollection<UserEx>();
+            UsersThatWillBeBlockedCollection = new ObservableCollection<UserEx>();
+
+            // Local filters run on the dispatcher; the server searches run on a pool thread and
+            // hand their results to the dispatcher themselves.
+            var interval = TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval);
+            owner_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(StartSearchOwner, interval);
+            blocked_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(StartSearchBlocked, interval);
+            server_owner_interrupter = TimerActionInterrupter.GetThreadTimerActionInterrupter(ServerSearchOwner, interval);
+            server_blocked_interrupter = TimerActionInterrupter.GetThreadTimerActionInterrupter(ServerSearchBlocked, interval);
+
+            SearchOwnerCommand = new SyncCommand(owner_interrupter.StartOrRestartTimer);
+            SearchBlockedCommand = new SyncCommand(blocked_interrupter.StartOrRestartTimer);
+            ServerSearchCommand = new SyncCommand(server_owner_interrupter.StartOrRestartTimer);
+            BlockedServerSearchCommand = new SyncCommand(server_blocked_interrupter.StartOrRestartTimer);
+            RemoveUserFromBlackListCommand = new AsyncCommand<UserEx>(RemoveUserFromBlackListAsync);
+            AddUserToBlackListCommand = new AsyncCommand<UserEx>(AddUserToBlackListAsync);
+            BlackListSelectedTabChangedCommand = new AsyncCommand<TabItem>(BlackListSelectedTabChangedAsync);
+        }
+        #endregion
+
         private void ServerSearchBlocked()
         {
             server_blocked_interrupter.StopTimer(); 
@@ -289,7 +313,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         {
             var result = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Убрать пользователя \"{user.User.FullNameLong}\" из чёрного списка у пользователя \"{SelectedChatOwner.User.FullNameLong}\" ?",
-                CancellationToken.None, button2Name: "Нет", userCanClose: true);
+                CancellationToken.None, cancel_button: "Нет", close_on_outside_click: true);
 
             if (result == null || !result.Value) 
                 return;
@@ -310,14 +334,14 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             {
                 await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(
                     $"Нужно выберать пользователя которому \"{user.User.FullNameLong}\" больше не сможет отправлять сообщения",
-                    CancellationToken.None, button1Name: "Ок", userCanClose: true);
+                    CancellationToken.None, accept_button: "Ок", close_on_outside_click: true);
 
                 return;
             }
 
             var result = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Добавить пользователя \"{user.User.FullNameLong}\" в чёрный список у пользователя \"{SelectedChatOwner.User.FullNameLong}\" ?",
-                CancellationToken.None, button2Name: "Нет", userCanClose: true);
+                CancellationToken.None, cancel_button: "Нет", close_on_outside_click: true);
 
             if (result == null || !result.Value) 
                 return;

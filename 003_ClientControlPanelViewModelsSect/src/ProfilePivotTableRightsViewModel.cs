@@ -63,7 +63,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         {
             var result = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Выдать права на просмотр сводной таблицы для пользователя \"{user.User.FullNameLong}\"?",
-                CancellationToken.None, button2Name: "Нет", userCanClose: true);
+                CancellationToken.None, cancel_button: "Нет", close_on_outside_click: true);
 
             if (result == null || !result.Value) 
                 return;
@@ -88,7 +88,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         {
             var result = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Забрать права на просмотр сводной таблицы у пользователя \"{user.User.FullNameLong}\"?",
-                CancellationToken.None, button2Name: "Нет", userCanClose: true);
+                CancellationToken.None, cancel_button: "Нет", close_on_outside_click: true);
 
             if (result == null || !result.Value) 
                 return;

@@ -24,7 +24,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         {
             var result = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
                 $"Удалить пользователя \"{user.User.FullNameLong}\" из всех проектов",
-                CancellationToken.None, button2Name: "Нет", userCanClose: true);
+                CancellationToken.None, cancel_button: "Нет", close_on_outside_click: true);
 
             // A null result (dialog closed) or "No" skips the call.
             if (result != null && result.Value)

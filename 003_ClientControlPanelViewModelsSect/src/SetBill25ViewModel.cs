@@ -56,6 +56,16 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
         public IAsyncCommand AddBill25ReasonCommand { get; }
 
+        public SetBill25ViewModel()
+        {
+            ReasonsCollection = new ObservableCollection<Bill25ReasonEx>();
+            NewBill25 = new Bill25ReasonEx(null);
+            interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(OnSearchTimerElapsed, System.TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
+            SearchCommand = new SyncCommand(interrupter.StartOrRestartTimer);
+            DeleteBill25ReasonCommand = new AsyncCommand<Bill25ReasonEx>(DeleteBill25ReasonAsync, CanDeleteBill25Reason);
+            AddBill25ReasonCommand = new AsyncCommand(AddBill25ReasonExecuteAsync, CanAddBill25Reason);
+        }
+
 
         /// <summary>
         /// Filtering is client-side: it hides items by IsVisible instead of removing them, so the

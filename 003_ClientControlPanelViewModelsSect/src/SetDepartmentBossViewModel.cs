@@ -131,8 +131,9 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
             // Typing restarts a 350 ms timer, and the local filter runs only after input has
             // paused that long.
-            department_search_interrupter = new TimerActionInterrupter(RunDepartmentSearch, 350);
-            user_search_interrupter = new TimerActionInterrupter(RunUserSearch, 350);
+            department_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(RunDepartmentSearch, System.TimeSpan.FromMilliseconds(350));
+            user_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(RunUserSearch, System.TimeSpan.FromMilliseconds(350));
+            server_user_search_interrupter = TimerActionInterrupter.GetThreadTimerActionInterrupter(ServerUserSearchAsync, System.TimeSpan.FromMilliseconds(350));
 
             DepartmentBossCurrentTab = null;
 
@@ -324,7 +325,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         private readonly ITimerActionInterrupter user_search_interrupter;
         private void RunUserSearch() => GeneralClass.ForgetSafely(UserSearchAsync());
 
-        private readonly ITimerActionInterrupter server_user_search_interrupter = new TimerActionInterrupter(350);
+        private readonly ITimerActionInterrupter server_user_search_interrupter;
 
         /// <summary>
         /// Parameter unused; both commands depend only on a department being selected.

@@ -11,7 +11,6 @@ using ClientLogic;
 using ClientLogic.PublicLogic;
 using CoreLogicC;
 using Extensions.CommonTypes.GeneralType;
-using Model;
 using Prism.Mvvm;
 
 namespace ClientControlPanel.ViewModels.SectionsContent
@@ -354,13 +353,21 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 		public SetGipInProjectViewModel()
 		{
 			// Both searches use the same debounce interval.
-			user_search_interrupter = new KeyPressInterrupter(
-				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval),
-				async () => await UserSearchAsync());
+			user_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(
+				async () => await UserSearchAsync(),
+				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
 
-			project_search_interrupter = new KeyPressInterrupter(
-				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval),
-				async () => await Search_project_timer_Elapsed());
+			project_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(
+				async () => await Search_project_timer_Elapsed(),
+				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
+
+			SearchUserCommand = new SyncCommand(user_search_interrupter.StartOrRestartTimer);
+			SearchInProjectsCommand = new SyncCommand(project_search_interrupter.StartOrRestartTimer);
+			ProjectSelectionChangedCommand = new AsyncCommand<ProjectEx>(GetProjectUsersAsync);
+			AddGipInProjectCommand = new AsyncCommand<UserEx>(AddGipInProject);
+			RemoveGipFromProjectCommand = new AsyncCommand<UserEx>(RemoveGipFromProject);
+			ReplaceGipInProjectCommand = new AsyncCommand<UserEx>(ReplaceGipInProject, CanReplaceGipInProject);
+			OpenReplaseDetailsCommand = new SyncCommand<UserEx>(OpenReplaceDetails);
 		}
 
 		private ProjectEx selected_project;

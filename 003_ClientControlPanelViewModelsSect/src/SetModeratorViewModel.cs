@@ -7,7 +7,6 @@ using ClientControlPanel.CommonItems;
 using ClientLogic;
 using ClientLogic.PublicLogic;
 using Extensions.CommonTypes.GeneralType;
-using Model;
 
 namespace ClientControlPanel.ViewModels.SectionsContent
 {

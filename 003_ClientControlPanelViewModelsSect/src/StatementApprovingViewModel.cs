@@ -15,9 +15,6 @@ using Extensions;
 using Extensions.CommonTypes.Analytics;
 using Extensions.Enums.BackEnd;
 using System;
-using ClientUserControls.ViewModels.Dialog.Applications.ViewModelExceptions;
-
-using static ClientControlPanel.Model.admin_control_panel_logic;
 
 namespace ClientControlPanel.ViewModels.SectionsContent
 {
@@ -129,6 +126,30 @@ namespace ClientControlPanel.ViewModels.SectionsContent
     public SyncCommand<UserEx> SelectedFoundUserCommand { get; }
     public IAsyncCommand ReloadTableCommand { get; }
     public SyncCommand FilteringCommand { get; }
+
+    public StatementApprovingViewModel()
+    {
+      StatementsCollection = new ObservableCollection<StatementEx>();
+      FoundUsersCollection = new ObservableCollection<UserEx>();
+      Filtration = new StatementsFilterManager();
+      StatementInfo = new CreateStatementInfo(new CreateStatementData());
+      // The current month, up to the end of its last day, is loaded at first.
+      SelectedDateStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+      SelectedDateEnd = DateTime.Today.GetLastDaysOfMonths().AddDays(1).AddSeconds(-1);
+
+      var interval = TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval);
+      interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(StartFiltering, interval);
+      server_timer_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(ServerSearch, interval);
+
+      ServerUserSearchCommand = new SyncCommand(server_timer_interrupter.StartOrRestartTimer);
+      FilteringCommand = new SyncCommand(interrupter.StartOrRestartTimer);
+      CreateStatementCommand = new SyncCommand(ExecuteCreateStatement, CanExecuteCreateStatement);
+      ApproveAsMatchingCommand = new AsyncCommand<StatementEx>(ApproveStatementAsMatchingAsync);
+      ApproveAsPersonnelOfficerCommand = new AsyncCommand<StatementEx>(ApproveStatementAsPersonnelOfficerAsync);
+      RejectCommand = new AsyncCommand<StatementEx>(RejectAsync);
+      SelectedFoundUserCommand = new SyncCommand<UserEx>(SelectedFoundUser);
+      ReloadTableCommand = new AsyncCommand(ReloadTableExecuteAsync);
+    }
     
     
     //SideMethod
@@ -163,14 +184,14 @@ namespace ClientControlPanel.ViewModels.SectionsContent
       // is treated like a non-developer.
       if (SelectedUserForStatementCreation.User.CommonDepartment == null || SelectedUserForStatementCreation.User.CommonDepartment.IsNotDevelopers)
       {
-        if (DataContextProperty.StatementInfo.StatementTypes.Contains(StatementType.MentorshipTime))
-          DataContextProperty.StatementInfo.StatementTypes.Remove(StatementType.MentorshipTime);
+        if (DataContextProperty.StatementInfo.StatementTypes.Contains(StatementType.Mentorship))
+          DataContextProperty.StatementInfo.StatementTypes.Remove(StatementType.Mentorship);
       }
       else
       {
         // When the mentorship type is missing, the whole list is rebuilt from the server's
         // available types, which restores it along with the others.
-        if (!DataContextProperty.StatementInfo.StatementTypes.Contains(StatementType.MentorshipTime))
+        if (!DataContextProperty.StatementInfo.StatementTypes.Contains(StatementType.Mentorship))
         {
           StatementType[] statement_types = admin_control_panel_logic.GetAvailableStatements();
           DataContextProperty.StatementInfo.StatementTypes.Clear();
@@ -191,7 +212,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
       // shown.
       switch (DataContextProperty.StatementInfo.SelectedStatementType)
       {
-        case StatementType.Undefined:
+        case StatementType.None:
           break;
         case StatementType.Vacation:
            new_statement =  await admin_control_panel_logic.CreateStatementAsync(SelectedUserForStatementCreation.User.Id, DataContextProperty.StatementInfo.StatementData.SelectedStartDate,DataContextProperty.StatementInfo.StatementData.SelectedEndDate,DataContextProperty.StatementInfo.StatementData.ManagerName				          ,DataContextProperty.StatementInfo.StatementData.SelectedStatementHolder				          , DataContextProperty.StatementInfo.StatementData.Notation);
@@ -199,7 +220,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         case StatementType.SickLeave:
           new_statement =  await admin_control_panel_logic.CreateStatementAsync(SelectedUserForStatementCreation.User.Id, DataContextProperty.StatementInfo.StatementData.SelectedStartDate,DataContextProperty.StatementInfo.StatementData.SelectedEndDate,DataContextProperty.StatementInfo.StatementData.ManagerName				          ,DataContextProperty.StatementInfo.StatementData.SelectedStatementHolder				          , DataContextProperty.StatementInfo.StatementData.Notation);
           break;
-        case StatementType.UnpaidLeave:
+        case StatementType.DayOff:
           new_statement =  await admin_control_panel_logic.CreateStatementAsync(SelectedUserForStatementCreation.User.Id, DataContextProperty.StatementInfo.StatementData.SelectedStartDate,DataContextProperty.StatementInfo.StatementData.SelectedEndDate,DataContextProperty.StatementInfo.StatementData.ManagerName				          ,DataContextProperty.StatementInfo.StatementData.SelectedStatementHolder				          , DataContextProperty.StatementInfo.StatementData.Notation);
           break;
 
@@ -222,10 +243,10 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             DataContextProperty.StatementInfo.StatementData.SelectedStatementHolder,
             DataContextProperty.StatementInfo.StatementData.Notation);
           break;
-        case StatementType.UnrecordedWorkingHours:
+        case StatementType.UnrecordedWork:
           new_statement = await admin_control_panel_logic.CreateStatementAndLinkProjectAsync(SelectedUserForStatementCreation.User.Id, DataContextProperty.StatementInfo.StatementData.SelectedStartDate, DataContextProperty.StatementInfo.StatementData.SelectedEndDate, DataContextProperty.StatementInfo.StatementData.ManagerName, DataContextProperty.StatementInfo.SelectedStatementType, DataContextProperty.StatementInfo.StatementData.Notation, (DataContextProperty.StatementInfo.StatementData as CreateUnrecordedWorkStatementData).SelectedProjectManHours.Id);
           break;
-        case StatementType.MentorshipTime:
+        case StatementType.Mentorship:
           // This re-check is needed because the type could have been chosen before the user
           // changed. It dereferences CommonDepartment without a null check, whereas the selection
           // logic treats a null department as non-developer.
@@ -248,7 +269,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
               (DataContextProperty.StatementInfo.StatementData as CreateMentorshipStatementData).SelectedEngineerCategory);
           break;
 
-        case StatementType.BillingUnitsWork:
+        case StatementType.Bill25:
           new_statement = await admin_control_panel_logic.CreateStatementAndLinkIssueAsync(SelectedUserForStatementCreation.User.Id,DataContextProperty.StatementInfo.StatementData.SelectedStartDate,DataContextProperty.StatementInfo.StatementData.SelectedEndDate,DataContextProperty.StatementInfo.StatementData.ManagerName,DataContextProperty.StatementInfo.SelectedStatementType, DataContextProperty.StatementInfo.StatementData.Notation,(DataContextProperty.StatementInfo.StatementData as CreateBill25StatementData).SelectedBill25.Id);
           break;
       }
@@ -285,9 +306,9 @@ namespace ClientControlPanel.ViewModels.SectionsContent
       StatementEx statement_ex = new StatementEx(new_statement, new UserEx(user_by_id_async));
       await statement_ex.InitializeAsync();
       statement_ex.CanBeRejected = new_statement.StatementStatus != StatementStatus.Rejected;
-      statement_ex.CanBeApprovedAsOfficer = new_statement.StatementStatus == StatementStatus.Witnessed
-                                          || new_statement.StatementStatus == StatementStatus.Brought;
-      statement_ex.CanBeApprovedAsMatching = new_statement.StatementStatus == StatementStatus.Brought;
+      statement_ex.CanBeApprovedAsOfficer = new_statement.StatementStatus == StatementStatus.InTheProcessOfApproval
+                                          || new_statement.StatementStatus == StatementStatus.Created;
+      statement_ex.CanBeApprovedAsMatching = new_statement.StatementStatus == StatementStatus.Created;
       StatementsCollection.Add(statement_ex);
     }
 
@@ -299,7 +320,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
     {
       server_timer_interrupter.StopTimer();
       IsCreationPartEnabled = false;
-      var found_users = ServerUserSearchAsync(ServerUserSearch);
+      var found_users = Model.ServerUserSearchAsync(ServerUserSearch);
       FoundUsersCollection.Clear();
       FoundUsersCollection.AddRange(found_users);
     }

@@ -7,9 +7,7 @@ using ClientLogic;
 using CoreLogicC;
 using CoreLogicC.LogicLogin;
 using Extensions;
-using Extensions.Dictionaries.Server;
 using Extensions.Enums.FrontEnd;
-using Extensions.Enums.FrontEnd.Active_Pages;
 using Extensions.Logger;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -23,6 +21,12 @@ namespace Client3
 		protected override Window CreateShell()
 		{
 			return Container.Resolve<Views.ApplicationView>();
+		}
+
+		protected override void RegisterTypes( IContainerRegistry container_registry )
+		{
+			// The dialog host windows serve every module's dialogs.
+			Dialog.PrismDialogRegistration.RegisterDialogWindows( container_registry );
 		}
 
 		protected override void ConfigureRegionAdapterMappings( RegionAdapterMappings region_adapter_mappings )
@@ -103,7 +107,7 @@ namespace Client3
 			// Signs off from TALDANEX only when the selected page is КабинетПользователя. Cancel is
 			// left untouched, so the session still ends.
 			if (LANROTONavigation.Instace.NavigationInfoLogic.SelectedApplicationPageName ==
-			    ApplicationPageName.КабинетПользователя)
+			    ApplicationPageName.PageMainView)
 			{				
 				CoreLogicFactory.Instance.LoginLogic.LogOffTALDANEX();
 			}

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Navigation;
 using System.Windows.Threading;
-using ClientExtensions.AsyncTask;
 using CoreLogicC;
 using CoreLogicC.LogicExceptions;
 using Extensions;

@@ -21,6 +21,8 @@ namespace Client3.Modules
             // The key comes from ApplicationPageName, not MainPageName, so this page is navigated
             // at application level.
             container_registry.RegisterForNavigation<PageMainView>(Extensions.Enums.FrontEnd.ApplicationPageName.Main.ToString());
+            // NotificationCenterViewModel opens the notification center by this name.
+            container_registry.RegisterForNavigation<NotificationCenterView>(ClientUserControls.ViewModels.TopRightPanel.TopRightPanelElementName.NotificationCenter.ToString());
 
             // Main dialogs are registered with the main page.
             Client3.Dialog.PrismDialogRegistration.RegisterMainDialogs(container_registry);

@@ -13,9 +13,7 @@ using Prism.Ioc;
 using CoreLogicC;
 using Prism.Modularity;
 using ClientExtensions.Types;
-using Extensions.IOC.Abstract;
 using Extensions.Enums.FrontEnd;
-using Extensions.DB;
 using Extensions.CommonTypes.GeneralType;
 using ClientLogic;
 
@@ -37,6 +35,25 @@ namespace Client3.ViewModels
         public SyncCommand<Key> CtrlModifierHotKeyCommand { get; }
 
         private TaskbarNotificationAreaContextMenu context_menu;
+
+        /// <summary>
+        /// Created for the shell (ApplicationView), which is already the application's main window.
+        /// </summary>
+        public ApplicationViewModel()
+        {
+            InitCoreLogic();
+            InitClientLogic();
+
+            var global_hot_key_logic = LANROTOGeneral.Instace.GlobalHotKeyLogic;
+            HotKeyCommand = new SyncCommand<Key>(global_hot_key_logic.ExecuteKey);
+            ShiftModifierHotKeyCommand = new SyncCommand<Key>(key => global_hot_key_logic.ExecuteKey(key, ModifierKeys.Shift));
+            CtrlModifierHotKeyCommand = new SyncCommand<Key>(key => global_hot_key_logic.ExecuteKey(key, ModifierKeys.Control));
+
+            var main_window = Application.Current.MainWindow;
+            main_window.Loaded += MainWindow_Loaded;
+            main_window.Closing += MainWindow_Closing;
+            main_window.Closed += MainWindow_Closed;
+        }
 
         /// <summary>
         /// Order matters here. Size settings are initialized before Load reads them. The
@@ -115,7 +132,7 @@ namespace Client3.ViewModels
         {
             // This must run on the UI thread, otherwise there is no context to capture and the
             // assert fires.
-            GlobalVariables.ThreadVar.SyncContext = System.Threading.SynchronizationContext.Current;
+            Extensions.GlobalVariables.ThreadVar.SyncContext = System.Threading.SynchronizationContext.Current;
             System.Diagnostics.Debug.Assert(System.Threading.SynchronizationContext.Current != null, "Контекст синхронизации равен null");
         }
 

@@ -6,13 +6,8 @@ using ClientCommand;
 using ClientDialogControl.Extentions;
 using ClientLogic;
 
-using Extensions.BaseClasses;
-using Extensions.EventArguments;
 using Extensions.Enums.FrontEnd;
 using Extensions.Helpers;
-using Extensions.Interfaces.Commands;
-using Extensions.TCP.FromClient.Standart;
-using Extensions.TCP.ToClient.Standart;
 using Extensions.Interfaces.Logic;
 
 using Prism.Commands;

@@ -2,6 +2,7 @@
 
 using System.Collections.ObjectModel;
 using System.Linq;
+using ClientExtensions.Helpers.Collections;
 
 namespace Client3.ViewModels
 {
@@ -143,8 +144,8 @@ namespace Client3.ViewModels
 				}
 				else
 				{
-					_ = CoreLogicC.CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(value);
-					_ = Extensions.GeneralClass.ForgetSafely(InitDomainInfoAsync());
+					CoreLogicC.CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(value);
+					Extensions.GeneralClass.ForgetSafely(InitDomainInfoAsync());
 				}
 			}
 		}
@@ -222,7 +223,7 @@ namespace Client3.ViewModels
 			});
 			LogInAsyncCommand = new ClientCommand.AsyncCommand<bool>(LogInAsync);
 			RememberMe = true;
-			_ = Extensions.GeneralClass.ForgetSafely(GetServersAsyncCommand.ExecuteAsync());
+			Extensions.GeneralClass.ForgetSafely(GetServersAsyncCommand.ExecuteAsync());
 			if (Extensions.GeneralClass.GetCommandString().ContainsKey("logoff"))
 			{
 				return;
@@ -271,7 +272,7 @@ namespace Client3.ViewModels
 						authorization_data.CurrentContractor = common_contractor;
 					}
 
-					_ = CoreLogicC.CoreLogicFactory.Instance.DBSettings.WriteSetting("AuthorizationDataV2", authorization_data);
+					CoreLogicC.CoreLogicFactory.Instance.DBSettings.WriteSetting("AuthorizationDataV2", authorization_data);
 				}
 			}
 
@@ -316,7 +317,7 @@ namespace Client3.ViewModels
 
 						if (authorization_data is null)
 						{
-							authorization_data = new Extensions.LocalSettingsModels.AuthorizationDataV2(string.Empty, Email, SelectedServerInfo, SelectedContractorInfo, IsDomainAuthorization);
+							authorization_data = new Extensions.LocalSettingsModels.AuthorizationDataV2(string.Empty, Email, SelectedServerInfo, SelectedContractorInfo, IsDomainAuthorization, false);
 						}
 
 						if (RememberMe)
@@ -325,7 +326,7 @@ namespace Client3.ViewModels
 							foreach (Extensions.LocalSettingsModels.AuthorizationDataV2 data in authorization_datas)
 							{
 								data.IsDefault = false;
-								_ = CoreLogicC.CoreLogicFactory.Instance.DBSettings.WriteSetting("AuthorizationDataV2", data);
+								CoreLogicC.CoreLogicFactory.Instance.DBSettings.WriteSetting("AuthorizationDataV2", data);
 							}
 							authorization_data.IsDefault = true;
 						}
@@ -335,7 +336,7 @@ namespace Client3.ViewModels
 							authorization_data.IsDefault = false;
 						}
 
-						_ = CoreLogicC.CoreLogicFactory.Instance.DBSettings.WriteSetting("AuthorizationDataV2", authorization_data);
+						CoreLogicC.CoreLogicFactory.Instance.DBSettings.WriteSetting("AuthorizationDataV2", authorization_data);
 
 						Password = Email = string.Empty;
 						SelectedServerInfo = null;
@@ -387,7 +388,7 @@ namespace Client3.ViewModels
 				return ClientExtensions.Types.ConnectingResultType.Failed;
 			}
 
-			_ = CoreLogicC.CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(authorization_data.Server);
+			CoreLogicC.CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(authorization_data.Server);
 			int id_contractor = authorization_data.Contractor?.IdContractor ?? -1;
 			Extensions.Enums.BackEnd.LogInResult login_result;
 			System.Progress<string> progress = new();
@@ -396,7 +397,7 @@ namespace Client3.ViewModels
 			{
 				switch (login_result = await CoreLogicC.CoreLogicFactory.Instance.LoginLogic.LogInTALDANEXAsync(authorization_data.Email, authorization_data.Password, Get2FAPinMetod, id_contractor, authorization_data.IsDomainAuth, cancel_token, progress))
 				{
-					case Extensions.Enums.BackEnd.LogInResult.Successful:
+					case Extensions.Enums.BackEnd.LogInResult.Successfully:
 						Extensions.Interfaces.Logic.MainServer.IGeneralInfoLogic general_info_logic = CoreLogicC.CoreLogicFactory.Instance.GeneralInfoLogic;
 						bool? is_accepted_license_agreement = await general_info_logic.IsAcceptedLicenseAgreementAsync(cancellation_token_source.Token);
 						if (is_accepted_license_agreement is null)
@@ -427,35 +428,35 @@ namespace Client3.ViewModels
 						navigation_logic.ChangeApplicationPage(Extensions.Enums.FrontEnd.ApplicationPageName.PageMain);
 						ClientLogic.LANROTOGeneral.Instace.ApplicationLogic.SetConnectionState(ClientExtensions.Types.ConnectionState.Connected);
 						return ClientExtensions.Types.ConnectingResultType.Successful;
-					case Extensions.Enums.BackEnd.LogInResult.WrongCredentials:
+					case Extensions.Enums.BackEnd.LogInResult.Unsuccessful:
 						NotificationPopup.SetNotification("Неверно введены почта или пароль");
 						return ClientExtensions.Types.ConnectingResultType.MailNotConfirm;
-					case Extensions.Enums.BackEnd.LogInResult.EmailIsNotConfirm:
+					case Extensions.Enums.BackEnd.LogInResult.EmailNotConfirm:
 						module_manager.LoadModule("PageRegistrationModule");
 						navigation_logic.OpenConfirmationEmailPage(Email);
 						return ClientExtensions.Types.ConnectingResultType.Successful;
-					case Extensions.Enums.BackEnd.LogInResult.ContractorLicenseNotFound:
+					case Extensions.Enums.BackEnd.LogInResult.LicenseNotFound:
 						NotificationPopup.SetNotification("Лицензия подрядчика не найдена");
 						return ClientExtensions.Types.ConnectingResultType.Failed;
-					case Extensions.Enums.BackEnd.LogInResult.ContractorLicenceNotActivated:
+					case Extensions.Enums.BackEnd.LogInResult.LicenseNotActivated:
 						NotificationPopup.SetNotification("Лицензия подрядчика не активирована");
 						return ClientExtensions.Types.ConnectingResultType.Failed;
-					case Extensions.Enums.BackEnd.LogInResult.ContractorLicenceExpired:
+					case Extensions.Enums.BackEnd.LogInResult.LicenseExpired:
 						NotificationPopup.SetNotification("Срок действия лицензии закончился");
 						return ClientExtensions.Types.ConnectingResultType.Failed;
-					case Extensions.Enums.BackEnd.LogInResult.ExceededLicenseLimit:
+					case Extensions.Enums.BackEnd.LogInResult.LicenseLimitEnded:
 						NotificationPopup.SetNotification("Достигнут лимит лицензий");
 						return ClientExtensions.Types.ConnectingResultType.Failed;
-					case Extensions.Enums.BackEnd.LogInResult.FailedToVerifyOtp:
+					case Extensions.Enums.BackEnd.LogInResult.NumberOfAttemptsHasExpired:
 						NotificationPopup.SetNotification("Количество попыток ввода PIN закончилось");
 						return ClientExtensions.Types.ConnectingResultType.Failed;
-					case Extensions.Enums.BackEnd.LogInResult.UserAccountLocked:
+					case Extensions.Enums.BackEnd.LogInResult.UserIsBlocked:
 						NotificationPopup.SetNotification("Ваш аккаунт заблокирован, для уточнения причины проверьте свою почту или напишите в техподдержку.");
 						return ClientExtensions.Types.ConnectingResultType.Failed;
-					case Extensions.Enums.BackEnd.LogInResult.NotCustomer:
+					case Extensions.Enums.BackEnd.LogInResult.UserIsNotCustomer:
 						NotificationPopup.SetNotification("Вы не являетесь заказчиком");
 						return ClientExtensions.Types.ConnectingResultType.Failed;
-					case Extensions.Enums.BackEnd.LogInResult.Time:
+					case Extensions.Enums.BackEnd.LogInResult.RemoteWorkNotAllowed:
 						_ = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog($"Для этого пользователя запрещена удалённая работа в рабочее время. Попробуйте зайти позже или обратитесь к своему руководителю за информацией.", cancellation_token_source.Token, string.Empty, "Ок");
 						return ClientExtensions.Types.ConnectingResultType.Failed;
 					default:
@@ -514,7 +515,9 @@ namespace Client3.ViewModels
 		}
 		private static string Get2FAPinMetod()
 		{
-			throw new System.NotImplementedException();
+			// The login logic asks for the PIN off the UI thread and waits; an empty PIN cancels the sign-in.
+			Prism.Services.Dialogs.IDialogResult dialog_result = System.Windows.Application.Current.Dispatcher.Invoke(() => ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInputEditTextBlackDialog("Введите PIN, отправленный вам для входа", "Двухфакторная аутентификация", System.Threading.CancellationToken.None)).Result;
+			return dialog_result.Parameters.GetValue<bool>("Boolean1") ? dialog_result.Parameters.GetValue<string>("String1") : null;
 		}
 	}
 }

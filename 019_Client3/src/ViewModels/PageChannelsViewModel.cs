@@ -18,14 +18,12 @@ using ClientExtensions.Helpers.MessageConverter;
 using ClientExtensions.Helpers.Timers.ActionInterrupters;
 using ClientExtensions.Models;
 using ClientLogic;
-using ClientLogic.Logic;
 using ClientUserControls.ViewModels.CommonItem;
 using ClientUserControls.ViewModels.MessageManager;
 using ClientUserControls.Views.MessageManager;
 using Extensions;
 using Extensions.LocalSettingsModels;
 using Client3.ViewModels.Items;
-using Extensions.Abstractions;
 using Extensions.AbstractClasses;
 using Extensions.CommonTypes.ChatType;
 using Extensions.CommonTypes.GeneralType;
@@ -48,7 +46,7 @@ namespace Client3.ViewModels
         /// <summary>
         /// Логика для получения основной информации о проекте, юзере и т.д
         /// </summary>
-        readonly IGeneralInfoLogic general_info_logic = LANROTO.Instace.GeneralInfoLogic;
+        readonly IGeneralInfoLogic general_info_logic = CoreLogicFactory.Instance.GeneralInfoLogic;
 
         /// <summary>
         /// Логика уведомлениий о входящих сообщениях в канале
@@ -68,7 +66,7 @@ namespace Client3.ViewModels
         /// <summary>
         /// Логика для локального хранилища данных
         /// </summary>
-        private readonly ILocalSettingsLogic local_settings = LANROTO.Instace.GetLocalSettings();
+        private readonly ILocalSettingsLogic local_settings = LANROTOGeneral.Instace.LocalSettingsLogic;
 
         /// <summary>
         /// Логика для настроек каналов
@@ -78,7 +76,7 @@ namespace Client3.ViewModels
         /// <summary>
         /// Прерыватель отдельных действий
         /// </summary>
-        private readonly ITimerActionInterrupter interrupter = ActionPushManager.Instance.GetSimpleTimerActionInterrupter();
+        private readonly ITimerActionInterrupter interrupter;
 
         /// <summary>
         /// id текущего юзера
@@ -757,10 +755,12 @@ namespace Client3.ViewModels
             general_info_logic.OnDeletedFromProject += GeneralInfoLogic_OnDeletedFromProject;
 
             // получаем Логику ChannelMessageNotification
-            channel_message_notification = UtilFactory.Instance.GetChannelMessageNotification();
-            navigation_logic = UtilFactory.Instance.GetNavigationLogic();
+            channel_message_notification = LANROTONotification.Instace.ChannelMessageNotification;
+            navigation_logic = LANROTONavigation.Instace.NavigationLogic;
 
-            channels_setting = new ChannelsSettingsLocalSettingsLogic(local_settings);
+            channels_setting = LANROTOSettings.Instance.ChannelsSettingsLogic;
+            // Clearing the filters re-filters once the interrupter's timer fires.
+            interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(StartFiltering);
 
             SelectChannelCommand = new SyncCommand<ChannelItemViewModel>(SelectChannel);
             SetChanelFavoriteCommand = new SyncCommand<ChannelItemViewModel>(chanel => UtilFactory.Instance.PinHelper.PinFavoriteItem<ChannelItemViewModel, ChannelsSettingsV3>(chanel, Channels));

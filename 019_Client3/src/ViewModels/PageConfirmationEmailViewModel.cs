@@ -153,7 +153,7 @@ namespace Client3.ViewModels
 									 // stops before calling the registration logic.
 									 if(string.IsNullOrWhiteSpace(Email)) throw new NullReferenceException(nameof(Email));
 
-									 await CoreLogicFactory.Instance.RegistrationLogic.ResendingMailAsync(Email);
+									 await CoreLogicFactory.Instance.RegistrationLogic.ResendingMailAsync(Email, CancellationToken.None);
 								 }
 								);
 		}

@@ -229,18 +229,18 @@ namespace Client3.ViewModels
 			// UserLogOff and Limited both log off; Restart restarts. An unknown reason throws.
 			switch(e.UserObject)
 			{
-				case LogOffReason.UserLogOff:
+				case LogOffReason.LoginFromAnotherClient:
 					CoreLogicFactory.Instance.SystemLogic.Logoff(sender);
 
 					break;
 
-				case LogOffReason.Restart:
+				case LogOffReason.ServerRestart:
 
 					CoreLogicFactory.Instance.SystemLogic.Restart(sender);
 
 					break;
 
-				case LogOffReason.Limited:
+				case LogOffReason.ServerShutdown:
 
 					CoreLogicFactory.Instance.SystemLogic.Logoff(sender);
 

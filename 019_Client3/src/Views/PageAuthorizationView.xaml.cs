@@ -25,6 +25,29 @@ namespace Client3.Views
 				else
 					throw;
 			}
+
+			DataContextChanged += (sender, e) =>
+			{
+				if (e.OldValue is System.ComponentModel.INotifyPropertyChanged old_view_model) old_view_model.PropertyChanged -= ViewModel_OnPropertyChanged;
+				if (e.NewValue is System.ComponentModel.INotifyPropertyChanged new_view_model) new_view_model.PropertyChanged += ViewModel_OnPropertyChanged;
+			};
+		}
+
+		/// <summary>
+		/// A PasswordBox has no bindable password: typing goes to the view model, and the view
+		/// model clearing its password clears the box.
+		/// </summary>
+		private void PasswordBox_OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+		{
+			if (DataContext is ViewModels.PageAuthorizationViewModel view_model && view_model.Password != PasswordBox.Password)
+				view_model.Password = PasswordBox.Password;
+		}
+
+		private void ViewModel_OnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == nameof(ViewModels.PageAuthorizationViewModel.Password) && sender is ViewModels.PageAuthorizationViewModel view_model
+				&& (view_model.Password ?? string.Empty) != PasswordBox.Password)
+				PasswordBox.Password = view_model.Password ?? string.Empty;
 		}
 
 		private void Hyperlink_OnRequestNavigate(object sender, RequestNavigateEventArgs e)

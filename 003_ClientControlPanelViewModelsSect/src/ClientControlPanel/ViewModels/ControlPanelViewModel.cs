@@ -1,6 +1,6 @@
 using ClientCommand;
 using ClientControlPanel.CommonItems;
-using ClientControlPanel.Models;
+using ClientControlPanel.Model;
 using ClientExtensions.AbstractClasses;
 using ClientExtensions.Helpers.Timers.ActionInterrupters;
 using ClientLogic;
@@ -99,6 +99,18 @@ namespace ClientControlPanel.ViewModels
         public SyncCommand SelectedSectionChangedCommand { get; }
         public SyncCommand SearchInSectionsCommand { get; }
         public SyncCommand CloseControlPanelCommand { get; }
+
+        public ControlPanelViewModel()
+        {
+            SectionsCollection = new ObservableCollection<ControlPanelSection>();
+            IsStartScreenVisible = true;
+            // Typing in the section search restarts the pause after which SectionSearch runs.
+            timer_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(SectionSearch, TimeSpan.FromMilliseconds(300));
+            SearchInSectionsCommand = new SyncCommand(timer_interrupter.StartOrRestartTimer);
+            SetLeftPanelWidthCommand = new SyncCommand<double>(SetLeftPanelWidth);
+            SelectedSectionChangedCommand = new SyncCommand(SelectedSectionChanged);
+            CloseControlPanelCommand = new SyncCommand(CloseControlPanel);
+        }
 
         #region Methods
 
@@ -694,6 +706,11 @@ namespace ClientControlPanel.ViewModels
         {
             // The content region is removed when leaving the panel. Without this, the region name
             // would remain registered on the next visit and could not be added again.
+            // The sections of this visit release their timers; the next visit creates new ones.
+            IRegionCollection regions = navigation_context.NavigationService.Region.RegionManager.Regions;
+            if (regions.ContainsRegionWithName("ControlPanelContentRegion"))
+                foreach (FrameworkElement section_view in regions["ControlPanelContentRegion"].Views.OfType<FrameworkElement>())
+                    (section_view.DataContext as IDisposable)?.Dispose();
             navigation_context.NavigationService.Region.RegionManager.Regions.Remove("ControlPanelContentRegion");
         }
 
