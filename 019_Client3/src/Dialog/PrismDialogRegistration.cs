@@ -82,7 +82,7 @@ namespace Client3.Dialog
 			container_registry.RegisterDialog<ClientProjectControl.Dialogs.Views.DialogCreateMultipleKitChangesView>("DialogCreateMultipleKitChangesView");
 			container_registry.RegisterDialog<ClientProjectControl.Dialogs.Views.DialogDownloadDocumentationView>("DialogDownloadDocumentationView");
 			container_registry.RegisterDialog<ClientProjectControl.Dialogs.Views.CreateKitLetterView>("CreateKitLetterView");
-			container_registry.RegisterDialog<ClientUserControls.Views.Dialog.ProjectControl.ElementShowLetterContentView>("ElementShowLetterContentView");
+			container_registry.RegisterDialog<ClientUserControls.Views.Dialog.ElementShowLetterContentView>("ElementShowLetterContentView");
 		}
 	}
 }
