@@ -20,19 +20,5 @@ namespace ClientUserControls
         public UserDefault(CommonUser user) : base(user)
         {
         }
-
-        /// <summary>
-        /// The user's idle flag; a change is announced as a change of User, as UserBase does.
-        /// </summary>
-        public bool IsIdle
-        {
-            get => User.Idle;
-            set
-            {
-                if (User.Idle == value) return;
-                User.Idle = value;
-                RaisePropertyChanged(nameof(User));
-            }
-        }
     }
 }

@@ -38,7 +38,7 @@ namespace ClientExtensions.Helpers
         {
             if (source == null) return null;
 
-            var encoder = new JpegBitmapEncoder { QualityLevel = quality };
+            var encoder = new JpegBitmapEncoder { QualityLevel = System.Math.Max(1, System.Math.Min(100, quality)) };
             encoder.Frames.Add(BitmapFrame.Create(source));
             using var stream = new MemoryStream();
             encoder.Save(stream);
@@ -46,13 +46,18 @@ namespace ClientExtensions.Helpers
         }
 
         /// <summary>
-        /// Renders a measured and arranged control at its actual size into a PNG-backed bitmap.
+        /// Lays the control out at its desired size and renders it into a PNG-backed bitmap.
         /// </summary>
         public static BitmapImage GetImageFromControl(FrameworkElement control)
         {
-            var width = (int)System.Math.Ceiling(control.ActualWidth);
-            var height = (int)System.Math.Ceiling(control.ActualHeight);
-            if (width <= 0 || height <= 0) return null;
+            if (control is null) throw new System.ArgumentNullException(nameof(control));
+
+            control.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            control.Arrange(new Rect(control.DesiredSize));
+            control.UpdateLayout();
+
+            var width = System.Math.Max(1, (int)System.Math.Ceiling(control.ActualWidth));
+            var height = System.Math.Max(1, (int)System.Math.Ceiling(control.ActualHeight));
 
             var render = new RenderTargetBitmap(width, height, 96, 96, PixelFormats.Pbgra32);
             render.Render(control);

@@ -28,6 +28,21 @@ namespace ClientLogic.AbstractClasses
             ContainerLocator.Current?.Resolve<IEventAggregator>().GetEvent<UserStatusChangedEvent>().Subscribe(OnUserStatusChanged);
         }
 
+        /// <summary>
+        /// The user's idle flag (set from a status event or the online list); a change is announced
+        /// as a change of User.
+        /// </summary>
+        public bool IsIdle
+        {
+            get => User.Idle;
+            set
+            {
+                if (User.Idle == value) return;
+                User.Idle = value;
+                RaisePropertyChanged(nameof(User));
+            }
+        }
+
         private void OnUserStatusChanged((int, bool, bool) status)
         {
             (int id_user, bool is_online, bool is_idle) = status;

@@ -46,16 +46,7 @@ namespace CoreLogicC.LogicLocal
 		private static UpdateProxy Connect()
 		{
 			var proxy = new UpdateProxy(new[] { ServiceAddresses.UpdatePipeServer }, "Служба обновления СДП");
-			try
-			{
-				ProxyStarter.StartLocalServiceAsync(proxy, CancellationToken.None).GetAwaiter().GetResult();
-				return proxy;
-			}
-			catch
-			{
-				proxy.Dispose();
-				throw;
-			}
+			return ProxyStarter.StartOrDisposeAsync(proxy, p => ProxyStarter.StartLocalServiceAsync(p, CancellationToken.None)).GetAwaiter().GetResult();
 		}
 	}
 }

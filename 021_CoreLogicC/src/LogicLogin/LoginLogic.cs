@@ -208,16 +208,7 @@ namespace CoreLogicC.LogicLogin
 			CancellationToken local_cancel_token)
 		{
 			var proxy = new AuthorizationProxy(ServerEndpoints.Login(server), server.Name, new LoginProgressCallback(progress));
-			try
-			{
-				await ProxyStarter.StartAsync(proxy, local_cancel_token).ConfigureAwait(false);
-				return proxy;
-			}
-			catch
-			{
-				proxy.Dispose();
-				throw;
-			}
+			return await ProxyStarter.StartOrDisposeAsync(proxy, p => ProxyStarter.StartAsync(p, local_cancel_token)).ConfigureAwait(false);
 		}
 
 		private async Task<ServicesProxy> StartServicesAsync(CommonServerInfo server, Guid token, CancellationToken local_cancel_token)
@@ -225,34 +216,19 @@ namespace CoreLogicC.LogicLogin
 			var proxy = new ServicesProxy(new System.Collections.Generic.List<string> { ServiceAddresses.PipeServer },
 				ServerEndpoints.File(server), ServerEndpoints.StreamFile(server), "Служба СДП", Relogin, token);
 			proxy.ProxyCallback.ActRelogin = () => Relogin(proxy);
-			try
+			return await ProxyStarter.StartOrDisposeAsync(proxy, async p =>
 			{
-				await ProxyStarter.StartLocalServiceAsync(proxy, local_cancel_token).ConfigureAwait(false);
-				bool started = await proxy.LoginServicesInTALDANEXAsync(ClientSettingsLogic.CachePath,
+				await ProxyStarter.StartLocalServiceAsync(p, local_cancel_token).ConfigureAwait(false);
+				bool started = await p.LoginServicesInTALDANEXAsync(ClientSettingsLogic.CachePath,
 					client_settings_logic.GetFileCacheSize() * 1024L * 1024L, server.Name, local_cancel_token, DokanOptionExt.FixedDrive).ConfigureAwait(false);
 				if (!started) throw new FatalApplicationException("Служба СДП не открыла сеанс.", null);
-				return proxy;
-			}
-			catch
-			{
-				proxy.Dispose();
-				throw;
-			}
+			}).ConfigureAwait(false);
 		}
 
 		private async Task<MainProxy> StartMainProxyAsync(CommonServerInfo server, Guid token, CancellationToken local_cancel_token)
 		{
 			var proxy = new MainProxy(ServerEndpoints.Main(server), server.Name, token, Relogin);
-			try
-			{
-				await ProxyStarter.ConnectAsync(() => proxy.OpenSessionAsync(local_cancel_token)).ConfigureAwait(false);
-				return proxy;
-			}
-			catch
-			{
-				proxy.Dispose();
-				throw;
-			}
+			return await ProxyStarter.StartOrDisposeAsync(proxy, p => ProxyStarter.ConnectAsync(() => p.OpenSessionAsync(local_cancel_token))).ConfigureAwait(false);
 		}
 
 		private static async Task CloseSessionAsync(SessionInfo closing)

@@ -37,6 +37,22 @@ namespace CoreLogicC.LogicLogin
 			}
 		}
 
+		/// <summary> Запускает прокси; при ошибке освобождает его и передаёт ошибку дальше. </summary>
+		internal static async Task<TProxy> StartOrDisposeAsync<TProxy>(TProxy proxy, Func<TProxy, Task> start)
+			where TProxy : IDisposable
+		{
+			try
+			{
+				await start(proxy).ConfigureAwait(false);
+				return proxy;
+			}
+			catch
+			{
+				proxy.Dispose();
+				throw;
+			}
+		}
+
 		internal static async Task StartLocalServiceAsync<TClient>(BaseProxy<TClient> proxy, CancellationToken local_cancel_token)
 			where TClient : class, ICommunicationObject
 		{

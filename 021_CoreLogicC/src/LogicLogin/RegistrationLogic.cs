@@ -54,16 +54,7 @@ namespace CoreLogicC.LogicLogin
 		{
 			CommonServerInfo server = CurrentServer;
 			var proxy = new RegistrationProxy(ServerEndpoints.Login(server), server.Name);
-			try
-			{
-				await ProxyStarter.StartAsync(proxy, local_cancel_token).ConfigureAwait(false);
-				return proxy;
-			}
-			catch
-			{
-				proxy.Dispose();
-				throw;
-			}
+			return await ProxyStarter.StartOrDisposeAsync(proxy, p => ProxyStarter.StartAsync(p, local_cancel_token)).ConfigureAwait(false);
 		}
 
 		private CommonServerInfo CurrentServer => system_logic.GetCurrentServer() ?? throw new InvalidOperationException("Не выбран сервер СДП.");

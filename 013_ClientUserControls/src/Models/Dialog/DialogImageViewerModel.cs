@@ -13,6 +13,7 @@ using System.Windows.Media.Imaging;
 using CoreLogicC;
 using Extensions;
 using Extensions.CommonTypes.FileType;
+using ClientExtensions.Helpers;
 using Prism.Mvvm;
 
 namespace ClientUserControls.Models.Dialog

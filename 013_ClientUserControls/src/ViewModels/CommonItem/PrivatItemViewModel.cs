@@ -63,8 +63,8 @@ namespace ClientUserControls.ViewModels.CommonItem
         }
 
         /// <summary>
-        /// The user's online and idle flags (set from the online list); a change is announced as a
-        /// change of User, as UserBase does.
+        /// The user's online flag (set from the online list); a change is announced as a change of
+        /// User, as UserBase does.
         /// </summary>
         public bool IsOnline
         {
@@ -73,17 +73,6 @@ namespace ClientUserControls.ViewModels.CommonItem
             {
                 if (User.IsOnline == value) return;
                 User.IsOnline = value;
-                RaisePropertyChanged(nameof(User));
-            }
-        }
-
-        public bool IsIdle
-        {
-            get => User.Idle;
-            set
-            {
-                if (User.Idle == value) return;
-                User.Idle = value;
                 RaisePropertyChanged(nameof(User));
             }
         }

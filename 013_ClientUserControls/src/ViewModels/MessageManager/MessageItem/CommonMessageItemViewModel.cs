@@ -1,6 +1,7 @@
 using ClientCommand;
 using ClientExtensions.AbstractClasses;
 using ClientExtensions.Contracts;
+using ClientExtensions.Helpers;
 using ClientExtensions.Helpers.MessageConverter;
 using ClientExtensions.Models;
 using ClientExtensions.Types.Records.Chat;
