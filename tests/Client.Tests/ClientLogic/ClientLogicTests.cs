@@ -20,17 +20,18 @@ using Xunit;
 
 namespace Client.Tests.ClientLogic
 {
-    /// <summary>Settings store in memory: GetState hands back the object last saved.</summary>
-    internal sealed class MemorySettings : ILocalSettingsLogic
+    internal static class SettingsStore
     {
-        private readonly Dictionary<Type, object> states = new Dictionary<Type, object>();
-        public event EventHandler<Type> SettingsChanged;
-        public T GetState<T>(Type type) where T : class, new() => states.TryGetValue(type, out object state) ? (T)state : new T();
-        public void SaveState<T>(T value) where T : class { states[value.GetType()] = value; SettingsChanged?.Invoke(this, value.GetType()); }
-        public T[] GetForCurrentUser<T>(string key) => throw new NotSupportedException();
-        public void AddOrUpdateForCurrentUser<T>(string key, T value) => throw new NotSupportedException();
-        public void DeleteForCurrentUser<T>(string key, int db_id) => throw new NotSupportedException();
-        public void SetUserId(int user_id) => throw new NotSupportedException();
+        private static int last_user_id = Environment.TickCount & 0xFFFFF;
+
+        /// <summary>The client's own settings store, for a user of its own so tests don't share state.</summary>
+        public static LocalSettingsLogic ForNewUser()
+        {
+            CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(new CommonServerInfo { Name = "ClientLogicTests" });
+            var store = new LocalSettingsLogic();
+            store.SetUserId(System.Threading.Interlocked.Increment(ref last_user_id));
+            return store;
+        }
     }
 
     public class ClientLogicRulesTests
@@ -40,17 +41,6 @@ namespace Client.Tests.ClientLogic
             public Item(int id) => IdItemInfo = id;
             public int IdItemInfo { get; }
             public bool IsFavorite { get; set; }
-        }
-
-        private sealed class NoRegions : IRegionManager
-        {
-            public IRegionCollection Regions => throw new NotSupportedException();
-            public IRegionManager CreateRegionManager() => throw new NotSupportedException();
-            public void RequestNavigate(string regionName, string source) => throw new NotSupportedException();
-            public void RequestNavigate(string regionName, string source, NavigationParameters navigationParameters) => throw new NotSupportedException();
-            public void RegisterViewWithRegion(string regionName, Type viewType) => throw new NotSupportedException();
-            public void RegisterViewWithRegion<TView>(string regionName) => throw new NotSupportedException();
-            public void RegisterViewWithRegion(string regionName, Func<object> getContentDelegate) => throw new NotSupportedException();
         }
 
         [Fact]
@@ -71,7 +61,7 @@ namespace Client.Tests.ClientLogic
         [Fact]
         public void List_width_outside_100_to_600_is_stored_as_350()
         {
-            var channels = new ChannelsSettingsLogic(new MemorySettings());
+            var channels = new ChannelsSettingsLogic(SettingsStore.ForNewUser());
             channels.SaveChannelsListWidth(700);
             Assert.Equal(350, channels.GetChannelsListWidth());
             channels.SaveChannelsListWidth(250);
@@ -82,7 +72,7 @@ namespace Client.Tests.ClientLogic
         [Fact]
         public void Pins_stored_while_pinning_give_the_same_order_on_the_next_load()
         {
-            var store = new MemorySettings();
+            var store = SettingsStore.ForNewUser();
             var pin_helper = new PinHelper(store);
             var items = new ObservableCollection<Item> { new Item(1), new Item(2), new Item(3) };
 
@@ -103,8 +93,8 @@ namespace Client.Tests.ClientLogic
             var client_logic = new FileManagerClientLogic();
             var changes = new List<string>();
             client_logic.OnActivePanelChanged += (sender, name) => changes.Add(name);
-            client_logic.AddPanel("First", new NoRegions());
-            client_logic.AddPanel("Second", new NoRegions());
+            client_logic.AddPanel("First", new RegionManager());
+            client_logic.AddPanel("Second", new RegionManager());
 
             client_logic.SetActivePanel("Second");
             client_logic.SetActivePanel("First");
@@ -139,7 +129,7 @@ namespace Client.Tests.ClientLogic
         [Fact]
         public async Task Drafts_are_kept_encrypted_and_come_back_without_trailing_line_breaks()
         {
-            var store = new MemorySettings();
+            var store = SettingsStore.ForNewUser();
             var channels = new ChannelsSettingsLogic(store);
             var privates = new PrivatesSettingsLogic(store);
 

@@ -1,3 +1,4 @@
+using ClientExtensions.Contracts.Logic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -50,9 +51,9 @@ namespace Client.Tests.GipTable
 
         /// <summary>
         /// The table model reaches the WPF client logic when it is built, so the test gives it
-        /// only what the filter uses: the table settings and a settings store in memory.
+        /// only what the filter uses: the table settings and a settings store.
         /// </summary>
-        private static ProjectGipTableModel Model(MemorySettings settings)
+        private static ProjectGipTableModel Model(ILocalSettingsLogic settings)
         {
             var model = (ProjectGipTableModel)FormatterServices.GetUninitializedObject(typeof(ProjectGipTableModel));
             typeof(ProjectGipTableModel).GetField("local_settings", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, settings);
@@ -63,7 +64,7 @@ namespace Client.Tests.GipTable
         [Fact]
         public void Filter_hides_actions_whose_name_lacks_it_keeps_dummy_rows_and_stores_the_filter_once()
         {
-            var settings = new MemorySettings();
+            var settings = SettingsStore.ForNewUser();
             int saves = 0;
             settings.SettingsChanged += (_, _) => saves++;
             var view_model = new GipTableViewModel { Model = Model(settings) };
