@@ -109,23 +109,13 @@ namespace Client.Tests.ClientLogic
     }
 
     /// <summary>
-    /// DBSettings keeps its file, and Mono its data protection keys, under ApplicationData, which
-    /// Mono takes from XDG_CONFIG_HOME.
+    /// The client's settings file is opened once per run (CoreLogicFactory.Instance.DBSettings), in
+    /// the user's own ApplicationData; the tests that move ApplicationData elsewhere share this
+    /// collection and never reach that instance.
     /// </summary>
     [Collection("DBSettings")]
-    public class SettingsStoreTests : IDisposable
+    public class SettingsStoreTests
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "clientlogic-" + Guid.NewGuid().ToString("N"));
-        private readonly string old_config_home = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-
-        public SettingsStoreTests() => Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old_config_home);
-            if (Directory.Exists(root)) Directory.Delete(root, true);
-        }
-
         [Fact]
         public async Task Drafts_are_kept_encrypted_and_come_back_without_trailing_line_breaks()
         {
