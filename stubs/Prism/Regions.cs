@@ -405,11 +405,22 @@ namespace Prism.Regions
                     AddRegisteredView(host.Region, getContentDelegate);
         }
 
-        /// <summary>Creates the regions not yet created and registers those whose manager can now be found.</summary>
+        /// <summary>
+        /// Removes each registered region from its manager when its host is no longer under that
+        /// manager (as when its view has left the tree), then creates the regions not yet created and
+        /// registers those whose manager can now be found.
+        /// </summary>
         public static void UpdateRegions()
         {
             if (ContainerLocator.Current == null) return;
-            foreach (RegionHost host in LiveHosts())
+            List<RegionHost> live_hosts = LiveHosts();
+            foreach (RegionHost host in live_hosts)
+                if (host.Registered && FindRegionManager(host.Target) != host.Region.RegionManager)
+                {
+                    host.Registered = false;
+                    host.Region.RegionManager?.Regions.Remove(host.Region.Name);
+                }
+            foreach (RegionHost host in live_hosts)
                 if (!host.Registered) Update(host);
         }
 
@@ -432,7 +443,7 @@ namespace Prism.Regions
                 loaded = (sender, args) =>
                 {
                     element.Loaded -= loaded;
-                    if (!host.Registered && ContainerLocator.Current != null) Update(host);
+                    if (!host.Registered) UpdateRegions();
                 };
                 element.Loaded += loaded;
             }
