@@ -107,7 +107,8 @@ namespace Prism.Services.Dialogs
 
         /// <summary>
         /// Shows the view registered under name, without blocking, in the window registered under
-        /// windowName. The view model gets OnDialogOpened first; its RequestClose closes the window
+        /// windowName. The view model gets OnDialogOpened once the window holds the view and it as
+        /// DataContext, before the window shows; its RequestClose closes the window
         /// (once loaded) unless CanCloseDialog refuses; on close it gets OnDialogClosed and the
         /// callback gets the result (ButtonResult.None when none was given).
         /// </summary>
@@ -120,9 +121,9 @@ namespace Prism.Services.Dialogs
             if (!(content.DataContext is IDialogAware dialog_aware))
                 throw new InvalidOperationException($"The view model of dialog {name} must implement IDialogAware.");
 
-            dialog_aware.OnDialogOpened(parameters ?? new DialogParameters());
             window.Content = content;
             window.DataContext = dialog_aware;
+            dialog_aware.OnDialogOpened(parameters ?? new DialogParameters());
 
             Action<IDialogResult> request_close = result =>
             {
