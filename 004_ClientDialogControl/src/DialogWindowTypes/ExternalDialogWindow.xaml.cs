@@ -134,6 +134,10 @@ namespace ClientDialogControl.DialogWindowTypes
         {
             if (e.NewValue is null) return;
             if (e.NewValue is PrismDialogBase dialog_base_prism){
+                // A detached page's regions register with its own region manager, which the
+                // window carries; OnDialogOpened keeps the one made here.
+                dialog_base_prism.RegionManager ??= new Prism.Regions.RegionManager();
+                Prism.Regions.RegionManager.SetRegionManager(this, dialog_base_prism.RegionManager);
                 // Subscribes only if SizeChangeAllowed is already true when the data context is
                 // set.
                 if (dialog_base_prism.SizeChangeAllowed)
