@@ -586,10 +586,10 @@ namespace ClientLogic.PublicLogic.Navigation
 			object view = RegionContainsView("MainRegion", "Client3.Views.PageChannelsView");
 			if (view == null)
 			{
-				// The view type is found by its short name equal to the enum name, here
-				// "Channels". Single throws if there is no such type or there are several.
+				// The view type is found by its short name, which the enum's own value names, here
+				// "PageChannelsView". Single throws if there is no such type or there are several.
 				Type type = System.Reflection.Assembly.GetEntryAssembly()?.ExportedTypes
-				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.Channels));
+				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.PageChannelsView));
 
 				this.region_manager.Regions["MainRegion"].Add(type);
 				this.ChangeMainPage(MainPageName.Channels);
@@ -641,7 +641,7 @@ namespace ClientLogic.PublicLogic.Navigation
 			}
 
 			Type type = System.Reflection.Assembly.GetEntryAssembly()?.ExportedTypes
-			                 .Single(exported_type => exported_type.Name == nameof(MainPageName.Analytics));
+			                 .Single(exported_type => exported_type.Name == nameof(MainPageName.PageAnalyticsView));
 
 			this.region_manager.Regions["MainRegion"].Add(type);
 
@@ -696,7 +696,7 @@ namespace ClientLogic.PublicLogic.Navigation
 			if (view == null)
 			{
 				Type type = System.Reflection.Assembly.GetEntryAssembly()?.ExportedTypes
-				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.Files));
+				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.PageFilesView));
 
 				this.region_manager.Regions["MainRegion"].Add(type);
 
@@ -738,9 +738,9 @@ namespace ClientLogic.PublicLogic.Navigation
 			if (view == null)
 			{
 				// Letters views are looked up in the ClientUserControls assembly, not the entry
-				// assembly. The type name must equal "Mailboxes".
+				// assembly, under the type name "PageLettersView".
 				Type type = System.Reflection.Assembly.Load("ClientUserControls")?.ExportedTypes
-				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.Mailboxes));
+				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.PageLettersView));
 
 				this.region_manager.Regions["MainRegion"].Add(type);
 				this.ChangeMainPage(MainPageName.Mailboxes);
@@ -802,9 +802,9 @@ namespace ClientLogic.PublicLogic.Navigation
 			if (view == null)
 			{
 				// Projects views are looked up in the ClientProjects assembly under the type name
-				// "Projects".
+				// "PageProjectsView".
 				Type type = System.Reflection.Assembly.Load("ClientProjects")?.ExportedTypes
-				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.Projects));
+				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.PageProjectsView));
 
 				this.region_manager.Regions["MainRegion"].Add(type);
 
@@ -845,7 +845,7 @@ namespace ClientLogic.PublicLogic.Navigation
 			if (view == null)
 			{
 				Type type = System.Reflection.Assembly.GetEntryAssembly()?.ExportedTypes
-				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.Privates));
+				                 .Single(exported_type => exported_type.Name == nameof(MainPageName.PagePrivatsView));
 
 				this.region_manager.Regions["MainRegion"].Add(type);
 
