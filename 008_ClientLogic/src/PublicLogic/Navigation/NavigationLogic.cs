@@ -519,6 +519,12 @@ namespace ClientLogic.PublicLogic.Navigation
 		/// </summary>
 		public void RestorePage(MainPageName page_name)
 		{
+			// The detached page's view model calls this from OnDialogClosed, before the dialog's
+			// callback drops it from DialogsList; it no longer counts as open, so ChangeMainPage
+			// navigates the main window instead of bringing the closing window forward.
+			PrismDialogLocator closing_page = this.GetOpenedExternalPage(page_name);
+			if (closing_page != null) LANROTODialog.Instace.PrismDialogLogic.DialogsList.Remove(closing_page);
+
 			switch (page_name)
 			{
 				case MainPageName.Channels:
