@@ -31,7 +31,8 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         public ConfirmEmailViewModel()
         {
             ConfirmEmailCommand = new AsyncCommand<UserEx>(ConfirmEmailAsync);
-            SearchUserOrEmailCommand = new SyncCommand(() => _ = SearchUserOrEmailAsync());
+            interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(() => _ = SearchUserOrEmailAsync(), TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
+            SearchUserOrEmailCommand = new SyncCommand(interrupter.StartOrRestartTimer);
         }
 
         /// <summary>
@@ -40,7 +41,6 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         /// </summary>
         private async Task SearchUserOrEmailAsync()
         {
-            // The interrupter is never assigned here, so without it the search does nothing.
             if (interrupter is null)
                 return;
             interrupter.StopTimer();
@@ -91,6 +91,12 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             // Not recomputed after removals, so the flag stays true when the list empties by
             // confirmation.
             HaveConfirmEmailUsers = WithRightsUserCollection.Count > 0;
+        }
+
+        public override void Dispose()
+        {
+            interrupter.Dispose();
+            base.Dispose();
         }
     }
 }
