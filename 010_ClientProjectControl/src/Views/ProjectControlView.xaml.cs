@@ -148,7 +148,7 @@ namespace ClientProjectControl.Views
 					{
 						// A draft's date is not saved from this column.
 						if (!control_kit.IsEmpty)
-							view_model.CommandsAndMethodsControl.EditKitTermAsync(control_kit).ForgetSafely();
+							view_model.CommandsAndMethodsControl.EditPlannedTerm(control_kit).ForgetSafely();
 						break;
 					}
 				}
