@@ -17,6 +17,14 @@ namespace CoreLogic
 			else context.Post(_ => handler(sender, e), null);
 		}
 
+		internal static void Raise<T>(Action<T> handler, T e)
+		{
+			if (handler == null) return;
+			var context = ThreadVar.SyncContext;
+			if (context == null) handler(e);
+			else context.Post(_ => handler(e), null);
+		}
+
 		internal static void Raise(EventHandler handler, object sender)
 		{
 			if (handler == null) return;

@@ -1,4 +1,5 @@
 using System;
+using CoreLogic;
 using Extensions.AbstractClasses;
 using Extensions.CommonTypes;
 using Extensions.CommonTypes.Analytics;
@@ -16,7 +17,8 @@ namespace CoreLogicC.MainServer
     /// <summary>
     /// IMainProxyCallback takes one handler per callback; the hub takes that one slot and passes
     /// each callback on to every logic that listens to it. It outlives the proxies: Attach is
-    /// called again with the callback of each new MainProxy.
+    /// called again with the callback of each new MainProxy. Callbacks arrive on a WCF worker thread
+    /// and reach the listeners through ThreadVar.SyncContext, as LogicEvents does.
     /// </summary>
     public sealed class MainCallbackHub
     {
@@ -71,51 +73,52 @@ namespace CoreLogicC.MainServer
         {
             if (callback == null) throw new ArgumentNullException(nameof(callback));
 
-            callback.ActNewProjectMessage = a => NewProjectMessage?.Invoke(a);
-            callback.ActNewPrivateMessage = a => NewPrivateMessage?.Invoke(a);
-            callback.ActRequestLogOff = a => RequestLogOff?.Invoke(a);
-            callback.ActReadPrivateMessage = a => ReadPrivateMessage?.Invoke(a);
-            callback.ActReadProjectMessage = a => ReadProjectMessage?.Invoke(a);
-            callback.ActUserConnected = a => UserConnected?.Invoke(a);
-            callback.ActUserDisconnected = a => UserDisconnected?.Invoke(a);
-            callback.ActUserJoinedProject = a => UserJoinedProject?.Invoke(a);
-            callback.ActUserLeftProject = a => UserLeftProject?.Invoke(a);
-            callback.ActEditPrivateMessage = a => EditPrivateMessage?.Invoke(a);
-            callback.ActDeletePrivateMessage = a => DeletePrivateMessage?.Invoke(a);
-            callback.ActEditProjectMessage = a => EditProjectMessage?.Invoke(a);
-            callback.ActDeleteProjectMessage = a => DeleteProjectMessage?.Invoke(a);
-            callback.ActSendStatus = a => SendStatus?.Invoke(a);
-            callback.ActHistoryChanged = a => HistoryChanged?.Invoke(a);
-            callback.ActProjectStatusChanged = a => ProjectStatusChanged?.Invoke(a);
-            callback.ActUserAddedToProject = a => UserAddedToProject?.Invoke(a);
-            callback.ActUserDeletedFromProject = a => UserDeletedFromProject?.Invoke(a);
-            callback.ActRefreshDir = a => RefreshDir?.Invoke(a);
-            callback.ActNewLetter = a => NewLetter?.Invoke(a);
-            callback.ActNewSystemNotification = a => NewSystemNotification?.Invoke(a);
-            callback.ActChangedProjectKit = a => ChangedProjectKit?.Invoke(a);
-            callback.ActCreateUserResponse = a => CreateUserResponse?.Invoke(a);
-            callback.ActChangedUserResponse = a => ChangedUserResponse?.Invoke(a);
-            callback.ActDeleteUserResponse = a => DeleteUserResponse?.Invoke(a);
-            callback.ActChangedKitSeparator = a => ChangedKitSeparator?.Invoke(a);
-            callback.ActDeleteKitSeparator = a => DeleteKitSeparator?.Invoke(a);
-            callback.ActDeleteKit = a => DeleteKit?.Invoke(a);
-            callback.ActMovedBaseKits = a => MovedBaseKits?.Invoke(a);
-            callback.ActUpdateProjectAnalytic = a => UpdateProjectAnalytic?.Invoke(a);
-            callback.ActUpdateStatement = a => UpdateStatement?.Invoke(a);
-            callback.ActCreateStatement = a => CreateStatement?.Invoke(a);
-            callback.ActDeleteStatement = a => DeleteStatement?.Invoke(a);
-            callback.ActBonusChange = a => BonusChange?.Invoke(a);
-            callback.ActChangedLinkCodeStatus = a => ChangedLinkCodeStatus?.Invoke(a);
+            callback.ActNewProjectMessage = a => LogicEvents.Raise(NewProjectMessage, a);
+            callback.ActNewPrivateMessage = a => LogicEvents.Raise(NewPrivateMessage, a);
+            callback.ActRequestLogOff = a => LogicEvents.Raise(RequestLogOff, a);
+            callback.ActReadPrivateMessage = a => LogicEvents.Raise(ReadPrivateMessage, a);
+            callback.ActReadProjectMessage = a => LogicEvents.Raise(ReadProjectMessage, a);
+            callback.ActUserConnected = a => LogicEvents.Raise(UserConnected, a);
+            callback.ActUserDisconnected = a => LogicEvents.Raise(UserDisconnected, a);
+            callback.ActUserJoinedProject = a => LogicEvents.Raise(UserJoinedProject, a);
+            callback.ActUserLeftProject = a => LogicEvents.Raise(UserLeftProject, a);
+            callback.ActEditPrivateMessage = a => LogicEvents.Raise(EditPrivateMessage, a);
+            callback.ActDeletePrivateMessage = a => LogicEvents.Raise(DeletePrivateMessage, a);
+            callback.ActEditProjectMessage = a => LogicEvents.Raise(EditProjectMessage, a);
+            callback.ActDeleteProjectMessage = a => LogicEvents.Raise(DeleteProjectMessage, a);
+            callback.ActSendStatus = a => LogicEvents.Raise(SendStatus, a);
+            callback.ActHistoryChanged = a => LogicEvents.Raise(HistoryChanged, a);
+            callback.ActProjectStatusChanged = a => LogicEvents.Raise(ProjectStatusChanged, a);
+            callback.ActUserAddedToProject = a => LogicEvents.Raise(UserAddedToProject, a);
+            callback.ActUserDeletedFromProject = a => LogicEvents.Raise(UserDeletedFromProject, a);
+            callback.ActDeleteFromAllProjects = a => { foreach (int id_project in a.ProjectIds) LogicEvents.Raise(UserDeletedFromProject, id_project); };
+            callback.ActRefreshDir = a => LogicEvents.Raise(RefreshDir, a);
+            callback.ActNewLetter = a => LogicEvents.Raise(NewLetter, a);
+            callback.ActNewSystemNotification = a => LogicEvents.Raise(NewSystemNotification, a);
+            callback.ActChangedProjectKit = a => LogicEvents.Raise(ChangedProjectKit, a);
+            callback.ActCreateUserResponse = a => LogicEvents.Raise(CreateUserResponse, a);
+            callback.ActChangedUserResponse = a => LogicEvents.Raise(ChangedUserResponse, a);
+            callback.ActDeleteUserResponse = a => LogicEvents.Raise(DeleteUserResponse, a);
+            callback.ActChangedKitSeparator = a => LogicEvents.Raise(ChangedKitSeparator, a);
+            callback.ActDeleteKitSeparator = a => LogicEvents.Raise(DeleteKitSeparator, a);
+            callback.ActDeleteKit = a => LogicEvents.Raise(DeleteKit, a);
+            callback.ActMovedBaseKits = a => LogicEvents.Raise(MovedBaseKits, a);
+            callback.ActUpdateProjectAnalytic = a => LogicEvents.Raise(UpdateProjectAnalytic, a);
+            callback.ActUpdateStatement = a => LogicEvents.Raise(UpdateStatement, a);
+            callback.ActCreateStatement = a => LogicEvents.Raise(CreateStatement, a);
+            callback.ActDeleteStatement = a => LogicEvents.Raise(DeleteStatement, a);
+            callback.ActBonusChange = a => LogicEvents.Raise(BonusChange, a);
+            callback.ActChangedLinkCodeStatus = a => LogicEvents.Raise(ChangedLinkCodeStatus, a);
 #pragma warning disable CS0618
-            callback.ActLaborCostRequest = a => LaborCostRequest?.Invoke(a);
+            callback.ActLaborCostRequest = a => LogicEvents.Raise(LaborCostRequest, a);
 #pragma warning restore CS0618
-            callback.ActClientRestart = a => ClientRestart?.Invoke(a);
-            callback.ActLaborCostRequestInfo = a => LaborCostRequestInfo?.Invoke(a);
-            callback.ActChangedAllProjectKit = a => ChangedAllProjectKit?.Invoke(a);
-            callback.ActChangedProjectMilestone = a => ChangedProjectMilestone?.Invoke(a);
-            callback.ActDeleteProjectMilestone = a => DeleteProjectMilestone?.Invoke(a);
-            callback.ActChangedProjectMilestoneAction = a => ChangedProjectMilestoneAction?.Invoke(a);
-            callback.ActDeleteProjectMilestoneAction = a => DeleteProjectMilestoneAction?.Invoke(a);
+            callback.ActClientRestart = a => LogicEvents.Raise(ClientRestart, a);
+            callback.ActLaborCostRequestInfo = a => LogicEvents.Raise(LaborCostRequestInfo, a);
+            callback.ActChangedAllProjectKit = a => LogicEvents.Raise(ChangedAllProjectKit, a);
+            callback.ActChangedProjectMilestone = a => LogicEvents.Raise(ChangedProjectMilestone, a);
+            callback.ActDeleteProjectMilestone = a => LogicEvents.Raise(DeleteProjectMilestone, a);
+            callback.ActChangedProjectMilestoneAction = a => LogicEvents.Raise(ChangedProjectMilestoneAction, a);
+            callback.ActDeleteProjectMilestoneAction = a => LogicEvents.Raise(DeleteProjectMilestoneAction, a);
         }
     }
 }
