@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using CoreLogic;
 using Extensions;
 using Extensions.AbstractClasses;
 using Extensions.CommonTypes.FileType;
@@ -201,7 +202,7 @@ namespace CoreLogicC.MainServer
                             catch (Exception exception)
                             {
                                 Task<ResumptionProcess> decision = operation.WaitDecisionAsync();
-                                OnThrowOperation?.Invoke(this, new CommonEventArgs<(Exception exc, string path, Guid id_operation)>((exception, item_path(index), id_operation)));
+                                LogicEvents.Raise(OnThrowOperation, this, new CommonEventArgs<(Exception exc, string path, Guid id_operation)>((exception, item_path(index), id_operation)));
                                 resumption = await decision.ConfigureAwait(false);
                                 if (resumption == ResumptionProcess.Break) return;
                                 if (resumption == ResumptionProcess.Skip) break;
@@ -212,11 +213,11 @@ namespace CoreLogicC.MainServer
                 }
                 catch (Exception exception)
                 {
-                    OnThrowOperation?.Invoke(this, new CommonEventArgs<(Exception exc, string path, Guid id_operation)>((exception, null, id_operation)));
+                    LogicEvents.Raise(OnThrowOperation, this, new CommonEventArgs<(Exception exc, string path, Guid id_operation)>((exception, null, id_operation)));
                 }
                 finally
                 {
-                    OnEndOfOperation?.Invoke(this, new CommonEventArgs<Guid>(id_operation));
+                    LogicEvents.Raise(OnEndOfOperation, this, new CommonEventArgs<Guid>(id_operation));
                 }
             });
             return id_operation;
