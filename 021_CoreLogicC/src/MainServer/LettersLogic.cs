@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using CoreLogic;
 using Extensions;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.LetterType;
@@ -75,13 +76,14 @@ namespace CoreLogicC.MainServer
             CoreLogicFactory.Main.BookLetterNumberAsync(create_date, local_cancel_token);
 
         /// <summary>
-        /// The server answers with the letters whose read state changed; each is raised as OnReadLetter.
+        /// The server answers with the letters whose read state changed; each is raised as OnReadLetter
+        /// of the mailbox it was read in.
         /// </summary>
-        public async Task SetReadLetterAsync(int id_letter, CancellationToken local_cancel_token)
+        public async Task SetReadLetterAsync(int id_letter, int id_mailbox, CancellationToken local_cancel_token)
         {
             var read_letters = await CoreLogicFactory.Main.SetReadLetterAsync(id_letter, local_cancel_token).ConfigureAwait(false);
-            foreach (var (common_letter, id) in read_letters ?? new (CommonLetter, int)[0])
-                OnReadLetter?.Invoke(this, new CommonEventArgs<(int id_mailbox, CommonLetter letter)>((id, common_letter)));
+            foreach (var (common_letter, _) in read_letters ?? new (CommonLetter, int)[0])
+                LogicEvents.Raise(OnReadLetter, this, new CommonEventArgs<(int id_mailbox, CommonLetter letter)>((id_mailbox, common_letter)));
         }
 
         public async Task<(CommonUser, bool)[]> GetUsersWithReadMarksAsync(int id_letter, int id_mailbox, CancellationToken local_cancel_token) =>

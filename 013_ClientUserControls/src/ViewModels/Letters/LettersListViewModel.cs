@@ -99,7 +99,7 @@ namespace ClientUserControls.ViewModels.Letters
                 // of these entries shows repeated selection of the same letter.
                 if (item.NewLetter)
                 {
-                    await letters_logic.SetReadLetterAsync(item.Letter.Id, CancellationToken.None);
+                    await letters_logic.SetReadLetterAsync(item.Letter.Id, selected_mailbox_id, CancellationToken.None);
                     Log.Instance.ForMethod().Warn(
                         "LetterListItem Если таких сообщений много, значит происходит множественный вызов - это ошибка");
                 }

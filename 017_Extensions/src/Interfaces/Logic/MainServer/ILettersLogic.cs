@@ -82,7 +82,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <summary>
         /// Сделать пометку о прочтении письма
         /// </summary>
-        Task SetReadLetterAsync(int id_letter, CancellationToken local_cancel_token);
+        Task SetReadLetterAsync(int id_letter, int id_mailbox, CancellationToken local_cancel_token);
         /// <summary>
         /// Получить список пользователь с пометкой прочтения письма
         /// </summary>
