@@ -128,14 +128,17 @@ namespace CoreLogicC.MainServer
 
         /// <summary>
         /// Grants each flag of ControlPanelAccess named after a functionality the server allows:
-        /// the functionality's name with the Async suffix, or the bare name (ClearCache, CreateStatementForPerson).
+        /// the functionality's name with the Async suffix in any case (GetUserWith2FA: GetUserWith2FaAsync),
+        /// with the ControlPanelAsync suffix (GetAllBill25Reasons), or the bare name (ClearCache, CreateStatementForPerson).
         /// </summary>
         public static ControlPanelAccess ToAccess(IEnumerable<ControlPanelFunctionality> functionalities)
         {
             ControlPanelAccess access = new ControlPanelAccess();
             foreach (ControlPanelFunctionality functionality in functionalities ?? Enumerable.Empty<ControlPanelFunctionality>())
             {
-                PropertyInfo flag = typeof(ControlPanelAccess).GetProperty(functionality.Name + "Async")
+                PropertyInfo flag = typeof(ControlPanelAccess).GetProperty(functionality.Name + "Async",
+                                        BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase)
+                                    ?? typeof(ControlPanelAccess).GetProperty(functionality.Name + "ControlPanelAsync")
                                     ?? typeof(ControlPanelAccess).GetProperty(functionality.Name);
                 if (flag?.PropertyType == typeof(bool)) flag.SetValue(access, true);
             }
