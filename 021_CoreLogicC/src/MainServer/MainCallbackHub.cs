@@ -91,7 +91,7 @@ namespace CoreLogicC.MainServer
             callback.ActProjectStatusChanged = a => LogicEvents.Raise(ProjectStatusChanged, a);
             callback.ActUserAddedToProject = a => LogicEvents.Raise(UserAddedToProject, a);
             callback.ActUserDeletedFromProject = a => LogicEvents.Raise(UserDeletedFromProject, a);
-            callback.ActDeleteFromAllProjects = a => { foreach (int id_project in a.ProjectIds) LogicEvents.Raise(UserDeletedFromProject, id_project); };
+            callback.ActDeleteFromAllProjects = a => { foreach (int id_project in a.ProjectIds) LogicEvents.Raise(UserLeftProject, (a.User, id_project)); };
             callback.ActRefreshDir = a => LogicEvents.Raise(RefreshDir, a);
             callback.ActNewLetter = a => LogicEvents.Raise(NewLetter, a);
             callback.ActNewSystemNotification = a => LogicEvents.Raise(NewSystemNotification, a);

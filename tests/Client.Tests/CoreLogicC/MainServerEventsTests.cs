@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CoreLogicC.MainServer;
 using Extensions.CommonTypes;
+using Extensions.CommonTypes.ChatType;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.GlobalVariables;
 using GarleRo.MainService;
@@ -63,17 +64,17 @@ namespace Client.Tests.CoreLogicC.MainServer
         }
 
         [Fact]
-        public async Task RemovalFromAllProjectsReachesGeneralInfoOnTheUiContextForEachProject()
+        public async Task RemovalFromAllProjectsReachesEachProjectsChannelOnTheUiContext()
         {
-            using GeneralInfoLogic logic = new GeneralInfoLogic(hub, new ProfileCache());
-            List<(int id_project, Thread thread)> raised = new List<(int, Thread)>();
-            logic.OnDeletedFromProject += (sender, e) => raised.Add((e.UserObject, Thread.CurrentThread));
+            using RootChatMessagesLogic<CommonProjectMessage> channel = new RootChatMessagesLogic<CommonProjectMessage>(hub, 4);
+            List<(CommonUser user, Thread thread)> raised = new List<(CommonUser, Thread)>();
+            channel.OnUserLeftProject += (sender, e) => raised.Add((e.UserObject, Thread.CurrentThread));
             CommonUser user = (CommonUser)FormatterServices.GetUninitializedObject(typeof(CommonUser));
 
             await Task.Run(() => ((IMainHostCallback)proxy.ProxyCallback).DoDeleteFromAllProjectsAsync(user, new[] { 3, 4 }));
             ui.Flush();
 
-            Assert.Equal(new[] { (3, ui.Thread), (4, ui.Thread) }, raised);
+            Assert.Equal(new[] { (user, ui.Thread) }, raised);
         }
 
         [Fact]
