@@ -370,6 +370,7 @@ namespace ClientLogic.PublicLogic.Navigation
 
 			switch (profile_tab_name)
 			{
+				case ProfileTabName.General:
 				case ProfileTabName.InfoTab:
 				case ProfileTabName.ContactsTab:
 				case ProfileTabName.StatementTab:

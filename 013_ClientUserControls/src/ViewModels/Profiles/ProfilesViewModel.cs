@@ -748,6 +748,7 @@ namespace ClientUserControls.ViewModels.Profiles
 			IProfileTab tab_to_select;
 			switch (tab)
 			{
+				case ProfileTabName.General:
 				case ProfileTabName.Profile:
 					tab_to_select = ProfileTabs.FirstOrDefault(t => t.Name == ProfileTabName.Profile);
 					break;
