@@ -25,7 +25,7 @@ namespace ClientUserControls.ViewModels.FileManager
     /// View model for one file manager tab. It builds its child view models when Prism first
     /// navigates it to a new tab Guid, and those children all keep a reference back to this tab.
     /// </summary>
-    public sealed class FileManagerTabViewModel : BindableDisposableBase, IFileManagerTab
+    public sealed class FileManagerTabViewModel : BindableDisposableBase, IFileManagerTab, INavigationAware
     {
         private Guid guid;
         public Guid Guid
