@@ -26,7 +26,8 @@ namespace ClientUserControls.Models.Dialog
     {
         private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
         /// <summary>
-        /// Path of the file manager entry shown; null when the images come by file id.
+        /// Path of the file manager entry shown, on the mounted drive; null when the images come by
+        /// file id.
         /// </summary>
         private string file_path;
         private ImageItem selected_image;
@@ -67,7 +68,7 @@ namespace ClientUserControls.Models.Dialog
 
         public async Task InitializeAsync(CommonFileSystemEntryFileManager entry)
         {
-            file_path = entry.FullPath;
+            file_path = ClientLogic.LANROTOGeneral.Instace.DriveLable + ":" + entry.FullPath;
             var item = new ImageItem(entry.Id, entry.Name);
             Preview.Add(item);
             var bytes = await ReadOriginalAsync(item);
