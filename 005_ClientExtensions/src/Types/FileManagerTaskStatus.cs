@@ -15,8 +15,8 @@ namespace ClientExtensions.Types
 		Pause = Paused,
 		Error = HasError,
 		EndOperation = Complited,
-		End = Complited,
+		End = Close,
 		Closed = Close,
-		Vanish = Close
+		Vanish = Complited
 	}
 }
