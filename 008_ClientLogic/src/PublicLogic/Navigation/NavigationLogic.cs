@@ -371,7 +371,7 @@ namespace ClientLogic.PublicLogic.Navigation
 			switch (profile_tab_name)
 			{
 				case ProfileTabName.InfoTab:
-				case ProfileTabName.ContactsTab:
+				case ProfileTabName.PrivateProfile:
 				case ProfileTabName.StatementTab:
 					// The three values travel as one tuple under the "profiles" key, so the
 					// receiving view must unpack the same tuple shape.
