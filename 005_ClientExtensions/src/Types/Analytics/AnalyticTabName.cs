@@ -9,6 +9,7 @@ namespace ClientExtensions.Types.Analytics
 		ByMonth,
 		ProfilesSummaryTable,
 		WorkReport,
-		ProjectHours
+		ProjectHours,
+		LinearGraph
 	}
 }

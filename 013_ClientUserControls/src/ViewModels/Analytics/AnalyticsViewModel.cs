@@ -25,7 +25,8 @@ namespace ClientUserControls.ViewModels.Analytics
                 new AnalyticTabViewModel("По месяцам", AnalyticTabName.ByMonth, IconType.Calendar, null, "Этапы по месяцам планового срока"),
                 new AnalyticTabViewModel("Сводная", AnalyticTabName.ProfilesSummaryTable, IconType.List, null, "Показатели сотрудников"),
                 new AnalyticTabViewModel("Отчёт о работе", AnalyticTabName.WorkReport, IconType.LaborCost, null, "Отчёт о работе сотрудников"),
-                new AnalyticTabViewModel("Часы по проектам", AnalyticTabName.ProjectHours, IconType.LaborCostsForProjects, null, "Трудозатраты по проектам")
+                new AnalyticTabViewModel("Часы по проектам", AnalyticTabName.ProjectHours, IconType.LaborCostsForProjects, null, "Трудозатраты по проектам"),
+                new AnalyticTabViewModel("Линейный график", AnalyticTabName.LinearGraph, IconType.Graph, null, "Сроки проектов, этапов и комплектов")
             };
         }
 
@@ -59,6 +60,7 @@ namespace ClientUserControls.ViewModels.Analytics
             AnalyticTabName.ByMonth => ViewName.Element.ByMonth,
             AnalyticTabName.ProfilesSummaryTable => ViewName.Element.ProfilesSummaryTable,
             AnalyticTabName.WorkReport => "WorkReportView",
+            AnalyticTabName.LinearGraph => ViewName.Element.LinearGraph,
             _ => "ProjectHoursView"
         };
     }
