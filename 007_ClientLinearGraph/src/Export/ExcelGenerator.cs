@@ -29,22 +29,27 @@ namespace ClientLinearGraph.Export
 
         /// <summary>
         /// Runs the workbook builder and then the callback on the same thread, so the callback
-        /// fires only after the builder returns. A builder exception skips the callback and faults
-        /// the returned task.
+        /// fires only after the builder ends. A builder exception still runs the callback, then
+        /// faults the returned task.
         /// </summary>
         static Task Create(Action creator, Action callback)
         {
-            creator();
-            callback();
+            try
+            {
+                creator();
+            }
+            finally
+            {
+                callback();
+            }
 
             return Task.CompletedTask;
         }
 
         /// <summary>
         /// Asks for a target path, then either queues one data load per document set plus a final
-        /// build task, or starts the build directly. The callback also runs on cancel and on errors
-        /// caught here, so the caller's busy state is released. Early returns after a message leave
-        /// the callback uncalled.
+        /// build task, or starts the build directly. The callback also runs on cancel, on errors
+        /// caught here and on early returns after a message, so the caller's busy state is released.
         /// </summary>
         public static async Task CreateExcelAsync(TimeGraphModel model, string file_name, Creator creator, TaskManager task_manager, Action callback, string comparing_file_path)
         {
@@ -66,6 +71,7 @@ namespace ClientLinearGraph.Export
                     if (string.IsNullOrWhiteSpace(file_name))
                     {
                         await ShowMessageAsync("Не допустимое имя файла");
+                        callback();
                         return;
                     }
 
@@ -76,6 +82,7 @@ namespace ClientLinearGraph.Export
                         if (!Directory.Exists(directory))
                         {
                             await ShowMessageAsync("Папка не существует, либо находится в процессе редактирования");
+                            callback();
                             return;
                         }
                     }
@@ -99,6 +106,7 @@ namespace ClientLinearGraph.Export
                     if (!items.Any())
                     {
                         await ShowMessageAsync("Данные для экспорта не найдены");
+                        callback();
                         return;
                     }
 
