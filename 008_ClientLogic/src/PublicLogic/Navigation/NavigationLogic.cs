@@ -372,7 +372,7 @@ namespace ClientLogic.PublicLogic.Navigation
 			{
 				case ProfileTabName.General:
 				case ProfileTabName.InfoTab:
-				case ProfileTabName.ContactsTab:
+				case ProfileTabName.PrivateProfile:
 				case ProfileTabName.StatementTab:
 					// The three values travel as one tuple under the "profiles" key, so the
 					// receiving view must unpack the same tuple shape.
