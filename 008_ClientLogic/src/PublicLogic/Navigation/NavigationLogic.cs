@@ -370,7 +370,6 @@ namespace ClientLogic.PublicLogic.Navigation
 
 			switch (profile_tab_name)
 			{
-				case ProfileTabName.General:
 				case ProfileTabName.InfoTab:
 				case ProfileTabName.PrivateProfile:
 				case ProfileTabName.StatementTab:

@@ -748,7 +748,6 @@ namespace ClientUserControls.ViewModels.Profiles
 			IProfileTab tab_to_select;
 			switch (tab)
 			{
-				case ProfileTabName.General:
 				case ProfileTabName.Profile:
 					tab_to_select = ProfileTabs.FirstOrDefault(t => t.Name == ProfileTabName.Profile);
 					break;
