@@ -86,7 +86,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
         }
         /// <summary>
         /// This shadows the base field. The base constructor initializes only its own field, so
-        /// this date starts as DateTime.MinValue.
+        /// this constructor sets this one.
         /// </summary>
         private DateTime selected_start_date;
 
@@ -229,6 +229,21 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
         }
         private string search_text;
         public SyncCommand<int> SelectBeginnerCommand { get; }
+
+        public CreateMentorshipStatementData()
+        {
+            general_info_logic = CoreLogicFactory.Instance.GeneralInfoLogic;
+            EngineerCategories = new ObservableCollection<EngineerCategory>(
+                Enum.GetValues(typeof(EngineerCategory)).Cast<EngineerCategory>().Where(c => c != EngineerCategory.None));
+            Users = new ObservableCollection<CommonUser>();
+            SelectBeginnerCommand = new SyncCommand<int>(SelectBeginnerCommand_Execute);
+            cancel_search = new CancellationTokenSource();
+            timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(500) };
+            timer.Tick += Timer_Tick;
+            // Today from 08:00 to 17:00, set on the fields so nothing is validated yet.
+            selected_start_date = DateTimeHelpers.ChangeTime(DateTime.Now, 8, 0, 0, 0);
+            selected_end_date = DateTimeHelpers.ChangeTime(DateTime.Now, 17, 0, 0, 0);
+        }
 
         private void Timer_Tick(object sender, EventArgs e)
         {
