@@ -49,8 +49,8 @@ namespace ClientUserControls.Views.Dialog.Applications
             // end, e.g. display index 3 in a 6-column grid.
             if (DataGridHelper.FindRowIndex(e.Row) != lastRowIndex || e.Column.DisplayIndex != dataGrid.Columns.Count - 3)
                 return;
-            var viewModel = dataGrid.DataContext as DialogCreateApplicationViewModel;
-            var overWorkInfo = viewModel?.StatementInfo.StatementData as CreateWorkAfterHoursStatementData;
+            // The grid's DataContext is the work-after-hours data itself (the view's template).
+            var overWorkInfo = dataGrid.DataContext as CreateWorkAfterHoursStatementData;
             overWorkInfo?.AddNewOverWorkCommand.Execute(null);
             // Moves focus to the first cell of the newly appended last row.
             DataGridCell cell = DataGridHelper.GetCell(dataGrid, dataGrid.Items.Count - 1, 0);
