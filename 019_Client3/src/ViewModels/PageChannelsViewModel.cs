@@ -749,6 +749,11 @@ namespace Client3.ViewModels
 
         public PageChannelsViewModel()
         {
+            Channels = new ObservableCollection<ChannelItemViewModel>();
+            FilterManager = new ChannelsFilterManager();
+            // One-second delay between opening a channel with new messages and marking it read.
+            timer = new DispatcherTimer { Interval = new TimeSpan(0, 0, 1) };
+
             // These subscriptions are made in the constructor and are never removed here.
             general_info_logic.OnNewProjectMessages += GeneralInfo_OnNewProjectMessages;
             general_info_logic.OnProjectStatusChanged += GeneralInfo_OnProjectStatusChanged;
@@ -756,7 +761,9 @@ namespace Client3.ViewModels
 
             // получаем Логику ChannelMessageNotification
             channel_message_notification = LANROTONotification.Instace.ChannelMessageNotification;
+            channel_message_notification.OnReadChannelMessageNotification += ChannelMessageNotification_OnReadChannelMessageNotification;
             navigation_logic = LANROTONavigation.Instace.NavigationLogic;
+            navigation_logic.OnOpenChannel += OpenChannelFromNotification;
 
             channels_setting = LANROTOSettings.Instance.ChannelsSettingsLogic;
             // Clearing the filters re-filters once the interrupter's timer fires.
