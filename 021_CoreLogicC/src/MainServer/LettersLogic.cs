@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using CoreLogic;
 using Extensions;
 using Extensions.CommonTypes.GeneralType;
 using Extensions.CommonTypes.LetterType;
@@ -18,7 +19,7 @@ namespace CoreLogicC.MainServer
 
         public LettersLogic(MainCallbackHub callbacks)
         {
-            callbacks.NewLetter += a => OnNewLetter?.Invoke(this, new CommonEventArgs<(int id_mailbox, CommonLetter letter)>((a.IdObserverUser, a.Letter)));
+            callbacks.NewLetter += a => LogicEvents.Raise(OnNewLetter, this, new CommonEventArgs<(int id_mailbox, CommonLetter letter)>((a.IdObserverUser, a.Letter)));
         }
 
         public Task<CommonMailbox[]> GetMailboxAsync(CancellationToken cancellation_token) => CoreLogicFactory.Main.GetMailboxAsync(cancellation_token);
@@ -81,7 +82,7 @@ namespace CoreLogicC.MainServer
         {
             var read_letters = await CoreLogicFactory.Main.SetReadLetterAsync(id_letter, local_cancel_token).ConfigureAwait(false);
             foreach (var (common_letter, id) in read_letters ?? new (CommonLetter, int)[0])
-                OnReadLetter?.Invoke(this, new CommonEventArgs<(int id_mailbox, CommonLetter letter)>((id, common_letter)));
+                LogicEvents.Raise(OnReadLetter, this, new CommonEventArgs<(int id_mailbox, CommonLetter letter)>((id, common_letter)));
         }
 
         public async Task<(CommonUser, bool)[]> GetUsersWithReadMarksAsync(int id_letter, int id_mailbox, CancellationToken local_cancel_token) =>
