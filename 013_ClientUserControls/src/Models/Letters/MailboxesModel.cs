@@ -1,4 +1,8 @@
 using ClientExtensions.Contracts;
+using ClientExtensions.Contracts.Letters;
+using ClientExtensions.Contracts.Logic.Navigation;
+using ClientExtensions.Contracts.Logic.Notification;
+using ClientExtensions.Models;
 using ClientLogic;
 using ClientUserControls.ViewModels.Letters;
 using CoreLogicC;
@@ -14,17 +18,18 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows;
 
 namespace ClientUserControls.Models.Letters
 {
     /// <summary>
     /// The mailboxes of the user: loaded from the server with the pinned ones first and the expanded
-    /// ones opened as they were left; the counts of a mailbox follow its new and read letters.
+    /// ones opened as they were left; the counts of a mailbox follow its new and read letters, which
+    /// also raise and clear its notification. Opening a mailbox or a letter selects it here.
     /// </summary>
     public sealed class MailboxesModel : BindableBase
     {
         private readonly ILettersLogic letters_logic;
+        private readonly IMailboxNotification mailbox_notification;
         private readonly ObservableCollection<MailboxViewModel> mailboxes_collection;
         private MailboxViewModel selected_mailbox;
 
@@ -41,9 +46,14 @@ namespace ClientUserControls.Models.Letters
             mailboxes_collection = new ObservableCollection<MailboxViewModel>();
             MailBoxesCollection = new ReadOnlyObservableCollection<MailboxViewModel>(mailboxes_collection);
 
+            mailbox_notification = LANROTONotification.Instace.MailboxNotification;
             letters_logic = CoreLogicFactory.Instance.LettersLogic;
-            letters_logic.OnNewLetter += LettersLogic_OnLetterChanged;
-            letters_logic.OnReadLetter += LettersLogic_OnLetterChanged;
+            letters_logic.OnNewLetter += LettersLogic_OnNewLetter;
+            letters_logic.OnReadLetter += LettersLogic_OnReadLetter;
+
+            INavigationLogic navigation_logic = LANROTONavigation.Instace.NavigationLogic;
+            navigation_logic.OnOpenMailbox += (_, e) => ChangeSelectedMailbox(e.UserObject);
+            navigation_logic.OnOpenLetter += NavigationLogic_OnOpenLetter;
 
             LoadMailboxesAsync().ForgetSafely();
         }
@@ -74,15 +84,37 @@ namespace ClientUserControls.Models.Letters
             UtilFactory.Instance.ExpanderHelper.SetExpandedStateToItemsOnLoad<MailboxViewModel, LettersSettings>(mailboxes_collection);
         }
 
-        private void LettersLogic_OnLetterChanged(object sender, CommonEventArgs<(int id_mailbox, CommonLetter letter)> e)
+        /// <summary>
+        /// Selects the mailbox, then the letter's folder in it, which shows the letter.
+        /// </summary>
+        private void NavigationLogic_OnOpenLetter(object sender, CommonEventArgs<(int, IFolder, int)> e)
+        {
+            (int mailbox_id, IFolder folder, int letter_id) = e.UserObject;
+
+            ChangeSelectedMailbox(mailbox_id);
+            if (SelectedMailbox?.Id == mailbox_id) SelectedMailbox.ChangeSelectedFolder(folder, letter_id);
+        }
+
+        /// <summary>
+        /// The push of the new letter opens it in the folder it belongs to.
+        /// </summary>
+        private void LettersLogic_OnNewLetter(object sender, CommonEventArgs<(int id_mailbox, CommonLetter letter)> e)
         {
             (int id_mailbox, CommonLetter letter) = e.UserObject;
 
-            void Update() => mailboxes_collection.FirstOrDefault(m => m.Id == id_mailbox)?.UpdateMailboxData(letter);
+            MailboxViewModel mailbox = mailboxes_collection.FirstOrDefault(m => m.Id == id_mailbox);
+            mailbox?.UpdateMailboxData(letter);
 
-            var dispatcher = Application.Current?.Dispatcher;
-            if (dispatcher is null || dispatcher.CheckAccess()) Update();
-            else dispatcher.Invoke(Update);
+            IFolder folder = LANROTOLetters.Instance.FolderFactory.CreateFolder(LANROTOLetters.Instance.LettersClientLogic.GetFolderTypeByCommonLetter(letter));
+            mailbox_notification.NewMailboxLetter(id_mailbox, new PushCommonLetter(id_mailbox, folder, letter.Id, mailbox?.Name, letter.NameSender, letter.Theme));
+        }
+
+        private void LettersLogic_OnReadLetter(object sender, CommonEventArgs<(int id_mailbox, CommonLetter letter)> e)
+        {
+            (int id_mailbox, CommonLetter letter) = e.UserObject;
+
+            mailboxes_collection.FirstOrDefault(m => m.Id == id_mailbox)?.UpdateMailboxData(letter);
+            mailbox_notification.ReadMailboxLetter(id_mailbox);
         }
     }
 }
