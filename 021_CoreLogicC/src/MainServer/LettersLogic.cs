@@ -19,7 +19,7 @@ namespace CoreLogicC.MainServer
 
         public LettersLogic(MainCallbackHub callbacks)
         {
-            callbacks.NewLetter += a => LogicEvents.Raise(OnNewLetter, this, new CommonEventArgs<(int id_mailbox, CommonLetter letter)>((a.IdObserverUser, a.Letter)));
+            callbacks.NewLetter += a => OnNewLetter?.Invoke(this, new CommonEventArgs<(int id_mailbox, CommonLetter letter)>((a.IdObserverUser, a.Letter)));
         }
 
         public Task<CommonMailbox[]> GetMailboxAsync(CancellationToken cancellation_token) => CoreLogicFactory.Main.GetMailboxAsync(cancellation_token);
