@@ -34,9 +34,7 @@ namespace ClientUserControls.ViewModels.Dialog.Analytics.ProfilesSummaryTableTab
         public bool IsRatingHistoryTableTabVisible
         {
             get => is_rating_histories_table_tab_visible;
-            // Sets the field without raising a change notification, so the value must be final
-            // before the view binds.
-            private set => is_rating_histories_table_tab_visible = value;
+            private set => SetProperty(ref is_rating_histories_table_tab_visible, value);
         }
         public ObservableCollection<RatingHistory> RatingHistoryItems { get; }
         public ObservableCollection<LineSeriesBase> DataCollection
