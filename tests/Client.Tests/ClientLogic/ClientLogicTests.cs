@@ -24,10 +24,17 @@ namespace Client.Tests.ClientLogic
     {
         private static int last_user_id = Environment.TickCount & 0xFFFFF;
 
+        // The settings file (opened once per run) lies in a folder of the run's own, so runs add no
+        // collections to the file in the user's ApplicationData, which would fill its header.
+        static SettingsStore() =>
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N")));
+
+        public static void SetServer() => CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(new CommonServerInfo { Name = "ClientLogicTests" });
+
         /// <summary>The client's own settings store, for a user of its own so tests don't share state.</summary>
         public static LocalSettingsLogic ForNewUser()
         {
-            CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(new CommonServerInfo { Name = "ClientLogicTests" });
+            SetServer();
             var store = new LocalSettingsLogic();
             store.SetUserId(System.Threading.Interlocked.Increment(ref last_user_id));
             return store;
@@ -110,7 +117,7 @@ namespace Client.Tests.ClientLogic
 
     /// <summary>
     /// The client's settings file is opened once per run (CoreLogicFactory.Instance.DBSettings), in
-    /// the user's own ApplicationData; the tests that move ApplicationData elsewhere share this
+    /// SettingsStore's folder; the tests that move ApplicationData elsewhere share this
     /// collection and never reach that instance.
     /// </summary>
     [Collection("DBSettings")]
@@ -139,7 +146,7 @@ namespace Client.Tests.ClientLogic
         [Fact]
         public void Settings_need_a_user_and_each_user_reads_the_last_state_saved()
         {
-            CoreLogicFactory.Instance.SystemLogic.SetCurrentServer(new CommonServerInfo { Name = "ClientLogicTests" });
+            SettingsStore.SetServer();
             var settings = new LocalSettingsLogic();
             var other_user = new LocalSettingsLogic();
             Assert.Throws<InvalidOperationException>(() => settings.GetState<ChannelsSettingsV3>(typeof(ChannelsSettingsV3)));

@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using ClientExtensions;
 using ClientExtensions.Models;
 using ClientExtensions.Types;
@@ -12,7 +10,6 @@ using ClientLogic.PublicLogic.Navigation;
 using ClientUserControls.ViewModels.Analytics;
 using ClientUserControls.ViewModels.FileManager;
 using ClientUserControls.ViewModels.Profiles;
-using CoreLogicC;
 using Prism.Ioc;
 using Prism.Regions;
 using Unity;
@@ -71,39 +68,6 @@ namespace Client.Tests.ClientUserControls
                 new FileManagerTabItemNavigationRequestModel(Guid.Empty, "\\", null))));
             Assert.False(tab.IsNavigationTarget(Navigation(NavigationParameterName.FileManagerTabItem,
                 new FileManagerTabItemNavigationRequestModel(Guid.NewGuid(), "\\", null))));
-        }
-
-        [Fact]
-        public void A_file_task_is_kept_when_its_operation_ends_and_closed_when_the_user_closes_it()
-        {
-            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            string source = Directory.CreateDirectory(Path.Combine(root, "source")).FullName;
-            string destination = Directory.CreateDirectory(Path.Combine(root, "destination")).FullName;
-            try
-            {
-                File.WriteAllText(Path.Combine(source, "a.txt"), "new");
-                File.WriteAllText(Path.Combine(destination, "a.txt"), "old");
-                var task = new FileManagerTaskCopyMoveViewModel(CoreLogicFactory.Instance.FileManagerLogic,
-                    new[] { Path.Combine(source, "a.txt") }, destination, false);
-                // The existing file holds the copy until the user answers, so no status is missed.
-                var watch = System.Diagnostics.Stopwatch.StartNew();
-                while (!task.CanReplace && watch.Elapsed < TimeSpan.FromSeconds(10)) Thread.Sleep(20);
-
-                FileManagerTaskStatus? last = null;
-                var ended = new ManualResetEventSlim();
-                task.OnStatusChanged += (sender, e) => { last = e.FileStatus; if (task.IsComplited) ended.Set(); };
-                task.ReplaceCommand.Execute(null);
-
-                // FileManagerTasksViewModel keeps a task with results on Vanish and closes it on End.
-                Assert.True(ended.Wait(TimeSpan.FromSeconds(10)));
-                Assert.Equal(FileManagerTaskStatus.Vanish, last);
-                task.CloseCommand.Execute(null);
-                Assert.Equal(FileManagerTaskStatus.End, last);
-            }
-            finally
-            {
-                Directory.Delete(root, true);
-            }
         }
 
         [Fact]

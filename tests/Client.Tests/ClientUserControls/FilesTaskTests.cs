@@ -1,22 +1,75 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using ClientExtensions.Types;
 using ClientUserControls.ViewModels.FileManager;
 using CoreLogicC;
+using Extensions.GlobalVariables;
 using Xunit;
 
 namespace Client.Tests.ClientUserControls
 {
-    public class FilesTaskTests
+    /// <summary>
+    /// The file logic raises its events through ThreadVar.SyncContext, which the program sets to the UI
+    /// thread's context: here the test thread, which runs what was posted while it waits.
+    /// </summary>
+    public class FilesTaskTests : IDisposable
     {
-        private static void WaitUntil(Func<bool> condition)
+        private sealed class TestThreadContext : SynchronizationContext
+        {
+            public readonly ConcurrentQueue<(SendOrPostCallback callback, object state)> Posted = new ConcurrentQueue<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state) => Posted.Enqueue((d, state));
+        }
+
+        private readonly SynchronizationContext old_context = ThreadVar.SyncContext;
+        private readonly TestThreadContext ui = new TestThreadContext();
+
+        public FilesTaskTests() => ThreadVar.SyncContext = ui;
+
+        public void Dispose() => ThreadVar.SyncContext = old_context;
+
+        private void WaitUntil(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
             while (!condition())
             {
                 if (watch.Elapsed > TimeSpan.FromSeconds(10)) throw new TimeoutException();
+                while (ui.Posted.TryDequeue(out var posted)) posted.callback(posted.state);
                 Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void A_file_task_is_kept_when_its_operation_ends_and_closed_when_the_user_closes_it()
+        {
+            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string source = Directory.CreateDirectory(Path.Combine(root, "source")).FullName;
+            string destination = Directory.CreateDirectory(Path.Combine(root, "destination")).FullName;
+            try
+            {
+                File.WriteAllText(Path.Combine(source, "a.txt"), "new");
+                File.WriteAllText(Path.Combine(destination, "a.txt"), "old");
+                var task = new FileManagerTaskCopyMoveViewModel(CoreLogicFactory.Instance.FileManagerLogic,
+                    new[] { Path.Combine(source, "a.txt") }, destination, false);
+                // The existing file holds the copy until the user answers, so no status is missed.
+                WaitUntil(() => task.CanReplace);
+
+                FileManagerTaskStatus? last = null;
+                task.OnStatusChanged += (sender, e) => last = e.FileStatus;
+                task.ReplaceCommand.Execute(null);
+
+                // FileManagerTasksViewModel keeps a task with results on Vanish and closes it on End.
+                WaitUntil(() => task.IsComplited);
+                Assert.Equal(FileManagerTaskStatus.Vanish, last);
+                task.CloseCommand.Execute(null);
+                Assert.Equal(FileManagerTaskStatus.End, last);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
             }
         }
 
