@@ -119,7 +119,12 @@ namespace Client.Tests.GarleRos
             typeof(PipeHost).GetField("session_processing", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(host, session);
         }
 
-        public void Dispose() => Directory.Delete(dir, true);
+        // Disposed here, not by its finalizer: its end clears the memory cache, which another test may be using.
+        public void Dispose()
+        {
+            session.Dispose();
+            Directory.Delete(dir, true);
+        }
 
         [Fact]
         public async Task CachedPreviewIsServedWithoutFileServer()
