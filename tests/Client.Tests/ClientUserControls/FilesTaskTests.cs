@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -17,15 +16,8 @@ namespace Client.Tests.ClientUserControls
     /// </summary>
     public class FilesTaskTests : IDisposable
     {
-        private sealed class TestThreadContext : SynchronizationContext
-        {
-            public readonly ConcurrentQueue<(SendOrPostCallback callback, object state)> Posted = new ConcurrentQueue<(SendOrPostCallback, object)>();
-
-            public override void Post(SendOrPostCallback d, object state) => Posted.Enqueue((d, state));
-        }
-
         private readonly SynchronizationContext old_context = ThreadVar.SyncContext;
-        private readonly TestThreadContext ui = new TestThreadContext();
+        private readonly HeldContext ui = new HeldContext();
 
         public FilesTaskTests() => ThreadVar.SyncContext = ui;
 
@@ -37,7 +29,7 @@ namespace Client.Tests.ClientUserControls
             while (!condition())
             {
                 if (watch.Elapsed > TimeSpan.FromSeconds(10)) throw new TimeoutException();
-                while (ui.Posted.TryDequeue(out var posted)) posted.callback(posted.state);
+                ui.RunPosted();
                 Thread.Sleep(20);
             }
         }

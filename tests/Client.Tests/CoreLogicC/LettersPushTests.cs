@@ -16,14 +16,6 @@ namespace Client.Tests.CoreLogicC.MainServer
     /// </summary>
     public sealed class LettersPushTests : IDisposable
     {
-        /// <summary>Holds what is posted to it until the test runs it, as the UI thread would later.</summary>
-        private sealed class HeldContext : SynchronizationContext
-        {
-            public readonly Queue<(SendOrPostCallback callback, object state)> Posted = new Queue<(SendOrPostCallback, object)>();
-
-            public override void Post(SendOrPostCallback d, object state) => Posted.Enqueue((d, state));
-        }
-
         private readonly MainProxy proxy = new MainProxy(new string[0], "test", Guid.Empty, null);
         private readonly MainCallbackHub hub = new MainCallbackHub();
 
@@ -48,8 +40,8 @@ namespace Client.Tests.CoreLogicC.MainServer
 
                 // Nothing reaches the subscribers on the server's thread; they get the letter when the UI context runs it.
                 Assert.Empty(raised);
-                var (callback, state) = Assert.Single(context.Posted);
-                callback(state);
+                Assert.Single(context.Posted);
+                context.RunPosted();
                 Assert.Equal(new[] { (5, 9) }, raised);
             }
             finally
