@@ -496,6 +496,8 @@ namespace ClientUserControls.ViewModels.Profiles
 				var departments = await departments_task;
 				CommonDepartment[] sorted_departments = departments.OrderBy(u => u.Name).ToArray();
 
+				// Each edit loads the list again, so it replaces the previous one.
+				Departments.Clear();
 				foreach (var department in sorted_departments)
 					Departments.Add(department);
 
