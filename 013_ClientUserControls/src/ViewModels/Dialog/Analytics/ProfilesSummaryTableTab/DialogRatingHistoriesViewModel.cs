@@ -48,7 +48,7 @@ namespace ClientUserControls.ViewModels.Dialog.Analytics.ProfilesSummaryTableTab
         public CommonUser User
         {
             get => user;
-            private set => user = value;
+            private set => SetProperty(ref user, value);
         }
         public double XMin
         {
