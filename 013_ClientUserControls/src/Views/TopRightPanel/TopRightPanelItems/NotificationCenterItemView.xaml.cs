@@ -48,9 +48,13 @@ namespace ClientUserControls.Views.TopRightPanel.TopRightPanelItems
 				? System.Windows.Media.Brushes.Red
 				: orange;
 
-			// A hyperlink click inside the item closes that notification. If no CloseCommand is
-			// bound, nothing happens.
-			request_navigate_event_handler = (s, ev) => { CloseCommand?.Execute(DataContext); };
+			// A hyperlink click inside the item opens the link, as the item's view model does it,
+			// and closes that notification if a CloseCommand is bound.
+			request_navigate_event_handler = (s, ev) =>
+			{
+				(DataContext as NotificationCenterItemViewModel)?.HandleUrlRequestNavigateEventCommand.Execute(ev.Uri);
+				CloseCommand?.Execute(DataContext);
+			};
 			AddHandler(Hyperlink.RequestNavigateEvent, (Delegate)request_navigate_event_handler);
 		}
 
