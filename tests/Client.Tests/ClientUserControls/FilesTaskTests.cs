@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using ClientExtensions.Types;
 using ClientUserControls.ViewModels.FileManager;
@@ -18,10 +19,34 @@ namespace Client.Tests.ClientUserControls
     {
         private readonly SynchronizationContext old_context = ThreadVar.SyncContext;
         private readonly HeldContext ui = new HeldContext();
+        private readonly string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        private readonly string source;
+        private readonly string destination;
 
-        public FilesTaskTests() => ThreadVar.SyncContext = ui;
+        public FilesTaskTests()
+        {
+            ThreadVar.SyncContext = ui;
+            source = Directory.CreateDirectory(Path.Combine(root, "source")).FullName;
+            destination = Directory.CreateDirectory(Path.Combine(root, "destination")).FullName;
+        }
 
-        public void Dispose() => ThreadVar.SyncContext = old_context;
+        public void Dispose()
+        {
+            ThreadVar.SyncContext = old_context;
+            Directory.Delete(root, true);
+        }
+
+        /// <summary>Copies the named files onto files of the same names that the destination already holds.</summary>
+        private FileManagerTaskCopyMoveViewModel CopyOntoExisting(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                File.WriteAllText(Path.Combine(source, name), "new");
+                File.WriteAllText(Path.Combine(destination, name), "old");
+            }
+            return new FileManagerTaskCopyMoveViewModel(CoreLogicFactory.Instance.FileManagerLogic,
+                names.Select(name => Path.Combine(source, name)).ToArray(), destination, false);
+        }
 
         private void WaitUntil(Func<bool> condition)
         {
@@ -37,69 +62,39 @@ namespace Client.Tests.ClientUserControls
         [Fact]
         public void A_file_task_is_kept_when_its_operation_ends_and_closed_when_the_user_closes_it()
         {
-            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            string source = Directory.CreateDirectory(Path.Combine(root, "source")).FullName;
-            string destination = Directory.CreateDirectory(Path.Combine(root, "destination")).FullName;
-            try
-            {
-                File.WriteAllText(Path.Combine(source, "a.txt"), "new");
-                File.WriteAllText(Path.Combine(destination, "a.txt"), "old");
-                var task = new FileManagerTaskCopyMoveViewModel(CoreLogicFactory.Instance.FileManagerLogic,
-                    new[] { Path.Combine(source, "a.txt") }, destination, false);
-                // The existing file holds the copy until the user answers, so no status is missed.
-                WaitUntil(() => task.CanReplace);
+            var task = CopyOntoExisting("a.txt");
+            // The existing file holds the copy until the user answers, so no status is missed.
+            WaitUntil(() => task.CanReplace);
 
-                FileManagerTaskStatus? last = null;
-                task.OnStatusChanged += (sender, e) => last = e.FileStatus;
-                task.ReplaceCommand.Execute(null);
+            FileManagerTaskStatus? last = null;
+            task.OnStatusChanged += (sender, e) => last = e.FileStatus;
+            task.ReplaceCommand.Execute(null);
 
-                // FileManagerTasksViewModel keeps a task with results on Vanish and closes it on End.
-                WaitUntil(() => task.IsComplited);
-                Assert.Equal(FileManagerTaskStatus.Vanish, last);
-                task.CloseCommand.Execute(null);
-                Assert.Equal(FileManagerTaskStatus.End, last);
-            }
-            finally
-            {
-                Directory.Delete(root, true);
-            }
+            // FileManagerTasksViewModel keeps a task with results on Vanish and closes it on End.
+            WaitUntil(() => task.IsComplited);
+            Assert.Equal(FileManagerTaskStatus.Vanish, last);
+            task.CloseCommand.Execute(null);
+            Assert.Equal(FileManagerTaskStatus.End, last);
         }
 
         [Fact]
         public void Skip_chosen_with_auto_continuation_is_repeated_for_the_next_error_of_that_kind()
         {
-            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            string source = Directory.CreateDirectory(Path.Combine(root, "source")).FullName;
-            string destination = Directory.CreateDirectory(Path.Combine(root, "destination")).FullName;
-            try
-            {
-                foreach (string name in new[] { "a.txt", "b.txt" })
-                {
-                    File.WriteAllText(Path.Combine(source, name), "new");
-                    File.WriteAllText(Path.Combine(destination, name), "old");
-                }
+            var task = CopyOntoExisting("a.txt", "b.txt");
 
-                var task = new FileManagerTaskCopyMoveViewModel(CoreLogicFactory.Instance.FileManagerLogic,
-                    new[] { Path.Combine(source, "a.txt"), Path.Combine(source, "b.txt") }, destination, false);
+            // The existing a.txt stops the copy and offers replace, rename and auto-continuation.
+            WaitUntil(() => task.HasError && task.CanReplace && task.CanRename && task.CanAutoContinuation);
+            Assert.Equal(Path.Combine(source, "a.txt"), task.ErrorPath);
 
-                // The existing a.txt stops the copy and offers replace, rename and auto-continuation.
-                WaitUntil(() => task.HasError && task.CanReplace && task.CanRename && task.CanAutoContinuation);
-                Assert.Equal(Path.Combine(source, "a.txt"), task.ErrorPath);
+            task.AutoContinuation = true;
+            task.SkipCommand.Execute(null);
 
-                task.AutoContinuation = true;
-                task.SkipCommand.Execute(null);
-
-                // b.txt fails the same way and is skipped without asking again.
-                WaitUntil(() => task.IsComplited);
-                Assert.False(task.HasError);
-                Assert.Equal("Копирование завершено", task.Title);
-                Assert.Equal("old", File.ReadAllText(Path.Combine(destination, "a.txt")));
-                Assert.Equal("old", File.ReadAllText(Path.Combine(destination, "b.txt")));
-            }
-            finally
-            {
-                Directory.Delete(root, true);
-            }
+            // b.txt fails the same way and is skipped without asking again.
+            WaitUntil(() => task.IsComplited);
+            Assert.False(task.HasError);
+            Assert.Equal("Копирование завершено", task.Title);
+            Assert.Equal("old", File.ReadAllText(Path.Combine(destination, "a.txt")));
+            Assert.Equal("old", File.ReadAllText(Path.Combine(destination, "b.txt")));
         }
     }
 }

@@ -91,20 +91,5 @@ namespace Client.Tests.CoreLogicC.MainServer
             Assert.Same(ui.Thread, await ended_on.Task);
             Assert.Same(ui.Thread, thrown_on);
         }
-
-        [Fact]
-        public void ControlPanelAccessGrantsTwoFactorAndBill25Sections()
-        {
-            var access = AdminControlPanelLogic.ToAccess(new[]
-            {
-                new ControlPanelFunctionality("GetUserWith2FA", ""),
-                new ControlPanelFunctionality("Remove2FA", ""),
-                new ControlPanelFunctionality("GetAllBill25Reasons", "")
-            });
-
-            Assert.True(access.GetUserWith2FaAsync);
-            Assert.True(access.Remove2FaAsync);
-            Assert.True(access.GetAllBill25ReasonsControlPanelAsync);
-        }
     }
 }

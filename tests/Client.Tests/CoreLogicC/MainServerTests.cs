@@ -119,12 +119,19 @@ namespace Client.Tests.CoreLogicC.MainServer
             {
                 new ControlPanelFunctionality("Console", ""),
                 new ControlPanelFunctionality("ClearCache", ""),
-                new ControlPanelFunctionality("Unknown", "")
+                new ControlPanelFunctionality("Unknown", ""),
+                // Their flags differ in case or end in ControlPanelAsync.
+                new ControlPanelFunctionality("GetUserWith2FA", ""),
+                new ControlPanelFunctionality("Remove2FA", ""),
+                new ControlPanelFunctionality("GetAllBill25Reasons", "")
             });
 
             Assert.True(access.ConsoleAsync);
             Assert.True(access.ClearCache);
             Assert.False(access.ClientRestartAsync);
+            Assert.True(access.GetUserWith2FaAsync);
+            Assert.True(access.Remove2FaAsync);
+            Assert.True(access.GetAllBill25ReasonsControlPanelAsync);
         }
 
         [Fact]
