@@ -146,8 +146,10 @@ namespace ClientProjectControl.Views
 					}
 					case 2:
 					{
-						// A draft's date is not saved from this column.
-						if (!control_kit.IsEmpty)
+						// A draft's date is not saved from this column. Only a committed edit with a
+						// date picked in it (BeginningEdit clears the last pick) sends a date.
+						if (!control_kit.IsEmpty && e.EditAction == DataGridEditAction.Commit &&
+						    view_model.CommandsAndMethodsControl.RecentlySelectedDate != DateTime.MinValue)
 							view_model.CommandsAndMethodsControl.EditPlannedTerm(control_kit).ForgetSafely();
 						break;
 					}
@@ -192,6 +194,11 @@ namespace ClientProjectControl.Views
 					{
 						if (control_kit.KitName == "Введите наименование")
 							control_kit.KitName = string.Empty;
+						break;
+					}
+					case 2:
+					{
+						view_model.CommandsAndMethodsControl.RecentlySelectedDate = DateTime.MinValue;
 						break;
 					}
 				}
