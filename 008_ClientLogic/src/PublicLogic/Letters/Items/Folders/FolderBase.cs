@@ -2,6 +2,7 @@ using ClientExtensions.Contracts.Letters;
 using ClientExtensions.Types.Letters;
 using Extensions.CommonTypes.LetterType;
 using Extensions.Interfaces.Logic.MainServer;
+using Prism.Mvvm;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -13,13 +14,16 @@ namespace ClientLogic.PublicLogic.Letters.Items.Folders
     /// A mailbox folder: it loads the letters of its Direction (all directions when null) and
     /// keeps those LettersClientLogic sorts into its FolderType.
     /// </summary>
-    public abstract class FolderBase : IFolder
+    public abstract class FolderBase : BindableBase, IFolder
     {
+        private int letters_count;
+        private int unread_letters_count;
+
         public abstract string Name { get; }
         public abstract FolderType FolderType { get; }
         public abstract CommonLetter.LDirection? Direction { get; }
-        public int LettersCount { get; set; }
-        public int UnreadLettersCount { get; set; }
+        public int LettersCount { get => letters_count; set => SetProperty(ref letters_count, value); }
+        public int UnreadLettersCount { get => unread_letters_count; set => SetProperty(ref unread_letters_count, value); }
 
         public abstract void UpdateLettersCount(CommonMailbox common_mailbox);
 
