@@ -216,7 +216,7 @@ namespace  ClientProjectControl.Dialogs.ViewModels
                                     // letter with no attachments, in the project's mailbox, with
                                     // the date sent in UTC.
                                     await CoreLogicFactory.Instance.LettersLogic.CreateLetterAsync(
-                                        CommonLetter.LType.BasisForChange, null,
+                                        CommonLetter.LType.BasisForChange, ext_number,
                                         CommonLetter.LDirection.Incoming, letter_theme, html_text, new int[] { }, Project.IdMailbox,
                                         recipient, string.Empty, trimmed_letter_number, LocalDate.ToUniversalTime(),
                                         true, default);
