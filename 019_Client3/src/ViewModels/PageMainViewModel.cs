@@ -332,11 +332,13 @@ namespace Client3.ViewModels
 		/// </summary>
 		private async Task SetServerInfoAsync()
 		{
-			// These fields raise no change notification, so bound ServerName and ContractorName do
-			// not refresh.
 			server_name = CoreLogicFactory.Instance.SystemLogic.GetCurrentServer()?.Name;
 
 			contractor_name = CoreLogicFactory.Instance.SystemLogic.GetCurrentContractor()?.NameContractor;
+
+			// The view has read both names already, so it is told they changed.
+			RaisePropertyChanged(nameof(ServerName));
+			RaisePropertyChanged(nameof(ContractorName));
 
 			string server_logo = await GetServerLogoAsync(server_name);
 
