@@ -433,7 +433,7 @@ namespace Client3.ViewModels
 						return ClientExtensions.Types.ConnectingResultType.MailNotConfirm;
 					case Extensions.Enums.BackEnd.LogInResult.EmailNotConfirm:
 						module_manager.LoadModule("PageRegistrationModule");
-						navigation_logic.OpenConfirmationEmailPage(Email);
+						navigation_logic.OpenConfirmationEmailPage(authorization_data.Email);
 						return ClientExtensions.Types.ConnectingResultType.Successful;
 					case Extensions.Enums.BackEnd.LogInResult.LicenseNotFound:
 						NotificationPopup.SetNotification("Лицензия подрядчика не найдена");
