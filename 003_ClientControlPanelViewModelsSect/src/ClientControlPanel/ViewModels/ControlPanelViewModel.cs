@@ -702,6 +702,11 @@ namespace ClientControlPanel.ViewModels
             InitializeAsync().ForgetSafely();
         }
 
+        /// <summary>
+        /// Each opening builds the panel afresh, since leaving it disposes its sections.
+        /// </summary>
+        public override bool IsNavigationTarget(NavigationContext navigation_context) => false;
+
         public override void OnNavigatedFrom(NavigationContext navigation_context)
         {
             // The content region is removed when leaving the panel. Without this, the region name
