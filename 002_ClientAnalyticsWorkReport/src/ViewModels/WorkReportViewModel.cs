@@ -519,6 +519,9 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 			TableLoading = true;
 
+			// Taken before the load, which clears it.
+			bool is_first_load = Model.is_first_load;
+
 			await Model.GetReportsForSelectedRange(SelectedDateStart, SelectedDateEnd);
 			Filtration = Model.Filtration;
 
@@ -543,7 +546,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 			// Statements are added only on the first load or an explicit reload, when the option
 			// is on.
-			if ( ( Filtration.ShowStatements ) && ( Model.is_first_load || is_reloading ) )
+			if ( ( Filtration.ShowStatements ) && ( is_first_load || is_reloading ) )
 			{
 				await AddStatementsAsync();
 			}
