@@ -101,8 +101,9 @@ namespace ClientUserControls.ViewModels.TopRightPanel
             settings_panel_local_settings =
                 LANROTOGeneral.Instace.LocalSettingsLogic.GetState<SettingsPanelLocalSettings>(
                     typeof(SettingsPanelLocalSettings));
-            // Bots are shown by default; only a settings-change event can hide them.
-            ShowBotsInList = true;
+            // Bots are shown as the saved setting says, and follow its later changes.
+            ShowBotsInList = settings_panel_local_settings.BotVisibilityInChat;
+            LANROTOGeneral.Instace.LocalSettingsLogic.SettingsChanged += LocalSettingsLogic_SettingsChanged;
 
             GeneralClass.ForgetSafely(GetOnlineUsersAsync());
         }
