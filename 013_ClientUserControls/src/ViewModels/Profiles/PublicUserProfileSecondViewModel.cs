@@ -82,8 +82,9 @@ namespace ClientUserControls.ViewModels.Profiles
 				AvatarFileName = null;
 			});
 
-			// Only the avatar is written here; the text fields are validated and tracked for
-			// dirtiness but not passed to the profile logic in this method.
+			// The avatar and the edited fields are written through the profile logic; the fields
+			// this editor does not show (Discord, job title, personnel number, name) are sent back
+			// as loaded.
 			AcceptAsyncCommand = new AsyncCommand(async (o) =>
 			{
 				using (var profile_logic = CoreLogicFactory.Instance.GetProfileLogic(User.Id))
@@ -96,6 +97,11 @@ namespace ClientUserControls.ViewModels.Profiles
 
 					try
 					{
+						await profile_logic.EditProfileAsync(SelectedDepartment?.Id, Phone, Vk, Skype, Telegram, Viber, WhatsApp,
+							Facebook, Birthdate, Town, FLCourses, FLEducation, FLExperience, FLSoftware, FLSpeciality, FLWorks,
+							User.Discord, User.JobTitle, User.PersonnelNumber, User.Name, User.Surname, User.Patronymic,
+							System.Threading.CancellationToken.None);
+
 						// Editing someone else's profile just returns; editing one's own asks for
 						// a client restart, and declining also navigates back.
 						if (User.Id != LANROTOGeneral.Instace.MyProfile.Id)
@@ -625,8 +631,9 @@ namespace ClientUserControls.ViewModels.Profiles
 						goto case StatementType.None;
 
 					case StatementType.WorkAfterHours:
-					// Extra and None arrive here with a null phrase, so StatementInfo becomes
-					// empty rather than a sentence with a gap.
+					case StatementType.Mentorship:
+					// Extra, Mentorship and None arrive here with a null phrase, so StatementInfo
+					// becomes empty rather than a sentence with a gap.
 					case StatementType.None:
 						var final_string = $"Сейчас {declension_statement_type} до {nearest_statement.EndPeriod:g} (всего {total_time})";
 						StatementInfo = declension_statement_type == null
@@ -641,9 +648,10 @@ namespace ClientUserControls.ViewModels.Profiles
 				}
 			}
 
-			// A future None or Extra statement leaves StatementInfo unchanged.
+			// A future None, Extra or Mentorship statement leaves StatementInfo unchanged.
 			if (nearest_statement.StatementType != StatementType.None &&
-				nearest_statement.StatementType != StatementType.WorkAfterHours)
+				nearest_statement.StatementType != StatementType.WorkAfterHours &&
+				nearest_statement.StatementType != StatementType.Mentorship)
 				StatementInfo = $"Ближайшее заявление - {nearest_statement.StatementType.GetEnumDescription().ToLower()}, " +
 				                $"c {nearest_statement.StartPeriod:g} по {nearest_statement.EndPeriod:g} (всего {total_time})";
 		}
