@@ -475,9 +475,9 @@ namespace ClientUserControls.ViewModels.Profiles
 
 		/// <summary>
 		/// A null statement or one of type NotSet clears the text. A statement that has already
-		/// started shows "now on X until end". A future statement shows its type and period. None
-		/// and BasedOnIllnessAbroad produce an empty string when current and leave the previous
-		/// text when future.
+		/// started shows "now on X until end". A future statement shows its type and period.
+		/// WorkAfterHours and Mentorship produce an empty string when current and leave the
+		/// previous text when future.
 		/// </summary>
 		private async Task ProcessStatementInfoAsync(CommonStatement nearest_statement)
 		{
@@ -514,6 +514,7 @@ namespace ClientUserControls.ViewModels.Profiles
 						break;
 					case StatementType.None:
 					case StatementType.WorkAfterHours:
+					case StatementType.Mentorship:
 						declension_statement_type = null;
 						break;
 					default:
@@ -527,7 +528,7 @@ namespace ClientUserControls.ViewModels.Profiles
 				// gap.
 				StatementInfo = declension_statement_type == null ? string.Empty : final_string;
 			}
-			else if (nearest_statement.StatementType != StatementType.None && nearest_statement.StatementType != StatementType.WorkAfterHours)
+			else if (nearest_statement.StatementType != StatementType.None && nearest_statement.StatementType != StatementType.WorkAfterHours && nearest_statement.StatementType != StatementType.Mentorship)
 			{
 				StatementInfo = $"Ближайшее заявление - {nearest_statement.StatementType.GetEnumDescription().ToLower()}, c {nearest_statement.StartPeriod:g} по {nearest_statement.EndPeriod:g} (всего {total_time})";
 			}
