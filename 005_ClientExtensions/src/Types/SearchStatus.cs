@@ -11,15 +11,17 @@ namespace ClientExtensions.Types
 		Stoped,
 		SearchComplited,
 		Closed,
-		Idle,
-		NothingFound,
 		OPENED = Opened,
 		SEARCHING = Searching,
-		Search = Searching,
 		STOPPED = Stoped,
-		Stop = Stoped,
 		DONE = SearchComplited,
-		Done = SearchComplited,
-		CLOSED = Closed
+		CLOSED = Closed,
+		// The files list's names: each meets the raised status whose handling fits it (results
+		// come as DONE and are listed under NothingFound; STOPPED reopens the folder under Done).
+		Idle = Opened,
+		Search = Searching,
+		Done = Stoped,
+		NothingFound = SearchComplited,
+		Stop = Closed
 	}
 }
