@@ -303,8 +303,8 @@ namespace ClientUserControls.AbstractClasses
         }
 
         /// <summary>
-        /// No notification is raised for HasResults, so bindings to it refresh only when something
-        /// else triggers them.
+        /// Its change is raised whenever TaskResults changes, so the "Результаты" button shows once
+        /// a path is added.
         /// </summary>
         public bool HasResults
         {
@@ -344,6 +344,7 @@ namespace ClientUserControls.AbstractClasses
         {
             TaskResultsButtonIcon = IconType.ChevronDown;
             TaskResults = new ObservableCollection<string>();
+            TaskResults.CollectionChanged += (_, _) => RaisePropertyChanged(nameof(HasResults));
 
             autocontinuation_exceptions = new Dictionary<Type, ResumptionProcess>();
             
