@@ -1,18 +1,12 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
-using System.Threading;
 using System.Threading.Tasks;
 using ClientExtensions.Contracts.FileManager;
 using ClientUserControls.ViewModels.FileManager;
-using CoreLogicC;
 using Extensions.CommonTypes.FileType;
-using Extensions.GlobalVariables;
 using Extensions.Interfaces.Logic.MainServer;
 using Xunit;
 
@@ -90,47 +84,6 @@ namespace Client.Tests.ClientUserControls
 
             answer.SetResult(new CommonFileSystemEntryFileManager[0]);
             await searching;
-        }
-
-        /// <summary>
-        /// The test thread stands for the UI thread: the task's progress (reported on the context it was
-        /// built on) and the file logic's events (through ThreadVar.SyncContext) wait there until it runs them.
-        /// </summary>
-        [Fact]
-        public void A_copy_task_shows_its_results_button_once_it_has_copied_a_file()
-        {
-            SynchronizationContext old_context = SynchronizationContext.Current, old_logic_context = ThreadVar.SyncContext;
-            var ui = new HeldContext();
-            string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
-            SynchronizationContext.SetSynchronizationContext(ui);
-            ThreadVar.SyncContext = ui;
-            try
-            {
-                string file = Path.Combine(root, "a.txt");
-                File.WriteAllText(file, "a");
-                var task = new FileManagerTaskCopyMoveViewModel(CoreLogicFactory.Instance.FileManagerLogic, new[] { file },
-                    Directory.CreateDirectory(Path.Combine(root, "copy")).FullName, false);
-                var changed = new List<string>();
-                task.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
-
-                var watch = Stopwatch.StartNew();
-                while (!task.IsComplited)
-                {
-                    if (watch.Elapsed > TimeSpan.FromSeconds(10)) throw new TimeoutException();
-                    ui.RunPosted();
-                    Thread.Sleep(20);
-                }
-
-                // The task view's "Результаты" button is bound to HasResults and built before the first path.
-                Assert.True(task.HasResults);
-                Assert.Contains(nameof(task.HasResults), changed);
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(old_context);
-                ThreadVar.SyncContext = old_logic_context;
-                Directory.Delete(root, true);
-            }
         }
     }
 }

@@ -12,12 +12,13 @@ using Xunit;
 namespace Client.Tests.ClientUserControls
 {
     /// <summary>
-    /// The file logic raises its events through ThreadVar.SyncContext, which the program sets to the UI
-    /// thread's context: here the test thread, which runs what was posted while it waits.
+    /// The file logic raises its events through ThreadVar.SyncContext, and a task reports its progress on
+    /// the context it was built on; the program's is the UI thread's: here the test thread, which runs what
+    /// was posted while it waits.
     /// </summary>
     public class FilesTaskTests : IDisposable
     {
-        private readonly SynchronizationContext old_context = ThreadVar.SyncContext;
+        private readonly SynchronizationContext old_context = ThreadVar.SyncContext, old_thread_context = SynchronizationContext.Current;
         private readonly HeldContext ui = new HeldContext();
         private readonly string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly string source;
@@ -26,6 +27,7 @@ namespace Client.Tests.ClientUserControls
         public FilesTaskTests()
         {
             ThreadVar.SyncContext = ui;
+            SynchronizationContext.SetSynchronizationContext(ui);
             source = Directory.CreateDirectory(Path.Combine(root, "source")).FullName;
             destination = Directory.CreateDirectory(Path.Combine(root, "destination")).FullName;
         }
@@ -33,6 +35,7 @@ namespace Client.Tests.ClientUserControls
         public void Dispose()
         {
             ThreadVar.SyncContext = old_context;
+            SynchronizationContext.SetSynchronizationContext(old_thread_context);
             Directory.Delete(root, true);
         }
 
@@ -63,6 +66,9 @@ namespace Client.Tests.ClientUserControls
         public void A_file_task_is_kept_when_its_operation_ends_and_closed_when_the_user_closes_it()
         {
             var task = CopyOntoExisting("a.txt");
+            // The task view's "Результаты" button is bound to HasResults and built before the first path.
+            bool results_shown = false;
+            task.PropertyChanged += (sender, e) => results_shown |= e.PropertyName == nameof(task.HasResults) && task.HasResults;
             // The existing file holds the copy until the user answers, so no status is missed.
             WaitUntil(() => task.CanReplace);
 
@@ -73,6 +79,7 @@ namespace Client.Tests.ClientUserControls
             // FileManagerTasksViewModel keeps a task with results on Vanish and closes it on End.
             WaitUntil(() => task.IsComplited);
             Assert.Equal(FileManagerTaskStatus.Vanish, last);
+            Assert.True(results_shown);
             task.CloseCommand.Execute(null);
             Assert.Equal(FileManagerTaskStatus.End, last);
         }
