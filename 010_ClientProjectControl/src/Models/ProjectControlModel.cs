@@ -171,6 +171,7 @@ namespace ClientProjectControl.Models
             await GetKitsAsync();
 
             LoadingData = false;
+            NoticeString = string.Empty;
 
             // Change events that arrived while LoadingData was true were queued rather than
             // applied, because the rows they target did not exist yet. They are replayed only
@@ -459,6 +460,11 @@ namespace ClientProjectControl.Models
             ProjectControlKit new_kit = new ProjectControlKit(this, new_kit_stage, updated_kit);
             await new_kit.InitializeAsync();
             FilterManager.FilterKit(new_kit);
+
+            new_kit.IsExecutorsShown = AccessRights.StretchRows;
+            new_kit.IsResponsibleShown = AccessRights.StretchRows;
+            new_kit.IsMatchingShown = AccessRights.StretchRows;
+            new_kit.CheckUsersVisibility();
 
             // The row is replaced in place at the same index rather than removed and added, so its
             // position in the table is kept. A kit with no existing row is added at the end.

@@ -73,9 +73,12 @@ namespace Client.Tests.ClientUserControls
             search.Open();
             Assert.True(search.IsOpen);
 
+            // A new search clears what an earlier one that found nothing left in the status bar.
+            files.ListStateMessage = "Элементы не найдены";
             search.SearchText = "отчёт";
             Task searching = search.StartSearchAsyncCommand.ExecuteAsync();
             Assert.True(files.IsLoading);
+            Assert.Empty(files.ListStateMessage);
 
             // Closing stops the running search, which ends the list's loading, then closes the bar.
             search.CloseSearchCommand.Execute(null);

@@ -411,6 +411,7 @@ public sealed class FileManagerFilesListViewModel : FileManagerBase
             case SearchStatus.Idle:
                 break;
             case SearchStatus.Search:
+                ListStateMessage = string.Empty;
                 IsLoading = true;
                 break;
             // When a search finishes and search is still active, the current directory is
@@ -688,6 +689,7 @@ public sealed class FileManagerFilesListViewModel : FileManagerBase
         // EntryPath must be set before UpdateFileList, which reads it to decide on the ".." row
         // and its parent path.
         EntryPath = CurrentEntry.FullPath;
+        ListStateMessage = string.Empty;
         UpdateFileList(CurrentEntry.CommonFileSystemEntriesFileManager, CurrentEntry.FullPath);
     }
 
