@@ -186,7 +186,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             Filtration = new LaborCostsFilterManager();
             CanUserSearch = true;
             // The current month is shown at first.
-            SelectedDateStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            SelectedDateStart = DateTime.Today.FirstDayInMonth();
             SelectedDateEnd = DateTime.Today.GetLastDaysOfMonths();
 
             var interval = TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval);

@@ -353,13 +353,13 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 		public SetGipInProjectViewModel()
 		{
 			// Both searches use the same debounce interval.
-			user_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(
-				async () => await UserSearchAsync(),
-				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
+			user_search_interrupter = new KeyPressInterrupter(
+				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval),
+				async () => await UserSearchAsync());
 
-			project_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(
-				async () => await Search_project_timer_Elapsed(),
-				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
+			project_search_interrupter = new KeyPressInterrupter(
+				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval),
+				async () => await Search_project_timer_Elapsed());
 
 			SearchUserCommand = new SyncCommand(user_search_interrupter.StartOrRestartTimer);
 			SearchInProjectsCommand = new SyncCommand(project_search_interrupter.StartOrRestartTimer);

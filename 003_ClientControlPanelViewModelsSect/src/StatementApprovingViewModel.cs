@@ -134,7 +134,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
       Filtration = new StatementsFilterManager();
       StatementInfo = new CreateStatementInfo(new CreateStatementData());
       // The current month, up to the end of its last day, is loaded at first.
-      SelectedDateStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+      SelectedDateStart = DateTime.Today.FirstDayInMonth();
       SelectedDateEnd = DateTime.Today.GetLastDaysOfMonths().AddDays(1).AddSeconds(-1);
 
       var interval = TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval);

@@ -155,7 +155,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 		public WorkReportViewModel()
 		{
 			ReportsCollection = new ObservableCollection<WorkReport>();
-			SelectedDateStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+			SelectedDateStart = DateTime.Today.FirstDayInMonth();
 			SelectedDateEnd = DateTime.Today;
 
 			interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(() =>

@@ -5,6 +5,7 @@ using ClientCommand;
 using ClientControlPanel.CommonItems;
 using ClientLogic;
 using ClientLogic.PublicLogic;
+using Extensions;
 
 namespace ClientControlPanel.BaseClasses
 {
@@ -15,7 +16,7 @@ namespace ClientControlPanel.BaseClasses
     public abstract class UserPeriodRecordsSectionBase<T> : TwoUserCollectionsSectionBase where T : class
     {
         private UserEx selected_user;
-        private DateTime selected_date_start = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+        private DateTime selected_date_start = DateTime.Today.FirstDayInMonth();
         private DateTime selected_date_end = DateTime.Today;
 
         public UserEx SelectedUser { get => selected_user; set => SetProperty(ref selected_user, value); }

@@ -1,11 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using ClientCommand;
+using Extensions;
 
 namespace ClientExtensions.Models
 {
@@ -36,8 +36,7 @@ namespace ClientExtensions.Models
 			Extension = extension;
 			Name = name;
 			MaxSize = max_size;
-			using (var md5 = MD5.Create())
-				Hash = BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "");
+			Hash = bytes.GetMD5Hash();
 			ShowImageCommand = new AsyncCommand(_ => ShowImageAsync());
 		}
 

@@ -736,16 +736,9 @@ namespace ClientProjectControl.Extensions
 
                 GeneralClass.ForgetSafelyLimit(async () =>
                 {
-                    if (is_matched)
-                    {
-                        // The request uses the Id of the kit selected earlier, not the one found
-                        // again above.
-                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.ApproveKitAsync(kit.Kit.Id, true, comment, CancellationToken.None));
-                    }
-                    else
-                    {
-                        await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.ApproveKitAsync(kit.Kit.Id, false, comment, CancellationToken.None));
-                    }
+                    // The request uses the Id of the kit selected earlier, not the one found
+                    // again above.
+                    await ApproveKit(kit, is_matched, comment);
                 });
             }
         }

@@ -96,7 +96,7 @@ namespace ClientProjectControl.Extensions
         /// <returns>Task</returns>
         public async Task RemoveKitAsync()
         {
-            await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.DeleteKitAsync(GetSelectedKits().Single().Kit.Id, default));
+            await DeleteKit(GetSelectedKits().Single());
             // Kits is checked after the removal call returns, so this prompt appears only once the
             // collection no longer holds any kit.
             if (Model.Kits.Count == 0)

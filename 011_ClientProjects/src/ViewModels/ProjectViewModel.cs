@@ -100,9 +100,9 @@ namespace ClientProjects.ViewModels
         {
             switch (name)
             {
-                case ProjectTabName.ProjectControl: return "ProjectControlView";
-                case ProjectTabName.ProjectGipTable: return "ProjectGipTableView";
-                default: return "ProjectAboutView";
+                case ProjectTabName.ProjectControl: return ClientExtensions.ViewName.Element.ProjectControl;
+                case ProjectTabName.ProjectGipTable: return ClientExtensions.ViewName.Element.ProjectGipTable;
+                default: return ClientExtensions.ViewName.Element.ProjectAbout;
             }
         }
 

@@ -6,6 +6,7 @@ using CoreLogic.DataInfo;
 using CoreLogic.Utility;
 using CoreLogicC.LogicExceptions;
 using CoreLogicC.LogicLocal;
+using CoreLogicC.MainServer;
 using Extensions;
 using Extensions.CommonTypes.LicenseType;
 using Extensions.Enums.BackEnd;
@@ -189,7 +190,7 @@ namespace CoreLogicC.LogicLogin
 			using AuthorizationProxy proxy = await ConnectAuthorizationAsync(server, progress, local_cancel_token).ConfigureAwait(false);
 			string salt = await proxy.GetSaltAsync(email, local_cancel_token).ConfigureAwait(false);
 			// Как при регистрации: SHA512 от SHA512 пароля с солью.
-			string salt_hash = $"{open_password.GetSHA512Hash()}{salt}".GetSHA512Hash();
+			string salt_hash = ProfileLogic.SaltHash(open_password, salt);
 			return await CheckAuthorizationAsync(
 				() => proxy.AuthorizationAsync(email, salt_hash, local_cancel_token, id_contractor),
 				pin => proxy.Authorization2FAAsync(email, salt_hash, pin, local_cancel_token, id_contractor),

@@ -1,8 +1,6 @@
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using System.Windows.Media;
 using Grid = System.Windows.Controls.DataGrid;
 
 namespace ClientExtensions.Helpers.DataGrid
@@ -60,11 +58,11 @@ namespace ClientExtensions.Helpers.DataGrid
 				row = data_grid.ItemContainerGenerator.ContainerFromIndex(row_index) as DataGridRow;
 			}
 			if (row == null) return null;
-			var presenter = FindVisualChild<DataGridCellsPresenter>(row);
+			var presenter = row.GetVisualChild<DataGridCellsPresenter>();
 			if (presenter == null)
 			{
 				row.ApplyTemplate();
-				presenter = FindVisualChild<DataGridCellsPresenter>(row);
+				presenter = row.GetVisualChild<DataGridCellsPresenter>();
 			}
 			if (presenter == null) return null;
 			if (!(presenter.ItemContainerGenerator.ContainerFromIndex(column_index) is DataGridCell cell))
@@ -84,18 +82,6 @@ namespace ClientExtensions.Helpers.DataGrid
 			if (data_grid == null || cell_info.Column == null || cell_info.Item == null)
 				return (-1, -1);
 			return (data_grid.Items.IndexOf(cell_info.Item), cell_info.Column.DisplayIndex);
-		}
-
-		private static T FindVisualChild<T>(DependencyObject parent) where T : DependencyObject
-		{
-			for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
-			{
-				var child = VisualTreeHelper.GetChild(parent, i);
-				if (child is T found) return found;
-				var nested = FindVisualChild<T>(child);
-				if (nested != null) return nested;
-			}
-			return null;
 		}
 	}
 }

@@ -1,9 +1,5 @@
-using ClientExtensions.Contracts;
 using ClientExtensions.Helpers.MessageConverter;
-using ClientExtensions.Models;
-using ClientLogic;
 using Extensions;
-using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
@@ -107,9 +103,5 @@ namespace ClientUserControls.Controls.MessageBoxes
             string after = SelectionToTALDANEXSyntax(Document, new TextRange(Selection.End, Document.ContentEnd)) ?? string.Empty;
             Text = before + syntax + after;
         }
-
-        private FlowDocument ParseSyntax(string syntax) =>
-            MessageConverter.TALDANEXSyntaxToFlowDocument(syntax, LANROTOGeneral.Instace.DriveLable, null,
-                DataContext is IMessageImagesCollection images ? (Func<int, IModelImage>)images.GetImage : null);
     }
 }

@@ -70,13 +70,21 @@ namespace ClientUserControls.Controls.MessageBoxes
 			var box = o as MessageViewerBox;
 			if (box != null && !box.lock_document_update)
 			{
-				box.Document = MessageConverter.TALDANEXSyntaxToFlowDocument(
-					e.NewValue as string,
-					LANROTOGeneral.Instace.DriveLable,
-					null,
-					box.DataContext is IMessageImagesCollection images ? (Func<int, IModelImage>)images.GetImage : null);
+				box.Document = box.ParseSyntax(e.NewValue as string);
 				box.CaretPosition = box.Document.ContentEnd;
 			}
+		}
+
+		/// <summary>
+		/// Builds the document of the markup; pictures are looked up by id in the DataContext.
+		/// </summary>
+		protected FlowDocument ParseSyntax(string syntax)
+		{
+			return MessageConverter.TALDANEXSyntaxToFlowDocument(
+				syntax,
+				LANROTOGeneral.Instace.DriveLable,
+				null,
+				DataContext is IMessageImagesCollection images ? (Func<int, IModelImage>)images.GetImage : null);
 		}
 
 		protected virtual void TextChanging(TextChangedEventArgs e)

@@ -59,9 +59,9 @@ namespace ClientUserControls.ViewModels.Analytics
             AnalyticTabName.ByMainEngineers => ViewName.Element.ByMainEngineers,
             AnalyticTabName.ByMonth => ViewName.Element.ByMonth,
             AnalyticTabName.ProfilesSummaryTable => ViewName.Element.ProfilesSummaryTable,
-            AnalyticTabName.WorkReport => "WorkReportView",
+            AnalyticTabName.WorkReport => ViewName.Element.WorkReport,
             AnalyticTabName.LinearGraph => ViewName.Element.LinearGraph,
-            _ => "ProjectHoursView"
+            _ => ViewName.Element.ProjectHours
         };
     }
 }

@@ -478,11 +478,10 @@ namespace ClientUserControls.ViewModels.Profiles
 		{
 			using (var profile_logic = CoreLogicFactory.Instance.GetProfileLogic(user_id))
 			{
-				// All five requests start before any await so they run concurrently; each result
+				// All four requests start before any await so they run concurrently; each result
 				// is awaited only where it is first needed.
 				var user_task = profile_logic.GetUserAsync();
 				var online_task = profile_logic.GetPendingStatusAsync(user_id);
-				var statement_task = online_task;
 				var departments_task = profile_logic.GetAllDepartmentsAsync(System.Threading.CancellationToken.None);
 				var avatar_task = profile_logic.GetAvatarAsync(System.Threading.CancellationToken.None);
 
@@ -512,11 +511,10 @@ namespace ClientUserControls.ViewModels.Profiles
 				SelectedDepartment = Departments.FirstOrDefault(d => d.Id == User.CommonDepartment?.Id);
 
 				var online_info = await online_task;
-				// Only Item1 of the online info and Item2 of the statement result are used here.
+				// The pending status gives the last visit (Item1) and the nearest statement (Item2).
 				ProcessOnlineInfo(online_info.Item1);
 
-				var nearest_statement = await statement_task;
-				await ProcessStatementInfoAsync(nearest_statement.Item2);
+				await ProcessStatementInfoAsync(online_info.Item2);
 
 				AcceptAsyncCommand.RaiseCanExecuteChanged();
 

@@ -54,9 +54,7 @@ namespace ClientUserControls.ViewModels.Dialog.Items
 				can_select = false;
 				RejectionCause = "Нельзя выбрать проект с планируемыми трудозатратами равными нулю.";
 			}
-			else if (project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork
-							&& project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork
-							&& project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork)
+			else if (project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork)
 			{
 				can_select = false;
 				RejectionCause = "Нельзя списать трудозатраты на проект, который не находится в работе.";

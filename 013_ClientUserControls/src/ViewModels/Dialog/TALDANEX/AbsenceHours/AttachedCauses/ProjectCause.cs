@@ -116,12 +116,10 @@ namespace ClientUserControls.ViewModels.Dialog.TALDANEX.AbsenceHours.AttachedCau
                 can_select = false;
                 RejectionCause = "Нельзя выбрать проект с планируемыми трудозатратами равными нулю.";
             }
-            else if (project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork &&
-                     project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork &&
-                     project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork)
+            else if (project.ProjectStatus.ProjectStatus != ProjectStatuses.InTheWork)
             {
-                // Only the three working statuses listed above allow booking hours; any other
-                // status rejects the project.
+                // Only the working status allows booking hours; any other status rejects the
+                // project.
                 can_select = false;
                 RejectionCause = "Нельзя списать трудозатраты на проект, который не находится в работе.";
             }
