@@ -94,12 +94,18 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
         private async Task ChangeDepartmentScheduleAsync(DepartmentEx department)
         {
+            if (!TimeSpan.TryParse(department.ScheduleStartWork, out TimeSpan start_work) || !TimeSpan.TryParse(department.ScheduleEndWork, out TimeSpan end_work))
+            {
+                await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Укажите начало и конец рабочего дня в виде чч:мм.", CancellationToken.None);
+                return;
+            }
+
             bool? dialog_result = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.
                 ShowConfirmationBlackDialog($"Изменить график работы отдела \"{department.Department.Description}\"?", CancellationToken.None);
 
             if (dialog_result is true)
                 await ClientExceptionHandler.HandleMethodExceptions(Model.admin_control_panel_logic.SetDepartmentWorkScheduleAsync(department.Department.Id,
-                    TimeSpan.Parse(department.ScheduleStartWork), TimeSpan.Parse(department.ScheduleEndWork), CancellationToken.None));
+                    start_work, end_work, CancellationToken.None));
         }
 
         public override void Dispose()
