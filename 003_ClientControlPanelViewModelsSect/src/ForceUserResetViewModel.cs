@@ -22,8 +22,16 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
         private async Task ForceUserResetAsync(UserEx user)
         {
-            TimeSpan calc_time_span = TimeSpan.FromDays(Convert.ToDouble(user.TimeToRestartDays)) +
-                TimeSpan.FromHours(Convert.ToDouble(user.TimeToRestartHours)) + TimeSpan.FromMinutes(Convert.ToDouble(user.TimeToRestartMinutes));
+            TimeSpan calc_time_span;
+            try
+            {
+                calc_time_span = TimeSpan.FromDays(Convert.ToDouble(user.TimeToRestartDays)) +
+                    TimeSpan.FromHours(Convert.ToDouble(user.TimeToRestartHours)) + TimeSpan.FromMinutes(Convert.ToDouble(user.TimeToRestartMinutes));
+            }
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentException)
+            {
+                return;
+            }
 
             bool is_eroor = false;
             await ClientExceptionHandler.HandleMethodExceptions(
