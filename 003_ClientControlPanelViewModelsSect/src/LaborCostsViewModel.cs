@@ -267,6 +267,10 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             // An explicitly picked reason wins. Otherwise the current reason is found by display
             // name plus an id that matches either the bill reason or the project of the record.
             LaborCostReason? labor_cost_reason = SelectedLaborCostReason ?? AvailableReasonsCollection.FirstOrDefault(reason => reason.ReasonName == SelectedLaborCost.CostsName && ((reason.ReasonId == SelectedLaborCost.BaseCosts.IdBillReason) || (reason.ReasonId == SelectedLaborCost.BaseCosts.IdProject)));
+            if (labor_cost_reason == null)
+            {
+                return;
+            }
 
             bool try_parse = DateTime.TryParse(SelectedLaborCost.CostsDate, out DateTime labor_cost_date);
 
@@ -387,7 +391,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             {
                 return;
             }
-            SelectedLaborCostReason = obj;
+            SelectedLaborCostReason = SelectedTabName == "Создать" ? null : obj;
             if (SelectedTabName == "Создать")
             {
                 SelectedNewLaborCost.CostsName = obj.ReasonName;
@@ -491,8 +495,16 @@ namespace ClientControlPanel.ViewModels.SectionsContent
                 {
                     id_bill = new_cost.Reason.ReasonId;
                 }
-                DateTime.TryParse(new_cost.CostsDate, out var dateTime);
-                await admin_control_panel_logic.CreateLaborCostAsync(SelectedUser.Id, dateTime, id_project, id_bill, CancellationToken.None).HandleMethodExceptions();
+                if (DateTime.TryParse(new_cost.CostsDate, out var dateTime) == false)
+                {
+                    continue;
+                }
+                bool failed = false;
+                await admin_control_panel_logic.CreateLaborCostAsync(SelectedUser.Id, dateTime, id_project, id_bill, CancellationToken.None).HandleMethodExceptions(task_after_catch: async () => { failed = true; });
+                if (failed)
+                {
+                    continue;
+                }
 
                 created_successful.Add(new_cost);
             }
