@@ -156,17 +156,23 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
     private async Task ReloadTable()
     {
-      // Stops a second reload from starting while one is running. IsLoading is reset only on
-      // normal completion.
+      // Stops a second reload from starting while one is running. IsLoading is reset however the
+      // reload ends.
       if (IsLoading)
         return;
       IsLoading = true;
-      await GetStatementsAsync();
-      // Filter default dates are reset to the loaded range after the new data arrives, so
-      // filtering matches what was fetched.
-      Filtration.SetDefaultDates(SelectedDateStart, SelectedDateEnd);
-      StartFiltering();
-      IsLoading = false;
+      try
+      {
+        await GetStatementsAsync();
+        // Filter default dates are reset to the loaded range after the new data arrives, so
+        // filtering matches what was fetched.
+        Filtration.SetDefaultDates(SelectedDateStart, SelectedDateEnd);
+        StartFiltering();
+      }
+      finally
+      {
+        IsLoading = false;
+      }
     }
 
     private void SelectedFoundUser(UserEx obj)
@@ -248,9 +254,8 @@ namespace ClientControlPanel.ViewModels.SectionsContent
           break;
         case StatementType.Mentorship:
           // This re-check is needed because the type could have been chosen before the user
-          // changed. It dereferences CommonDepartment without a null check, whereas the selection
-          // logic treats a null department as non-developer.
-          if (SelectedUserForStatementCreation.User.CommonDepartment.IsNotDevelopers)
+          // changed. Like the selection logic, it treats a null department as non-developer.
+          if (SelectedUserForStatementCreation.User.CommonDepartment == null || SelectedUserForStatementCreation.User.CommonDepartment.IsNotDevelopers)
           {
             await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Заявление типа " +
                                                           DataContextProperty.StatementInfo.SelectedStatementType.GetEnumDescription() +
