@@ -13,7 +13,7 @@ namespace ClientDialogControl.DialogWindowTypes
     {
         /// <summary>
         /// Owner is the window active at construction time; when none is active, Owner stays null
-        /// and GetOwnerRectangle would throw on first use.
+        /// and GetOwnerRectangle uses the primary work area instead.
         /// </summary>
         public ExternalDialogWindowWithOwner()
         {
@@ -36,11 +36,18 @@ namespace ClientDialogControl.DialogWindowTypes
 
         private Rectangle GetOwnerRectangle()
         {
+            if (Owner is null)
+            {
+                var workArea = SystemParameters.WorkArea;
+                return new Rectangle((int)workArea.Left, (int)workArea.Top, (int)workArea.Width, (int)workArea.Height);
+            }
             if (Owner.WindowState == WindowState.Maximized)
             {
                 var ownerHandle = new WindowInteropHelper(Owner).Handle;
                 var screen = System.Windows.Forms.Screen.FromHandle(ownerHandle);
-                return screen.WorkingArea;
+                var area = screen.WorkingArea;
+                var toDip = PresentationSource.FromVisual(Owner)?.CompositionTarget?.TransformFromDevice ?? System.Windows.Media.Matrix.Identity;
+                return new Rectangle((int)(area.Left * toDip.M11), (int)(area.Top * toDip.M22), (int)(area.Width * toDip.M11), (int)(area.Height * toDip.M22));
             }
             else
             {
