@@ -311,13 +311,13 @@ namespace ClientDialogControl.Logic
         }
 
         /// <summary>
-        /// With close_all true, only the first tracked locator with this view name is closed. With
-        /// close_all false, every open window whose DialogName equals view_name is closed,
+        /// With close_all false, only the first tracked locator with this view name is closed. With
+        /// close_all true, every open window whose DialogName equals view_name is closed,
         /// including windows that have no locator in DialogsList.
         /// </summary>
         public void ForceCloseDialog(string view_name, bool close_all)
         {
-            if (close_all)
+            if (!close_all)
             {
                 PrismDialogLocator locator = DialogsList.FirstOrDefault(locator => locator.ViewName == view_name);
                 if (locator is not null)
@@ -404,7 +404,7 @@ namespace ClientDialogControl.Logic
                 // exist for the lookup to find it. An ObjectDisposedException from a disposed
                 // token source is swallowed, so the dialog then stays open until the user closes
                 // it.
-                if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+                if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
             }
             catch (ObjectDisposedException) { }
             catch (ArgumentNullException) { }
@@ -438,7 +438,7 @@ namespace ClientDialogControl.Logic
             }, "ExternalDialogWindow");
             try
             {
-                if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+                if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
             }
             catch (ObjectDisposedException) { }
             catch (ArgumentNullException) { }
@@ -477,7 +477,7 @@ namespace ClientDialogControl.Logic
             // Unlike ShowDialog and ShowExternalDialog, this registration is not wrapped in a try
             // block. An exception from Register reaches the caller after the dialog has already
             // been shown.
-            if(token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+            if(token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
 
             ButtonResult button_result = (await task_completion_source.Task).Result;
             // Result mapping: None (cancellation or force close) gives null, OK or Yes gives true,
@@ -510,7 +510,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "ExternalDialogWindowForConfirmationAndInfo");
 
-            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
 
             ButtonResult button_result = (await task_completion_source.Task).Result;
             if (button_result is ButtonResult.None) return null;
@@ -546,7 +546,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "InternalDialogWindow");
 
-            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
 
             ButtonResult button_result = (await task_completion_source.Task).Result;
             if (button_result is ButtonResult.None) return null;
@@ -580,7 +580,7 @@ namespace ClientDialogControl.Logic
 
             // A token equal to CancellationToken.None already reports CanBeCanceled as false, so
             // the first condition adds nothing to the second.
-            if (token != CancellationToken.None && token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+            if (token != CancellationToken.None && token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
 
             ButtonResult button_result = (await task_completion_source.Task).Result;
             if (button_result is ButtonResult.None) return null;
@@ -622,7 +622,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "ExternalDialogWindowForConfirmationAndInfo");
 
-            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
 
             return await task_completion_source.Task;
         }
@@ -657,7 +657,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "InternalDialogWindow");
 
-            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
 
             return await task_completion_source.Task;
         }
@@ -698,7 +698,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "ExternalDialogWindowWithOwner");
 
-            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
+            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
 
             return await task_completion_source.Task;
         }
