@@ -190,7 +190,7 @@ namespace ClientDialogControl.ViewModels
 			Message = Parameters.GetValue<string>("Message");
 			AcceptButtonName = Parameters.GetValue<string>("AcceptButton");
 			CancelButtonName = Parameters.GetValue<string>("CancelButton");
-			InputText = Parameters.GetValue<string>("InputText");
+			InputText = Parameters.GetValue<string>("InputText") ?? String.Empty;
 
 			SelectionType = Parameters.GetValue<TextSelectionType>("TextSelectionType");
 
