@@ -49,7 +49,7 @@ namespace ClientExtensions.ExcelReporting.Utilities
 
                     foreach (var item in generic_list)
                     {
-                        Dictionary<ExcelAttribute, object> row_data = new Dictionary<ExcelAttribute, object>();
+                        Dictionary<ExcelAttribute, object> row_data = new Dictionary<ExcelAttribute, object>(new AttributeInstanceComparer());
                         foreach (var property in p)
                         {
                            
@@ -152,10 +152,9 @@ namespace ClientExtensions.ExcelReporting.Utilities
                     // element written at the start. Columns has to come before SheetData in the
                     // schema, which is why it was written first.
                     GetSizeOrAutoSizeColumns(worksheet_part1.Worksheet, excel_attributes); // Ширина колонок
-                    // The filter covers A1 to the last column and down to row i, which is the
-                    // count of data rows. Data actually ends at row i+1, so the final record lies
-                    // below that range.
-                    SetAutoFilter(worksheet_part1,  workbookPart1.Workbook, name, GetColumnLetter(1), 1, GetColumnLetter((uint)p.Count()), i, true);
+                    // The filter covers A1 to the last column and down to row i+1, where the
+                    // last data row lies.
+                    SetAutoFilter(worksheet_part1,  workbookPart1.Workbook, name, GetColumnLetter(1), 1, GetColumnLetter((uint)p.Count()), i + 1, true);
                     // Disposing the document inside its own using block flushes the package into
                     // the stream before ToArray reads it. The second Dispose from the using block
                     // does nothing further.
@@ -227,15 +226,29 @@ namespace ClientExtensions.ExcelReporting.Utilities
                     // Если место занято, пробуем сдвинуть вправо
                     if (sortedDict.ContainsKey(desiredIndex))
                     {
-                        // On a collision every occupied slot from the end down to the wanted one
-                        // moves one step right, walking backwards so no entry is overwritten
-                        // before it has been copied. The last slot can be pushed to index
-                        // maxOrder, which the assembly loop below never reads.
-                        for (int shiftIndex = maxOrder - 1; shiftIndex >= desiredIndex; shiftIndex--)
+                        // On a collision the occupied run starting at the wanted slot moves one
+                        // step right into the first free slot, walking backwards so no entry is
+                        // overwritten before it has been copied. If no free slot lies to the
+                        // right, the run moves one step left into the nearest free slot instead.
+                        int freeIndex = desiredIndex;
+                        while (freeIndex < maxOrder && sortedDict.ContainsKey(freeIndex)) freeIndex++;
+                        if (freeIndex < maxOrder)
                         {
-                            if (sortedDict.TryGetValue(shiftIndex, out var itemToShift))
+                            for (int shiftIndex = freeIndex - 1; shiftIndex >= desiredIndex; shiftIndex--)
                             {
-                                sortedDict[shiftIndex + 1] = itemToShift;
+                                if (sortedDict.TryGetValue(shiftIndex, out var itemToShift))
+                                {
+                                    sortedDict[shiftIndex + 1] = itemToShift;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            freeIndex = desiredIndex;
+                            while (sortedDict.ContainsKey(freeIndex)) freeIndex--;
+                            for (int shiftIndex = freeIndex + 1; shiftIndex <= desiredIndex; shiftIndex++)
+                            {
+                                sortedDict[shiftIndex - 1] = sortedDict[shiftIndex];
                             }
                         }
                     }
@@ -337,9 +350,10 @@ namespace ClientExtensions.ExcelReporting.Utilities
                 // Only the first dot is split off, and the rest is resolved recursively against
                 // the intermediate value; "A.B.C" reads A, then "B.C" on it.
                 string[] splits = prop_name.Split(new char[] { '.' }, 2);
-                // If an intermediate value is null, the recursive call throws an ArgumentException
-                // and the report is not built.
-                object obj = GetPropertyValue(src, splits[0])!;
+                // If an intermediate value is null, the result is null and the cell is written
+                // as an empty string.
+                object? obj = GetPropertyValue(src, splits[0]);
+                if (obj == null) return null;
                 return GetPropertyValue(obj, splits[1]);
             }
             else
@@ -351,6 +365,12 @@ namespace ClientExtensions.ExcelReporting.Utilities
             }
         }
 
+
+        private sealed class AttributeInstanceComparer : IEqualityComparer<ExcelAttribute>
+        {
+            public bool Equals(ExcelAttribute x, ExcelAttribute y) => ReferenceEquals(x, y);
+            public int GetHashCode(ExcelAttribute obj) => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
+        }
 
         private static Dictionary<int, int> GetMaxCharacterWidth(SheetData sheet_data)
         {
