@@ -130,6 +130,7 @@ namespace ClientExtensions.Helpers
     {
 
       IInputElement el = Mouse.DirectlyOver;
+      if (el == null) return null;
       // The search starts from the parent of the element under the mouse, so that element itself
       // is never returned.
       return FindParent<T>((DependencyObject)el);
