@@ -293,14 +293,14 @@ namespace ClientExtensions.Helpers.MessageConverter
 
                     HeaderNode _ => for_telegram ? $"<b>" + str_children() + $"</b>" : $"<h2>" + str_children() + $"</h2>",
 
-                    UrlNode urlNode => WrapToLink(str_children(), urlNode.Text),
+                    UrlNode urlNode => WrapToLink(JoinText(Children), urlNode.Text),
                     ForegroundNode node => for_telegram ? str_children() : $"<span style=\"color:{Escape(node.Color)}\">" + str_children() + $"</span>",
                     ImageNode node => for_telegram ? null : "<img src=\"" + Escape(JoinText(Children)?.Replace("\n", "")) + "\"" + (node.Size > 0 ? String.Format(" width={0}", node.Size) : null) + ">",
                     QuoteNode node => for_telegram
                         ? "\n<i>" + ConvertToHTML(node.Header) + ":</i>\n<blockquote>" + str_children() + "</blockquote>"
                         : "\n<figure><figcaption>" + ConvertToHTML(node.Header) + "</figcaption><blockquote cite=\"" + Escape(FormattedUri(node.Link)) + "\">" + str_children() + "</blockquote></figure>\n",
 
-                    TableNode _ => for_telegram ? ("\n" + string.Join("\n", Children.Select(r => string.Join("\t", (r as BaseNode)?.Children?.Select(c => (c as BaseNode)?.ToHTML(for_telegram)) ?? Array.Empty<string>()))) + "\n") : "<table>" + str_children() + "</table>",
+                    TableNode _ => for_telegram ? ("\n" + string.Join("\n", Children.Select(r => string.Join("\t", (r as BaseNode)?.Children?.Select(c => (c as BaseNode)?.Children.Aggregate("", (s, x) => s + ConvertToHTML(x))) ?? Array.Empty<string>()))) + "\n") : "<table>" + str_children() + "</table>",
 
                     TableRowNode _ => for_telegram ? null : "<tr>" + str_children() + "</tr>",
                     TableDataNode _ => for_telegram ? null : "<td>" + str_children() + "</td>",
@@ -392,16 +392,16 @@ namespace ClientExtensions.Helpers.MessageConverter
 
         private static DocObject AddSpan(BaseNode base_node, DocObject target_object, object obj) {
             target_object = AddItem(target_object, obj);
-            target_object = new DocObject(target_object, obj as IAddChild);
-            // Text goes straight into the span. Nested nodes may move the target, and the last
-            // target is returned.
+            var span_object = target_object = new DocObject(target_object, obj as IAddChild);
+            // Text goes into the current target. Nested blocks may move the target; the moved
+            // target is then returned as the Parent of a wrapper.
             foreach (var child in base_node.Children) {
                 if (child is string text)
-                    target_object.Object.AddChild(new Run() { Text = text });
+                    target_object = AddItem(target_object, new Run() { Text = text });
                 else if (child is BaseNode node)
                     target_object = AddTo(node, target_object);
             }
-            return target_object;
+            return ReferenceEquals(target_object, span_object) ? span_object : new DocObject(target_object, null);
         }
 
         /// <summary>
