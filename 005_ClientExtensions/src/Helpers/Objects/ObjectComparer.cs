@@ -23,6 +23,9 @@ namespace ClientExtensions.Helpers.Objects
                 return false;
             else
             {
+                if (object1 is string || object1.GetType().IsPrimitive)
+                    return Equals(object1, object2);
+
                 System.Reflection.PropertyInfo[] properties = object1.GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
 
                 foreach (var property in properties)
