@@ -42,7 +42,8 @@ namespace ClientExtensions.Helpers
                         var collection = (IEnumerable)temp_obj;
                         foreach (var temp2_obj in collection)
                         {
-                            properties.AddRange(GetPublicProperties(temp2_obj, BindingFlags.Instance | BindingFlags.Public));
+                            if (temp2_obj != null)
+                                properties.AddRange(GetPublicProperties(temp2_obj, BindingFlags.Instance | BindingFlags.Public));
                         }
                     }
                 }
@@ -60,8 +61,7 @@ namespace ClientExtensions.Helpers
 
         /// <summary>
         /// Follows a dotted path: "Address.City" reads Address, then City on that result. A missing
-        /// property yields null. If segments remain, the next call throws ArgumentException on that
-        /// null source.
+        /// property yields null, and so does a null value with segments remaining.
         /// </summary>
         public static object GetPropertyValue(object src, string prop_name)
         {
@@ -72,7 +72,8 @@ namespace ClientExtensions.Helpers
             {
                 // Limit 2 keeps the tail intact: "A.B.C" splits to "A" and "B.C".
                 string[] temp = prop_name.Split(new char[] { '.' }, 2);
-                return GetPropertyValue(GetPropertyValue(src, temp[0]), temp[1]);
+                object obj = GetPropertyValue(src, temp[0]);
+                return obj == null ? null : GetPropertyValue(obj, temp[1]);
             }
             else
             {
@@ -197,7 +198,7 @@ namespace ClientExtensions.Helpers
 
         public static bool IsCollection(object o)
         {
-            return typeof(ICollection).IsAssignableFrom(o.GetType()) || typeof(ICollection<>).IsAssignableFrom(o.GetType());
+            return typeof(ICollection).IsAssignableFrom(o.GetType()) || o.GetType().GetInterfaces().Any(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(ICollection<>));
         }
 
         /// <summary>
@@ -226,7 +227,9 @@ namespace ClientExtensions.Helpers
 
                     if (test != null && test.Length > 0)
                     {
-                        SanitizeObject(property.GetValue(some));
+                        var value = property.GetValue(some);
+                        if (value != null)
+                            SanitizeObject(value);
                     }
                 }
             }
@@ -240,12 +243,14 @@ namespace ClientExtensions.Helpers
                 if (!IsCustomType(property.PropertyType))
                 {
                     object test = property.GetValue(obj, null);
-                    objects_to_add.AddRange(test.GetType().GetProperties());
+                    if (test != null)
+                        objects_to_add.AddRange(test.GetType().GetProperties());
                 }
                 else
                 {
                     object o = property.GetValue(obj, null);
-                    GetMyProperties(o);
+                    if (o != null)
+                        GetMyProperties(o);
                 }
             }
         }
@@ -261,13 +266,17 @@ namespace ClientExtensions.Helpers
 
         /// <summary>
         /// Lazily yields each property, then the properties found by recursing into its value. For
-        /// a null value, only the declared type's properties are yielded, one level deep.
+        /// a null value, only the declared type's properties are yielded, one level deep. A value
+        /// equal to its owner, such as DateTime.Date of a midnight date, is not entered.
         /// </summary>
         public static IEnumerable<PropertyInfo> GetDeepProperties(object obj, BindingFlags flags)
         {
             foreach (var property in obj.GetType().GetProperties(flags))
             {
                 yield return property;
+
+                if (property.GetIndexParameters().Length > 0)
+                    continue;
 
                 var property_value = property.GetValue(obj, null);
                 if (property_value == null)
@@ -277,7 +286,7 @@ namespace ClientExtensions.Helpers
                         yield return sub_property;
                     }
                 }
-                else
+                else if (!property_value.Equals(obj))
                 {
                     foreach (var sub_property in GetDeepProperties(property_value, flags))
                     {
@@ -289,12 +298,20 @@ namespace ClientExtensions.Helpers
 
         public static IEnumerable<PropertyInfo> GetAllPropertyInfos(Type type)
         {
+            return GetAllPropertyInfos(type, new HashSet<Type>());
+        }
+
+        private static List<PropertyInfo> GetAllPropertyInfos(Type type, HashSet<Type> path)
+        {
             List<PropertyInfo> property_infos = new List<PropertyInfo>();
+            if (!path.Add(type))
+                return property_infos;
             foreach (var prop_info in type.GetProperties())
             {
                 property_infos.Add(prop_info);
-                property_infos.AddRange(GetAllPropertyInfos(prop_info.PropertyType));
+                property_infos.AddRange(GetAllPropertyInfos(prop_info.PropertyType, path));
             }
+            path.Remove(type);
             return property_infos;
         }
 
