@@ -13,6 +13,7 @@ namespace ClientExtensions.Helpers.RingBuffer
     public class LockFreeRingBuffer<T> where T : class
     {
         private readonly T[] buffer;
+        private readonly int[] filled;
         private readonly int capacity;
         private int head;
         private int tail;
@@ -26,6 +27,7 @@ namespace ClientExtensions.Helpers.RingBuffer
         {
             this.capacity = capacity;
             buffer = new T[this.capacity];
+            filled = new int[this.capacity];
             head = 0;
             tail = 0;
         }
@@ -52,7 +54,14 @@ namespace ClientExtensions.Helpers.RingBuffer
 
                 if (Interlocked.CompareExchange(ref tail, newTail, currentTail) == currentTail)
                 {
+                    var spinner = new SpinWait();
+                    while (Volatile.Read(ref filled[currentTail]) != 0)
+                    {
+                        spinner.SpinOnce();
+                    }
+
                     buffer[currentTail] = value;
+                    Volatile.Write(ref filled[currentTail], 1);
                     return true;
                 }
             }
@@ -81,6 +90,14 @@ namespace ClientExtensions.Helpers.RingBuffer
                 temp = buffer[currentHead];
                 if (Interlocked.CompareExchange(ref head, (currentHead + 1) % capacity, currentHead) == currentHead)
                 {
+                    var spinner = new SpinWait();
+                    while (Volatile.Read(ref filled[currentHead]) == 0)
+                    {
+                        spinner.SpinOnce();
+                    }
+
+                    temp = buffer[currentHead];
+                    Volatile.Write(ref filled[currentHead], 0);
                     value = temp;
                     return true;
                 }
