@@ -29,7 +29,7 @@ namespace ClientExtensions.Helpers
 
       var path2 = path.Replace("/", "\\");
 
-      return path2.ToLower().StartsWith($@"{drive_letter}:\")
+      return path2.ToLower().StartsWith($@"{char.ToLower(drive_letter)}:\")
         ? (PathRoot + path2.Substring(3)).Replace("\\", "/")
         : path;
     }
