@@ -8,7 +8,7 @@ namespace ClientExtensions.Helpers
   {
     public static bool IsValidUrl(this string text)
     {
-      var regex = new Regex(@"http(s)?://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?");
+      var regex = new Regex(@"^http(s)?://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?\z");
       return regex.IsMatch(text);
     }
   }
