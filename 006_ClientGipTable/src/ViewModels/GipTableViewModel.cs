@@ -207,10 +207,10 @@ namespace ClientGipTable.ViewModels
                 var group = GroupsCollection.FirstOrDefault(e => e.AvailableGroup.Id == created_group.AvailableProjectMilestone.Id);
 
                 // A created group with no matching available group, or one already present in the
-                // table, ends the whole loop, so later created groups are not loaded either.
+                // table, is skipped, and later created groups are still loaded.
                 if (group == null || MilestonesCollection.Any(milestone => group.CreatedGroup != null && milestone.Group.CreatedGroup.Id == group.CreatedGroup.Id))
                 {
-                    return;
+                    continue;
                 }
 
                 group.CreatedGroup = created_group;
