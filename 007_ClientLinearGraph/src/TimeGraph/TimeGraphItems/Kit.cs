@@ -128,13 +128,19 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
         private async Task LoadAsync()
         {
             var responsibles = await logic.GetResponsibleUsersByIdKitAsync(Id, CancellationToken.None);
-            // ForEach with an async lambda does not await each add, so the user lists can still be
-            // filling after LoadAsync returns and the tooltip is raised.
-            responsibles?.ToList().ForEach(async u => this.responsibles.Add(await Model.AddUserAsync(u, false)));
+            // Each add is awaited in turn, so the user lists are filled before LoadAsync returns
+            // and the tooltip is raised.
+            if (responsibles != null)
+                foreach (var u in responsibles.ToList())
+                    this.responsibles.Add(await Model.AddUserAsync(u, false));
             var executors = await logic.GetExecutorUsersByIdKitAsync(Id, CancellationToken.None);
-            executors?.ToList().ForEach(async e => this.executors.Add(await Model.AddUserAsync(e, false)));
+            if (executors != null)
+                foreach (var e in executors.ToList())
+                    this.executors.Add(await Model.AddUserAsync(e, false));
             var matchings = await logic.GetMatchingUserAsync(Id, CancellationToken.None);
-            matchings?.ToList().ForEach(async u => matchings_users.Add(await Model.AddUserAsync(u.CommonUser, false)));
+            if (matchings != null)
+                foreach (var u in matchings.ToList())
+                    matchings_users.Add(await Model.AddUserAsync(u.CommonUser, false));
 
             // Reset to DateTime's default, so a kit with no file, or an unknown file, shows that
             // default as its creation date.
