@@ -20,9 +20,11 @@ namespace ClientLogic.PublicLogic
         public LocalSettingsLogic()
         {
             db_settings = CoreLogicFactory.Instance.DBSettings;
-            // The id comes from the hash of the server name. String.GetHashCode is not guaranteed
-            // stable across runtimes, and Math.Abs throws OverflowException on int.MinValue.
-            server_id = Math.Abs(CoreLogicFactory.Instance.SystemLogic.GetCurrentServer()?.Name?.GetHashCode() ?? throw new ArgumentNullException("server_name null"));
+            // The id comes from the hash of the server name, which keys the stored settings.
+            // String.GetHashCode is not guaranteed stable across runtimes; int.MinValue, which
+            // Math.Abs cannot negate, is taken as int.MaxValue.
+            int server_hash = CoreLogicFactory.Instance.SystemLogic.GetCurrentServer()?.Name?.GetHashCode() ?? throw new ArgumentNullException("server_name null");
+            server_id = server_hash == int.MinValue ? int.MaxValue : Math.Abs(server_hash);
 
             if (db_settings == null) throw new ArgumentNullException("db_settings is null");
         }
