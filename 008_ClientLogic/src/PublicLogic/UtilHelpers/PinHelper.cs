@@ -49,7 +49,9 @@ namespace ClientLogic.PublicLogic.UtilHelpers
                     // Unpinning moves the item just past the last pinned item. For example, pins
                     // at 0 to 2 and unpinning item 0 gives a move of 0 to 2, because IsFavorite
                     // was already cleared.
-                    pinnable_items.Move(pin_index, GetFirstFreeIndex(pinnable_items));
+                    var last_pinned = pinnable_items.Any(ch => ch.IsFavorite)
+                        ? pinnable_items.IndexOf(pinnable_items.Last(ch => ch.IsFavorite)) : pin_index;
+                    pinnable_items.Move(pin_index, last_pinned > pin_index ? last_pinned : pin_index);
                 }
                 else
                 {
