@@ -31,6 +31,8 @@ namespace ClientProjectAbout.ViewModels
     {
         private IProjectInfoLogic project_info_logic;
         private IGeneralInfoLogic general_info_logic;
+        private ITimeEventLogic time_event_logic;
+        private ITimeEventLogic time_event_logic_two;
 
         private CommonProject project_info;
 
@@ -93,10 +95,10 @@ namespace ClientProjectAbout.ViewModels
 
             // Two independent timers, every 4 and every 18 hours, both trigger a full reload of
             // the page.
-            ITimeEventLogic time_event_logic = CoreLogicFactory.Instance.CreateTimeEvent(TimeSpan.FromHours(4));
+            time_event_logic = CoreLogicFactory.Instance.CreateTimeEvent(TimeSpan.FromHours(4));
             time_event_logic.OnTimeEvent += Time_event_logic_OnTimeEvent;
 
-            ITimeEventLogic time_event_logic_two = CoreLogicFactory.Instance.CreateTimeEvent(TimeSpan.FromHours(18));
+            time_event_logic_two = CoreLogicFactory.Instance.CreateTimeEvent(TimeSpan.FromHours(18));
             time_event_logic_two.OnTimeEvent += Time_event_logic_OnTimeEvent;
 
 
@@ -303,6 +305,10 @@ namespace ClientProjectAbout.ViewModels
         /// </summary>
         public void Dispose()
         {
+            time_event_logic.OnTimeEvent -= Time_event_logic_OnTimeEvent;
+            time_event_logic_two.OnTimeEvent -= Time_event_logic_OnTimeEvent;
+            time_event_logic.Dispose();
+            time_event_logic_two.Dispose();
             general_info_logic.OnDeletedFromProject -= OnOnDeletedFromProject;
             project_info_logic.OnProjectHistoryChanged -= OnProjectHistoryChanged;
             project_info_logic.OnProjectStatusChanged -= OnProjectStatusChanged;
