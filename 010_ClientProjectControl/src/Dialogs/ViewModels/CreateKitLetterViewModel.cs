@@ -273,7 +273,7 @@ namespace  ClientProjectControl.Dialogs.ViewModels
                                    default:
                                         // On success the used booking is removed locally as well
                                         // before the dialog is accepted.
-                                        if (booked_letter_numbers.Count != 0 && booked_letter_numbers != null)
+                                        if (booked_letter_numbers != null)
                                         {
                                             if (GetState().BookedLetterData.Find(f => f.LetterNumber == SetOrSearchLetterNumber) !=null)
                                             {
@@ -281,7 +281,7 @@ namespace  ClientProjectControl.Dialogs.ViewModels
                                                 var booked_data = letters_settings.BookedLetterData.Single(
                                                     d => d.LetterNumber == SetOrSearchLetterNumber);
                                                 letters_settings.BookedLetterData.Remove(booked_data);
-                                                var data_number = booked_letter_numbers.Single(data =>
+                                                var data_number = booked_letter_numbers.FirstOrDefault(data =>
                                                     data.LetterNumber == SetOrSearchLetterNumber);
                                                 booked_letter_numbers.Remove(data_number);
                                                 SafeState(letters_settings);
