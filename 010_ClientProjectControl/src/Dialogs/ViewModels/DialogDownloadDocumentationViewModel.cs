@@ -421,8 +421,8 @@ namespace ClientProjectControl.Dialogs.ViewModels
             IsCancelButtonEnabled = false;
             IsCheckboxesEnabled = false;
 
-            // SelectedEntriesList is not cleared first, so entries collected for the last preview
-            // stay in it.
+            // SelectedEntriesList is cleared first, so only the folders ticked now are sent.
+            SelectedEntriesList.Clear();
             GetSelectedItems(ItemsCollection[0]);
             // Assumes every selected entry has an Id. GetSelectedItems does not filter out null
             // Ids.
