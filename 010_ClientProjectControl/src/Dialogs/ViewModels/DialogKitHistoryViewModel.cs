@@ -178,7 +178,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
                     }
                     else //история выгрузок
                     {
-                        contains_user = kit.OldExecutorsList.Any(user => user.User.FullNameLong.ToLower().Contains(SearchHistoryString.ToLower())) || 
+                        contains_user = kit.OldExecutorsList != null && kit.OldExecutorsList.Any(user => user.User.FullNameLong.ToLower().Contains(SearchHistoryString.ToLower())) || 
                             kit.LoaderUser != null && kit.LoaderUser.User.FullNameLong.ToLower().Contains(SearchHistoryString.ToLower());
                     }
                     // Comments are searched on every tab, so a kit also stays visible when only
