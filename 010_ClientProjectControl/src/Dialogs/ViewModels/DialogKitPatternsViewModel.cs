@@ -164,6 +164,10 @@ namespace ClientProjectControl.Dialogs.ViewModels
 
 		private void AllSelectionChanged(bool? state)
 		{
+			if (SelectedStage == null || !state.HasValue)
+			{
+				return;
+			}
 			// Tab 0 works on LoadPatternInfo and tab 1 on SavePatternInfo. Any other index changes
 			// nothing.
 			switch (SelectedTabIndex)
@@ -258,6 +262,10 @@ namespace ClientProjectControl.Dialogs.ViewModels
 
 		private async Task OpenBrowser()
 		{
+			if (SelectedStage == null)
+			{
+				return;
+			}
 			if (SelectedTabIndex == 0)
 			{
 				OpenFileDialog file_browser = new OpenFileDialog()
@@ -325,6 +333,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
 			{
 				Application.Current.Dispatcher.Invoke(async () => await LANROTODialog.Instace.PrismDialogLogic.ShowInfoDialog("Не удалось запустить диалоговое окно. Отсутствует параметр содержащий данные."));
 				End(ButtonResult.Abort);
+				return;
 			}
 			else
 			{
