@@ -70,9 +70,9 @@ namespace ClientProjectControl.Extensions
                     {
                         var stage_name = pair.Key;
 
-                        // A stage name becomes a folder name, so every invalid path character is
+                        // A stage name becomes a folder name, so every invalid file name character is
                         // replaced with '_' before the reserved-name check.
-                        foreach (var invalid_char in invalid_file_path_chars)
+                        foreach (var invalid_char in invalid_file_name_chars)
                         {
                             stage_name = stage_name.Replace(invalid_char, '_');
                         }
@@ -532,9 +532,9 @@ namespace ClientProjectControl.Extensions
                     if (current_stage_index != control_kit.Stage.OrderNumber)
                     {
                         current_stage_index = control_kit.Stage.OrderNumber;
-                        // EndDate.Value requires every stage in the list to have an end date.
+                        // A stage without an end date gets an empty term in its header.
                         var stage_name = control_kit.Stage.StageName + " (Срок этапа - " +
-                                         control_kit.Stage.EndDate.Value.ToShortDateString() + ")";
+                                         control_kit.Stage.EndDate?.ToShortDateString() + ")";
 
                         for (var i = 1; i < 9; i++)
                         {
