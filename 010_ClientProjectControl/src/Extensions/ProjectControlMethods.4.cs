@@ -50,7 +50,8 @@ namespace ClientProjectControl.Extensions
             }
 
             // Every level of recursion takes the shared limiter before walking its children and
-            // releases it in finally, so nesting depth adds to the number of slots held at once.
+            // releases it in finally; it gives the slot back while a deeper level runs, so nesting
+            // depth does not add to the number of slots held at once.
             await SemaphoreSlimGlobalLimit.WaitAsync();
 
             try
@@ -78,9 +79,17 @@ namespace ClientProjectControl.Extensions
                     // When a child holds no counted files, its own children are searched before
                     // moving to the next sibling, so the walk is depth-first and stops at the
                     // first hit.
-                    if (await CheckForAvailableNestings(fm_logic, child_entry))
+                    SemaphoreSlimGlobalLimit.Release();
+                    try
                     {
-                        return true;
+                        if (await CheckForAvailableNestings(fm_logic, child_entry))
+                        {
+                            return true;
+                        }
+                    }
+                    finally
+                    {
+                        await SemaphoreSlimGlobalLimit.WaitAsync();
                     }
                 }
                 return false;
