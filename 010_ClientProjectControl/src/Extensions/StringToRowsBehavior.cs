@@ -24,9 +24,9 @@ namespace ClientProjectControl.Extensions
             var misspeligedError = d as TextBlock;
             if (misspeligedError != null && e.NewValue is string newValue)
             {
-               // Splits on '\n' only, so a "\r\n" line keeps its trailing '\r' inside the run;
-               // blank lines are skipped before counting rows.
-               var rows = newValue.Trim().Split(new[] { '\n' }).Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
+               // Splits on '\r' and '\n', so both "\r\n" and a plain '\n' end a row; blank
+               // pieces are skipped before counting rows.
+               var rows = newValue.Trim().Split(new[] { '\r', '\n' }).Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
                if (rows.Count > 0)
                 {
                     // Clearing Text first removes earlier inlines, otherwise each change would
@@ -34,7 +34,10 @@ namespace ClientProjectControl.Extensions
                     misspeligedError.Text = string.Empty;
                     misspeligedError.Inlines.Add(new Run(rows[0]) { FontWeight = FontWeights.Medium, FontSize = 16});
                     if (rows.Count > 1)
+                    {
+                        misspeligedError.Inlines.Add(new LineBreak());
                         misspeligedError.Inlines.Add(new Run(rows[1]) { FontWeight = FontWeights.Normal, FontSize = 14 });
+                    }
                 }
                 else
                 {
