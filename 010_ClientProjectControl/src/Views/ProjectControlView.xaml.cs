@@ -213,7 +213,7 @@ namespace ClientProjectControl.Views
 			// other controls.
 			Mouse.Capture(null);
 
-			if (e.AddedItems[0] is DateTime selected_date)
+			if (e.AddedItems.Count > 0 && e.AddedItems[0] is DateTime selected_date)
 				view_model.CommandsAndMethodsControl.RecentlySelectedDate = selected_date;
 		}
 
@@ -262,6 +262,7 @@ namespace ClientProjectControl.Views
 												  && !kit.IsEmpty
 												  && kit.Kit.Id == navigated_kit.Kit.Id
 												  && row.IsElementVisible(Table));
+							group_items = Table.FindVisualChildren<GroupItem>().ToList();
 							selected_row_group = group_items.FirstOrDefault(item => (string)(item.DataContext as CollectionViewGroup)?.Name == navigated_kit.StageName);
 							// Stop at the bottom, with a tolerance for double offsets. The row may
 							// still be null here.
@@ -270,7 +271,7 @@ namespace ClientProjectControl.Views
 						}
 					}
 
-					ToggleButton selected_group_expand_button = selected_row_group.FindVisualChildren<ToggleButton>().FirstOrDefault();
+					ToggleButton selected_group_expand_button = selected_row_group?.FindVisualChildren<ToggleButton>().FirstOrDefault();
 					if (selected_group_expand_button is not null)
 					{
 						// Per StageGroupStyle, IsChecked true collapses a group, so false expands
