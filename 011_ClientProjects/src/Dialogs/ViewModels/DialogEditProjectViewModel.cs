@@ -29,12 +29,15 @@ namespace ClientProjects.Dialogs.ViewModels
 		{
 			// ChPass and ChShowOffline are sent back unchanged from the loaded project because
 			// this form does not edit them.
-			_ = await ClientExceptionHandler.HandleMethodExceptions(ValidatableProject.Project.project_info_logic.EditProjectAsync(StringHelper.TrimWhiteSpaces(ValidatableProject.ShortName),
+			var edited = await ClientExceptionHandler.HandleMethodExceptions(ValidatableProject.Project.project_info_logic.EditProjectAsync(StringHelper.TrimWhiteSpaces(ValidatableProject.ShortName),
 				StringHelper.TrimWhiteSpaces(ValidatableProject.FullName), StringHelper.TrimWhiteSpaces(ValidatableProject.Info), ValidatableProject.Project.Project.ChPass,
 				ValidatableProject.Project.Project.ChShowOffline, ValidatableProject.IsDefaultProject, ValidatableProject.ProjectCode.TrimEnd('-'), ValidatableProject.SelectedManager.Id,
 				ValidatableProject.ManHours, ValidatableProject.NewOrder, ValidatableProject.NewSubOrder, CancellationToken.None));
 
-			// The dialog accepts even if the edit call failed, since its result is discarded.
+			// The dialog accepts only if the edit call succeeded.
+			if (edited == null)
+				return;
+
 			Accept();
 		}
 		protected override bool CanAccept()
