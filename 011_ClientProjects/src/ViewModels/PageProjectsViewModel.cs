@@ -113,9 +113,8 @@ namespace ClientProjects.ViewModels
         double progress_bar_current;
 
         /// <summary>
-        /// Id of the last project that was selected before the current selection. It is only
-        /// updated when the previous selection was not null, so clearing the selection keeps the
-        /// last id.
+        /// Id of the last project that was selected. It is only updated when the new selection
+        /// is not null, so clearing the selection keeps the last id.
         /// </summary>
         int selected_project_id;
         #endregion
@@ -175,13 +174,13 @@ namespace ClientProjects.ViewModels
             get => selected_project;
             set 
             {
-                //Если до этого элемент был выбран
-                if (SelectedProject != null) 
+                //Если выбран новый элемент
+                if (value != null) 
                 {
-                    // Remember the id of the project that was selected before this change, even
-                    // when the new value is null. ReplaceProjectAsync uses it to reselect a
+                    // Remember the id of the newly selected project; a null value keeps the last
+                    // id. ReplaceProjectAsync uses it to reselect a
                     // replaced project after the selection was cleared.
-                    selected_project_id = SelectedProject.Project.Id;
+                    selected_project_id = value.Project.Id;
                 }
 
                 SetProperty(ref selected_project, value);
@@ -803,7 +802,8 @@ namespace ClientProjects.ViewModels
         private void RemoveRegion(ProjectElement removed_project)
         {
             //Поиск View среди регионов
-            var region = RegionManager.Regions["ProjectRegion"].Views.FirstOrDefault(view =>
+            IRegionManager region_manager = RegionManager ?? ContainerLocator.Current.Resolve<IRegionManager>();
+            var region = region_manager.Regions["ProjectRegion"].Views.FirstOrDefault(view =>
             {
                 // The open view is found by its DataContext's project id, because views in the
                 // region are not keyed by project.
@@ -816,7 +816,7 @@ namespace ClientProjects.ViewModels
             {
                 // The view model is disposed and detached from the view before the view leaves the
                 // region.
-                IRegion Region = RegionManager.Regions["ProjectRegion"];
+                IRegion Region = region_manager.Regions["ProjectRegion"];
                 ((ProjectViewModel)((ProjectView)region).DataContext).Dispose();
                 ((ProjectView)region).DataContext = null;
                 Region.Remove(region);
