@@ -472,7 +472,7 @@ namespace ClientUserControls.AbstractClasses
                 {
                     switch (process)
                     {
-                        case ResumptionProcess.Break: BreakCommand.Execute(this); break;
+                        case ResumptionProcess.Break: HasError = true; BreakCommand.Execute(this); break;
                         case ResumptionProcess.Skip: SkipCommand.Execute(this); break;
                         case ResumptionProcess.Replace: ReplaceCommand.Execute(this); break;
                         case ResumptionProcess.Rename: RenameCommand.Execute(this); break;
