@@ -57,7 +57,7 @@ namespace ClientUserControls.AbstractClasses
         public static readonly DependencyProperty IconSizeProperty = DependencyProperty.Register(
             nameof(IconSize),
             typeof(Double),
-            typeof(IconBase),
+            typeof(IconBase<TIconType>),
             new PropertyMetadata(
                 0d,
                 (dp, e) => { ((IconBase)dp).UpdateSize(); }));
@@ -98,7 +98,7 @@ namespace ClientUserControls.AbstractClasses
         public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register(
             nameof(CornerRadius),
             typeof(CornerRadius),
-            typeof(IconBase),
+            typeof(IconBase<TIconType>),
             new PropertyMetadata(new CornerRadius()));
 
         /// <inheritdoc cref="CornerRadiusProperty" />
@@ -114,7 +114,7 @@ namespace ClientUserControls.AbstractClasses
         public static readonly DependencyProperty IsRotatingAnimationProperty = DependencyProperty.Register(
             nameof(IsRotatingAnimation),
             typeof(Boolean),
-            typeof(IconBase),
+            typeof(IconBase<TIconType>),
             new PropertyMetadata(false));
 
         /// <inheritdoc cref="IsRotatingAnimationProperty" />
@@ -130,7 +130,7 @@ namespace ClientUserControls.AbstractClasses
         public static readonly DependencyProperty IsFlashingAnimationProperty = DependencyProperty.Register(
             nameof(IsFlashingAnimation),
             typeof(Boolean),
-            typeof(IconBase),
+            typeof(IconBase<TIconType>),
             new PropertyMetadata(false));
 
         /// <inheritdoc cref="IsFlashingAnimationProperty" />
@@ -146,7 +146,7 @@ namespace ClientUserControls.AbstractClasses
         public static readonly DependencyProperty RotateVerticalProperty = DependencyProperty.Register(
             nameof(RotateVertical),
             typeof(Boolean),
-            typeof(IconBase),
+            typeof(IconBase<TIconType>),
             new PropertyMetadata(false));
 
         /// <inheritdoc cref="RotateVerticalProperty" />
