@@ -61,6 +61,7 @@ namespace ClientUserControls.Behaviors
 
         private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            links.Clear();
             // Setting these properties on anything other than a TextBlock has no effect.
             if (d is TextBlock text_block)
             {
@@ -89,9 +90,14 @@ namespace ClientUserControls.Behaviors
                             if (text_section.Contains("<url>") && text_section.Contains("</url>"))
                             {
                                 string text = text_section.Replace("<url>", string.Empty).Replace("</url>", string.Empty);
-                                // The text between the tags must parse as an absolute URI, because
-                                // new Uri throws otherwise.
-                                var link = new Hyperlink() { NavigateUri = new Uri(text), Inlines = { text } };
+                                // Text between the tags that is not an absolute URI is shown as
+                                // plain text.
+                                if (!Uri.TryCreate(text, UriKind.Absolute, out var uri))
+                                {
+                                    text_block.Inlines.Add(new Run(text));
+                                    continue;
+                                }
+                                var link = new Hyperlink() { NavigateUri = uri, Inlines = { text } };
                                 // The click runs this command rather than WPF navigation. The
                                 // lambda reads NavigateUri at click time.
                                 link.Command = new ClientCommand.SyncCommand(new Action(() => Hyperlink_RequestNavigate(link.NavigateUri)));
@@ -122,7 +128,12 @@ namespace ClientUserControls.Behaviors
                         if (text_section.Contains("<url>") && text_section.Contains("</url>"))
                         {
                             string text = text_section.Replace("<url>", string.Empty).Replace("</url>", string.Empty);
-                            var link = new Hyperlink() { NavigateUri = new Uri(text), Inlines = { text } };
+                            if (!Uri.TryCreate(text, UriKind.Absolute, out var uri))
+                            {
+                                SetTextAndHighlightTerm(text_block, text, highlight, highlightFontWeight, highlightBackground, ignoreCase);
+                                continue;
+                            }
+                            var link = new Hyperlink() { NavigateUri = uri, Inlines = { text } };
                             link.Command = new ClientCommand.SyncCommand(new Action(() => Hyperlink_RequestNavigate(link.NavigateUri)));
                             links.Add(link);
                             // This replaces the link's plain text with highlighted runs and adds
