@@ -42,8 +42,8 @@ namespace ClientUserControls.Behaviors
 
         void SetLetterBody(string body)
         {
-            // Before the behavior is attached there is no browser, and a body set then is not
-            // shown.
+            // Before the behavior is attached there is no browser, and a body set then is
+            // shown when it attaches.
             if (AssociatedObject != null)
             {
                 AssociatedObject.NavigateToString(body);
