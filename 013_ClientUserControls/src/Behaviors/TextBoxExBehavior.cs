@@ -42,9 +42,9 @@ namespace ClientUserControls.Behaviors
         public static readonly DependencyProperty PressEnterAsyncCommandProperty = DependencyProperty.RegisterAttached("PressEnterAsyncCommand", typeof(IAsyncCommand), typeof(TextBoxExBehavior),
                 new PropertyMetadata(null, (dp, e) =>
                 {
-                    // A handler is added for every non-null command assigned and never removed, so
-                    // replacing the command adds another KeyDown subscription and Enter runs the
-                    // command once per subscription.
+                    // The handler is removed on every change and added again only for a non-null
+                    // command, so at most one KeyDown subscription exists at a time.
+                    ((TextBoxEx)dp).KeyDown -= new KeyEventHandler(TextBoxEx_KeyDown);
                     if (e.NewValue is IAsyncCommand v)
                     {
                         ((TextBoxEx)dp).KeyDown += new KeyEventHandler(TextBoxEx_KeyDown);
