@@ -61,7 +61,10 @@ namespace ClientUserControls.Controls
                 items_list = value;
 
                 if (items_list != null)
+                {
                     ((INotifyCollectionChanged)items_list.Items).CollectionChanged += OnCollectionChanged;
+                    SetValue(HasItemsProperty, items_list.Items.Count > 0);
+                }
             }
         }
 
@@ -278,7 +281,7 @@ namespace ClientUserControls.Controls
 
         private void ClearSearchText()
         {
-            SearchBox.Clear();
+            SearchBox?.Clear();
         }
 
         /// <summary>
