@@ -251,6 +251,11 @@ namespace ClientUserControls.Controls
         {
             e.Handled = true;
 
+            if (Keyboard.FocusedElement is Visual new_focus && popup?.Child != null && popup.Child.IsAncestorOf(new_focus))
+            {
+                return;
+            }
+
             if (ClosePopupWhenLostFocus)
             {
                 ContentPopupIsOpen = false;
@@ -260,6 +265,11 @@ namespace ClientUserControls.Controls
         private void Popup_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             e.Handled = true;
+
+            if (e.NewFocus is Visual new_focus && popup?.Child != null && popup.Child.IsAncestorOf(new_focus))
+            {
+                return;
+            }
 
             if (ClosePopupWhenLostKeyboardFocus)
             {
