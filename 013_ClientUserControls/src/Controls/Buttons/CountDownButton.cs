@@ -45,7 +45,8 @@ namespace ClientUserControls.Controls.Buttons
         public static readonly DependencyProperty IsCooldownRunningProperty = DependencyProperty.Register("IsCooldownRunning", typeof(bool), typeof(CountDownButton), new PropertyMetadata(false, new PropertyChangedCallback((o, args) =>
         {
             CountDownButton count_down_button = (CountDownButton)o;
-            count_down_button.cooldown_timer.Start();
+            if ((bool)args.NewValue)
+                count_down_button.cooldown_timer.Start();
         })));
         public bool IsCooldownRunning
         {
@@ -105,6 +106,7 @@ namespace ClientUserControls.Controls.Buttons
             // reach zero.
             cooldown_timer.Interval = TimeSpan.FromSeconds(1);
             cooldown_timer.Tick += CooldownTimer_Tick;
+            cooldown_holder = DefaultCoolDownTime;
         }
 
         private void CooldownTimer_Tick(object sender, EventArgs e)
@@ -112,7 +114,8 @@ namespace ClientUserControls.Controls.Buttons
             // For example, with 00:10 remaining, the first tick shows 00:09 and the tenth tick
             // shows 00:00.
             cooldown_holder = cooldown_holder.Add(TimeSpan.FromSeconds(-1));
-            text_block_template.Text = cooldown_holder.ToString(FormatTime);
+            if (text_block_template != null)
+                text_block_template.Text = cooldown_holder.ToString(FormatTime);
             // At zero the timer stops, the flag is cleared and the remaining time is reloaded from
             // the default for the next run.
             if (cooldown_holder <= TimeSpan.Zero)
