@@ -28,6 +28,8 @@ namespace ClientUserControls.Controls
         private void OnKeyUp(object sender, KeyEventArgs e)
         {
             var itemsViewOriginal          = (CollectionView) CollectionViewSource.GetDefaultView(ItemsSource);
+            if (itemsViewOriginal == null)
+                return;
             // Case-sensitive substring match. Empty text shows every item.
             itemsViewOriginal.Filter = o => string.IsNullOrEmpty(Text) || o is string s && s.Contains(Text) || (o is ISearchTerm searchTerm && searchTerm.Terms.Any(term => term.Contains(Text)));
             itemsViewOriginal.Refresh();
