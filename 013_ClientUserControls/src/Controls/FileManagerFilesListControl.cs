@@ -171,10 +171,11 @@ namespace ClientUserControls.Controls
                         break;
                     case ModifierKeys.Shift:
                         // The range runs from the current anchor to the clicked row in either
-                        // direction; resetting SelectedIndex drops the old range before the new
-                        // one is added.
+                        // direction; clearing the selection and resetting SelectedIndex drops the
+                        // old range before the new one is added.
                         int left_index = SelectedIndex;
                         var right_index = ItemContainerGenerator.IndexFromContainer(container);
+                        SelectedItems.Clear();
                         SelectedIndex = left_index;
                         if (right_index > left_index)
                             AnySelectedItems(left_index, right_index);
@@ -299,17 +300,21 @@ namespace ClientUserControls.Controls
                 }
                 else
                 {
-                    // With no selection the first item is taken; this assumes the list is not
-                    // empty at this point.
-                    SelectedItem = Items[0];
+                    // With no selection the first item is taken, if the list has one.
+                    if (Items.Count > 0) SelectedItem = Items[0];
                 }
                 //Сфокусировать элемент
                 var new_result = ItemContainerGenerator.ContainerFromItem(SelectedItem);
-                ((Control)new_result)?.Focus();
+                if (new_result is Control new_control)
+                {
+                    new_control.Focus();
+                    selected_item_can_be_focused = false;
+                }
             }
             else
             {
                 ((Control)result).Focus();
+                selected_item_can_be_focused = false;
             }
         }
 
