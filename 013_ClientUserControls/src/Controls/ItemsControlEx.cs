@@ -142,6 +142,16 @@ namespace ClientUserControls.Controls
                 items_width.Clear();
                 HasHiddenItemsCommand?.Execute(has_hidden_items = false);
             }
+            else if (e.Action == NotifyCollectionChangedAction.Remove && e.OldItems != null
+                && e.OldStartingIndex >= 0 && e.OldStartingIndex < items_width.Count)
+            {
+                // Hidden items occupy the front indices, so drop the widths of removed hidden items.
+                items_width.RemoveRange(e.OldStartingIndex, System.Math.Min(e.OldItems.Count, items_width.Count - e.OldStartingIndex));
+                if (items_width.Count == 0)
+                {
+                    HasHiddenItemsCommand?.Execute(has_hidden_items = false);
+                }
+            }
             SetValue(HasItemsPropertyKey, Items.Count != 0);
         }
 
@@ -155,7 +165,7 @@ namespace ClientUserControls.Controls
 
         private void ItemsControlEx_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            if (HideHorizontalOverload && e.WidthChanged)
+            if (HideHorizontalOverload && e.WidthChanged && stack_panel != null)
             {
                 UpdateWidthOverload();
             }
