@@ -488,7 +488,7 @@ namespace ClientUserControls.Controls
                         // rows, so with virtualization an off-screen item yields null here.
                         foreach (IUserOrProjectWithSelection item in ItemsControl.Items)
                         {
-                            if (((ListBoxItem)ItemsControl.ItemContainerGenerator.ContainerFromItem(item)).Visibility != Visibility.Visible)
+                            if (ItemsControl.ItemContainerGenerator.ContainerFromItem(item) is ListBoxItem realized && realized.Visibility != Visibility.Visible)
                             {
                                 ListBoxItem lbi = (ListBoxItem)ItemsControl.ItemContainerGenerator.ContainerFromItem(item);
                                 lbi.Visibility = Visibility.Visible;
@@ -521,12 +521,12 @@ namespace ClientUserControls.Controls
                     if (!result.Contains(item))
                     {
                         ListBoxItem lbi = (ListBoxItem)ItemsControl.ItemContainerGenerator.ContainerFromItem(item);
-                        lbi.Visibility = Visibility.Collapsed;
+                        if (lbi != null) lbi.Visibility = Visibility.Collapsed;
                     }
                     else
                     {
                         ListBoxItem lbi = (ListBoxItem)ItemsControl.ItemContainerGenerator.ContainerFromItem(item);
-                        lbi.Visibility = Visibility.Visible;
+                        if (lbi != null) lbi.Visibility = Visibility.Visible;
                     }
                 }
             }
