@@ -5,6 +5,7 @@ namespace ClientUserControls.Controls
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
+    using System.Windows.Media;
     using ClientExtensions.Helpers;
 
     /// <summary>
@@ -90,7 +91,7 @@ namespace ClientUserControls.Controls
 
         private void ListBoxEx_Loaded(object sender, RoutedEventArgs e)
         {
-            if (scroll_viewer_ex == null)
+            if (scroll_viewer_ex == null || VisualTreeHelper.GetParent(scroll_viewer_ex) == null)
             {
                 var grid = ((DependencyObject)sender).GetChildrenElement<Grid>();
                 scroll_viewer_ex = grid.GetChildrenElement<ScrollViewerEx>();
