@@ -73,7 +73,7 @@ namespace ClientUserControls.Controls
                     }
                 }
 
-                if (loading_state == MessageViewerLoadingState.FirstLoad)
+                if (loading_state == MessageViewerLoadingState.FirstLoad && scroll_viewer != null)
                 {
                     scroll_viewer.ScrollToBottom();
                 }
@@ -115,7 +115,7 @@ namespace ClientUserControls.Controls
             }
             else
             {
-                if (scroll_on_bottom)
+                if (scroll_on_bottom && loading_state != MessageViewerLoadingState.FirstLoad)
                 {
                     if (loading_state == MessageViewerLoadingState.LoadingNew) return;
                     loading_state = MessageViewerLoadingState.LoadingNew;
