@@ -60,7 +60,7 @@ namespace ClientUserControls.Controls
         {
             // A new message while one is showing stops the old timer, so the new one gets a full
             // five seconds.
-            if (show_timer.IsEnabled) Hide();
+            if (show_timer.IsEnabled) show_timer.Stop();
             Visibility = Visibility.Visible;
             show_timer.Start();
         }
