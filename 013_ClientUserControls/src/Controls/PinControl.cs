@@ -71,8 +71,8 @@ namespace ClientUserControls.Controls
         {
             var pin_control = d as PinControl;
 
-            // Changes before the template is applied are skipped, and the colour is not set again
-            // later in OnApplyTemplate.
+            // Changes before the template is applied are skipped; OnApplyTemplate shows the pinned
+            // state once the button exists.
             if (pin_control != null && pin_control.PinButtonControl != null)
             {
                 if ((bool)e.NewValue)
@@ -108,6 +108,11 @@ namespace ClientUserControls.Controls
 
             pin_button_control = GetTemplateChild(PinButton) as ButtonEx;
             if (pin_button_control != null) pin_button_control.Click += Pin_button_controlOnClick;
+            if (pin_button_control != null && IsPinned)
+            {
+                pin_button_control.IconForeground = blue;
+                IsPinButtonVisible = true;
+            }
         }
 
         /// <summary>
