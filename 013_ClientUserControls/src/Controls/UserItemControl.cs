@@ -176,7 +176,7 @@ namespace ClientUserControls.Controls
         }
 
         public static readonly DependencyProperty HighlightOnMouseOverProperty = DependencyProperty.Register(
-            ("HighlightOnMouseOver"), typeof(bool), typeof(UserItemControl), new PropertyMetadata(null));
+            ("HighlightOnMouseOver"), typeof(bool), typeof(UserItemControl), new PropertyMetadata(false));
 
         public bool HighlightOnMouseOver
         {
