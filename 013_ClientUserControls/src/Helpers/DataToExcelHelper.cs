@@ -60,10 +60,10 @@ namespace ClientUserControls.Helpers
             try
             {
                 // The directory is joined by plain concatenation, so it must already end with a
-                // path separator. Colons from the current-culture timestamp become dots because a
-                // colon is not allowed in a Windows file name.
+                // path separator. Colons and slashes from the current-culture timestamp become dots
+                // because neither is allowed in a Windows file name.
                 string path = directory + "Аналитика по месяцам("
-                    + DateTime.Now.ToString(CultureInfo.CurrentCulture).Replace(':', '.') + ").xlsx";
+                    + DateTime.Now.ToString(CultureInfo.CurrentCulture).Replace(':', '.').Replace('/', '.') + ").xlsx";
 
                 //создание файла
                 SpreadsheetDocument document =
@@ -373,7 +373,7 @@ namespace ClientUserControls.Helpers
             // formatting do not throw UnauthorizedAccessException. The directory must end with a
             // separator.
             string path = directory + "Аналитика по Гипам("
-                + DateTime.Now.ToString(CultureInfo.CurrentCulture).Replace(':', '.') + ").xlsx";
+                + DateTime.Now.ToString(CultureInfo.CurrentCulture).Replace(':', '.').Replace('/', '.') + ").xlsx";
 
             // Only access-denied errors are turned into a dialog; any other exception goes up to
             // the caller.
