@@ -81,7 +81,11 @@ namespace ClientUserControls.Helpers
 
             //если Id первого отрицательный - мы буем выводить его первым - возвращаем отрицательное значение
             if (first.CommonEntry.Id < 0)
-                return -1;
+                return second.CommonEntry.Id < 0 ? 0 : -1;
+
+            //если Id второго отрицательный - выводим его первым
+            if (second.CommonEntry.Id < 0)
+                return 1;
 
             //сравнение внтури с помощью натурального компоратора
             int result = new NaturalStringComparer().Compare(first.CommonEntry.Name, second.CommonEntry.Name);
@@ -166,7 +170,11 @@ namespace ClientUserControls.Helpers
 
             //если Id первого отрицательный - мы буем выводить его первым - возвращаем отрицательное значение
             if (first.CommonEntry.Id < 0)
-                return -1;
+                return second.CommonEntry.Id < 0 ? 0 : -1;
+
+            //если Id второго отрицательный - выводим его первым
+            if (second.CommonEntry.Id < 0)
+                return 1;
 
             //сравнение внтури
             //условия в тч:
@@ -256,7 +264,11 @@ namespace ClientUserControls.Helpers
 
             //если Id первого отрицательный - мы буем выводить его первым - возвращаем отрицательное значение
             if (first.CommonEntry.Id < 0)
-                return -1;
+                return second.CommonEntry.Id < 0 ? 0 : -1;
+
+            //если Id второго отрицательный - выводим его первым
+            if (second.CommonEntry.Id < 0)
+                return 1;
 
             //если сравниваемые эелменты - папки - сравниваем внутри по имени
             if (first.CommonEntry.IsDirectory)
@@ -349,7 +361,11 @@ namespace ClientUserControls.Helpers
 
             //если Id первого отрицательный - мы буем выводить его первым - возвращаем отрицательное значение
             if (first.CommonEntry.Id < 0)
-                return -1;
+                return second.CommonEntry.Id < 0 ? 0 : -1;
+
+            //если Id второго отрицательный - выводим его первым
+            if (second.CommonEntry.Id < 0)
+                return 1;
 
             //если сравниваемые эелменты - папки - сравниваем внутри по имени
             if (first.CommonEntry.IsDirectory)
