@@ -144,6 +144,10 @@ namespace ClientUserControls.Models.Letters
             {
                 attach_to_send.SetError("Нет доступа к файлу");
             }
+            catch (UnauthorizedAccessException)
+            {
+                attach_to_send.SetError("Нет доступа к файлу");
+            }
             catch (DirectoryNotFoundException)
             {
                 attach_to_send.SetError("Файл не найден, расположение недоступно");
