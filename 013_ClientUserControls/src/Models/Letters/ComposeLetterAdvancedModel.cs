@@ -258,15 +258,15 @@ namespace ClientUserControls.Models.Letters
                         MailboxToAdd.First().Id, sender, recipient, trimmed_letter_number,
                         universal_time, is_notify, default);
 
-                // The letter number is removed from the reserved list only when it exists both in
-                // local settings and in the visible list. Single below throws if a number was
-                // saved twice.
+                // The letter number is removed from the reserved list only when it exists in
+                // local settings and the visible list is not empty. Single below throws if a
+                // number was saved twice.
                 if (booked_letter_numbers.Count != 0 && booked_letter_numbers != null && GetState().BookedLetterData.Find(f => f.LetterNumber == letter_number) != null)
                 {
                     LettersSettings letters_settings = GetState();
                     var booked_data = letters_settings.BookedLetterData.Single(d => d.LetterNumber == letter_number);
                     letters_settings.BookedLetterData.Remove(booked_data);
-                    var data_number = booked_letter_numbers.Single(data => data.LetterNumber == letter_number);
+                    var data_number = booked_letter_numbers.FirstOrDefault(data => data.LetterNumber == letter_number);
                     booked_letter_numbers.Remove(data_number);
                     SafeState(letters_settings);
                 }
