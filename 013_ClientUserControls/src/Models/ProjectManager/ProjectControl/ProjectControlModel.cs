@@ -199,7 +199,8 @@ namespace ClientUserControls.Models.ProjectManager.ProjectControl
             Log.Instance.ForMethod().Debug($"Begin {nameof(Letters_logic_OnNewLetter)}: Object " +
                               $"{nameof(sender)}={sender}; CommonEventArgs<(Int32 id_mailbox, CommonLetter common_letter)> {nameof(e)}={e};");
 
-            if (e.UserObject.common_letter.LetterType == CommonLetter.LType.Statement)
+            if (e.UserObject.common_letter.LetterType == CommonLetter.LType.Statement &&
+                e.UserObject.id_mailbox == this.ProjectMailBoxId)
             {
                 this.UpdateProjectLetters(e.UserObject.common_letter);
             }
@@ -384,6 +385,7 @@ namespace ClientUserControls.Models.ProjectManager.ProjectControl
                 await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(
                     DialogControlName.DialogsContainerUC,
                     new DialogBaseData("Внимание", ex.Message, "Ок", null, false));
+                return;
             }
 
             MoveKitsOnKitDelete(id_stage, index_number);
