@@ -101,6 +101,7 @@ namespace ClientUserControls.ViewModels.Analytics.ByMonthTab
         private bool can_transfer;
         private bool have_stages;
         private bool show_filter_popup;
+        private Task initialize_task;
 
         public ByMonthTableViewModel()
         {
@@ -174,7 +175,12 @@ namespace ClientUserControls.ViewModels.Analytics.ByMonthTab
                 foreach (LightType project_stage in common_project_stage_by_month_infos)
                 {
                     // A stage is placed by the latest PlannedTerm among its kits; a stage with no
-                    // kits makes Max throw, which fails this rebuild.
+                    // kits is skipped, as in InitializeAsync.
+                    if (!project_stage.CommonProjectKit.Any())
+                    {
+                        continue;
+                    }
+
                     DateTime max_date = project_stage.CommonProjectKit.Max(kit => kit.PlannedTerm);
                     ByMonthYearElement? year_element = (ByOneYearCollection.SourceCollection as ObservableCollection<ByMonthYearElement>).
                         FirstOrDefault(element => element.Year == max_date.Year);
@@ -268,6 +274,11 @@ namespace ClientUserControls.ViewModels.Analytics.ByMonthTab
 
             foreach (LightType root_stage in all_root_stages)
             {
+                if (!root_stage.CommonProjectKit.Any())
+                {
+                    continue;
+                }
+
                 DateTime time_max = root_stage.CommonProjectKit.Max(kit => kit.PlannedTerm).Date;
 
                 if (ByOneYearCollection.SourceCollection is not ObservableCollection<ByMonthYearElement> years)
@@ -593,10 +604,14 @@ namespace ClientUserControls.ViewModels.Analytics.ByMonthTab
 
         public override void OnNavigatedTo(NavigationContext navigation_context)
         {
-            // Navigation can happen many times; loading only when no years exist avoids loading
-            // twice and subscribing to updates twice.
-            if (YearsCollection.Count < 1)
-                InitializeAsync().ForgetSafely();
+            // Navigation can happen many times; loading only on the first navigation avoids loading
+            // twice and subscribing to updates twice. A first load that failed before adding any
+            // year is run again.
+            if (initialize_task == null || (initialize_task.IsFaulted && YearsCollection.Count < 1))
+            {
+                initialize_task = InitializeAsync();
+                initialize_task.ForgetSafely();
+            }
         }
     }
 }
