@@ -272,8 +272,8 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
         {
             // The appended 0 keeps Min from throwing on an empty list and caps the result at 0. A
             // stage ending in 5 days still gives 0, and only overdue stages give a negative count.
-            // A stage with a null EndDate throws at .Value.
-            return Stages.Select(stage_element => (int)(stage_element.EndDate - DateTime.Today).Value.TotalDays).Concat(new[] { 0 }).Min();
+            // Stages with a null EndDate are skipped.
+            return Stages.Where(stage_element => stage_element.EndDate.HasValue).Select(stage_element => (int)(stage_element.EndDate - DateTime.Today).Value.TotalDays).Concat(new[] { 0 }).Min();
         }
 
         private void MouseMove(Image img)
