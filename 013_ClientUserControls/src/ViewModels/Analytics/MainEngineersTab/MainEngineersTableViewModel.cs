@@ -45,6 +45,7 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
         private Filter gip_filter;
         private ListCollectionView main_engineers_list;
         private bool can_transfer;
+        private Task initialize_task;
 
         private ObservableCollection<MainEngineerElement> EngineersList
         {
@@ -145,8 +146,12 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
         public override void OnNavigatedTo(NavigationContext navigation_context)
         {
             // Loads only on the first visit; later navigations keep the populated table and its
-            // event subscription.
-            if (MainEngineersList.Count == 0) GeneralClass.ForgetSafely(InitializeAsync());
+            // event subscription. A first load that failed before adding anything is run again.
+            if (initialize_task == null || (initialize_task.IsFaulted && FiltersList.Count == 0 && EngineersList.Count == 0))
+            {
+                initialize_task = InitializeAsync();
+                GeneralClass.ForgetSafely(initialize_task);
+            }
         }
 
         private async Task InitializeAsync()
@@ -211,6 +216,7 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
                 var updated_engineer = ((ObservableCollection<MainEngineerElement>) MainEngineersList.SourceCollection).FirstOrDefault(element => element.MainEngineer.Id == new_project.IdUserGIP);
                 updated_engineer?.ProjectsList.AddNewItem(new_project_element);
                 updated_engineer?.ProjectsList.CommitNew();
+                if (updated_engineer != null) CheckFilter(updated_engineer);
                 // Refreshing the engineer list and then the name filter keeps the hide-engineer
                 // submenu in step with engineers added or removed by this update.
                 await UpdateEngineersAsync();
@@ -345,9 +351,9 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
                     // A stage counts as overdue when fewer than 8 whole days remain and its
                     // documentation has not been sent. Example: an end date 5 days from today
                     // gives 5 < 8, so the project is hidden while this filter is selected.
-                    // EndDate.Value throws if a stage has no end date.
+                    // Stages with no end date are skipped.
                     var flag_with_overdue = FiltersList.First(filter => filter.Name == "Скрыть с просрочкой").IsSelected &&
-                        project_element.Stages.Any(element =>
+                        project_element.Stages.Where(element => element.EndDate.HasValue).Any(element =>
                         {
                             // The cast truncates toward zero, so 7.9 days becomes 7 and -0.5 days
                             // becomes 0.
@@ -359,7 +365,7 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
                     // both kinds of stages is hidden by either filter, because each check uses
                     // Any.
                     var flag_without_overdue = FiltersList.First(filter => filter.Name == "Скрыть без просрочки").IsSelected &&
-                        project_element.Stages.Any(element =>
+                        project_element.Stages.Where(element => element.EndDate.HasValue).Any(element =>
                         {
                             var difference = (int) (element.EndDate.Value - DateTime.Today).TotalDays;
                             return difference > 8 || element.DocumentationSent;
@@ -516,6 +522,7 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
 
         private void MadeAllGipVisible()
         {
+            if (GIPFilter == null) return;
             foreach (var filter in GIPFilter.CollectionForSubFilters)
             {
                 filter.IsSelected = false;
@@ -530,6 +537,7 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
 
         private void SaveFilters()
         {
+            if (anallytics_by_gip_settings == null) return;
             // Lists are copied so later edits to the observable collections do not alter the saved
             // settings object.
             anallytics_by_gip_settings.Filters = new List<object>(FiltersList);
@@ -565,6 +573,7 @@ namespace ClientUserControls.ViewModels.Analytics.MainEngineersTab
                     await new_engineer.LoadDataAsync();
                     MainEngineersList.AddNewItem(new_engineer);
                     MainEngineersList.CommitNew();
+                    CheckFilter(new_engineer);
                 }
             }
         }
