@@ -18,13 +18,13 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 			{
 				int num = summary_table_row.LeagueInfo.LeaguePosition.CurrentPosition.Position;
 				int num2 = summary_table_row2.LeagueInfo.LeaguePosition.CurrentPosition.Position;
-				// With ascending order, x = 0 returns 1 even when y is also 0, so equal unranked
-				// rows never compare equal.
+				// Position 0 sorts after every ranked row in both directions, and two unranked
+				// rows compare equal.
 				if (this.SortDirection == ListSortDirection.Ascending)
 				{
 					if (num == 0)
 					{
-						result = 1;
+						result = num2 == 0 ? 0 : 1;
 					}
 					else if (num2 == 0)
 					{
@@ -37,11 +37,11 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 				}
 				else if (num2 == 0)
 				{
-					result = 1;
+					result = num == 0 ? 0 : -1;
 				}
 				else if (num == 0)
 				{
-					result = -1;
+					result = 1;
 				}
 				else
 				{
