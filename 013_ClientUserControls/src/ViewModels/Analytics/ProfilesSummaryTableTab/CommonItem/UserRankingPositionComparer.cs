@@ -23,7 +23,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 				{
 					if (x2 == 0)
 					{
-						result = 1;
+						result = (y2 == 0) ? 0 : 1;
 					}
 					else if (y2 == 0)
 					{
@@ -36,11 +36,11 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 				}
 				else if (y2 == 0)
 				{
-					result = 1;
+					result = (x2 == 0) ? 0 : -1;
 				}
 				else if (x2 == 0)
 				{
-					result = -1;
+					result = 1;
 				}
 				else
 				{
