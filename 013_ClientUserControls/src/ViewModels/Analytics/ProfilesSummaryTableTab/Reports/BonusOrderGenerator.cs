@@ -357,12 +357,12 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Report
         }
         private Paragraph CreateDirectorSignature()
         {
-            // ParagraphProperties appears after the two Break runs; the schema expects pPr as the
-            // first child, so the right alignment may not be honored by Word.
+            // ParagraphProperties comes first, as the schema expects pPr as the first child, so
+            // the right alignment is honored by Word.
             var paragraph = new Paragraph(
-                new Run(new Break()),
-                new Run(new Break()),
                 new ParagraphProperties { Justification = new Justification() { Val = JustificationValues.Right } },
+                new Run(new Break()),
+                new Run(new Break()),
                 new Run(new Text("Генеральный директор                                 ____________________ И.И.Петров")));
             return paragraph;
         }
