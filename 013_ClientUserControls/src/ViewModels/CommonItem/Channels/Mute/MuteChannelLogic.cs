@@ -119,6 +119,10 @@ namespace ClientUserControls.ViewModels.CommonItem.Channels.Mute
             MuteChannelItemBase target_mute = Mutes.SingleOrDefault(m => m.Time == time);
             if (target_mute != null)
             {
+                foreach (MuteChannelItemBase mute in Mutes.Where(m => m != target_mute && m.IsMuteOn).ToList())
+                {
+                    mute.StopMute();
+                }
                 target_mute.SetMute(time, mute_start_time);
             }
             else
