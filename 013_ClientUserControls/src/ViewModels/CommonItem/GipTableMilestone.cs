@@ -214,7 +214,7 @@ namespace ClientUserControls.ViewModels.CommonItem
             // Если для контрольной точки разрешен текст и он не пуст. Или текст разрешен, просто показыаем кнопку.
             // UPD. Все равно показывать кнопку, если доступ на редактирование. Для унификации интерфейса.
             CanUserDownload = has_rights && (!string.IsNullOrWhiteSpace(this.CreatedAction?.CreatedAction?.AdditionalText)
-                              || !this.CreatedAction.CreatedAction.AvailableContainAdditionalText);
+                              || this.CreatedAction?.CreatedAction?.AvailableContainAdditionalText == false);
 
             ShowRedBorderOnAdditionalText = Group.Model.Project.CreatorsIds.Any(i => i == ClientLogic.LANROTOGeneral.Instace.MyProfile.Id)
                                          && string.IsNullOrWhiteSpace(AdditionalDescription);
@@ -231,7 +231,7 @@ namespace ClientUserControls.ViewModels.CommonItem
             {
                 bool is_dialog_res = false;
 
-                await Application.Current.Dispatcher.InvokeAsync(async () =>
+                await await Application.Current.Dispatcher.InvokeAsync(async () =>
                {
                    is_dialog_res
                         = await LANROTODialog.Instace.DialogCommonLogic.ShowConfirmationAsync(
