@@ -28,6 +28,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
     public sealed class CreateWorkAfterHoursStatementData : CreateStatementData
     {
         private string total_over_work;
+        private readonly List<INotifyPropertyChanged> subscribed_items = new List<INotifyPropertyChanged>();
 
         public string TotalOverWork
         {
@@ -133,6 +134,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
                         if (new_item is INotifyPropertyChanged new_item_observable)
                         {
                             new_item_observable.PropertyChanged += OnPropertyChanged;
+                            subscribed_items.Add(new_item_observable);
                         }
                     }
 
@@ -144,6 +146,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
                         if (old_item is INotifyPropertyChanged old_item_observable)
                         {
                             old_item_observable.PropertyChanged -= OnPropertyChanged;
+                            subscribed_items.Remove(old_item_observable);
                         }
                     }
 
@@ -155,6 +158,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
                         if (old_item is INotifyPropertyChanged old_item_observable)
                         {
                             old_item_observable.PropertyChanged -= OnPropertyChanged;
+                            subscribed_items.Remove(old_item_observable);
                         }
                     }
 
@@ -164,13 +168,11 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
                     CalculateTotalOverWork();
                     break;
                 case NotifyCollectionChangedAction.Reset:
-                    foreach (var old_item in e.OldItems)
+                    foreach (var old_item_observable in subscribed_items)
                     {
-                        if (old_item is INotifyPropertyChanged old_item_observable)
-                        {
-                            old_item_observable.PropertyChanged -= OnPropertyChanged;
-                        }
+                        old_item_observable.PropertyChanged -= OnPropertyChanged;
                     }
+                    subscribed_items.Clear();
 
                     CalculateTotalOverWork();
                     break;
