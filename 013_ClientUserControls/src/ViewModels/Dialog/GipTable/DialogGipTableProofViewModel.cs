@@ -317,8 +317,8 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                     return false;
                 }
 
-                // Only access-denied and invalid-proof faults are caught; any other exception
-                // escapes and leaves BlockAcceptCancelButtons false, so Accept stays disabled.
+                // Access-denied and invalid-proof faults get their own handlers; any other exception
+                // is logged and shown, and BlockAcceptCancelButtons is restored as well.
                 await Model.project_milestone_logic.UploadProofAsync(SelectedProofType, Action, proof_id, CancellationToken.None);
 
                 BlockAcceptCancelButtons = true;
@@ -340,6 +340,18 @@ namespace ClientUserControls.ViewModels.Dialog.GipTable
                 return false;
             }
             catch (FaultException<ProofIsNotValidException> ex)
+            {
+                Log.Instance.ForMethod().Error(ex);
+
+                await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(ClientExtensions.Types.DialogControlName.OkMessageBox, new DialogBaseData("Предупреждение", ex.Message, "Ок"));
+
+                BlockAcceptCancelButtons = true;
+
+                Log.Instance.ForMethod().Debug($"End {nameof(TryDownloadResultAsync)}: Return false={false}");
+
+                return false;
+            }
+            catch (Exception ex)
             {
                 Log.Instance.ForMethod().Error(ex);
 
