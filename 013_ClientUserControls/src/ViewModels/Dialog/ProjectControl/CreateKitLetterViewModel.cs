@@ -225,6 +225,11 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                 // Reserving is the first step and is stored in local settings before any check
                 // below, so a number can stay booked even when sending is later refused.
                 SetOrSearchLetterNumber = await BookLetterNumberAsync(LocalDate);
+                booked_letter_numbers.Add(new LettersSettings.BookedData
+                {
+                    LetterNumber = SetOrSearchLetterNumber,
+                    CreationDate = LocalDate.ToUniversalTime()
+                });
                 if (string.IsNullOrWhiteSpace(SetOrSearchLetterNumber))
                 {
                     await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(
