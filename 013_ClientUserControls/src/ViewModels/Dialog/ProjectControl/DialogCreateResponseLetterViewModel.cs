@@ -69,7 +69,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
 			// Cancel unsubscribe.
 			Model.RemarkLettersList.CollectionChanged += RemarkLettersList_CollectionChanged;
 			PermissionMailCollection = new ObservableCollection<KitLetterElement>(Model.RemarkLettersList.Select(letter => new KitLetterElement(letter, false)));
-			// Hides the content when no letters are loaded yet; it is not recomputed as letters
+			// Hides the content when no letters are loaded yet; it is shown again as letters
 			// arrive.
 			IsVisible = Model.RemarkLettersList.Count > 0;
 			
@@ -152,6 +152,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
 					if (letter != null)
 					{
 						PermissionMailCollection.Add(new KitLetterElement(letter, false));
+						IsVisible = true;
 					}
 					break;
 				case System.Collections.Specialized.NotifyCollectionChangedAction.Remove:
