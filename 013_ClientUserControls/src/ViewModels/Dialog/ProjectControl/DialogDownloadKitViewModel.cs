@@ -337,11 +337,10 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
             Log.Instance.ForMethod().Debug("Begin InitializeAsync");
             IsCancelButtonEnabled = false;
 
-            string path_to_draft_dir = await Model.kit_logic.GetPathToDraftDirAsync(Kit.Id, CancellationToken.None);
-
             CommonFileSystemEntryFileManager common_file_system_entry_file_manager;
             try
             {
+                string path_to_draft_dir = await Model.kit_logic.GetPathToDraftDirAsync(Kit.Id, CancellationToken.None);
                 common_file_system_entry_file_manager = await file_manager_logic
                                                                    .GetFileSystemEntryAsync(path_to_draft_dir, CancellationToken.None);
                 // Cancel stays disabled while the draft folder is being fetched and is enabled as
@@ -514,6 +513,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
             bool reload_flag = Model.KitsList.First(kit => kit.Id == Kit.Id).IdUserLoader.HasValue;
             IsCancelButtonEnabled = false;
             IsCheckboxesEnabled = false;
+            SelectedEntriesList.Clear();
             GetSelectedItems(Items[0]);
             // Ids are read with .Value; GetSelectedItems has skipped dummy nodes, so every
             // collected entry is expected to carry an id here.
@@ -541,7 +541,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                     // Accept.
                     if (is_reloaded)
                     {
-                        await Model.kit_logic.SortAndLoadAsync(selected_items_id_array, Kit.Id, Comment, SelectedConfigOption.Guid, CancellationToken.None);
+                        await Model.kit_logic.SortAndLoadAsync(selected_items_id_array, Kit.Id, Comment, SelectedConfigOption?.Guid, CancellationToken.None);
                         Accept();
                     }
 
@@ -549,7 +549,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                 }
                 else
                 {
-                    await Model.kit_logic.SortAndLoadAsync(selected_items_id_array, Kit.Id, Comment, SelectedConfigOption.Guid, CancellationToken.None);
+                    await Model.kit_logic.SortAndLoadAsync(selected_items_id_array, Kit.Id, Comment, SelectedConfigOption?.Guid, CancellationToken.None);
                     Accept();
                 }
             }
@@ -615,7 +615,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                 }
 
                 // Entries are matched by id, so a node already collected on a previous pass is not
-                // added again; the list is cleared only by GetPreviewAsync.
+                // added again; callers clear the list before each collecting pass.
                 if (object_info.IsChecked &&
                     SelectedEntriesList.All(info =>
                         info.BaseEntry.Id != object_info.BaseEntry.Id))
