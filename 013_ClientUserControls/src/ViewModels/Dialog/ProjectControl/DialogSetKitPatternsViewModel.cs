@@ -126,32 +126,36 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                     {
                         if (old_kit.IdStage == this.StageId)
                         {
-                            // First throws if the kit is missing from the list. A removed deleted
-                            // kit of this stage would never have been added.
-                            var first = this.StageKitsList.First(element => element.Kit.Id == old_kit.Id);
+                            // A removed deleted kit of this stage was never added, so the lookup
+                            // may find nothing and the removal is then skipped.
+                            var first = this.StageKitsList.FirstOrDefault(element => element.Kit.Id == old_kit.Id);
                             this.StageKitsList.Remove(first);
                         }
                     }
                     break;
                 case NotifyCollectionChangedAction.Replace:
-                    // A Replace that moves a kit into this stage looks it up with First, which
-                    // throws because the kit was never listed.
+                    // A Replace that moves a kit into this stage finds no listed element, so the
+                    // kit is added instead.
                     if ((e.NewItems[0] as CommonProjectKit) is CommonProjectKit replaced_kit)
                     {
                         if (replaced_kit.IdStage == this.StageId)
                         {
                             if (replaced_kit.KitStat.Uid != CommonProjectKit.KitStatus.UID.Obsolete)
                             {
-                                var first = this.StageKitsList.First(element => element.Kit.Id == replaced_kit.Id);
+                                var first = this.StageKitsList.FirstOrDefault(element => element.Kit.Id == replaced_kit.Id);
                                 var index_of = this.StageKitsList.IndexOf(first);
                                 // The element is rebuilt, so its selection resets to
                                 // ShortKitElement's default.
-                                this.StageKitsList[index_of] = new ShortKitElement(replaced_kit, this.Model.StagesList.First(stage => stage.Id == replaced_kit.IdStage));
+                                if (index_of < 0)
+                                    this.StageKitsList.Add(new ShortKitElement(replaced_kit, this.Model.StagesList.First(stage => stage.Id == replaced_kit.IdStage)));
+                                else
+                                    this.StageKitsList[index_of] = new ShortKitElement(replaced_kit, this.Model.StagesList.First(stage => stage.Id == replaced_kit.IdStage));
                             }
                             else
                             {
-                                // A kit marked deleted through Replace is dropped from the list.
-                                var first = this.StageKitsList.First(element => element.Kit.Id == replaced_kit.Id);
+                                // A kit marked deleted through Replace is dropped from the list,
+                                // if it is listed.
+                                var first = this.StageKitsList.FirstOrDefault(element => element.Kit.Id == replaced_kit.Id);
                                 this.StageKitsList.Remove(first);
                             }
                         }
