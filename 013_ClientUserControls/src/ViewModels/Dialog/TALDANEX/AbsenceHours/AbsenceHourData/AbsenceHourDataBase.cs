@@ -338,7 +338,7 @@ namespace ClientUserControls.ViewModels.Dialog.TALDANEX.AbsenceHours.AbsenceHour
 			// recorded at Init. NotFilledHour sets no selection during Init, so its original cause
 			// is null and only the first part applies to it.
 			return (SelectedAttachedCause != null && FillingType == FillingType.NotFilled) ||
-			       original_attached_cause != null && selected_attached_cause != original_attached_cause;
+			       original_attached_cause != null && selected_attached_cause != null && selected_attached_cause != original_attached_cause;
 		}
 
 		/// <summary>
