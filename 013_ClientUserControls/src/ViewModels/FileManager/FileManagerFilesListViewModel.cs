@@ -359,12 +359,14 @@ public sealed class FileManagerFilesListViewModel : FileManagerBase
         {
             interrupter_on_mouse_move.StopTimer();
             interrupter_on_selection.StopTimer();
+            can_update_on_mouse_move = true;
+            can_update_on_selection = true;
         }
     }
 
     private void PanelLogic_OnPanelActivationChanged(object sender, bool e) => InActivePanel = e;
 
-    private void StartUpdate()
+    private async void StartUpdate()
     {
         // While search results are shown the list is not refreshed from the current folder, which
         // would overwrite the results.
@@ -378,9 +380,16 @@ public sealed class FileManagerFilesListViewModel : FileManagerBase
             if (CurrentEntry is not null && !string.IsNullOrWhiteSpace(CurrentEntry.FullPath))
             {
 
-                // This blocks the calling thread until the server returns the entry, and
-                // CurrentEntry is replaced with the fresh copy before its children are read.
-                CurrentEntry = tab.ServerLogic.GetFileSystemEntryAsync(CurrentEntry.FullPath, CancellationToken.None).Result;
+                // The server call is awaited on the calling context, and CurrentEntry is replaced
+                // with the fresh copy before its children are read. A folder opened or a search
+                // started meanwhile is left alone.
+                string requested_path = CurrentEntry.FullPath;
+                var fresh_entry = await tab.ServerLogic.GetFileSystemEntryAsync(requested_path, CancellationToken.None).ConfigureAwait(true);
+                if (search.IsActive || CurrentEntry?.FullPath != requested_path)
+                {
+                    return;
+                }
+                CurrentEntry = fresh_entry;
                 List<int> current_folder_entries = new List<int>();
                 // If the folder cannot be fetched or has no children, nothing is refreshed and the
                 // existing rows stay.
@@ -621,7 +630,7 @@ public sealed class FileManagerFilesListViewModel : FileManagerBase
                 }
                 else
                 {
-                    SelectedEntry = Items.First();
+                    SelectedEntry = Items.FirstOrDefault();
                 }
             }
         }
