@@ -221,15 +221,15 @@ namespace ClientUserControls.ViewModels.FileManager
                             result_path += substring + "\\";
                         }
 
-                        // A path with no separator, or one directly under the root, leaves "" or
-                        // "\". The original path is then kept as it was.
+                        // A path with no separator leaves "", and the original path is then kept
+                        // as it was. A path directly under the root leaves "\", the root folder.
                         if (result_path == "")
                         {
                             result_path = full_path;
                         }
                         else if (result_path == @"\")
                         {
-                            result_path = full_path;
+                            result_path = @"\";
                         }
 
                         var result_entryri = (await AddressBar.SetAddressAsync(result_path, System.Threading.CancellationToken.None));
