@@ -407,14 +407,16 @@ namespace ClientUserControls.ViewModels.FileManager
         /// </summary>
         private void FlushAllSelectedEntries()
         {
-            // Unlike FlushEntriesOnSingleSelection this does not clear the list, so unchecked
-            // entries remain in SelectedEntriesList.
+            // Like FlushEntriesOnSingleSelection this clears the list once the entries are
+            // unchecked.
             for (var i = 0; i < SelectedEntriesList.Count; i++)
             {
                 var info = SelectedEntriesList[i];
 
                 info.IsChecked = false;
             }
+
+            SelectedEntriesList.Clear();
         }
 
         /// <summary>
@@ -495,7 +497,7 @@ namespace ClientUserControls.ViewModels.FileManager
                         var isChecked = CheckCurrentLevelSelection(entry, true);
 
                         //если есть хоть одна отметка (любая) по условию
-                        if (isChecked == false || isChecked == null) SetParentCheckbox(entry, false);
+                        if (isChecked == false) SetParentCheckbox(entry, false);
                     }
                     //Если 1-й, то мы это воспринимаем по-старому
                     else entry.IsChecked = false;
@@ -516,7 +518,7 @@ namespace ClientUserControls.ViewModels.FileManager
                     else entry.IsChecked = false;
                     break;
                 case TreeViewFileManagerSelectionMods.OneFile:
-                    // The list keeps the entry; the next check's flush unchecks it again.
+                    // The list is emptied, so the entry can be checked again.
                     FlushAllSelectedEntries();
                     break;
                 case TreeViewFileManagerSelectionMods.OneFolder:
