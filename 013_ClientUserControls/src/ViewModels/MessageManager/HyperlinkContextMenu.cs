@@ -42,9 +42,9 @@ namespace ClientUserControls.ViewModels.MessageManager {
 		}
 		private static async Task NavigateAsync(string arg) {
 			try {
-				// Anything starting with "http" goes to the shell; any other text is treated as a
+				// Only absolute http/https addresses go to the shell; any other text is treated as a
 				// local path and shown selected in Explorer.
-				if(arg.StartsWith("http")) {
+				if(Uri.TryCreate(arg, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)) {
 					Process.Start(new ProcessStartInfo(arg));
 				} else {
 					// Quotes are stripped before the path is wrapped in quotes, so an embedded
