@@ -245,9 +245,9 @@ namespace ClientUserControls.ViewModels.MessageManager
         public IModelImage GetImage(string hash) => string.IsNullOrEmpty(hash) ? null : Images.FirstOrDefault(i => i.Hash == hash);
 
         /// <summary>
-        /// Ids of 0 or less are never looked up.
+        /// Negative ids are never looked up.
         /// </summary>
-        public IModelImage GetImage(int id) => id > 0 ? Images.FirstOrDefault(i => i.Id == id) : null;
+        public IModelImage GetImage(int id) => id >= 0 ? Images.FirstOrDefault(i => i.Id == id) : null;
 
 
         public IModelImage AddImage(ImagePreviewItem image)
@@ -274,9 +274,9 @@ namespace ClientUserControls.ViewModels.MessageManager
                 var bytes = ImageHelper.ConvertToJpgBytes(source, 100);
                 if (bytes != null && bytes.Length <= MaxImageLength)
                 {
-                    // The preview id is the current image count, so ids follow insertion order: 0
-                    // for the first image, up to 4 for the fifth.
-                    var image = new ImagePreviewItem(Images.Count,
+                    // The preview id is one more than the highest id present, so ids stay unique:
+                    // 0 for the first image.
+                    var image = new ImagePreviewItem(NextImageId(),
                         ImageHelper.ToBitmapImage(bytes, 80), bytes, ".jpg");
                     if (Images.FirstOrDefault(i => i.Hash == image.Hash) == null)
                     Images.Add(image);
@@ -310,7 +310,7 @@ namespace ClientUserControls.ViewModels.MessageManager
             // null.
             if (CanAddImage() && bytes.Length <= MaxImageLength)
             { 
-             var image = new ImagePreviewItem(Images.Count,ImageHelper.ToBitmapImage(bytes, 80),bytes, ext, name);
+             var image = new ImagePreviewItem(NextImageId(),ImageHelper.ToBitmapImage(bytes, 80),bytes, ext, name);
              if (Images.FirstOrDefault(i => i.Hash == image.Hash) == null)
               Images.Add(image);
             }
@@ -324,6 +324,8 @@ namespace ClientUserControls.ViewModels.MessageManager
         /// comparison gives false, and adding is refused.
         /// </summary>
         private bool CanAddImage() => !IsEditMessage && Images?.Count < 5;
+
+        private int NextImageId() => Images.Count == 0 ? 0 : Images.Max(i => i.Id) + 1;
 
         private void DeleteImage(ImagePreviewItem image)
         {
