@@ -302,6 +302,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 				if (IsLoading) return;
 
 				IsLoading						= true;
+				try {
 				int						from				= message.Id;
 				// Always fetches 25 messages starting at the found message, which lands at the top
 				// of the window.
@@ -317,7 +318,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 				}
 				scroll_viewer.ScrollToTopAndUpdate();
 
-				// Stops here if the window is now empty of real ids. IsLoading then stays true.
+				// Stops here if the window is now empty of real ids. IsLoading is then reset.
 				if (first_loaded_message_id < 1) return;
 
 				IsHistory			= true;
@@ -335,7 +336,9 @@ namespace ClientUserControls.ViewModels.MessageManager {
 				// the same message. Example: offset 0, height 800 before and 1400 after gives
 				// offset 600.
 				scroll_viewer.ScrollToVerticalOffsetAndUpdate(vertical_offset + new_height - old_height);
-				IsLoading						= false;
+				} finally {
+					IsLoading						= false;
+				}
 			});
 			RightUserPanelSizeChangedCommand = new SyncCommand(RightUserPanelSizeChanged);
 			RightUserPanelButtonCommand = new SyncCommand(RightUserPanelButton);
@@ -463,6 +466,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 			if (IsLoading) return;
 
 			IsLoading						= true;
+			try {
 			int						from				= id_message;
 			int						to					= id_message + 25;
 			int						total				= to - from;
@@ -489,7 +493,9 @@ namespace ClientUserControls.ViewModels.MessageManager {
 			}
 			double	new_height		= scroll_viewer.GetUpdatedActualHeight();
 			scroll_viewer.ScrollToVerticalOffsetAndUpdate(vertical_offset + new_height - old_height);
-			IsLoading						= false;
+			} finally {
+				IsLoading						= false;
+			}
 		}
 
 		private async Task InitializeLogicAsync() {
