@@ -8,6 +8,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Markup;
 using CoreLogicC;
 
 using WpfAnimatedGif;
@@ -209,13 +210,14 @@ namespace ClientUserControls.ViewModels.MessageManager
                                                      RegexOptions.IgnoreCase))
                         {
                             // The second ':'-separated field is the smiley name; "{sml:wink:}"
-                            // gives "wink". The first pack path containing that name as a
-                            // substring is used. First throws InvalidOperationException if no path
-                            // contains it.
-                            var smile = new Smile(general_info_logic.GetSmilesPack().
-                                              First(smile_path => smile_path.Contains(part.Split(new char[] { ':' })[1])));
+                            // gives "wink". The first pack file named so is used. If there is
+                            // none, the tag is shown as text.
+                            var found_path = general_info_logic.GetSmilesPack().
+                                              FirstOrDefault(smile_path => Path.GetFileName(smile_path).Split(new char[] { '.' })[0] == part.Split(new char[] { ':' })[1]);
 
-                            paragraph.Inlines.Add(new InlineUIContainer(smile.Image));
+                            if (found_path != null)
+                                paragraph.Inlines.Add(new InlineUIContainer(new Smile(found_path).Image));
+                            else paragraph.Inlines.Add(NewRun(Unescape(part)));
                         }
                         else paragraph.Inlines.Add(NewRun(Unescape(part)));
                     }
@@ -261,7 +263,7 @@ namespace ClientUserControls.ViewModels.MessageManager
 
                             var full_path = general_info_logic.GetSmilesPack().
                                     Any(string_path =>
-                                            string_path.Contains(image_tag.Split(new char[] { ':' })[1]));
+                                            string_path.Contains(image_tag.Split(new char[] { ':' }).ElementAtOrDefault(1) ?? string.Empty));
                             if (full_path)
                             {
                                 copied_inlines.Add(new Run(image_tag));
@@ -290,8 +292,8 @@ namespace ClientUserControls.ViewModels.MessageManager
                 }
                 else
                 {
-                    // Blocks other than paragraphs are added to the copy as they are, not rebuilt.
-                    copy_document.Blocks.Add(block);
+                    // Blocks other than paragraphs are added to the copy as cloned copies, not rebuilt.
+                    copy_document.Blocks.Add((Block)XamlReader.Parse(XamlWriter.Save(block)));
                 }
 
                 // The one list is reused for every paragraph, so it is emptied before the next
@@ -335,7 +337,7 @@ namespace ClientUserControls.ViewModels.MessageManager
                             // source document.
                             string name = image.Tag.ToString().Split(new char[] { ':' })[1];
                             var smile = new Smile(general_info_logic.GetSmilesPack().
-                                                    First(smile_path => smile_path.Contains(name)));
+                                                    First(smile_path => Path.GetFileName(smile_path).Split(new char[] { '.' })[0] == name));
 
                             copied_inlines.Add(new InlineUIContainer(smile.Image));
                         }
