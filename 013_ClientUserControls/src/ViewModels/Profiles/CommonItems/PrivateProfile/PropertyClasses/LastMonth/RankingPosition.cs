@@ -53,6 +53,13 @@ namespace ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.Prop
                 place_difference = System.Math.Abs(total_number - current);
                 is_up_position = place_difference != 0 ? false : null;
             }
+            else if (current == 0)
+            {
+                // With no current place, the difference is measured from the bottom, old total minus
+                // old. It is true when nonzero and null when old equals old total.
+                place_difference = System.Math.Abs(old_total_number - old);
+                is_up_position = place_difference != 0 ? true : null;
+            }
             else
             {
                 // Both months ranked: the difference is absolute, so its direction comes only from
