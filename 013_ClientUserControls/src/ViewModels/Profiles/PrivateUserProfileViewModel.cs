@@ -55,12 +55,14 @@ namespace ClientUserControls.ViewModels.Profiles
 		}
 
 		/// <summary>
-		/// Disposes the old profile data before reloading. This assumes PrivateProfile and User
-		/// were already loaded by an earlier navigation.
+		/// Disposes the old profile data before reloading. Does nothing until User has been
+		/// loaded by an earlier navigation.
 		/// </summary>
 		private void OnOnTimeEvent(object sender, EventArgs e)
 		{
-			PrivateProfile.Dispose();
+			if (User == null) return;
+
+			PrivateProfile?.Dispose();
 
 			InitializeAsync(User.Id).ForgetSafely();
 		}
@@ -173,8 +175,7 @@ namespace ClientUserControls.ViewModels.Profiles
 
 
 		/// <summary>
-		/// IsLoading is reset only on success. If loading throws, the tab stays in its loading
-		/// state.
+		/// IsLoading is reset when loading ends, whether it succeeds or throws.
 		/// </summary>
 		private async Task InitializeAsync(int user_id)
 		{
@@ -192,11 +193,10 @@ namespace ClientUserControls.ViewModels.Profiles
 
                 // Wraps whatever the exception handler returns.
                 PrivateProfile = new PrivateProfileInfo(common_private_profile_info);
-
-				IsLoading = false;
 			}
 			finally
 			{
+				IsLoading = false;
 				profile_logic?.Dispose();
 			}
 		}
@@ -210,7 +210,7 @@ namespace ClientUserControls.ViewModels.Profiles
 		{
 			var (user_id, tab, other_data) = PrismHelper.GetParameter<(int user_id, ProfileTabName tab, int other_data)>(navigation_context, "profiles");
 
-			return user_id == User.Id;
+			return User != null && user_id == User.Id;
 		}
 
 		/// <summary>
