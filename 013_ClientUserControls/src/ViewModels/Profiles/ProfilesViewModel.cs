@@ -571,14 +571,14 @@ namespace ClientUserControls.ViewModels.Profiles
 		}
 
 		/// <summary>
-		/// The view is reused only for the same user id. User must already be loaded, because
-		/// User.Id is read directly.
+		/// The view is reused only for the same user id. While User is still loading, the view
+		/// is not reused.
 		/// </summary>
 		public override bool IsNavigationTarget(NavigationContext navigation_context)
 		{
 			var (user_id, tab, other_data) = PrismHelper.GetParameter<(int user_id, ProfileTabName tab, int other_data)>(navigation_context, "profiles");
 
-			return user_id == User.Id;
+			return user_id == User?.Id;
 		}
 
 		#endregion
