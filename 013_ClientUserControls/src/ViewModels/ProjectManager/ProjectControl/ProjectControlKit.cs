@@ -328,16 +328,15 @@ namespace ClientUserControls.ViewModels.ProjectManager.ProjectControl
                 }
             }
 
-            // In swap-only mode only added users count, and the first selected user in column
-            // order is sent, which may be an approver already on the list rather than the newly
-            // added one.
+            // In swap-only mode only added users count, and the first newly added user in column
+            // order is sent.
             if (!CanEditMatchingUser && CanReplaceMatchingUser)
             {
                 if (new_selected_users.Count > 0)
                 {
                     try
                     {
-                        await Model.kit_logic.ReplaceMatchingUserAsync(this.Kit.Id, selected_users.First(), new System.Threading.CancellationToken());
+                        await Model.kit_logic.ReplaceMatchingUserAsync(this.Kit.Id, new_selected_users.First(), new System.Threading.CancellationToken());
                     }
                     catch (System.ServiceModel.FaultException<AccessDeniedException> em)
                     {
