@@ -208,9 +208,8 @@ namespace ClientUserControls.ViewModels.ProjectManager
 			}
 
 			// A created group is matched to its available group by AvailableProjectMilestone.Id.
-			// If none matches, or rows for that group already exist, the method returns here. In
-			// that case the later groups are not loaded, and the subscriptions, rights check and
-			// filter below are not set up.
+			// If none matches, or rows for that group already exist, that created group is skipped
+			// and loading goes on with the next one.
 			foreach( CommonProjectMilestone created_group in Model.CreatedGroups )
 			{
 				#region Первый перебор вех
@@ -223,7 +222,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
 				{
 					Log.Instance.ForMethod 
 						().Debug( $"End CreatedGroups_CollectionChanged: Return void" );
-					return;
+					continue;
 				}
 
 				group.CreatedGroup = created_group;
@@ -1057,11 +1056,15 @@ namespace ClientUserControls.ViewModels.ProjectManager
 					milestone.IsDummy == false && milestone.CreatedAction.CreatedAction != null &&
 					milestone.CreatedAction.CreatedAction.Id == e.UserObject.Id );
 
-				// First throws InvalidOperationException if no created group has this IdMilestone.
-				// That exception escapes the async void handler; the finally block still releases
-				// the semaphore.
-				GipTableGroup group = GroupsCollection.First( a =>
+				// If no created group has this IdMilestone yet, the event is ignored; the finally
+				// block still releases the semaphore.
+				GipTableGroup group = GroupsCollection.FirstOrDefault( a =>
 					a.CreatedGroup != null && a.CreatedGroup.Id == e.UserObject.IdMilestone );
+
+				if( group == null )
+				{
+					return;
+				}
 
 				if( created_milestone == null )
 				{
