@@ -143,6 +143,7 @@ namespace ClientUserControls.ViewModels.ProjectManager
             var project = await project_info_logic.GetProjectInfoAsync(CancellationToken.None);
 
             Graph = new GraphViewModel(stages, project, project_info_logic);
+            HasError = false;
 
             // The date and hash are set only after the graph is built, so an error leaves them as
             // they were and an empty Graph makes the next initialization load again.
