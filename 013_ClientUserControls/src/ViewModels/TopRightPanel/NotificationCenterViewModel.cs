@@ -80,6 +80,8 @@ namespace ClientUserControls.ViewModels.TopRightPanel
         private bool show_notification_list;
         private bool has_new_notifications;
 
+        private readonly HashSet<string> known_notifications = new HashSet<string>();
+
         //=====================================================================
 
         public NotificationCenterViewModel()
@@ -131,7 +133,7 @@ namespace ClientUserControls.ViewModels.TopRightPanel
 
             GetNotificationsAsyncCommand = new AsyncCommand(async o =>
             {
-                // The manual refresh runs the same full reload.
+                // The manual refresh runs the same reload.
                 await GeneralClass.ExecuteWithDelay(GetSystemNotificationsAsync());
             });
         }
@@ -171,11 +173,9 @@ namespace ClientUserControls.ViewModels.TopRightPanel
         {
             var common_system_notifications = await general_info_logic.GetSystemNotificationsAsync(CancellationToken.None);
 
-            // Each reload replaces the whole list, so local closes, clears and read marks last
-            // only until the next reload five seconds later.
-            Notifications.Clear();
-
-            // An empty answer still clears the list and resets the unread flag.
+            // Each reload adds only notices not seen before, so local closes, clears and read
+            // marks are kept.
+            // An empty answer adds nothing and only recomputes the unread flag.
             if (common_system_notifications.Length != 0)
             {
                 ConvertSystemMessageToNotification(common_system_notifications);
@@ -188,6 +188,9 @@ namespace ClientUserControls.ViewModels.TopRightPanel
         {
             foreach (var system_notification in system_notifications)
             {
+                if (!known_notifications.Add($"{system_notification.TypeSn}|{system_notification.UtcDateTime:o}|{system_notification.Message}"))
+                    continue;
+
                 switch (system_notification.TypeSn)
                 {
                     case CommonSystemNotification.TypeSN.Information:
