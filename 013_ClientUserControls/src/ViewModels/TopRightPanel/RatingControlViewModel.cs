@@ -204,7 +204,7 @@ namespace ClientUserControls.ViewModels.TopRightPanel
                     // Visibility is taken from the server answer on private profile access.
                     IsVisible = await profile_logic.CanLoadPrivateProfileAsync();
 
-                    if (profile_logic == null)
+                    if (!IsVisible)
                     {
                         Log.Instance.ForMethod().Warn("Произошла ошибка загрузки данных.\r\n profile_logic.CanLoadPrivateProfileAsync()");
 
