@@ -17,10 +17,13 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
         {
             if (x is LeagueInfo position_x && y is LeagueInfo position_y)
             {
+                if (position_x.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None
+                    && position_y.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
+                    return 0;
                 if (SortDirection == ListSortDirection.Ascending)
                 {
-                    // When both entries are None, this returns 1 both ways round, so the ordering
-                    // between them is not consistent.
+                    // When both entries are None, they are treated as equal above, so the ordering
+                    // between them is consistent.
                     if (position_x.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
                         return 1;
                     else if (position_y.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
@@ -30,9 +33,9 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
                 else//descending
                 {
                     if (position_y.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
-                        return 1;
-                    else if (position_x.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
                         return -1;
+                    else if (position_x.LeaguePosition.LeagueType == CommonLeagueInfo.ELeagueType.None)
+                        return 1;
                     return position_y.LeaguePosition.LeagueType.CompareTo(position_x.LeaguePosition.LeagueType);
                 }
             }
