@@ -16,10 +16,11 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
         {
             if(x is LeagueInfo position_x && y is LeagueInfo position_y)
             {
+                if (position_x.LeaguePosition.CurrentPosition.Position == 0 && position_y.LeaguePosition.CurrentPosition.Position == 0)
+                    return 0;
                 if(SortDirection == ListSortDirection.Ascending)
                 {
-                    // When both places are 0, this returns 1 both ways round, so the ordering
-                    // between them is not consistent.
+                    // When both places are 0, the entries count as equal (handled above).
                     if (position_x.LeaguePosition.CurrentPosition.Position == 0) 
                         return 1;
                     else if (position_y.LeaguePosition.CurrentPosition.Position == 0)
@@ -29,9 +30,9 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
                 else//descending
                 {
                     if (position_y.LeaguePosition.CurrentPosition.Position == 0)
-                        return 1;
-                    else if (position_x.LeaguePosition.CurrentPosition.Position == 0)
                         return -1;
+                    else if (position_x.LeaguePosition.CurrentPosition.Position == 0)
+                        return 1;
                     return position_y.LeaguePosition.CurrentPosition.Position.CompareTo(position_x.LeaguePosition.CurrentPosition.Position);
                 }
             }
