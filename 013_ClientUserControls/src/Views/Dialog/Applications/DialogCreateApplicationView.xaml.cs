@@ -152,6 +152,8 @@ namespace ClientUserControls.Views.Dialog.Applications
         private void DataGridOverWorkDays_OnPreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             DataGrid dataGrid = (DataGrid)sender;
+            if (dataGrid.SelectedCells.Count == 0 || dataGrid.CurrentColumn == null)
+                return;
             DataGridCellInfo selectedCell = dataGrid.SelectedCells[0];
             int cellColumn = selectedCell.Column.DisplayIndex;
             int cellRow = dataGrid.Items.IndexOf(selectedCell.Item);
