@@ -13,13 +13,12 @@ namespace ClientUserControls.Views.Dialog.TALDANEX
         }
 
         /// <summary>
-        /// Enables the accept button only after a downward scroll reaches the very bottom. Nothing
+        /// Enables the accept button once the bottom of the text is visible. Nothing
         /// here disables it again.
         /// </summary>
         private void MainTextScrollViewer_OnScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            if (e.VerticalChange > 0
-                && e.VerticalOffset + e.ViewportHeight == e.ExtentHeight)
+            if (e.VerticalOffset + e.ViewportHeight >= e.ExtentHeight - 1.0)
             {
                 PART_DefaultFocusButton.IsEnabled = true;
             }
