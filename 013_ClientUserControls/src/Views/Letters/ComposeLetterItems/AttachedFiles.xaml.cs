@@ -13,7 +13,7 @@ namespace ClientUserControls.Views.Letters.ComposeLetterItems
     public partial class AttachedFiles : UserControl
     {
         /// <summary>
-        /// Static routed commands let XAML templates raise them by name. The class bindings below
+        /// Static routed commands let XAML templates raise them by name. The instance bindings below
         /// forward each one to the matching bindable command property.
         /// </summary>
         public static RoutedCommand AddAttachmentRoutedCommand { get; } = new RoutedCommand("AddAttachmentRoutedCommand", typeof(AttachedFiles));
@@ -99,15 +99,15 @@ namespace ClientUserControls.Views.Letters.ComposeLetterItems
 
         private void SetUpCommands()
         {
-            // Class bindings handle these commands for the AttachedFiles type. Each handler passes
+            // Instance bindings handle these commands for this control. Each handler passes
             // the routed parameter through unchanged.
-            CommandManager.RegisterClassCommandBinding(typeof(AttachedFiles), new CommandBinding(AddAttachmentRoutedCommand,
+            CommandBindings.Add(new CommandBinding(AddAttachmentRoutedCommand,
                 delegate(object sender, ExecutedRoutedEventArgs args)
                 {
                     AddAttachmentCommand?.Execute(args.Parameter);
                 }));
 
-            CommandManager.RegisterClassCommandBinding(typeof(AttachedFiles), new CommandBinding(RemoveAttachmentRoutedCommand,
+            CommandBindings.Add(new CommandBinding(RemoveAttachmentRoutedCommand,
                 delegate(object sender, ExecutedRoutedEventArgs args)
                 {
                     // The parameter is expected to be an AttachToSend, matching the property's
@@ -115,7 +115,7 @@ namespace ClientUserControls.Views.Letters.ComposeLetterItems
                     RemoveAttachmentCommand?.Execute(args.Parameter);
                 }));
 
-            CommandManager.RegisterClassCommandBinding(typeof(AttachedFiles), new CommandBinding(SaveAttachmentRoutedCommand,
+            CommandBindings.Add(new CommandBinding(SaveAttachmentRoutedCommand,
                 delegate(object sender, ExecutedRoutedEventArgs args)
                 {
                     // The parameter is expected to be an AttachedFile, matching the property's
@@ -125,7 +125,7 @@ namespace ClientUserControls.Views.Letters.ComposeLetterItems
 
             // The cast to ICommand calls the untyped Execute with the object parameter; a null
             // command is skipped.
-            CommandManager.RegisterClassCommandBinding(typeof(AttachedFiles), new CommandBinding(OpenAttachToSendRoutedCommand,
+            CommandBindings.Add(new CommandBinding(OpenAttachToSendRoutedCommand,
                 delegate(object sender, ExecutedRoutedEventArgs args)
                 {
                     ((ICommand)OpenAttachToSendCommand)?.Execute(args.Parameter);
