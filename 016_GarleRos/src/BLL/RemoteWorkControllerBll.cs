@@ -189,8 +189,8 @@ namespace GarleRos.BLL
                 {
                     try
                     {
-                        var icon = System.Drawing.Icon.ExtractAssociatedIcon(try_get_process_path);
-                        var bmp = icon?.ToBitmap();
+                        using (var icon = System.Drawing.Icon.ExtractAssociatedIcon(try_get_process_path))
+                        using (var bmp = icon?.ToBitmap())
                         if (bmp != null)
                         {
                             using (var ms = new MemoryStream())
