@@ -159,8 +159,8 @@ namespace GarleRos.BLL
                     nLength = Marshal.SizeOf(typeof(NativeMethods.SECURITY_ATTRIBUTES))
                 };
 
-                // TOKEN_ASSIGN_PRIMARY | TOKEN_DUPLICATE | TOKEN_QUERY | TOKEN_ADJUST_DEFAULT | TOKEN_ADJUST_SESSIONID
-                const uint token_access = 0x0001 | 0x0002 | 0x0008 | 0x0080 | 0x0100;
+                // TOKEN_ASSIGN_PRIMARY | TOKEN_DUPLICATE | TOKEN_IMPERSONATE | TOKEN_QUERY | TOKEN_ADJUST_DEFAULT | TOKEN_ADJUST_SESSIONID
+                const uint token_access = 0x0001 | 0x0002 | 0x0004 | 0x0008 | 0x0080 | 0x0100;
 
                 // The token returned by WTSQueryUserToken is duplicated as a primary token so it
                 // can be passed to CreateProcessAsUser.
