@@ -170,6 +170,7 @@ namespace GarleRos.BLL
 							String path_recover_dir = Path.Combine(this.path_cache, "FileCache", "Recover");
 							Directory.CreateDirectory(path_recover_dir);
 							new_full_path = Path.Combine(path_recover_dir, new_file_name);
+							file_stream.Position = 0;
 							using (FileStream new_file_stream = new FileStream(path: new_full_path, mode: FileMode.CreateNew, access: FileAccess.Write, share: FileShare.None))
 							{
 								file_stream.CopyTo(destination: new_file_stream);
@@ -412,7 +413,7 @@ namespace GarleRos.BLL
 						Log.Instance.ForMethod().Error("Не удалось скачать файл в кэш");
 						return (VFSResult.Unsuccessful, null, null);
 					}
-					// Only this branch moves an append handle to the end of the stream.
+					// An append handle is moved to the end of the stream.
 					if (is_append_file)
 						cache_file_stream.Seek(0, SeekOrigin.End);
 					return (VFSResult.Success, cache_file_stream, open_file_system_entry.IdDescriptor);
@@ -420,6 +421,8 @@ namespace GarleRos.BLL
 				else
 				{
 					Log.Instance.ForMethod().Info($"Попадание в кэш: {path_file}");
+					if (is_append_file)
+						cache_file_stream.Seek(0, SeekOrigin.End);
 					return (VFSResult.Success, cache_file_stream, open_file_system_entry.IdDescriptor);
 				}
 			}
