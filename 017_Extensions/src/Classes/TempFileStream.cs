@@ -182,11 +182,20 @@ namespace Extensions.Classes
         /// </summary>
         public bool IsSync { get; set; }
         /// <summary>
+        /// Признак того, что поток уже закрыт
+        /// </summary>
+        private bool _disposed;
+        /// <summary>
         /// Метод закрытия
         /// </summary>
         /// <param name="disposing"> Вызван ли метод пользователем </param>
         protected override void Dispose(bool disposing)
         {
+            if (_disposed)
+            {
+                return;
+            }
+            _disposed = true;
             // CloseAction only runs when UserData is not null; for a value type T, UserData is
             // never null, so the action always runs.
             if ((UserData) != null)//вызывает действие закрытия только если заданы параметры пользователя
@@ -194,8 +203,8 @@ namespace Extensions.Classes
                 CloseAction?.Invoke(UserData);
             }
             // The base stream is closed before deleting, because the open handle would make
-            // File.Delete fail. Each Dispose call runs this body again, so CloseAction can run
-            // more than once.
+            // File.Delete fail. Only the first Dispose call runs this body, so CloseAction runs
+            // at most once.
             base.Dispose(disposing);
             if (File.Exists(Name))
             {
@@ -210,9 +219,9 @@ namespace Extensions.Classes
         /// </summary>
         ~TempFileStream()
         {
-            // The finalizer passes true, so CloseAction and the delete also run during garbage
-            // collection, on the finalizer thread.
-            Dispose(true);
+            // The finalizer passes false, so only unmanaged cleanup is requested; CloseAction and
+            // the delete still run during garbage collection, on the finalizer thread.
+            Dispose(false);
         }
     }
 }
