@@ -40,9 +40,10 @@ namespace Client3.Modules
                 region_manager.RegisterViewWithRegion(file_manager_panel_region_name,
                 () => {
                     var view = container_provider.Resolve<ClientUserControls.Views.FileManager.FileManagerPanelView>();
-                    // Passing true gives each panel its own scoped region manager, so regions
+                    // Each panel gets its own scoped region manager, so regions
                     // inside one panel do not clash with the same region names in another.
-                    IRegionManager new_region_manager = region_manager.Regions[file_manager_panel_region_name].Add(view, null, true);
+                    IRegionManager new_region_manager = region_manager.CreateRegionManager();
+                    RegionManager.SetRegionManager(view, new_region_manager);
 
                     file_manager_client_logic.AddPanel(file_manager_panel_region_name, new_region_manager);
 
@@ -52,7 +53,7 @@ namespace Client3.Modules
                     // Skipped when the DataContext is not a FileManagerPanelViewModel.
                     context?.Initialize(file_manager_panel_region_name);
 
-                    return new_region_manager;
+                    return view;
                 });
             }
 
