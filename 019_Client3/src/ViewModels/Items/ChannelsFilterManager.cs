@@ -124,10 +124,10 @@ namespace Client3.ViewModels.Items
             }
             set
             {
-                // Only the day is kept: the time becomes 23:59:59 of that day, and null clears the
+                // Only the day is kept: the time becomes 00:00:00 of that day, and null clears the
                 // bound. Choosing another time on the same day therefore raises no change
                 // notification.
-                SetField(ref last_status_update_start, value == null ? null : new DateTime(value.Value.Year, value.Value.Month, value.Value.Day, 23, 59, 59));
+                SetField(ref last_status_update_start, value == null ? null : new DateTime(value.Value.Year, value.Value.Month, value.Value.Day, 0, 0, 0));
             }
         }
 
@@ -155,7 +155,7 @@ namespace Client3.ViewModels.Items
             }
             set
             {
-                SetField(ref creation_date_start, value == null ? null : new DateTime(value.Value.Year, value.Value.Month, value.Value.Day, 23, 59, 59));
+                SetField(ref creation_date_start, value == null ? null : new DateTime(value.Value.Year, value.Value.Month, value.Value.Day, 0, 0, 0));
             }
         }
 
@@ -688,7 +688,7 @@ namespace Client3.ViewModels.Items
 
             var single_filter = GipFiltersCollection.FirstOrDefault(filter => filter.AdditionalData is int id && id == project.IdUserGIP);
 
-            if (!gip_identifier_filter.IsSelected || (single_filter != null && !single_filter.Name.ToLower().Contains(SearchString.ToLower().Trim())))
+            if (!gip_identifier_filter.IsSelected || single_filter == null || !single_filter.Name.ToLower().Contains(SearchString.ToLower().Trim()))
             {
                 condition_3 = false;
             }
