@@ -65,11 +65,12 @@ namespace ClientProjectControl.Extensions
 
             if (result == System.Windows.Forms.DialogResult.OK)
             {
-                // Colons in the current culture's time are replaced with dots because ':' is not
-                // allowed in file names. For example, "12:30:05" becomes "12.30.05".
+                // Colons and slashes in the current culture's date and time are replaced with dots
+                // because ':' and '/' are not allowed in file names. For example, "12:30:05" becomes
+                // "12.30.05".
                 string path = fb_dialog.SelectedPath + "\\" +
                               "Разделы проекта(" + Model.Project.ShortName + ")(" +
-                              DateTime.Now.ToString(CultureInfo.CurrentCulture).Replace(':', '.') + ")" + ".xlsx";
+                              DateTime.Now.ToString(CultureInfo.CurrentCulture).Replace(':', '.').Replace('/', '.') + ")" + ".xlsx";
 
                 // Rows are ordered by stage order number, then by kit index within a stage. The
                 // kit parameter does not affect the export.
@@ -287,15 +288,14 @@ namespace ClientProjectControl.Extensions
 
                     if (result == CommonFileDialogResult.Ok)
                     {
-                        // Only invalid path characters are replaced here, not invalid file-name
-                        // characters. A '\' in the short name therefore still splits the folder
-                        // path.
-                        char[] invalid_file_path_chars = Path.GetInvalidPathChars();
+                        // Every invalid file-name character is replaced, so a '\' in the short name
+                        // does not split the folder path.
+                        char[] invalid_file_name_chars = Path.GetInvalidFileNameChars();
                         // The short name is cut to 50 characters before characters are replaced,
                         // so the length of the folder name stays bounded.
                         string project_name = Model.Project.ShortName.TruncateRight(50, "");                        
 
-                        foreach (char inv_char in invalid_file_path_chars)
+                        foreach (char inv_char in invalid_file_name_chars)
                         {
                             project_name = project_name.Replace(inv_char, '_');
                         }

@@ -574,7 +574,8 @@ namespace ClientProjectControl.Models
 
         private void Letters_logic_OnNewLetter(object sender, CommonEventArgs<(int id_mailbox, CommonLetter letter)> e)
         {
-            if (e.UserObject.letter.LetterType == CommonLetter.LType.Remark)
+            if (e.UserObject.letter.LetterType == CommonLetter.LType.Remark &&
+                e.UserObject.id_mailbox == Project.IdMailbox)
             {
                 UpdateProjectLetters(e.UserObject.letter);
             }

@@ -46,7 +46,7 @@ namespace ClientUserControls.Controls {
 
     #region DependencyProperty
     public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof(bool), typeof(DialogControl), new PropertyMetadata(false, null));
-    public static readonly DependencyProperty DialogNameProperty = DependencyProperty.Register("DialogName", typeof(DialogControlName), typeof(DialogControl), new PropertyMetadata(null));
+    public static readonly DependencyProperty DialogNameProperty = DependencyProperty.Register("DialogName", typeof(DialogControlName), typeof(DialogControl), new PropertyMetadata(DialogControlName.Empty));
     #endregion
 
     public bool IsOpen

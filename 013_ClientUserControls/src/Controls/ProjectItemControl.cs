@@ -127,7 +127,7 @@ namespace ClientUserControls.Controls
             "HighlightOnMouseOver",
             typeof(bool),
             typeof(ProjectItemControl),
-            new PropertyMetadata(null));
+            new PropertyMetadata(false));
 
         public ProjectItemControl()
         {

@@ -425,8 +425,8 @@ namespace ClientExtensions.Helpers.MessageConverter {
         /// <summary>
         /// Returns null for blank input. http, https and taldanex links get forward slashes. Anything
         /// else is tried as an absolute path with backslashes, so "C:/dir/a.txt" becomes
-        /// "C:\dir\a.txt". A result on drive drive_label, checked against its lower-cased form,
-        /// becomes an taldanex path URL.
+        /// "C:\dir\a.txt". A result on drive drive_label, in upper or lower case, becomes an taldanex
+        /// path URL.
         /// </summary>
         public static string FormattedUri(string uri, char? drive_label = null) {
             Uri new_uri;
@@ -439,7 +439,7 @@ namespace ClientExtensions.Helpers.MessageConverter {
             } else if (Uri.TryCreate(uri.Replace("/", @"\"), UriKind.Absolute, out new_uri)) {
                 result_uri = new_uri.OriginalString;
             } else result_uri = uri;
-            return drive_label.HasValue && result_uri.ToLower().StartsWith($"{drive_label}:\\")
+            return drive_label.HasValue && result_uri.ToLower().StartsWith($"{char.ToLower(drive_label.Value)}:\\")
                 ? TaldanexUrlFormat.ToUrlTaldanexPath(result_uri, drive_label.Value)
                 : result_uri;
         }

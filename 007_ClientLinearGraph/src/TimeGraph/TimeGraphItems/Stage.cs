@@ -467,20 +467,27 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 
             logic.Dispose();
 
-            // A synchronous wait is used here; disposing on a thread that a pending kit operation
-            // needs could block.
-            sem_kit_manage.Wait();
-            try
+            // Disposes the kits while holding the semaphore: at once when no kit operation is in
+            // progress, otherwise once that operation releases it, without blocking the calling
+            // thread.
+            Action dispose_kits = () =>
             {
-                foreach (var kit in kits)
+                try
                 {
-                    kit.Dispose();
+                    foreach (var kit in kits)
+                    {
+                        kit.Dispose();
+                    }
                 }
-            }
-            finally
-            {
-                sem_kit_manage.Release();
-            }
+                finally
+                {
+                    sem_kit_manage.Release();
+                }
+            };
+            if (sem_kit_manage.Wait(0))
+                dispose_kits();
+            else
+                sem_kit_manage.WaitAsync().ContinueWith(_ => dispose_kits());
         }
 
         #endregion

@@ -24,7 +24,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 				{
 					if (league_type_x == CommonLeagueInfo.ELeagueType.None)
 					{
-						result = 1;
+						result = league_type_y == CommonLeagueInfo.ELeagueType.None ? 0 : 1;
 					}
 					else if (league_type_y == CommonLeagueInfo.ELeagueType.None)
 					{
@@ -37,11 +37,11 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 				}
 				else if (league_type_y == CommonLeagueInfo.ELeagueType.None)
 				{
-					result = 1;
+					result = league_type_x == CommonLeagueInfo.ELeagueType.None ? 0 : -1;
 				}
 				else if (league_type_x == CommonLeagueInfo.ELeagueType.None)
 				{
-					result = -1;
+					result = 1;
 				}
 				else
 				{
