@@ -33,6 +33,37 @@ namespace Client.Tests.ClientExtensions
             public int Hidden { get; set; }
         }
 
+        public class Address
+        {
+            [Excel(2, ColumnName = "Город")]
+            public string City { get; set; }
+        }
+
+        public class Person
+        {
+            [Excel(1, ColumnName = "Имя")]
+            public string Name { get; set; }
+
+            public Address Home { get; set; }
+
+            public Address Work { get; set; }
+        }
+
+        public class Ordered
+        {
+            [Excel(3, ColumnName = "C", ManualOrder = 3)]
+            public int C { get; set; }
+
+            [Excel(1, ColumnName = "A", ManualOrder = 1)]
+            public int A { get; set; }
+
+            [Excel(2, ColumnName = "B", ManualOrder = 1)]
+            public int B { get; set; }
+
+            [Excel(4, ColumnName = "D")]
+            public int D { get; set; }
+        }
+
         private static (string[] headers, Cell[] cells, int formats) Read(byte[] bytes)
         {
             using var document = SpreadsheetDocument.Open(new MemoryStream(bytes), false);
@@ -67,6 +98,36 @@ namespace Client.Tests.ClientExtensions
             Assert.Equal(114U, cells[3].StyleIndex.Value);
             // Every style index the report writes exists in the stylesheet.
             Assert.True(formats > 118);
+        }
+
+        [Fact]
+        public void Null_nested_object_gives_an_empty_cell()
+        {
+            var bytes = WorksheetUtilities.CreateGenericReport(new[] { new Row { Name = "Иванов", Inner = null } }, new[] { "hidden" }, "Отчёт");
+
+            var (headers, cells, _) = Read(bytes);
+
+            Assert.Equal("Код", headers[3]);
+            Assert.Equal("", cells[3].CellValue?.Text ?? "");
+        }
+
+        [Fact]
+        public void Two_nested_properties_of_one_type_keep_a_cell_each()
+        {
+            var person = new Person { Name = "Иванов", Home = new Address { City = "Москва" }, Work = new Address { City = "Тула" } };
+            var (headers, cells, _) = Read(WorksheetUtilities.CreateGenericReport(new[] { person }, null, "Отчёт"));
+
+            Assert.Equal(new[] { "Имя", "Город", "Город" }, headers);
+            Assert.Equal(new[] { "Иванов", "Москва", "Тула" }, cells.Select(c => c.CellValue.Text));
+        }
+
+        [Fact]
+        public void Colliding_manual_orders_keep_every_column_once()
+        {
+            var (headers, _, _) = Read(WorksheetUtilities.CreateGenericReport(new[] { new Ordered() }, null, "Отчёт"));
+
+            // B takes the first place and pushes A right into the free second one; D fills the last.
+            Assert.Equal(new[] { "B", "A", "C", "D" }, headers);
         }
 
         [Fact]

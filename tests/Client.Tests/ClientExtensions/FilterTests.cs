@@ -24,5 +24,29 @@ namespace Client.Tests.ClientExtensions
             CollectionsHelper.RemoveMissingValues(new[] { 3, 1, 9 }, drafts);
             Assert.Equal(new[] { 1, 3 }, drafts.Keys.OrderBy(k => k));
         }
+
+        public class Holder
+        {
+            public List<Holder> Items { get; set; }
+
+            public string Name { get; set; }
+        }
+
+        [Fact]
+        public void Public_properties_skip_a_null_list_element()
+        {
+            var holder = new Holder { Items = new List<Holder> { null, new Holder { Name = "a" } } };
+
+            var pairs = ReflectionHelper.GetPublicProperties(holder);
+
+            // Items and Name of the holder, and of its one non-null element.
+            Assert.Equal(4, pairs.Count);
+        }
+
+        [Fact]
+        public void Upper_case_drive_letter_path_becomes_a_taldanex_url()
+        {
+            Assert.Equal("taldanex://path/dir/a.txt", @"Z:\dir\a.txt".ToUrlTaldanexPath('Z'));
+        }
     }
 }

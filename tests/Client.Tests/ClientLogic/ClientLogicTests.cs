@@ -95,6 +95,18 @@ namespace Client.Tests.ClientLogic
         }
 
         [Fact]
+        public void Unpinned_item_goes_right_after_the_remaining_pins()
+        {
+            var pin_helper = new PinHelper(SettingsStore.ForNewUser());
+            var items = new ObservableCollection<Item> { new Item(1), new Item(2), new Item(3), new Item(4) };
+
+            pin_helper.PinFavoriteItem<Item, ChannelsSettingsV3>(items[0], items);
+            pin_helper.PinFavoriteItem<Item, ChannelsSettingsV3>(items[1], items);
+            pin_helper.PinFavoriteItem<Item, ChannelsSettingsV3>(items[0], items);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, items.Select(i => i.IdItemInfo));
+        }
+
+        [Fact]
         public void Only_the_chosen_file_manager_panel_is_active()
         {
             var client_logic = new FileManagerClientLogic();

@@ -1,7 +1,14 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Runtime.Serialization;
+using ClientExtensions.Contracts;
+using ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.CommonItem;
+using ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.PropertyClasses.LastMonth;
 using ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League;
 using ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.Positions;
+using ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.Positions.Comparer;
 using Extensions.CommonTypes.Analytics;
 using Xunit;
 using ELeagueType = Extensions.CommonTypes.Analytics.CommonLeagueInfo.ELeagueType;
@@ -65,6 +72,51 @@ namespace Client.Tests.ClientUserControls
             positions.Sort();
 
             Assert.Equal(new[] { 1, 3, 0 }, positions.Select(p => p.Position));
+        }
+
+        private static SummaryTableRow Row(int place)
+        {
+            var row = (SummaryTableRow)FormatterServices.GetUninitializedObject(typeof(SummaryTableRow));
+            row.RankingPosition = new RankingPosition(place, 0, 20, 0, 0, 0);
+            row.LeagueInfo = Placed(place);
+            return row;
+        }
+
+        private static LeagueInfo Placed(int place) => new LeagueInfo(League((ushort)place, 0, 0, 0,
+            place == 0 ? ELeagueType.None : ELeagueType.Gold), LeaguePositionType.Current, true);
+
+        private static int[] SortedPlaces(ICustomSorter sorter, ListSortDirection direction, params object[] items)
+        {
+            sorter.SortDirection = direction;
+            var list = new ArrayList(items);
+            list.Sort(sorter);
+            return list.Cast<object>().Select(item => item is SummaryTableRow row ? row.RankingPosition.Current
+                : ((LeagueInfo)item).LeaguePosition.CurrentPosition.Position).ToArray();
+        }
+
+        [Fact]
+        public void Unranked_entries_compare_equal_to_each_other()
+        {
+            SummaryTableRow row = Row(0);
+            LeagueInfo league = Placed(0);
+            foreach (var direction in new[] { ListSortDirection.Ascending, ListSortDirection.Descending })
+            {
+                Assert.Equal(0, new UserRankingPositionComparer { SortDirection = direction }.Compare(row, Row(0)));
+                Assert.Equal(0, new UserLeaguePositionComparer { SortDirection = direction }.Compare(row, row));
+                Assert.Equal(0, new UserLeagueNameComparer { SortDirection = direction }.Compare(row, row));
+                Assert.Equal(0, new LeaguePositionComparer { SortDirection = direction }.Compare(league, Placed(0)));
+                Assert.Equal(0, new LeagueNameComparer { SortDirection = direction }.Compare(league, league));
+            }
+        }
+
+        [Fact]
+        public void Unranked_entries_sort_last_when_descending()
+        {
+            Assert.Equal(new[] { 3, 1, 0 }, SortedPlaces(new UserRankingPositionComparer(), ListSortDirection.Descending, Row(1), Row(0), Row(3)));
+            Assert.Equal(new[] { 3, 1, 0 }, SortedPlaces(new UserLeaguePositionComparer(), ListSortDirection.Descending, Row(1), Row(0), Row(3)));
+            Assert.Equal(0, SortedPlaces(new UserLeagueNameComparer(), ListSortDirection.Descending, Row(0), Row(1)).Last());
+            Assert.Equal(new[] { 3, 1, 0 }, SortedPlaces(new LeaguePositionComparer(), ListSortDirection.Descending, Placed(1), Placed(0), Placed(3)));
+            Assert.Equal(0, SortedPlaces(new LeagueNameComparer(), ListSortDirection.Descending, Placed(0), Placed(1)).Last());
         }
     }
 }

@@ -56,5 +56,25 @@ namespace Client.Tests.ClientUserControls
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void Bonus_order_signature_is_right_aligned_with_its_properties_first()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
+            try
+            {
+                new BonusOrderGenerator().GenerateBonusOrder(path, new List<BonusEmployee>(), new DateTime(2024, 3, 5), 1, "Февраль", 2024);
+
+                using var document = WordprocessingDocument.Open(path, false);
+                Paragraph signature = document.MainDocumentPart.Document.Body.Elements<Paragraph>()
+                    .Single(paragraph => paragraph.InnerText.Contains("Генеральный директор"));
+                var properties = Assert.IsType<ParagraphProperties>(signature.FirstChild);
+                Assert.Equal(JustificationValues.Right, properties.Justification.Val.Value);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }

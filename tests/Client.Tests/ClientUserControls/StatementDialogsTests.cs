@@ -3,6 +3,11 @@ using System.Linq;
 using Client.Tests.Analytics;
 using ClientUserControls.ViewModels.Dialog.Applications;
 using ClientUserControls.ViewModels.Dialog.Applications.Items;
+using ClientUserControls.ViewModels.Dialog.TALDANEX.AbsenceHours.AbsenceHourData;
+using Extensions.CommonTypes;
+using Extensions.CommonTypes.LaborCostsType;
+using Extensions.CommonTypes.LicenseType;
+using Extensions.CommonTypes.ProjectType;
 using Extensions.Enums.BackEnd;
 using Xunit;
 
@@ -44,6 +49,24 @@ namespace Client.Tests.ClientUserControls
 
             Assert.Same(beginner, data.SelectedBeginnerUser);
             data.Dispose();
+        }
+
+        [Fact]
+        public void A_filled_hour_whose_cause_selection_was_cleared_cannot_be_sent()
+        {
+            // A manually filled hour on project 7, which the loaded list lacks, so the hour adds it
+            // as its own cause and selects it.
+            var costs = new CommonLaborCosts(1, 1, new DateTime(2024, 3, 4, 9, 0, 0, DateTimeKind.Utc), 7, null, FillingType.Manual);
+            var payload = new RAbsencePayload(costs, new CommonProject[0], new Bill25Reason[0], new GlobalServerCanResult());
+            var hour = new ProjectHour(payload, "Проект", "П-7");
+            hour.Init(payload);
+            Assert.NotNull(hour.OriginalAttachedCause);
+
+            // The view's list clears the selection when filtering leaves the cause out.
+            hour.SearchText = "нет такого";
+            hour.SelectedAttachedCause = null;
+
+            Assert.False(hour.CanSend);
         }
     }
 }

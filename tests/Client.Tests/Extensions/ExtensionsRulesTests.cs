@@ -97,6 +97,15 @@ namespace Client.Tests.Extensions
             Assert.Equal("u1", closed_with);
             Assert.False(File.Exists(path));
         }
+
+        [Fact]
+        public void Close_inside_using_runs_close_action_once()
+        {
+            int closes = 0;
+            using (var stream = new TempFileStream<string>(Path.GetTempFileName(), FileMode.Open) { UserData = "u1", CloseAction = _ => closes++ })
+                stream.Close();
+            Assert.Equal(1, closes);
+        }
     }
 
     public class AtomicAgentTests
