@@ -409,9 +409,7 @@ namespace ClientAnalyticsProjectHours.CommonItems
                 // The cast makes the division floating-point. For example, 45 of 50 hours gives
                 // 0.9, which becomes 90 and falls in the 90–100% band, while 50 of 50 gives 100
                 // and falls in the over-100% band.
-                double procent_convert = (double)project.Project.CurrentManHours / project.Project.ManHours;
-
-                procent_complated = procent_convert * 100;
+                procent_complated = (double)project.Project.CurrentManHours / project.Project.ManHours * 100;
             }
 
             bool current_man_hours_filter = FilterByCurrentManHours(procent_complated);
@@ -519,23 +517,23 @@ namespace ClientAnalyticsProjectHours.CommonItems
         /// </summary>
         private void OrderFilterAllChanged(bool? state)
         {
-            bool noConversion;
+            bool state_to_change;
 
             if (state == null)
             {
-                noConversion = false;
+                state_to_change = false;
                 this.IsOrderFilterAllChecked = false;
             }
             else
             {
-                noConversion = (bool)state;
+                state_to_change = (bool)state;
             }
 
             foreach (Filter filter in OrderFilters)
             {
-                if (filter.IsSelected != noConversion)
+                if (filter.IsSelected != state_to_change)
                 {
-                    filter.IsSelected = noConversion;
+                    filter.IsSelected = state_to_change;
                 }
             }
 
@@ -547,23 +545,23 @@ namespace ClientAnalyticsProjectHours.CommonItems
         /// </summary>
         private void SubOrderFilterAllChanged(bool? state)
         {
-            bool noConversion;
+            bool state_to_change;
 
             if (state == null)
             {
-                noConversion = false;
+                state_to_change = false;
                 this.IsSubOrderFilterAllChecked = false;
             }
             else
             {
-                noConversion = (bool)state;
+                state_to_change = (bool)state;
             }
 
             foreach (Filter filter in SubOrderFilters)
             {
-                if (filter.IsSelected != noConversion)
+                if (filter.IsSelected != state_to_change)
                 {
-                    filter.IsSelected = noConversion;
+                    filter.IsSelected = state_to_change;
                 }
             }
 
@@ -576,23 +574,23 @@ namespace ClientAnalyticsProjectHours.CommonItems
         /// </summary>
         private void ProjectFilterAllChanged(bool? state)
         {
-            bool noConversion;
+            bool state_to_change;
 
             if (state == null)
             {
-                noConversion = false;
+                state_to_change = false;
                 this.IsProjectFilterAllChecked = false;
             }
             else
             {
-                noConversion = (bool)state;
+                state_to_change = (bool)state;
             }
 
             foreach (Filter filter in ProjectsFilters)
             {
-                if (filter.IsSelected != noConversion)
+                if (filter.IsSelected != state_to_change)
                 {
-                    filter.IsSelected = noConversion;
+                    filter.IsSelected = state_to_change;
                 }
             }
             CheckThreeState();
@@ -603,23 +601,23 @@ namespace ClientAnalyticsProjectHours.CommonItems
         /// </summary>
         private void UserFilterAllChanged(bool? state)
         {
-            bool noConversion;
+            bool state_to_change;
 
             if (state == null)
             {
-                noConversion = false;
+                state_to_change = false;
                 this.IsUserFilterAllChecked = false;
             }
             else
             {
-                noConversion = (bool)state;
+                state_to_change = (bool)state;
             }
 
             foreach (Filter filter in UserFilters)
             {
-                if (filter.IsSelected != noConversion)
+                if (filter.IsSelected != state_to_change)
                 {
-                    filter.IsSelected = noConversion;
+                    filter.IsSelected = state_to_change;
                 }
             }
             CheckThreeState();
@@ -630,23 +628,23 @@ namespace ClientAnalyticsProjectHours.CommonItems
         /// </summary>
         private void StatusFilterAllChanged(bool? state)
         {
-            bool noConversion;
+            bool state_to_change;
 
             if (state == null)
             {
-                noConversion = false;
+                state_to_change = false;
                 this.IsStatusFilterAllChecked = false;
             }
             else
             {
-                noConversion = (bool)state;
+                state_to_change = (bool)state;
             }
 
             foreach (Filter filter in StatusFilters)
             {
-                if (filter.IsSelected != noConversion)
+                if (filter.IsSelected != state_to_change)
                 {
-                    filter.IsSelected = noConversion;
+                    filter.IsSelected = state_to_change;
                 }
             }
             CheckThreeState();

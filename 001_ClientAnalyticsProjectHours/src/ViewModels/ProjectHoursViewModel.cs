@@ -179,10 +179,10 @@ namespace ClientAnalyticsProjectHours.ViewModels
                         if (e.OldItems[0] is CommonProject common_project1)
                         {
                             // SingleOrDefault throws if two rows share the same project Id.
-                            var first_or_default = ProjectsCollection.SingleOrDefault(ex => ex.Project.Id == common_project1.Id);
-                            if (first_or_default != null)
+                            var existing_project = ProjectsCollection.SingleOrDefault(ex => ex.Project.Id == common_project1.Id);
+                            if (existing_project != null)
                             {
-                                ProjectsCollection.Remove(first_or_default);
+                                ProjectsCollection.Remove(existing_project);
                             }
 
                         }
@@ -191,10 +191,10 @@ namespace ClientAnalyticsProjectHours.ViewModels
                     case NotifyCollectionChangedAction.Replace:
                         if (e.NewItems[0] is CommonProject common_project2)
                         {
-                            var first_or_default = ProjectsCollection.SingleOrDefault(ex => ex.Project.Id == common_project2.Id);
-                            if (first_or_default != null)
+                            var existing_project = ProjectsCollection.SingleOrDefault(ex => ex.Project.Id == common_project2.Id);
+                            if (existing_project != null)
                             {
-                                ProjectsCollection.Remove(first_or_default);
+                                ProjectsCollection.Remove(existing_project);
                             }
 
                             var project_ex = new ProjectEx(common_project2);
@@ -239,8 +239,8 @@ namespace ClientAnalyticsProjectHours.ViewModels
         {
             filter_interrupter.StopTimer();
             TableLoading = true;
-            foreach (var eleX in ProjectsCollection)            
-                Filtration.FilterProject(eleX);            
+            foreach (var project_ex in ProjectsCollection)            
+                Filtration.FilterProject(project_ex);            
             Filtration.CheckThreeState();
             TableLoading = false;
         }

@@ -423,23 +423,23 @@ namespace ClientAnalyticsWorkReport.CommonItems
         {
             if (!string.IsNullOrWhiteSpace(ProjectFilterSearchString))
             {
-                foreach (Filter user_filter in ProjectsFilters)
+                foreach (Filter project_filter in ProjectsFilters)
                 {
 
                     // Selection follows the match, so searching also narrows the filter to the
                     // matching names. The comparison lowercases both sides, so it ignores case.
-                    user_filter.IsVisible = user_filter.Name.ToLower().Contains(ProjectFilterSearchString.ToLower());
-                    user_filter.IsSelected = user_filter.Name.ToLower().Contains(ProjectFilterSearchString.ToLower());
+                    project_filter.IsVisible = project_filter.Name.ToLower().Contains(ProjectFilterSearchString.ToLower());
+                    project_filter.IsSelected = project_filter.Name.ToLower().Contains(ProjectFilterSearchString.ToLower());
                 }
             }
             else
             {
                 // A blank or whitespace search shows and selects every entry again, which resets
                 // this list's narrowing.
-                foreach (Filter user_filter in ProjectsFilters)
+                foreach (Filter project_filter in ProjectsFilters)
                 {
-                    user_filter.IsVisible = true;
-                    user_filter.IsSelected = true;
+                    project_filter.IsVisible = true;
+                    project_filter.IsSelected = true;
                 }
             }
         }
@@ -469,19 +469,19 @@ namespace ClientAnalyticsWorkReport.CommonItems
         {
             if (!string.IsNullOrWhiteSpace(DepartmentFilterSearchString))
             {
-                foreach (Filter user_filter in DepartmentsFilters)
+                foreach (Filter department_filter in DepartmentsFilters)
                 {
 
-                    user_filter.IsVisible = user_filter.Name.ToLower().Contains(DepartmentFilterSearchString.ToLower());
-                    user_filter.IsSelected = user_filter.Name.ToLower().Contains(DepartmentFilterSearchString.ToLower());
+                    department_filter.IsVisible = department_filter.Name.ToLower().Contains(DepartmentFilterSearchString.ToLower());
+                    department_filter.IsSelected = department_filter.Name.ToLower().Contains(DepartmentFilterSearchString.ToLower());
                 }
             }
             else
             {
-                foreach (Filter user_filter in DepartmentsFilters)
+                foreach (Filter department_filter in DepartmentsFilters)
                 {
-                    user_filter.IsVisible = true;
-                    user_filter.IsSelected = true;
+                    department_filter.IsVisible = true;
+                    department_filter.IsSelected = true;
                 }
             }
         }
@@ -490,19 +490,19 @@ namespace ClientAnalyticsWorkReport.CommonItems
         {
             if (!string.IsNullOrWhiteSpace(OrderFilterSearchString))
             {
-                foreach (Filter user_filter in OrderFilters)
+                foreach (Filter order_filter in OrderFilters)
                 {
 
-                    user_filter.IsVisible = user_filter.Name.ToLower().Contains(OrderFilterSearchString.ToLower());
-                    user_filter.IsSelected = user_filter.Name.ToLower().Contains(OrderFilterSearchString.ToLower());
+                    order_filter.IsVisible = order_filter.Name.ToLower().Contains(OrderFilterSearchString.ToLower());
+                    order_filter.IsSelected = order_filter.Name.ToLower().Contains(OrderFilterSearchString.ToLower());
                 }
             }
             else
             {
-                foreach (Filter user_filter in OrderFilters)
+                foreach (Filter order_filter in OrderFilters)
                 {
-                    user_filter.IsVisible = true;
-                    user_filter.IsSelected = true;
+                    order_filter.IsVisible = true;
+                    order_filter.IsSelected = true;
                 }
             }
         }
@@ -511,19 +511,19 @@ namespace ClientAnalyticsWorkReport.CommonItems
         {
             if (!string.IsNullOrWhiteSpace(SubOrderFilterSearchString))
             {
-                foreach (Filter user_filter in SubOrderFilters)
+                foreach (Filter sub_order_filter in SubOrderFilters)
                 {
 
-                    user_filter.IsVisible = user_filter.Name.ToLower().Contains(SubOrderFilterSearchString.ToLower());
-                    user_filter.IsSelected = user_filter.Name.ToLower().Contains(SubOrderFilterSearchString.ToLower());
+                    sub_order_filter.IsVisible = sub_order_filter.Name.ToLower().Contains(SubOrderFilterSearchString.ToLower());
+                    sub_order_filter.IsSelected = sub_order_filter.Name.ToLower().Contains(SubOrderFilterSearchString.ToLower());
                 }
             }
             else
             {
-                foreach (Filter user_filter in SubOrderFilters)
+                foreach (Filter sub_order_filter in SubOrderFilters)
                 {
-                    user_filter.IsVisible = true;
-                    user_filter.IsSelected = true;
+                    sub_order_filter.IsVisible = true;
+                    sub_order_filter.IsSelected = true;
                 }
             }
         }

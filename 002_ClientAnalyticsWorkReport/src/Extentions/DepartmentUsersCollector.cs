@@ -49,7 +49,7 @@ namespace ClientAnalyticsWorkReport.Extentions
 		/// <summary>
 		/// Adds one user by the same rule as Fill; does nothing if that user Id is already present.
 		/// </summary>
-		internal void AddStoUserFUCKINGKOSTIL(List<LaborCostsUser> all_labor_costs_users, List<CommonStatement> statements,
+		internal void AddStoUser(List<LaborCostsUser> all_labor_costs_users, List<CommonStatement> statements,
 			LaborCostsUser user)
 		{
 			if (DepartmentUsers.All(u => u.User.CommonUser.Id != user.CommonUser.Id))
@@ -72,17 +72,17 @@ namespace ClientAnalyticsWorkReport.Extentions
 
 		public List<CommonStatement> Statements { get; set; }
 
-		public List<LaborCostsEx> WackationAndSickList { get; set; }
+		public List<LaborCostsEx> VacationAndSickList { get; set; }
 
 		/// <summary>
-		/// Keeps only this user's Wackation, SickList and Other statements from the shared list.
+		/// Keeps only this user's DayOff, SickLeave and Vacation statements from the shared list.
 		/// </summary>
 		public DepartmentUser(LaborCostsUser user, List<LaborCostsUser> user_labor_costs, List<CommonStatement> all_users_statements)
 		{
 			User = user;
 			Statements = new List<CommonStatement>();
 			CurrentUserLaborCostReasons = new List<LaborCostReason>();
-			WackationAndSickList = new List<LaborCostsEx>();
+			VacationAndSickList = new List<LaborCostsEx>();
 
 			foreach (var statement in all_users_statements)
 			{
@@ -126,14 +126,14 @@ namespace ClientAnalyticsWorkReport.Extentions
 				CurrentUserLaborCostReasons.Add(labor_costs_reason);
 			}
 
-			// Wackation hours are counted per whole hour from StartPeriod up to but excluding
+			// Day-off hours are counted per whole hour from StartPeriod up to but excluding
 			// EndPeriod, taking hours 8–16 except 12. A full day 08:00–17:00 gives 8 hours
 			// (8,9,10,11,13,14,15,16); 09:30–11:30 gives 09:30 and 10:30, so 2.
 			if (Statements.Any(statement => statement.StatementType == Extensions.Enums.BackEnd.StatementType.DayOff))
 			{
 				// Id -1 and a null is_project mark this synthetic row; a null flag also makes the
 				// constructor accept every cost, but it is passed an empty list.
-				var wackation_labor_cost_reason = new LaborCostReason(new List<CommonLaborCosts>(), "Отгул", -1, user.CommonUser, null, null);
+				var day_off_labor_cost_reason = new LaborCostReason(new List<CommonLaborCosts>(), "Отгул", -1, user.CommonUser, null, null);
 
 				var list = new List<LaborCostsEx>();
 
@@ -143,17 +143,17 @@ namespace ClientAnalyticsWorkReport.Extentions
 					var start = statement.StartPeriod;
 					var end = statement.EndPeriod;
 
-					var current_user_wackation_day_dates = new List<DateTime>();
+					var current_user_day_off_dates = new List<DateTime>();
 
 					while (start < end)
 					{
 						if (start.Hour != 12 && start.Hour >= 8 && start.Hour < 17)
-							current_user_wackation_day_dates.Add(start);
+							current_user_day_off_dates.Add(start);
 
 						start = start.AddHours(1);
 					}
 
-					foreach (var date_time in current_user_wackation_day_dates)
+					foreach (var date_time in current_user_day_off_dates)
 					{
 						// One entry per calendar day; hours from overlapping or repeated
 						// statements on the same day add together.
@@ -164,12 +164,12 @@ namespace ClientAnalyticsWorkReport.Extentions
 					}
 				}
 
-				wackation_labor_cost_reason.AddDatesForStatements(list);
+				day_off_labor_cost_reason.AddDatesForStatements(list);
 
-				CurrentUserLaborCostReasons.Add(wackation_labor_cost_reason);
+				CurrentUserLaborCostReasons.Add(day_off_labor_cost_reason);
 			}
 
-			// SickList and Other statements fill whole days at 8 hours each. A day already present
+			// SickLeave and Vacation statements fill whole days at 8 hours each. A day already present
 			// is skipped, so when statements overlap the first one decides the sick-leave flag.
 			foreach (var statement in
 				Statements.Where(statement => statement.StatementType != Extensions.Enums.BackEnd.StatementType.DayOff))
@@ -178,9 +178,9 @@ namespace ClientAnalyticsWorkReport.Extentions
 
 				foreach (var date_time in list)
 				{
-					if (WackationAndSickList.All(ex => ex.Time.Date != date_time.Date))
+					if (VacationAndSickList.All(ex => ex.Time.Date != date_time.Date))
 					{
-						WackationAndSickList.Add(new LaborCostsEx(date_time)
+						VacationAndSickList.Add(new LaborCostsEx(date_time)
 						{
 							Amount = 8,
 							IsSickLeaveStatementTime = statement.StatementType == Extensions.Enums.BackEnd.StatementType.SickLeave

@@ -480,7 +480,7 @@ namespace ClientAnalyticsWorkReport.Extentions
                         {
                             // Vacation or sick leave on a date replaces the logged hours with "Б"
                             // or "От", except on -1 rows.
-                            var vacation_and_sick_list_labors = user.WackationAndSickList.FirstOrDefault(ex => ex.Time.Date == date_time.Date);
+                            var vacation_and_sick_list_labors = user.VacationAndSickList.FirstOrDefault(ex => ex.Time.Date == date_time.Date);
                             if (vacation_and_sick_list_labors != null)
                             {
                                 OpenXMLHelper.InsertCell(row_index, time_index, sheet_data, style_index,

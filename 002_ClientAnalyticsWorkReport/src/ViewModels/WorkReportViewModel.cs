@@ -323,11 +323,11 @@ namespace ClientAnalyticsWorkReport.ViewModels
 						{
 							// Rows are grouped per user by Id. Groups are later sorted by
 							// FullNameLong, so the sheet order does not depend on the row order.
-							WorkReportUser test = report_users.FirstOrDefault(user => user.User.Id == work_report.LaborCosts.CommonUser.Id);
+							WorkReportUser existing_user = report_users.FirstOrDefault(user => user.User.Id == work_report.LaborCosts.CommonUser.Id);
 
-							if ( test != null )
+							if ( existing_user != null )
 							{
-								test.Reports.Add(work_report);
+								existing_user.Reports.Add(work_report);
 							}
 							else
 							{
@@ -479,21 +479,21 @@ namespace ClientAnalyticsWorkReport.ViewModels
 				{
 					CommonUser[] users = await Model.general_info_logic.GetUsersByIdDepartmentAsync(sto.Id, CancellationToken.None);
 
-					List<LaborCostsUser> u_l_c = new List<LaborCostsUser>();
+					List<LaborCostsUser> sto_labor_costs = new List<LaborCostsUser>();
 
-					List<CommonStatement> u_s = new List<CommonStatement>();
+					List<CommonStatement> sto_statements = new List<CommonStatement>();
 
 					foreach ( CommonUser common_user in users )
 					{
 						LaborCostsUser[] labor_costs_users = await ClientExceptionHandler.HandleMethodExceptions(Model.labor_cost_logic.GetLaborCostsUserByDateAsync(common_user.Id, SelectedDateStart, SelectedDateEnd, true, CancellationToken.None));
 						
-						u_l_c.AddRange(labor_costs_users);
+						sto_labor_costs.AddRange(labor_costs_users);
 
 						IEnumerable<CommonStatement> statements = ( await ClientExceptionHandler.HandleMethodExceptions(Model.GetStatementsAsync(common_user.Id, SelectedDateStart, SelectedDateEnd)) )
 							.Where(statement => ( statement.StatementType == StatementType.SickLeave ) || ( statement.StatementType == StatementType.Vacation) || (statement.StatementType == StatementType.DayOff))
 							.Select(statement => statement);
 
-						u_s.AddRange(statements);
+						sto_statements.AddRange(statements);
 
 						// Only users who have their own labor-cost row are passed to the
 						// collector.
@@ -501,7 +501,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 						if ( costs_user != null )
 						{
-							true_sto.AddStoUserFUCKINGKOSTIL(u_l_c, u_s, costs_user);
+							true_sto.AddStoUser(sto_labor_costs, sto_statements, costs_user);
 						}
 					}
 				}
@@ -686,13 +686,13 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 				if ( vacation_labor_costs > 0 )
 				{
-					WorkReport sick_work_report = new WorkReport(new LaborCostsTotal(user, null, null, vacation_labor_costs));
+					WorkReport vacation_work_report = new WorkReport(new LaborCostsTotal(user, null, null, vacation_labor_costs));
 
-					sick_work_report.WorkReasonName = VacationString;
+					vacation_work_report.WorkReasonName = VacationString;
 
-					sick_work_report.Order = StatementString;
+					vacation_work_report.Order = StatementString;
 
-					ReportsCollection.Add(sick_work_report);
+					ReportsCollection.Add(vacation_work_report);
 
 					// New filters are added already selected, so the added statement rows stay
 					// visible after filtering.
@@ -735,13 +735,13 @@ namespace ClientAnalyticsWorkReport.ViewModels
 
 				if ( day_offs_labor_costs > 0 )
 				{
-					WorkReport vacation_work_report = new WorkReport(new LaborCostsTotal(user, null, null, day_offs_labor_costs));
+					WorkReport day_off_work_report = new WorkReport(new LaborCostsTotal(user, null, null, day_offs_labor_costs));
 
-					vacation_work_report.WorkReasonName = DayOffString;
+					day_off_work_report.WorkReasonName = DayOffString;
 
-					vacation_work_report.Order = StatementString;
+					day_off_work_report.Order = StatementString;
 
-					ReportsCollection.Add(vacation_work_report);
+					ReportsCollection.Add(day_off_work_report);
 
 					if ( Filtration.ProjectsFilters.All(filter => filter.Name != DayOffString) )
 					{
