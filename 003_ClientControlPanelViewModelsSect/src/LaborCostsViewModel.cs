@@ -272,9 +272,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
                 return;
             }
 
-            bool try_parse = DateTime.TryParse(SelectedLaborCost.CostsDate, out DateTime labor_cost_date);
-
-            if (try_parse == false)
+            if (DateTime.TryParse(SelectedLaborCost.CostsDate, out DateTime labor_cost_date) == false)
             {
                 await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Ошибка в дате при изменении строки");
                 SelectedLaborCost = null;
@@ -420,11 +418,9 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             {
                 return;
             }
-            var labor_cost_ex = cost;
+            await admin_control_panel_logic.DeleteLaborCostAsync(cost.BaseCosts.Id, CancellationToken.None).HandleMethodExceptions();
 
-            await admin_control_panel_logic.DeleteLaborCostAsync(labor_cost_ex.BaseCosts.Id, CancellationToken.None).HandleMethodExceptions();
-
-            LaborCostsCollection.Remove(labor_cost_ex);
+            LaborCostsCollection.Remove(cost);
         }
 
 
@@ -541,8 +537,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             }
             else
             {
-                var try_parse = DateTime.TryParse(last_cost_ex.CostsDate, out var dateTime);
-                if (try_parse == true)
+                if (DateTime.TryParse(last_cost_ex.CostsDate, out var dateTime))
                 {
                     // Drafts hold dates as text in dd.MM.yyyy HH:mm. The duplicate check compares
                     // these strings exactly.
@@ -571,8 +566,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             var cost = new LaborCostEx(null);
             cost.CostsName = labor_cost_ex.CostsName;
 
-            var result = DateTime.TryParse(labor_cost_ex.CostsDate, out DateTime date);
-            if (result == true)
+            if (DateTime.TryParse(labor_cost_ex.CostsDate, out DateTime date))
             {
                 cost.CostsDate = date.AddHours(1).ToString("dd.MM.yyyy HH:mm");
                 cost.Reason = labor_cost_ex.Reason;
@@ -679,8 +673,8 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             {
                 IsUserSearchPopupOpen = true;
 
-                var search_users_async = await general_info_logic.SearchUsersAsync(UserSearch, CancellationToken.None);
-                UsersCollection.AddRange(search_users_async);
+                var found_users = await general_info_logic.SearchUsersAsync(UserSearch, CancellationToken.None);
+                UsersCollection.AddRange(found_users);
             }
         }
 
@@ -725,7 +719,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
         private void AddSingleLaborCost(CommonLaborCosts labor_costs)
         {
-            var LaborCostEx = new LaborCostEx(labor_costs);
+            var labor_cost_ex = new LaborCostEx(labor_costs);
             // A record without a project is shown under its bill reason. If no loaded reason
             // matches the id, the name from the record is kept.
             if (labor_costs.IdProject == null)
@@ -733,7 +727,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
                 var reason = AvailableReasonsCollection.SingleOrDefault(reason => reason.ReasonType == "Счёт 25" && reason.ReasonId == labor_costs.IdBillReason.Value);
                 if (reason != null)
                 {
-                    LaborCostEx.CostsName = reason.ReasonName;
+                    labor_cost_ex.CostsName = reason.ReasonName;
                 }
             }
             else
@@ -741,11 +735,11 @@ namespace ClientControlPanel.ViewModels.SectionsContent
                 var reason = AvailableReasonsCollection.SingleOrDefault(reason => reason.ReasonType == "Проекты" && reason.ReasonId == labor_costs.IdProject.Value);
                 if (reason != null)
                 {
-                    LaborCostEx.CostsName = reason.ReasonName;
+                    labor_cost_ex.CostsName = reason.ReasonName;
                 }
             }
-            Filtration.FilterLaborCost(LaborCostEx);
-            LaborCostsCollection.Add(LaborCostEx);
+            Filtration.FilterLaborCost(labor_cost_ex);
+            LaborCostsCollection.Add(labor_cost_ex);
         }
 
         internal override async Task InitializeAsync()

@@ -165,7 +165,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             server_blocked_interrupter.StopTimer(); 
 
             // Runs off the UI thread, so the collection edits are sent to the dispatcher.
-            var search_result = Model.ServerUserSearchAsync(BlockedServerUserSearch).ToList();
+            var search_result = Model.SearchServerUsers(BlockedServerUserSearch).ToList();
 
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -198,7 +198,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         {
             server_owner_interrupter.StopTimer();
 
-            var search_result = Model.ServerUserSearchAsync(ServerUserSearch).ToList();
+            var search_result = Model.SearchServerUsers(ServerUserSearch).ToList();
 
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -374,14 +374,14 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             if (black_list == null)
                 return;
 
-            foreach (var user in black_list)
+            foreach (var entry in black_list)
             {
-                if(ChatOwnerCollection.Any(ex => ex.User.Id == user.UserTo.Id)) 
+                if(ChatOwnerCollection.Any(ex => ex.User.Id == entry.UserTo.Id)) 
                     continue;
 
-                UserEx user_ex = new UserEx(user.UserTo);
+                UserEx user_ex = new UserEx(entry.UserTo);
 
-                foreach (var common_user in user.UserFrom)
+                foreach (var common_user in entry.UserFrom)
                 {
                     user_ex.PrivateChatBlackList.Add(new UserEx(common_user));
                 }

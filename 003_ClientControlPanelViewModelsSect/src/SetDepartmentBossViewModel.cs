@@ -131,9 +131,9 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
             // Typing restarts a 350 ms timer, and the local filter runs only after input has
             // paused that long.
-            department_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(RunDepartmentSearch, System.TimeSpan.FromMilliseconds(350));
-            user_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(RunUserSearch, System.TimeSpan.FromMilliseconds(350));
-            server_user_search_interrupter = TimerActionInterrupter.GetThreadTimerActionInterrupter(ServerUserSearchAsync, System.TimeSpan.FromMilliseconds(350));
+            department_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(RunDepartmentSearch, System.TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
+            user_search_interrupter = TimerActionInterrupter.GetDispatcherTimerActionInterrupter(RunUserSearch, System.TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
+            server_user_search_interrupter = TimerActionInterrupter.GetThreadTimerActionInterrupter(SearchServerUsers, System.TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval));
 
             DepartmentBossCurrentTab = null;
 
@@ -141,7 +141,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
             DepartmentBossSelectionChangedCommand = new SyncCommand(DepartmentBossSelectionChanged);
             SearchInDepartmentsCommand = new SyncCommand(() => _ = DepartmentSearchAsync());
             SearchInUsersCommand = new SyncCommand(() => _ = UserSearchAsync());
-            ServerSearchCommand = new SyncCommand(ServerUserSearchAsync);
+            ServerSearchCommand = new SyncCommand(SearchServerUsers);
 
             AddUserAsDepartmentBossCommand = new AsyncCommand<UserEx>(AddUserAsDepartmentBossAsync, CanAddAsDepartmentHead);
             RemoveUserAsDepartmentBossCommand = new AsyncCommand<UserEx>(RemoveUserAsDepartmentBossAsync, CanRemoveAsDepartmentHead);
@@ -179,14 +179,14 @@ namespace ClientControlPanel.ViewModels.SectionsContent
         }
 
         /// <summary>
-        /// Runs synchronously despite its name; the server search result is enumerated in full
-        /// before the UI collection is rebuilt.
+        /// Runs synchronously; the server search result is enumerated in full before the UI
+        /// collection is rebuilt.
         /// </summary>
-        private void ServerUserSearchAsync()
+        private void SearchServerUsers()
         {
             server_user_search_interrupter.StopTimer();
 
-            var search_result = Model.ServerUserSearchAsync(ServerUserSearch).ToList();
+            var search_result = Model.SearchServerUsers(ServerUserSearch).ToList();
 
             // UserCollection is bound to the UI, so it is changed on the dispatcher thread.
             Application.Current.Dispatcher.Invoke(() =>

@@ -165,7 +165,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 			}
 		}
 
-		private async Task Search_project_timer_Elapsed()
+		private async Task ProjectSearchAsync()
 		{
 			project_search_interrupter.StopTimer();
 
@@ -305,10 +305,10 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 				if (gip_in_project != null)
 					gip_in_project.IsGip = true;
 
-				var single_or_default = SimpleUserCollection.SingleOrDefault(ex => ex.User.Id == user.Id);
+				var simple_user = SimpleUserCollection.SingleOrDefault(ex => ex.User.Id == user.Id);
 
-				if (single_or_default != null)
-					SimpleUserCollection.Remove(single_or_default);
+				if (simple_user != null)
+					SimpleUserCollection.Remove(simple_user);
 			}
 
 			foreach (var user_ex in AllUserCollection)
@@ -359,7 +359,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
 
 			project_search_interrupter = new KeyPressInterrupter(
 				TimeSpan.FromMilliseconds(ApplicationGlobalNames.UserSearchTriggeringInterval),
-				async () => await Search_project_timer_Elapsed());
+				async () => await ProjectSearchAsync());
 
 			SearchUserCommand = new SyncCommand(user_search_interrupter.StartOrRestartTimer);
 			SearchInProjectsCommand = new SyncCommand(project_search_interrupter.StartOrRestartTimer);

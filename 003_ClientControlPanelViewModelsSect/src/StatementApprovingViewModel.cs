@@ -305,10 +305,10 @@ namespace ClientControlPanel.ViewModels.SectionsContent
       if (new_statement == null)
         return;
       // Makes one server call per request, so loading N requests costs N user lookups in sequence.
-      var user_by_id_async =
+      var user =
         await general_info_logic.GetUserByIdAsync(new_statement.IdUser);
 
-      StatementEx statement_ex = new StatementEx(new_statement, new UserEx(user_by_id_async));
+      StatementEx statement_ex = new StatementEx(new_statement, new UserEx(user));
       await statement_ex.InitializeAsync();
       statement_ex.CanBeRejected = new_statement.StatementStatus != StatementStatus.Rejected;
       statement_ex.CanBeApprovedAsOfficer = new_statement.StatementStatus == StatementStatus.InTheProcessOfApproval
@@ -325,7 +325,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
     {
       server_timer_interrupter.StopTimer();
       IsCreationPartEnabled = false;
-      var found_users = Model.ServerUserSearchAsync(ServerUserSearch);
+      var found_users = Model.SearchServerUsers(ServerUserSearch);
       FoundUsersCollection.Clear();
       FoundUsersCollection.AddRange(found_users);
     }
@@ -382,36 +382,36 @@ namespace ClientControlPanel.ViewModels.SectionsContent
       // Stops any pending delayed filter run, so it does not repeat this pass over the collection.
       interrupter.StopTimer();
       Filtration.CheckAnyFilterEnabled();
-      foreach (var VARIABLE in StatementsCollection)
+      foreach (var statement_ex in StatementsCollection)
       {
-        Filtration.FilterStatement(VARIABLE);
+        Filtration.FilterStatement(statement_ex);
       }
     }
 
     private async Task ApproveStatementAsMatchingAsync(StatementEx statement)
     {
-      CommonStatement approval_of_statement_async = await ClientExceptionHandler
+      CommonStatement approved_statement = await ClientExceptionHandler
         .HandleMethodExceptions(admin_control_panel_logic
           .ApprovalOfStatementAsync(statement.Statement.Id));
 
       // A null result means the server call failed and the exception handler dealt with it. The
       // row is then left unchanged.
-      if (approval_of_statement_async == null)
+      if (approved_statement == null)
         return;
 
-      await UpdateCollectionAsync(approval_of_statement_async);
+      await UpdateCollectionAsync(approved_statement);
     }
 
     private async Task ApproveStatementAsPersonnelOfficerAsync(StatementEx statement)
     {
-      CommonStatement confirm_of_statement_async = await ClientExceptionHandler
+      CommonStatement confirmed_statement = await ClientExceptionHandler
         .HandleMethodExceptions(admin_control_panel_logic
           .ConfirmOfStatementAsync(statement.Statement.Id));
 
-      if (confirm_of_statement_async == null)
+      if (confirmed_statement == null)
         return;
 
-      await UpdateCollectionAsync(confirm_of_statement_async);
+      await UpdateCollectionAsync(confirmed_statement);
     }
 
     /// <summary>

@@ -46,7 +46,7 @@ namespace ClientControlPanel.BaseClasses
         private async Task ServerSearchAsync()
         {
             string search_text = ServerUserSearch;
-            var found_users = await Task.Run(() => Model.ServerUserSearchAsync(search_text).ToList());
+            var found_users = await Task.Run(() => Model.SearchServerUsers(search_text).ToList());
 
             WithoutRightsUserCollection.Clear();
             foreach (UserEx user in found_users.Where(found => WithRightsUserCollection.All(ex => ex.User.Id != found.User.Id)))

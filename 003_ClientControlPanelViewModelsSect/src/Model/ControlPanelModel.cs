@@ -35,7 +35,7 @@ namespace ClientControlPanel.Model
         /// Users whose name matches the text, each wrapped anew; none for blank text. Waits for the
         /// server on a pool thread, so it may be called from the UI thread or off it.
         /// </summary>
-        internal IEnumerable<UserEx> ServerUserSearchAsync(string search_text)
+        internal IEnumerable<UserEx> SearchServerUsers(string search_text)
         {
             if (string.IsNullOrWhiteSpace(search_text))
                 return Enumerable.Empty<UserEx>();
