@@ -47,17 +47,13 @@ namespace ClientDialogControl.DialogWindowTypes
                     if (left != null && left != 0) Left = (double)left;
                     else
                     {
-                        var x2 = SystemParameters.PrimaryScreenWidth;
-                        var x1 = Width;
                         // Centres on the primary screen, for example (1920 / 2) - (800 / 2) = 560.
-                        Left = x2 / 2 - x1 / 2;
+                        Left = SystemParameters.PrimaryScreenWidth / 2 - Width / 2;
                     }
                     if (top != null && top != 0) Top = (double)top;
                     else
                     {
-                        var y2 = SystemParameters.PrimaryScreenHeight;
-                        var y1 = Height;
-                        Top = y2 / 2 - y1 / 2;
+                        Top = SystemParameters.PrimaryScreenHeight / 2 - Height / 2;
                     }
                 }
             }

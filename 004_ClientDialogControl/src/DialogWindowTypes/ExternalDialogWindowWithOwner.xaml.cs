@@ -17,11 +17,11 @@ namespace ClientDialogControl.DialogWindowTypes
         /// </summary>
         public ExternalDialogWindowWithOwner()
         {
-            foreach(var win in Application.Current.Windows)
+            foreach(Window win in Application.Current.Windows)
             {
-                if (((Window)win).IsActive)
+                if (win.IsActive)
                 {
-                    Owner = (Window)win;
+                    Owner = win;
                     break;
                 }
             }

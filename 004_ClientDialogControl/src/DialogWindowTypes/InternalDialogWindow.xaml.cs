@@ -31,11 +31,11 @@ namespace ClientDialogControl.DialogWindowTypes
         {
             dpi_scale = VisualTreeHelper.GetDpi(this);
 
-            foreach (var win in Application.Current.Windows)
+            foreach (Window win in Application.Current.Windows)
             {
-                if (((Window)win).IsActive)
+                if (win.IsActive)
                 {
-                    Owner = (Window)win;
+                    Owner = win;
                     break;
                 }
             }

@@ -409,8 +409,7 @@ namespace ClientDialogControl.Logic
             catch (ObjectDisposedException) { }
             catch (ArgumentNullException) { }
 
-            IDialogResult dialog_result = await task_completion_source.Task;
-            return dialog_result;
+            return await task_completion_source.Task;
         }
 
         /// <summary>
@@ -443,8 +442,7 @@ namespace ClientDialogControl.Logic
             catch (ObjectDisposedException) { }
             catch (ArgumentNullException) { }
 
-            IDialogResult dialog_result = await task_completion_source.Task;
-            return dialog_result;
+            return await task_completion_source.Task;
         }
 
         /// <summary>

@@ -162,7 +162,7 @@ public class RichTextBoxBehavior
                 {
                     old_has_text = has_text;
                     action_interrupter.StopTimer();
-                    ExecuteCommand(new MessageSenderState(RichTextBoxBehaviorEventStateType.RemoveMessageDraft, ((RichTextBox)sender)?.Document));
+                    ExecuteCommand(new MessageSenderState(RichTextBoxBehaviorEventStateType.RemoveMessageDraft, rtb.Document));
                     return;
                 }
             }

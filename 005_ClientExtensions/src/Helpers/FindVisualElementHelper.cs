@@ -87,9 +87,7 @@ namespace ClientExtensions.Helpers
     {
 
       // Throws when there are no children, or when the first child is not a T.
-      var child = (T)VisualTreeHelper.GetChild(current_element, 0);
-
-      return child;
+      return (T)VisualTreeHelper.GetChild(current_element, 0);
     }
 
     /// <summary>

@@ -370,13 +370,13 @@ namespace ClientExtensions.Helpers
 
 			int row = int.Parse(digit.ToString());
 
-			string ca = letter.ToString();
+			string column_letters = letter.ToString();
 			int column = 0;
 			const int CONVERT_NUMBER = 65;
 			int num = 1;
-			for(int i = ca.Length - 1; i >= 0; i--)
+			for(int i = column_letters.Length - 1; i >= 0; i--)
 			{
-				column += num * (ca[i] - CONVERT_NUMBER + 1);
+				column += num * (column_letters[i] - CONVERT_NUMBER + 1);
 				num *= 26;
 			}
 			return (row, column);
@@ -584,10 +584,8 @@ namespace ClientExtensions.Helpers
 					}
 				}
 			}
-			string column = GetExcelColumnName(column_index) + row_index;
-			Cell cell = list_of_cells.FirstOrDefault(cell => cell.CellReference == column);
-
-			return cell;
+			string cell_reference = GetExcelColumnName(column_index) + row_index;
+			return list_of_cells.FirstOrDefault(cell => cell.CellReference == cell_reference);
 		}
 
 		/// <summary>
@@ -741,8 +739,8 @@ namespace ClientExtensions.Helpers
 			var worksheet_parts = workbook.WorkbookPart.WorksheetParts.ToList();
 			foreach (var worksheet_part in worksheet_parts)
 			{
-				var sheets = GetSheetFromWorkSheet(workbook.WorkbookPart, worksheet_part).First();
-				if (sheets.Name.Value == sheet_name)
+				var sheet = GetSheetFromWorkSheet(workbook.WorkbookPart, worksheet_part).First();
+				if (sheet.Name.Value == sheet_name)
 				{
 					return worksheet_part;
 				}
@@ -880,19 +878,19 @@ namespace ClientExtensions.Helpers
 			if (cell == null || cell.CellReference == null || workbook == null)
 				return null;
 			
-			WorksheetPart worksheetsk = null;
+			WorksheetPart found_worksheet_part = null;
 			var worksheets = workbook.WorkbookPart.WorksheetParts;
 			foreach (var item in worksheets)
 			{
 				var temp_cell = item.Worksheet.Descendants<Cell>().FirstOrDefault(c => c.CellReference != null && c.CellReference.Value == cell.CellReference.Value);
 				if (temp_cell != null)
 				{
-					worksheetsk = item;
+					found_worksheet_part = item;
                     break;
 				}
 			}
 
-			string relationship_id = workbook.WorkbookPart.GetIdOfPart(worksheetsk);
+			string relationship_id = workbook.WorkbookPart.GetIdOfPart(found_worksheet_part);
 			var sheet = workbook.Descendants<Sheet>().FirstOrDefault(sheet => sheet.Id != null && sheet.Id.Value == relationship_id);
 			if(sheet != null)
 			{

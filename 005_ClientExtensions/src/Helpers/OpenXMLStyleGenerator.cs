@@ -129,8 +129,8 @@ namespace ClientExtensions.Helpers
             numberingFormats1.Append(
                 new NumberingFormat()
                 {
-                    NumberFormatId = (UInt32Value)164U,
-                    FormatCode = (StringValue)"dd/mm/yy"
+                    NumberFormatId = (uint)NumberingFormatsEnum.NumFormat0,
+                    FormatCode = "dd/mm/yy"
                 }               
             );
 
@@ -732,7 +732,7 @@ namespace ClientExtensions.Helpers
                     font_id: 0,
                     fill_id: 0,
                     border_id: 1,
-                    number_format_id: 164,
+                    number_format_id: (uint)NumberingFormatsEnum.NumFormat0,
                     alignment: GenerateCellFormatContentAlignment(
                         wrap_text: true,
                         h_value: HorizontalAlignmentValues.Center,
@@ -743,7 +743,7 @@ namespace ClientExtensions.Helpers
                     font_id: 0,
                     fill_id: 0,
                     border_id: 1,
-                    number_format_id: 164,
+                    number_format_id: (uint)NumberingFormatsEnum.NumFormat0,
                     alignment: GenerateCellFormatContentAlignment(
                         wrap_text: true,
                         text_rotation: 90,
@@ -1203,16 +1203,16 @@ namespace ClientExtensions.Helpers
         {
             Border border1 = new Border() 
             { 
-                DiagonalUp = (BooleanValue)null, 
-                DiagonalDown = (BooleanValue)null,
-                Outline = (BooleanValue)null,
-                StartBorder = (StartBorder)null,
-                EndBorder = (EndBorder)null,                
+                DiagonalUp = null, 
+                DiagonalDown = null,
+                Outline = null,
+                StartBorder = null,
+                EndBorder = null,                
                 BottomBorder = b_border,
                 TopBorder = t_border, 
                 DiagonalBorder = d_border,
-                VerticalBorder = (VerticalBorder)null,
-                HorizontalBorder = (HorizontalBorder)null,                
+                VerticalBorder = null,
+                HorizontalBorder = null,                
                 LeftBorder= l_border, 
                 RightBorder = r_border,                                  
             };

@@ -36,23 +36,23 @@ namespace ClientExtensions.Helpers
                 // expanded through its elements, never through its own properties.
                 if (IsEnumerable2(prop.PropertyType))
                 {
-                    var temp_obj = prop.GetValue(obj, null);
-                    if (temp_obj != null)
+                    var value = prop.GetValue(obj, null);
+                    if (value != null)
                     {
-                        var collection = (IEnumerable)temp_obj;
-                        foreach (var temp2_obj in collection)
+                        var collection = (IEnumerable)value;
+                        foreach (var element in collection)
                         {
-                            if (temp2_obj != null)
-                                properties.AddRange(GetPublicProperties(temp2_obj, BindingFlags.Instance | BindingFlags.Public));
+                            if (element != null)
+                                properties.AddRange(GetPublicProperties(element, BindingFlags.Instance | BindingFlags.Public));
                         }
                     }
                 }
                 else if ((prop.PropertyType != typeof(string)) && IsCustomTypeV2(obj.GetType(), prop.PropertyType))
                 {
-                    var temp_obj = prop.GetValue(obj, null);
-                    if (temp_obj != null)
+                    var value = prop.GetValue(obj, null);
+                    if (value != null)
                     {
-                        properties.AddRange(GetPublicProperties(temp_obj, BindingFlags.Instance | BindingFlags.Public));
+                        properties.AddRange(GetPublicProperties(value, BindingFlags.Instance | BindingFlags.Public));
                     }
                 }
             }
@@ -71,9 +71,9 @@ namespace ClientExtensions.Helpers
             if (prop_name.Contains("."))
             {
                 // Limit 2 keeps the tail intact: "A.B.C" splits to "A" and "B.C".
-                string[] temp = prop_name.Split(new char[] { '.' }, 2);
-                object obj = GetPropertyValue(src, temp[0]);
-                return obj == null ? null : GetPropertyValue(obj, temp[1]);
+                string[] path_parts = prop_name.Split(new char[] { '.' }, 2);
+                object obj = GetPropertyValue(src, path_parts[0]);
+                return obj == null ? null : GetPropertyValue(obj, path_parts[1]);
             }
             else
             {
@@ -100,33 +100,33 @@ namespace ClientExtensions.Helpers
 
                 if (is_enumerable)
                 {
-                    var temp_obj = instance_to_property_tuple.property_info.GetValue(instance_to_property_tuple.@object, null);
-                    if (temp_obj != null)
+                    var value = instance_to_property_tuple.property_info.GetValue(instance_to_property_tuple.@object, null);
+                    if (value != null)
                     {
-                        var collection = (IEnumerable)temp_obj;
-                        foreach (var temp2_obj in collection)
+                        var collection = (IEnumerable)value;
+                        foreach (var element in collection)
                         { 
-                            if (temp2_obj == null)
+                            if (element == null)
                                 continue;
                             // Elements whose type lives in the System namespace, e.g. int or
                             // string, are added as they are without walking their properties. A
                             // non-System element's nested values are added before the element
                             // itself.
-                            if(temp2_obj.GetType().Namespace != "System")
+                            if(element.GetType().Namespace != "System")
                             {
-                                objects_to_add.AddRange(GetValuesFormPropertyInfos(GetPublicProperties(temp2_obj, BindingFlags.Instance | BindingFlags.Public)));
+                                objects_to_add.AddRange(GetValuesFormPropertyInfos(GetPublicProperties(element, BindingFlags.Instance | BindingFlags.Public)));
                             }
-                            objects_to_add.Add(temp2_obj);
+                            objects_to_add.Add(element);
                         }
                     }
                 }
                 else if (instance_to_property_tuple.property_info.PropertyType != typeof(string) && IsCustomTypeV2(instance_to_property_tuple.@object.GetType(), instance_to_property_tuple.property_info.PropertyType))
                 {
-                    var temp_obj = instance_to_property_tuple.property_info.GetValue(instance_to_property_tuple.@object, null);
-                    if (temp_obj != null)
+                    var value = instance_to_property_tuple.property_info.GetValue(instance_to_property_tuple.@object, null);
+                    if (value != null)
                     {
-                        objects_to_add.Add(temp_obj);
-                        objects_to_add.AddRange(GetValuesFormPropertyInfos(GetPublicProperties(temp_obj, BindingFlags.Instance | BindingFlags.Public)));
+                        objects_to_add.Add(value);
+                        objects_to_add.AddRange(GetValuesFormPropertyInfos(GetPublicProperties(value, BindingFlags.Instance | BindingFlags.Public)));
                     }
                 }
                 else
@@ -222,10 +222,10 @@ namespace ClientExtensions.Helpers
                 }
                 else
                 {
-                    var test = property.DeclaringType.GetProperties(BindingFlags.DeclaredOnly
+                    var declared_properties = property.DeclaringType.GetProperties(BindingFlags.DeclaredOnly
                         | BindingFlags.Public | BindingFlags.Instance);
 
-                    if (test != null && test.Length > 0)
+                    if (declared_properties != null && declared_properties.Length > 0)
                     {
                         var value = property.GetValue(some);
                         if (value != null)
@@ -242,9 +242,9 @@ namespace ClientExtensions.Helpers
             {
                 if (!IsCustomType(property.PropertyType))
                 {
-                    object test = property.GetValue(obj, null);
-                    if (test != null)
-                        objects_to_add.AddRange(test.GetType().GetProperties());
+                    object value = property.GetValue(obj, null);
+                    if (value != null)
+                        objects_to_add.AddRange(value.GetType().GetProperties());
                 }
                 else
                 {

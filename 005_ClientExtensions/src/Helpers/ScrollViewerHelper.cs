@@ -62,15 +62,14 @@ namespace ClientExtensions.Helpers
     public static void ScrollElementToMousePosition(this ScrollViewer scroll_viewer, System.Windows.FrameworkElement elem,
                                                       System.Windows.Input.MouseEventArgs e)
     {
-      var scrollViewer = scroll_viewer;
       // Content must be an ItemsPresenter or the cast throws; a null scroll_viewer or elem throws
       // too.
-      var itemsPresenter = (ItemsPresenter)scrollViewer.Content;
+      var itemsPresenter = (ItemsPresenter)scroll_viewer.Content;
       // Places the element's vertical centre at the mouse's Y in the viewport. Example: element
       // top 300, mouse Y 40, height 20 gives offset 300 - 40 + 10 = 270, so the centre 310 shows
       // at 40.
-      var currentOriginMenu = elem.TranslatePoint(new System.Windows.Point() - (System.Windows.Vector)e.GetPosition(scrollViewer), itemsPresenter);
-      scrollViewer.ScrollToVerticalOffset(currentOriginMenu.Y + elem.ActualHeight / 2);
+      var currentOriginMenu = elem.TranslatePoint(new System.Windows.Point() - (System.Windows.Vector)e.GetPosition(scroll_viewer), itemsPresenter);
+      scroll_viewer.ScrollToVerticalOffset(currentOriginMenu.Y + elem.ActualHeight / 2);
     }
   }
 }

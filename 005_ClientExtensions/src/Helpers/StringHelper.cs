@@ -24,8 +24,7 @@ namespace ClientExtensions.Helpers
     {
       // Strips a line break, "\n" or "\r\n", at the end of the text; null throws.
       var rx = new Regex(@"(\n)$|(\r\n)$");
-      var res = rx.Replace(source, string.Empty);
-      return res;
+      return rx.Replace(source, string.Empty);
     }
 
     public static void CopyTextToClipboardThread(this string text)

@@ -27,10 +27,10 @@ namespace ClientExtensions.Helpers
     {
       if (string.IsNullOrWhiteSpace(path)) return path;
 
-      var path2 = path.Replace("/", "\\");
+      var backslash_path = path.Replace("/", "\\");
 
-      return path2.ToLower().StartsWith($@"{char.ToLower(drive_letter)}:\")
-        ? (PathRoot + path2.Substring(3)).Replace("\\", "/")
+      return backslash_path.ToLower().StartsWith($@"{char.ToLower(drive_letter)}:\")
+        ? (PathRoot + backslash_path.Substring(3)).Replace("\\", "/")
         : path;
     }
 

@@ -9,8 +9,7 @@ namespace ClientExtensions.Helpers
       var format = "{0:00}:{1:00}";
       // Days are folded into hours: 1 day 2 h 5 min gives "26:05". Seconds are dropped.
       var total_hours = time_span.Days * 24 + time_span.Hours;
-      var res = string.Format(format, total_hours, time_span.Minutes);
-      return res;
+      return string.Format(format, total_hours, time_span.Minutes);
     }
   }
 }

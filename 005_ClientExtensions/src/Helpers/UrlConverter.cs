@@ -14,8 +14,7 @@ namespace ClientExtensions.Helpers
     {
 
       if (entry == null) throw new ArgumentNullException("UrlConverter: EntryPathToTaldanexUrl entry is null");
-      var taldanex_url = "\"" + $@"taldanex://path/{entry.FullPath.Replace("\\", "/").TrimStart('/')}" + "\"";
-      return taldanex_url;
+      return "\"" + $@"taldanex://path/{entry.FullPath.Replace("\\", "/").TrimStart('/')}" + "\"";
     }
 
 

@@ -5,6 +5,6 @@ namespace ClientExtensions.Types
 	/// </summary>
 	public enum ProjectEmployerPanelType
 	{
-		СonfirmProject
+		ConfirmProject
 	}
 }

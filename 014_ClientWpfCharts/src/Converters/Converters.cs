@@ -66,7 +66,7 @@ namespace ClientWpfCharts.Converters
 		public object ConvertBack(object value, Type target_type, object parameter, System.Globalization.CultureInfo culture)
 		{
 			// Throws InvalidCastException unless value is a SolidColorBrush.
-			return value != null ? (object)((SolidColorBrush)value).Color : value;
+			return value != null ? ((SolidColorBrush)value).Color : value;
 		}
 
 		#endregion

@@ -132,12 +132,12 @@ namespace ClientWpfCharts.LineChart
 					x_Tick.FontSize = 10;
 					x_Tick.Text = DateList[(int)i].ToShortDateString();					
 					x_Tick.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-					var min_width = x_Tick.DesiredSize;
+					var label_size = x_Tick.DesiredSize;
 					TextCanvas.Children.Add(x_Tick);
 
 					// Adding left_offset turns a ChartCanvas x into a TextCanvas x.
-					Canvas.SetLeft(x_Tick, (left_offset + p.X) - min_width.Height / 2);
-					Canvas.SetTop(x_Tick, p.Y + 10 + min_width.Width);
+					Canvas.SetLeft(x_Tick, (left_offset + p.X) - label_size.Height / 2);
+					Canvas.SetTop(x_Tick, p.Y + 10 + label_size.Width);
 				}
 			}
 

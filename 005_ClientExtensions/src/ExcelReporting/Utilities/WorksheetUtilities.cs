@@ -84,8 +84,7 @@ namespace ClientExtensions.ExcelReporting.Utilities
                                 string? col_name;
                                 if (prop.excelAttribute.DynamicColumnNameSource != null)
                                 {
-                                    var nam = GetPropertyValue(item, prop.excelAttribute.DynamicColumnNameSource);
-                                    col_name = (string?)nam;
+                                    col_name = (string?)GetPropertyValue(item, prop.excelAttribute.DynamicColumnNameSource);
                                 }
                                 else
                                 {
@@ -167,11 +166,7 @@ namespace ClientExtensions.ExcelReporting.Utilities
       
         private static IEnumerable<ExcelAttribute> GetExcelAttributes(IEnumerable<PropertyInfo> property_infos)
         {
-            var p = property_infos.SelectMany((PropertyInfo property_info) => property_info.GetCustomAttributes<ExcelAttribute>(false)).ToArray();
-            var t = p.Distinct();
-
-            
-            return t;
+            return property_infos.SelectMany((PropertyInfo property_info) => property_info.GetCustomAttributes<ExcelAttribute>(false)).ToArray().Distinct();
         }
 
         private static IEnumerable<(PropertyInfo propertyInfo, ExcelAttribute excelAttribute)> GetPropertyInfosWithAttribute2<T>(IEnumerable<string> fields_excluded)
@@ -195,8 +190,7 @@ namespace ClientExtensions.ExcelReporting.Utilities
 
                 }
             }
-            var p = result.OrderBy((x) => x.excelAttribute.Order);
-            return p;
+            return result.OrderBy((x) => x.excelAttribute.Order);
 
         }
 
@@ -264,7 +258,7 @@ namespace ClientExtensions.ExcelReporting.Utilities
 
             // Расставляем ManualOrder == -1
             noManualOrderList = noManualOrderList.OrderBy(x => x.Item2.Order).ToList();
-            var result2 = new List<(PropertyInfo, ExcelAttribute, string)>();
+            var ordered_result = new List<(PropertyInfo, ExcelAttribute, string)>();
            
             
             // Only indexes 0..count-1 are visited, so each slot takes either its manually placed
@@ -273,19 +267,19 @@ namespace ClientExtensions.ExcelReporting.Utilities
             {
                 if (sortedDict.TryGetValue(i, out var existing))
                 {
-                    result2.Add(existing);
+                    ordered_result.Add(existing);
                 }
                 else
                 {
                     if (noManualOrderList.Count > 0)
                     {
-                        result2.Add(noManualOrderList[0]);
+                        ordered_result.Add(noManualOrderList[0]);
                         noManualOrderList.RemoveAt(0);
                     }
                 }
             }
 
-            return result2;
+            return ordered_result;
         }
 
         private static void TraverseProperties(Type currentType, string currentPath, List<(PropertyInfo, ExcelAttribute, string)> result, HashSet<string> excludedPaths, HashSet<Type> visitedTypes = null)
@@ -397,8 +391,8 @@ namespace ClientExtensions.ExcelReporting.Utilities
                         // Numbers in styles 5 to 8 get one extra character for every four digits,
                         // plus 3, to make room for group separators and symbols; 8 digits become
                         // 8+3+2=13.
-                        int pr = (int)Math.Truncate(char_width / 4.0);
-                        char_width = char_width + 3 + pr;
+                        int separators = (int)Math.Truncate(char_width / 4.0);
+                        char_width = char_width + 3 + separators;
                     }
 
                     if (cell.StyleIndex != null && comma_numbers_styles.Contains((uint)cell.StyleIndex))
@@ -467,9 +461,9 @@ namespace ClientExtensions.ExcelReporting.Utilities
             cell.DataType = new EnumValue<CellValues>(CellValues.String);
             // A positive FullColumnStyleIndex also styles the header; otherwise the fixed header
             // style 21 applies.
-            cell.StyleIndex = excel_attribute.FullColumnStyleIndex > 0 ? (UInt32)excel_attribute.FullColumnStyleIndex : (UInt32)21;
+            cell.StyleIndex = excel_attribute.FullColumnStyleIndex > 0 ? (UInt32)excel_attribute.FullColumnStyleIndex : 21;
 
-            string col_title = col_name != null ? (string)col_name : excel_attribute.ColumnName;
+            string col_title = col_name != null ? col_name : excel_attribute.ColumnName;
             cell.CellValue = new CellValue(col_title);
             return cell;
         }
@@ -492,15 +486,15 @@ namespace ClientExtensions.ExcelReporting.Utilities
             {
                 if (excel_attribute.OnlyDate)
                 {
-                    cell_style = (uint)StyleSetHelper(excel_attribute, (uint)24);
+                    cell_style = StyleSetHelper(excel_attribute, 24);
                 }
                 else if (excel_attribute.OnlyTime)
                 {
-                    cell_style = (uint)StyleSetHelper(excel_attribute, (uint)33);
+                    cell_style = StyleSetHelper(excel_attribute, 33);
                 }
                 else
                 {
-                    cell_style = (uint)StyleSetHelper(excel_attribute, (uint)42);
+                    cell_style = StyleSetHelper(excel_attribute, 42);
                 }
                 // Dates are stored as OLE Automation serial numbers with an invariant decimal
                 // point, so the number format style shows them as a date, time or date-time.
@@ -512,7 +506,7 @@ namespace ClientExtensions.ExcelReporting.Utilities
                 data_type = CellValues.Number;
                 // A duration is stored as a fraction of a day; 6 hours is written as 0.25.
                 data_value = ts.TotalDays.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                cell_style = (uint)StyleSetHelper(excel_attribute, (uint)111);
+                cell_style = StyleSetHelper(excel_attribute, 111);
             }
             else if (value is decimal)
             {
@@ -521,7 +515,7 @@ namespace ClientExtensions.ExcelReporting.Utilities
                 {
                     // Currency values are kept as is, rounded to three decimals.
                     data_value = Math.Round((decimal)value, 3).ToString(System.Globalization.CultureInfo.InvariantCulture);
-                    cell_style = (uint)StyleSetHelper(excel_attribute, (uint)69);
+                    cell_style = StyleSetHelper(excel_attribute, 69);
                 }
                 else data_value = (Math.Round((decimal)value / 100, 3)).ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
@@ -544,19 +538,19 @@ namespace ClientExtensions.ExcelReporting.Utilities
                     // percentage format multiplies by 100; 12.5 is shown as 12.5%.
                     double res = (double)value / 100;
                     data_value = res.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                    cell_style = (uint)StyleSetHelper(excel_attribute, (uint)115);
+                    cell_style = StyleSetHelper(excel_attribute, 115);
                 }
                 else
                 {
                     data_value = ((double?)value).Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                    cell_style = (uint)StyleSetHelper(excel_attribute, cell_style);
+                    cell_style = StyleSetHelper(excel_attribute, cell_style);
                 }
             }
             else if (value is bool?)
             {
                 data_value = (((bool?)value).Value ? "ДА" : "НЕТ").ToString(System.Globalization.CultureInfo.InvariantCulture);
                 data_type = CellValues.String;
-                cell_style = (uint)StyleSetHelper(excel_attribute, cell_style);
+                cell_style = StyleSetHelper(excel_attribute, cell_style);
             }
             else if (value is string)
             {
@@ -564,11 +558,11 @@ namespace ClientExtensions.ExcelReporting.Utilities
                 // make the part invalid.
                 data_value = ((string)value).Replace("\0", string.Empty).ToString(System.Globalization.CultureInfo.InvariantCulture);
                 data_type = CellValues.String;
-                cell_style = (uint)StyleSetHelper(excel_attribute, cell_style);
+                cell_style = StyleSetHelper(excel_attribute, cell_style);
             }
 
             cell.DataType = new EnumValue<CellValues>(data_type);
-            cell.StyleIndex = (uint)cell_style;
+            cell.StyleIndex = cell_style;
             cell.CellValue = new CellValue(data_value);
 
             return cell;

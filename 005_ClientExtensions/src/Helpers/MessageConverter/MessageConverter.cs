@@ -30,7 +30,7 @@ namespace ClientExtensions.Helpers.MessageConverter {
         private const string UriAnyDriveInQuotes = @"(""[a-z]:\\(.?|.+?)"")";
         /// <summary>
         /// The InLine patterns are anchored with ^ and $. They only mean "the whole line" under
-        /// RegexOptions.Multiline, which url_regex2 uses.
+        /// RegexOptions.Multiline, which line_url_regex uses.
         /// </summary>
         private const string UriAnyDriveInLine = @"(^[a-z]:\\(.?|.+?)$)";
         private const string UriAnyNetwork = @"(^\\\\(.?|.+?)$)";
@@ -61,38 +61,37 @@ namespace ClientExtensions.Helpers.MessageConverter {
             if (string.IsNullOrWhiteSpace(message))
                 return message;
             Regex url_regex = new Regex($"{UrlInternalInQuotes}|{UrlExternalInQuotes}|{UrlExternal}|{UriAnyDriveInQuotes}", RegexOptions.IgnoreCase);
-            Regex url_regex2 = new Regex($"{UriAnyDriveInLine}|{UriAnyNetwork}|{UrlInternalInLine}", RegexOptions.IgnoreCase | RegexOptions.Multiline);
-            if (!url_regex.IsMatch(message) && !url_regex2.IsMatch(message))
+            Regex line_url_regex = new Regex($"{UriAnyDriveInLine}|{UriAnyNetwork}|{UrlInternalInLine}", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+            if (!url_regex.IsMatch(message) && !line_url_regex.IsMatch(message))
                 return message;
             // Regex.Split takes Environment.NewLine as a pattern. On Windows that is \r\n, so
             // lines separated by a lone '\n' stay in one piece.
             var strs = Regex.Split(message, Environment.NewLine);
             for (int i = 0; i < strs.Length; i++) {
                 if (url_regex.IsMatch(strs[i])) {
-                    var tempString = strs[i];
                     // Quotes are dropped and the value is normalised. A match is replaced only if
                     // the result forms an absolute Uri; otherwise it is kept verbatim. in_quotes
                     // puts the quotes back around the tag.
-                    strs[i] = url_regex.Replace(tempString, math => {
-                        var str = FormattedUri((math.Value).Trim('"'), drive_label);
-                        if (Uri.TryCreate(str, UriKind.Absolute, out var _val)) {
+                    strs[i] = url_regex.Replace(strs[i], match => {
+                        var str = FormattedUri((match.Value).Trim('"'), drive_label);
+                        if (Uri.TryCreate(str, UriKind.Absolute, out _)) {
                             // This is element content: <, > and & are escaped, and quotes are
                             // kept.
                             str = EscapeInsideTag(str);
                             return in_quotes ? "\"<url>" + str + "</url>\"" : "<url>" + str + "</url>";
                         } else {
-                            return math.Value;
+                            return match.Value;
                         }
                     });
                 } else if (try_parse_line_path) {
                     var curr_str = strs[i].Trim();
-                    if (curr_str != null && url_regex2.IsMatch(curr_str)) {
+                    if (curr_str != null && line_url_regex.IsMatch(curr_str)) {
                         if (Uri.TryCreate(curr_str, UriKind.Absolute, out var curr_uri)
                             && (string.Equals(curr_uri.Scheme, "taldanex", StringComparison.InvariantCultureIgnoreCase)
                                 || File.Exists(curr_uri.OriginalString) || Directory.Exists(curr_uri.OriginalString))
                         ) {
-                            var ltr_tgt = EscapeInsideTag(FormattedUri(curr_uri.OriginalString, drive_label));
-                            strs[i] = in_quotes ? "\"<url>" + ltr_tgt + "</url>\"" : "<url>" + ltr_tgt + "</url>";
+                            var link_target = EscapeInsideTag(FormattedUri(curr_uri.OriginalString, drive_label));
+                            strs[i] = in_quotes ? "\"<url>" + link_target + "</url>\"" : "<url>" + link_target + "</url>";
                         }
                     }
                 }
@@ -362,10 +361,9 @@ namespace ClientExtensions.Helpers.MessageConverter {
                 SetNotInheritProperties(doc);
                 return doc;
             } catch (Exception) {
-                var doc = new FlowDocument() {
+                return new FlowDocument() {
                     Blocks = { new Paragraph() { Inlines = { new Run() { Text = source } } } }
                 };
-                return doc;
             }
         }
 

@@ -97,8 +97,7 @@ namespace ClientExtensions.Helpers.MessageConverter
             {
                 try
                 {
-                    var temp = ColorConverter.ConvertFromString(color);
-                    Color c = temp is Color cc ? cc : Colors.Black;
+                    Color c = ColorConverter.ConvertFromString(color) is Color cc ? cc : Colors.Black;
                     return new SolidColorBrush(c);
                 }
                 catch
@@ -316,9 +315,9 @@ namespace ClientExtensions.Helpers.MessageConverter
                 string WrapToLink(string target, string link_text) {
                     // The address goes through Escape, so quotes cannot close href. Blank link
                     // text shows the address instead.
-                    var mess = Escape(FormattedUri(target?.Trim()?.Replace("\n", "")));
+                    var address = Escape(FormattedUri(target?.Trim()?.Replace("\n", "")));
                     var text = ConvertToHTML(link_text);
-                    return "<a href=\"" + mess + "\">" + (string.IsNullOrWhiteSpace(text) ? mess : text) + "</a>";
+                    return "<a href=\"" + address + "\">" + (string.IsNullOrWhiteSpace(text) ? address : text) + "</a>";
                 }
             }
         }
@@ -514,8 +513,8 @@ namespace ClientExtensions.Helpers.MessageConverter
             Regex reg_word = new(@"(\b[a-zA-z]+\b)|(//.+)");
             string last_result = "";
             int last_index = 0;
-            if (!string.IsNullOrWhiteSpace(code) && reg_word.IsMatch(code) && reg_word.Matches(code) is { Count: > 0 } cllctn)
-                foreach (Match m in cllctn) {
+            if (!string.IsNullOrWhiteSpace(code) && reg_word.IsMatch(code) && reg_word.Matches(code) is { Count: > 0 } matches)
+                foreach (Match m in matches) {
                     last_result +=
                         code.Substring(last_index, m.Index - last_index) +
                         (m.Value.StartsWith("//") ? @"<f color=""green"">" + m.Value + @"</f>"
@@ -535,14 +534,14 @@ namespace ClientExtensions.Helpers.MessageConverter
             Regex reg_word_attribute = new(@"\s\b.+?=|&quot;.+?&quot;");
             string result = "";
             int last_index = 0;
-            if (reg_word_comment.IsMatch(code) && reg_word_comment.Matches(code) is { Count: > 0 } cllctn1)
-                foreach (Match m in cllctn1) {
+            if (reg_word_comment.IsMatch(code) && reg_word_comment.Matches(code) is { Count: > 0 } tag_matches)
+                foreach (Match m in tag_matches) {
                     // Attribute
                     string attr_result = "";
                     int attr_index = 0;
                     bool is_comment = m.Value.StartsWith("&lt;!--");
-                    if (!is_comment && reg_word_attribute.IsMatch(m.Value) && reg_word_attribute.Matches(m.Value) is { Count: > 0 } cllctn2)
-                        foreach (Match a in cllctn2) {
+                    if (!is_comment && reg_word_attribute.IsMatch(m.Value) && reg_word_attribute.Matches(m.Value) is { Count: > 0 } attribute_matches)
+                        foreach (Match a in attribute_matches) {
                             attr_result += m.Value.Substring(attr_index, a.Index - attr_index) +
                                 (a.Value.EndsWith("=") ? @"<f color=""red"">" + a.Value + @"</f>" : @"<f color=""indigo"">" + a.Value + @"</f>");
                             attr_index = a.Index + a.Length;

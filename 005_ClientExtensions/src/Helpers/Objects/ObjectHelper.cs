@@ -38,8 +38,7 @@ namespace ClientExtensions.Helpers.Objects
 
             memoryStream.Write(arr_bytes, 0, arr_bytes.Length);
             memoryStream.Seek(0, SeekOrigin.Begin);
-            object obj = binaryFormatter.Deserialize(memoryStream);
-            return obj;
+            return binaryFormatter.Deserialize(memoryStream);
         }
 
         /// <inheritdoc cref="ByteArrayToObject(byte[])"/>
@@ -53,8 +52,7 @@ namespace ClientExtensions.Helpers.Objects
 
             ms.Write(arr_bytes, 0, arr_bytes.Length);
             ms.Seek(0, SeekOrigin.Begin);
-            T obj = (T)binaryFormatter.Deserialize(ms);
-            return obj;
+            return (T)binaryFormatter.Deserialize(ms);
         }
     }
 }
