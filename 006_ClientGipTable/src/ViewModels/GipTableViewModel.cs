@@ -829,8 +829,7 @@ namespace ClientGipTable.ViewModels
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        var new_object = e.NewItems[0];
-                        var new_group = new_object as CommonAvailableProjectMilestone;
+                        var new_group = e.NewItems[0] as CommonAvailableProjectMilestone;
 
                         if (new_group != null)
                         {
@@ -864,8 +863,7 @@ namespace ClientGipTable.ViewModels
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        var new_object = e.NewItems[0];
-                        var new_group = new_object as CommonProjectMilestone;
+                        var new_group = e.NewItems[0] as CommonProjectMilestone;
 
                         if (new_group != null)
                         {
@@ -908,14 +906,13 @@ namespace ClientGipTable.ViewModels
                         }
                         break;
                     case NotifyCollectionChangedAction.Remove:
-                        var deleted_object = e.OldItems[0];
-                        var deleted_milestone = deleted_object as CommonProjectMilestone;
+                        var deleted_milestone = e.OldItems[0] as CommonProjectMilestone;
 
                         if (deleted_milestone != null)
                         {
-                            var fod_milestone = GroupsCollection.FirstOrDefault(group => group.AvailableGroup.Id == deleted_milestone.AvailableProjectMilestone.Id);
+                            var removed_group = GroupsCollection.FirstOrDefault(group => group.AvailableGroup.Id == deleted_milestone.AvailableProjectMilestone.Id);
 
-                            if (fod_milestone == null)
+                            if (removed_group == null)
                             {
                                 return;
                             }
@@ -930,10 +927,10 @@ namespace ClientGipTable.ViewModels
                             }
 
                             CalculateProgress(0);
-                            fod_milestone.IsVisible = true;
+                            removed_group.IsVisible = true;
                             // Cleared last, after the rows are gone, so the group can be created
                             // again from the add list.
-                            fod_milestone.CreatedGroup = null;
+                            removed_group.CreatedGroup = null;
                         }
                         break;
                     default:

@@ -43,8 +43,8 @@ namespace ClientGipTable.Views {
         void DisableThumbsDoubleClick() {
             // DataGridColumnHeader attaches its non-public OnGripperDoubleClicked to the divider
             // thumbs; if the lookup finds nothing, the loop removes nothing.
-            var fields = typeof(DataGridColumnHeader).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance);
-            var method = fields.FirstOrDefault(mi => mi.Name == "OnGripperDoubleClicked");
+            var methods = typeof(DataGridColumnHeader).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance);
+            var method = methods.FirstOrDefault(mi => mi.Name == "OnGripperDoubleClicked");
 
             var headers = this.DataGrid.FindVisualChildren<DataGridColumnHeader>().ToList();
 
@@ -146,8 +146,7 @@ namespace ClientGipTable.Views {
                 // An Id with no stored entry yields the default pair, whose Value is false, so
                 // unseen groups start collapsed. Setting the bound IsExpanded can raise Expanded
                 // or Collapsed, which save only on a change.
-                bool cur_state_of_expander_is = viewModel.Model.gip_table_settings.MilestoneExpandedStates.FirstOrDefault(pair => pair.Key == milestone.Group.CreatedGroup.Id).Value;
-                milestone.Group.IsExpanded = cur_state_of_expander_is;
+                milestone.Group.IsExpanded = viewModel.Model.gip_table_settings.MilestoneExpandedStates.FirstOrDefault(pair => pair.Key == milestone.Group.CreatedGroup.Id).Value;
 			}
         }
     }

@@ -192,7 +192,7 @@ namespace ClientLinearGraph.Export
             {
                 if (sheet_names.Count(n => object.Equals(n, name)) > 1)
                 {
-                    var j1 = 1;
+                    var suffix = 1;
 
                     for (var i = 0; i < sheet_names.Count; i++)
                         if (object.Equals(sheet_names[i], name))
@@ -201,11 +201,11 @@ namespace ClientLinearGraph.Export
 
                             do
                             {
-                                new_name = $"{sheet_names[i]} {j1++}";
+                                new_name = $"{sheet_names[i]} {suffix++}";
 
                                 // The counter is capped so that the suffix never exceeds two
                                 // digits.
-                                if (j1 > 99)
+                                if (suffix > 99)
                                 {
                                     throw new Exception("Превышен диапазон одинаковых имен для листов");
                                 }

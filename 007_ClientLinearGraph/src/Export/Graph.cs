@@ -158,7 +158,7 @@ namespace ClientLinearGraph.Export
             // Each date cell is (COLUMN() - start_graph_column) * C2 + C1. For example, with
             // start_graph_column 8 and C2 = 7, column 10 shows C1 + 14 days. The upper bound
             // excludes columns_count itself.
-            for (var i = 8; i < columns_count; i++)
+            for (var i = start_graph_column; i < columns_count; i++)
                 writer.WriteElement(OpenXMLHelper.CreateCell(3, i, 44, $"=(COLUMN()-{start_graph_column})*$C$2+$C$1", CellValues.Date));
             writer.WriteEndElement();
         }

@@ -228,27 +228,27 @@ namespace ClientProjectAbout.ViewModels
         {
             LANROTONavigation.Instace.NavigationLogic.ChangeMainPage(MainPageName.TabFileManagerPage);
 
-            CommonProjectStage parent_stage = null;
-            CommonProjectStage current_stage;
+            CommonProjectStage child_stage = null;
+            CommonProjectStage root_stage;
             // A child stage opens under its parent's folder: the parent is looked up among the
             // loaded root stages, and the path becomes drive:\project\parent\child. A root stage
             // opens as drive:\project\stage.
             if (stage.IdParent != null)
             {
-                current_stage = Stages.FirstOrDefault(s => s.Id == stage.IdParent);
-                parent_stage = stage;
+                root_stage = Stages.FirstOrDefault(s => s.Id == stage.IdParent);
+                child_stage = stage;
             }
             else
             {
-                current_stage = stage;
+                root_stage = stage;
             }
 
             // For a child stage this picks the child itself, so the last path segment is always
             // the clicked stage.
-            CommonProjectStage out_stage = parent_stage ?? current_stage;
+            CommonProjectStage out_stage = child_stage ?? root_stage;
 
             if (stage.IdParent != null)
-                LANROTOFileManager.Instace.FileManagerClientLogic.ActivePanel.CreateTab($@"{LANROTOGeneral.Instace.DriveLable}:\{ProjectInfo.ShortName}\{current_stage.StageName}\{out_stage.StageName}", true);
+                LANROTOFileManager.Instace.FileManagerClientLogic.ActivePanel.CreateTab($@"{LANROTOGeneral.Instace.DriveLable}:\{ProjectInfo.ShortName}\{root_stage.StageName}\{out_stage.StageName}", true);
             else
                 LANROTOFileManager.Instace.FileManagerClientLogic.ActivePanel.CreateTab($@"{LANROTOGeneral.Instace.DriveLable}:\{ProjectInfo.ShortName}\{out_stage.StageName}", true);
         }

@@ -488,13 +488,13 @@ namespace ClientProjects.CommonItems
             AddedUsers.Clear();
             var current_users = await ClientExceptionHandler.HandleMethodExceptions(project_info_logic.GetProjectUsersAsync(CancellationToken.None));
             var requested_users = await ClientExceptionHandler.HandleMethodExceptions(project_info_logic.GetPendingChangesAsync<int[]>(CancellationToken.None));
-            var _added_users = requested_users.Where(user => current_users.All(current_user => user != current_user.Id)).ToArray();
-            if (_added_users.Length > 0)
+            var added_user_ids = requested_users.Where(user => current_users.All(current_user => user != current_user.Id)).ToArray();
+            if (added_user_ids.Length > 0)
             {
                 // Added users are loaded through a separate general-info logic that is disposed
                 // when this block ends; their lookups run together through ExecuteLinqAsync.
                 using var general_info_logic = CoreLogicFactory.Instance.GeneralInfoLogic;
-                AddedUsers.AddRange(await GeneralClass.ExecuteLinqAsync(_added_users.Select(id => general_info_logic.GetUserByIdAsync(id, CancellationToken.None))));
+                AddedUsers.AddRange(await GeneralClass.ExecuteLinqAsync(added_user_ids.Select(id => general_info_logic.GetUserByIdAsync(id, CancellationToken.None))));
             }
             var _deleted_users = current_users.Where(user => requested_users.All(requested_user => user.Id != requested_user)).ToArray();
             if (_deleted_users.Length > 0)

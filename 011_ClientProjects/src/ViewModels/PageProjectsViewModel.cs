@@ -803,7 +803,7 @@ namespace ClientProjects.ViewModels
         {
             //Поиск View среди регионов
             IRegionManager region_manager = RegionManager ?? ContainerLocator.Current.Resolve<IRegionManager>();
-            var region = region_manager.Regions["ProjectRegion"].Views.FirstOrDefault(view =>
+            var project_view = region_manager.Regions["ProjectRegion"].Views.FirstOrDefault(view =>
             {
                 // The open view is found by its DataContext's project id, because views in the
                 // region are not keyed by project.
@@ -812,14 +812,14 @@ namespace ClientProjects.ViewModels
             });
 
             //Если нашлась модель, то удалить
-            if (region != null) 
+            if (project_view != null) 
             {
                 // The view model is disposed and detached from the view before the view leaves the
                 // region.
-                IRegion Region = region_manager.Regions["ProjectRegion"];
-                ((ProjectViewModel)((ProjectView)region).DataContext).Dispose();
-                ((ProjectView)region).DataContext = null;
-                Region.Remove(region);
+                IRegion region = region_manager.Regions["ProjectRegion"];
+                ((ProjectViewModel)((ProjectView)project_view).DataContext).Dispose();
+                ((ProjectView)project_view).DataContext = null;
+                region.Remove(project_view);
             }
 
             //Необходимо предупредить пользователя, он должен видеть, что приложение работает исправно
@@ -881,7 +881,7 @@ namespace ClientProjects.ViewModels
         /// <summary>
         /// Был нажат элемент ListBox - проект. Перейти на страницу проекта (Как реализовать: https://prismlibrary.com/docs/regions/how-to-navigate.html)
         /// </summary>
-        private void NavigateOnSelectedProjectView(ProjectElement project, IAdditionalTabParameters? prmtrs = null)
+        private void NavigateOnSelectedProjectView(ProjectElement project, IAdditionalTabParameters? tab_parameters = null)
         {
             // Clicks are ignored until the first portion has finished loading.
             if (project == null || IsFirstLoad == true)
@@ -898,7 +898,7 @@ namespace ClientProjects.ViewModels
             
             NavigationParameters parameters = new NavigationParameters
             {
-                { "ProjectItem", new Tuple<ProjectElement, IAdditionalTabParameters?>(project, prmtrs) },
+                { "ProjectItem", new Tuple<ProjectElement, IAdditionalTabParameters?>(project, tab_parameters) },
                 { nameof(IsDialog), IsDialog }
             };
             IRegionManager region_manager = RegionManager ?? ContainerLocator.Current.Resolve<IRegionManager>();

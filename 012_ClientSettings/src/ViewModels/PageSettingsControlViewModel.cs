@@ -120,14 +120,11 @@ namespace ClientSettings.ViewModels
 
             #region Раздел - управление кэшем
 
-            const string cache_name = SettingsSectionNames.CacheName;
-            const SettingsSectionTypes cache_section_type = SettingsSectionTypes.Cache;
-
             var cache_section = new SettingsPanelSection()
             {
                 IsVisible = true,
-                Name = cache_name,
-                Type = cache_section_type
+                Name = SettingsSectionNames.CacheName,
+                Type = SettingsSectionTypes.Cache
             };
 
             SectionsCollection.Add(cache_section);
@@ -136,14 +133,11 @@ namespace ClientSettings.ViewModels
 
             #region Раздел - видимость пользователей
 
-            const string user_visibility_name = SettingsSectionNames.UserVisibilityInListsName;
-            const SettingsSectionTypes user_visibility_type = SettingsSectionTypes.UserVisibility;
-
             var user_visibility_section = new SettingsPanelSection()
             {
                 IsVisible = true,
-                Name = user_visibility_name,
-                Type = user_visibility_type
+                Name = SettingsSectionNames.UserVisibilityInListsName,
+                Type = SettingsSectionTypes.UserVisibility
             };
 
             SectionsCollection.Add(user_visibility_section);
@@ -152,14 +146,11 @@ namespace ClientSettings.ViewModels
 
             #region Раздел - управление разделами проектов
 
-            const string project_control_name = SettingsSectionNames.ProjectControlName;
-            const SettingsSectionTypes project_control_type = SettingsSectionTypes.ProjectControl;
-
             var project_control_section = new SettingsPanelSection()
             {
                 IsVisible = true,
-                Name = project_control_name,
-                Type = project_control_type
+                Name = SettingsSectionNames.ProjectControlName,
+                Type = SettingsSectionTypes.ProjectControl
             };
 
             SectionsCollection.Add(project_control_section);

@@ -146,7 +146,7 @@ namespace ClientGipTable.ViewModels.Dialog
       BlockAcceptCancelButtons = false;
       int proof_id = GetProofId();
       // -1 is the sentinel GetProofId returns when nothing suitable is selected, or when the type
-      // has no selection list, for example answer_letter. No upload is attempted in that case.
+      // has no selection list, for example LetterOrFile. No upload is attempted in that case.
       if (proof_id == -1)
       {
         _ = await LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Не выбран или выбран неподходящий результат работы", System.Threading.CancellationToken.None, "Предупреждение");
@@ -163,8 +163,8 @@ namespace ClientGipTable.ViewModels.Dialog
     }
     /// <summary>
     /// Maps the current selection to the id sent as proof, taking the first match for the selected
-    /// result type. For file and dir only the first collected entry counts, and only if its Id is
-    /// an int. Types with no case here return -1.
+    /// result type. For UploadDocument and FolderLink only the first collected entry counts, and
+    /// only if its Id is an int. Types with no case here return -1.
     /// </summary>
     private int GetProofId()
     {
@@ -173,8 +173,8 @@ namespace ClientGipTable.ViewModels.Dialog
       {
         case BaseProjectMilestoneAction.EResultType.UploadDocument:
           if (SelectedEntriesPaths.Count > 0 &&
-              SelectedEntriesPaths[0].BaseEntry.Id is int dummy_file_id)
-            proof_id = dummy_file_id;
+              SelectedEntriesPaths[0].BaseEntry.Id is int file_id)
+            proof_id = file_id;
           break;
         case BaseProjectMilestoneAction.EResultType.CompleteKits:
           ExtendedStandartKit ? selected_kit = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
@@ -188,20 +188,20 @@ namespace ClientGipTable.ViewModels.Dialog
           break;
         case BaseProjectMilestoneAction.EResultType.FolderLink:
           if (SelectedEntriesPaths.Count > 0 &&
-          SelectedEntriesPaths[0].BaseEntry.Id is int dummy_dir_id)
-            proof_id = dummy_dir_id;
+          SelectedEntriesPaths[0].BaseEntry.Id is int dir_id)
+            proof_id = dir_id;
           break;
-        // kdnl_control_cell and kdnl_process take their ids from the same kit list as kit, because
-        // InitializeAsync loads kits for all three.
+        // RightContractor and RightContractorAndApproval take their ids from the same kit list as
+        // CompleteKits, because InitializeAsync loads kits for all three.
         case BaseProjectMilestoneAction.EResultType.RightContractor:
-          ExtendedStandartKit? selected_kdnl_control_cell = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
-          if (selected_kdnl_control_cell != null)
-            proof_id = selected_kdnl_control_cell.Kit.Id;
+          ExtendedStandartKit? selected_right_contractor_kit = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
+          if (selected_right_contractor_kit != null)
+            proof_id = selected_right_contractor_kit.Kit.Id;
           break;
         case BaseProjectMilestoneAction.EResultType.RightContractorAndApproval:
-          ExtendedStandartKit? selected_kdnl_process = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
-          if (selected_kdnl_process != null)
-            proof_id = selected_kdnl_process.Kit.Id;
+          ExtendedStandartKit? selected_approval_kit = KitsCollection.FirstOrDefault(kit => kit.IsSelected);
+          if (selected_approval_kit != null)
+            proof_id = selected_approval_kit.Kit.Id;
           break;
         default:
           break;
@@ -262,8 +262,8 @@ namespace ClientGipTable.ViewModels.Dialog
                 ClientExtensions.Types.TreeViewFileManagerSelectionMods.DirectorySelected);
 
       var info_logic = CoreLogicFactory.Instance.GetProjectInfoLogicInterface(Project.Id);
-      // Stage names are fetched here separately from GetKitsAsync, because in file and dir mode
-      // the stages list is never loaded.
+      // Stage names are fetched here separately from GetKitsAsync, because in UploadDocument and
+      // FolderLink mode the stages list is never loaded.
       BlockProjectAndStagesFolders(start_entry, (
         await info_logic.GetStagesAsync(System.Threading.CancellationToken.None)).ToList());
 
@@ -309,9 +309,9 @@ namespace ClientGipTable.ViewModels.Dialog
         out_letters.Select(letter => new KitLetterElement(letter, false)));
     }
     /// <summary>
-    /// Each result type loads only the data its picker needs. NotSettled shows a warning and
-    /// cancels the dialog. answer_letter loads nothing, so accepting it always ends in the "not
-    /// selected" warning.
+    /// Each result type loads only the data its picker needs. None shows a warning and cancels
+    /// the dialog. LetterOrFile loads nothing, so accepting it always ends in the "not selected"
+    /// warning.
     /// </summary>
     private async Task InitializeAsync()
     {

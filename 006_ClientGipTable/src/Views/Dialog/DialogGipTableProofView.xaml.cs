@@ -27,8 +27,7 @@ namespace ClientGipTable.Views.Dialog {
             if(!this.thumbs_disabled) {
                 // Takes the first DataGrid in this view's visual tree, not necessarily the one
                 // that was pressed.
-                var lazy_grid = this.FindVisualChildren<DataGrid>();
-                var grid = lazy_grid.FirstOrDefault();
+                var grid = this.FindVisualChildren<DataGrid>().FirstOrDefault();
                 // Without a grid the flag stays false, so the next press tries again.
                 if(grid == null) return;
 
@@ -38,8 +37,8 @@ namespace ClientGipTable.Views.Dialog {
         }
 
         void DisableThumbsDoubleClick(DataGrid data_grid) {
-            var fields = typeof(DataGridColumnHeader).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance);
-            var method = fields.FirstOrDefault(mi => mi.Name == "OnGripperDoubleClicked");
+            var methods = typeof(DataGridColumnHeader).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance);
+            var method = methods.FirstOrDefault(mi => mi.Name == "OnGripperDoubleClicked");
 
             var headers = data_grid.FindVisualChildren<DataGridColumnHeader>().ToList();
 
@@ -76,12 +75,12 @@ namespace ClientGipTable.Views.Dialog {
         /// </summary>
         private void Tree_view_file_manager_view_Unchecked(object sender, System.EventArgs e) {
             if(this.DataContext is DialogGipTableProofViewModel vm) {
-                ((ICommand)vm.FileManagerCheckBoxClickCommand)?.Execute(null);
+                vm.FileManagerCheckBoxClickCommand?.Execute(null);
             }
 		}
         private void Tree_view_file_manager_view_Checked(object sender, System.EventArgs e) {
             if(this.DataContext is DialogGipTableProofViewModel vm) {
-                ((ICommand)vm.FileManagerCheckBoxClickCommand)?.Execute(null);
+                vm.FileManagerCheckBoxClickCommand?.Execute(null);
             }
         }
     }

@@ -162,7 +162,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
         {
             // Plain mean of the stage percentages over all stages, filtered or not: 100, 50 and 0
             // give 50.
-            var totalCompletionPercentage = Stages.Sum((kit) => kit.CompletionPercentage);
+            var totalCompletionPercentage = Stages.Sum((stage) => stage.CompletionPercentage);
 
             // Returns 0 for a project with no stages, which also avoids dividing by zero.
             if (!Stages.Any() || totalCompletionPercentage == 0)

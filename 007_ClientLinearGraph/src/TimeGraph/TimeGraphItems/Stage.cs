@@ -239,8 +239,8 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
                 completion_percentage = MathExt.Round(sum_percent / Kits.Count(), 1);
             }
 
-            // A stage with no kits is never completed. Every kit must be in PrepareTZ, Done or
-            // Completed.
+            // A stage with no kits is never completed. Every kit must be in OnRegArchive, Archived or
+            // IssuedToCustomer.
             if (Kits.Any() && Kits.All(kit => kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.OnRegArchive || kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived || kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.IssuedToCustomer))
             {
                 stage_completed = true;
