@@ -10,7 +10,7 @@ using System.Collections.Generic;
 namespace ClientLogic.AbstractClasses
 {
     /// <summary>
-    /// Base of the per-kind notifiers. sourсes holds the ids (chat partner, channel, project,
+    /// Base of the per-kind notifiers. sources holds the ids (chat partner, channel, project,
     /// mailbox) that have unread notifications; each id counts once in the main menu counter and
     /// in the tray icon status until it is read.
     /// </summary>
@@ -18,7 +18,7 @@ namespace ClientLogic.AbstractClasses
     {
         protected readonly NotificationLogic notification_logic;
 
-        protected readonly HashSet<int> sourсes = new HashSet<int>();
+        protected readonly HashSet<int> sources = new HashSet<int>();
 
         protected NotificationBase(NotificationLogic notification_logic)
         {
@@ -35,12 +35,12 @@ namespace ClientLogic.AbstractClasses
         {
             if (id < 0) throw new ArgumentOutOfRangeException($"{id} out of range");
 
-            if (!sourсes.Contains(id))
+            if (!sources.Contains(id))
             {
                 event_handler?.Invoke(this, new CommonEventArgs<int>(id));
                 int main_notification_counter = notification_logic.main_menu_notification.IncreaseCounter(main_page_name);
                 notification_logic.SetMainMenuNotification(main_page_name, main_notification_counter);
-                sourсes.Add(id);
+                sources.Add(id);
             }
 
             notification_logic.taskbar_notification_area.AddStatus(notification_type, id);
@@ -76,7 +76,7 @@ namespace ClientLogic.AbstractClasses
         {
             if (id < 0) throw new ArgumentOutOfRangeException($"{id} out of range");
 
-            if (sourсes.Remove(id))
+            if (sources.Remove(id))
             {
                 int main_notification_counter = notification_logic.main_menu_notification.DecreaseCounter(main_page_name);
                 notification_logic.SetMainMenuNotification(main_page_name, main_notification_counter);
@@ -86,6 +86,6 @@ namespace ClientLogic.AbstractClasses
             event_handler?.Invoke(this, new CommonEventArgs<int>(id));
         }
 
-        protected bool HasEvents(int id) => sourсes.Contains(id);
+        protected bool HasEvents(int id) => sources.Contains(id);
     }
 }

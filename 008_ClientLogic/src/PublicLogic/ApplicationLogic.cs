@@ -37,8 +37,8 @@ namespace ClientLogic.PublicLogic
         {
             // The closing page module is loaded here so it can be shown as soon as SetClosing
             // runs.
-            var container = ContainerLocator.Current.Resolve<IModuleManager>();
-            container.LoadModule("PageCloseApplicationModule");
+            var module_manager = ContainerLocator.Current.Resolve<IModuleManager>();
+            module_manager.LoadModule("PageCloseApplicationModule");
         }
 
         private void SetClosing()

@@ -41,9 +41,7 @@ namespace ClientLogic.PrivateLogic.Notification
             if (!notifications.ContainsKey(main_page_name)) 
                 throw new InvalidOperationException("Does not contain key MainPageName");
 
-            bool get_value = notifications.TryGetValue(main_page_name, out int counter);
-
-            if (get_value) return counter;
+            if (notifications.TryGetValue(main_page_name, out int counter)) return counter;
 
             throw new InvalidOperationException("Does not contain key MainPageName");
         }

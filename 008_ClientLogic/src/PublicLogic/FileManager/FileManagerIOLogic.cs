@@ -326,7 +326,7 @@ namespace ClientLogic.PublicLogic.FileManager
             // message is shown.
             if (selected_entry.Id <= 0) return;
 
-            await RenameAsync(selected_entry as CommonFileSystemEntry);
+            await RenameAsync(selected_entry);
         }
         public async Task RenameAsync(CommonFileSystemEntry? entry)
         {
@@ -486,17 +486,14 @@ namespace ClientLogic.PublicLogic.FileManager
             {
                 // A file drop list, as placed by Explorer or by CtrlCopyAsync, takes priority over
                 // text. Its paths are used as they are, without checking that they exist.
-                System.Collections.Specialized.StringCollection temp_list = Clipboard.GetFileDropList();
-                foreach (string path in temp_list)
+                foreach (string path in Clipboard.GetFileDropList())
                 {
                     copied_files.Add(path);
                 }
             }
             else if (Clipboard.ContainsText())
             {
-                List<string> temp_list = new List<string>();
-                temp_list.AddRange(Clipboard.GetText().Split('\r', '\n'));
-                copied_files.AddRange(temp_list.Where(str => str.Contains("taldanex://path")).Select(str => str.Trim('\\', '"').Replace("taldanex://path", $"{drive_label}:").Replace('/', '\\')).Where(temp => Directory.Exists(temp) || File.Exists(temp)));
+                copied_files.AddRange(Clipboard.GetText().Split('\r', '\n').Where(str => str.Contains("taldanex://path")).Select(str => str.Trim('\\', '"').Replace("taldanex://path", $"{drive_label}:").Replace('/', '\\')).Where(path => Directory.Exists(path) || File.Exists(path)));
             }
 
             if (copied_files.Count > 0)

@@ -905,8 +905,8 @@ namespace ClientLogic.PublicLogic.Navigation
 
 		private async Task OpenKitAsync(string url)
 		{
-			string prj_stg_kt = url.Replace("taldanex://kit/", "");
-			string[] url_parts = prj_stg_kt.Split('/');
+			string project_stage_kit = url.Replace("taldanex://kit/", "");
+			string[] url_parts = project_stage_kit.Split('/');
 
 			string project_name = url_parts[0];
 			string stage_name = url_parts[1];
@@ -960,10 +960,10 @@ namespace ClientLogic.PublicLogic.Navigation
 		{
 			// An id that does not parse becomes 0, which is the same as passing no selected
 			// statement. The statement tab always opens on the current user's profile.
-			string id_letter_string = url.Replace("taldanex://statement/", string.Empty);
-			int.TryParse(id_letter_string, out int id_letter);
+			string id_statement_string = url.Replace("taldanex://statement/", string.Empty);
+			int.TryParse(id_statement_string, out int id_statement);
 
-			this.OpenUserProfile(LANROTOGeneral.Instace.MyProfile.Id, ProfileTabName.StatementTab, id_letter);
+			this.OpenUserProfile(LANROTOGeneral.Instace.MyProfile.Id, ProfileTabName.StatementTab, id_statement);
 		}
 
 		private void OpenReplyMessage(string url)

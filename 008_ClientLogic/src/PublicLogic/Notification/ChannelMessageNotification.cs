@@ -30,13 +30,13 @@ namespace ClientLogic.PublicLogic.Notification {
 			if(id < 0) throw new ArgumentOutOfRangeException($"{id} out of range");
 			// Each channel id adds to the main menu counter only once until it is read, since the
 			// id is recorded in sources.
-			if(!sourсes.Contains(id)) {
+			if(!sources.Contains(id)) {
 				OnNewChanneleMessageNotification?.Invoke(this, new CommonEventArgs<int>(id));
 				// The counter is incremented first, then the new total is published through
 				// NotificationLogic.
 				int main_notification_counter = notification_logic.main_menu_notification.IncreaseCounter(main_page_name);
 				notification_logic.SetMainMenuNotification(main_page_name, main_notification_counter);
-				sourсes.Add(id);
+				sources.Add(id);
 			}
 		}
 
@@ -45,8 +45,7 @@ namespace ClientLogic.PublicLogic.Notification {
 			NewNotificationWithoutMainNotification(channel_id, MainPageName.Channel, NotificationType.ChannelMessage);						
 		}
 		public void ReadChannelMessage(int channel_id) {
-			var event_action = OnReadChannelMessageNotification;
-			ReadNotification(channel_id, MainPageName.Channel, NotificationType.ChannelMessage, event_action);
+			ReadNotification(channel_id, MainPageName.Channel, NotificationType.ChannelMessage, OnReadChannelMessageNotification);
 		}
 	}
 }

@@ -22,8 +22,7 @@ namespace ClientLogic.PublicLogic.Notification {
 		}
 
 		public void NewProjectEvent(int project_id) {
-			var event_action = OnNewProjectEventNotification;
-			NewNotification(project_id, MainPageName.Project, NotificationType.Project, event_action);
+			NewNotification(project_id, MainPageName.Project, NotificationType.Project, OnNewProjectEventNotification);
 		}
 
 		public void NewProjectEvent(int project_id, PushCommonMessage push_common_message)
@@ -32,8 +31,7 @@ namespace ClientLogic.PublicLogic.Notification {
 		public void RemovedFromProjectEvent(int project_id, PushCommonMessage push_common_message)
 			=> NewClearPushNotification(project_id, MainPageName.Project, NotificationType.Project, OnRemovedFromProjectEventNotification, push_common_message);
 		public void ReadProjectEvent(int project_id) {
-			var event_action = OnReadProjectEventNotification;
-			ReadNotification(project_id, MainPageName.Project, NotificationType.Project, event_action);
+			ReadNotification(project_id, MainPageName.Project, NotificationType.Project, OnReadProjectEventNotification);
 		}
 
 		/// <summary>

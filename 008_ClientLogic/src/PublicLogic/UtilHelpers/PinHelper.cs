@@ -37,7 +37,7 @@ namespace ClientLogic.PublicLogic.UtilHelpers
                 if (current_settings.PinnedItemsList == null)
                     current_settings.PinnedItemsList = new List<int>();
 
-                var pined_item = pinnable_items.Single(i => i.IdItemInfo == pinned_item.IdItemInfo) as IPinnable;
+                var pined_item = pinnable_items.Single(i => i.IdItemInfo == pinned_item.IdItemInfo);
                 var pin_index = pinnable_items.IndexOf(
                     pinnable_items.SingleOrDefault(i => i.IdItemInfo == pinned_item.IdItemInfo));
 
