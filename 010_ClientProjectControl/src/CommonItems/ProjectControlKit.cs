@@ -671,9 +671,8 @@ namespace ClientProjectControl.CommonItems
         }
 
         /// <summary>
-        /// Sets that are lost, confirmed lost, completed, accepted into development, invalid,
-        /// postponed or deleted are never overdue. Other sets are overdue from the day after the
-        /// planned term, so a term falling today is not yet late.
+        /// Sets that are archived, obsolete or suspended are never overdue. Other sets are overdue
+        /// from the day after the planned term, so a term falling today is not yet late.
         /// </summary>
         private void CheckDelay()
         {
@@ -791,10 +790,10 @@ namespace ClientProjectControl.CommonItems
             }
             else
             {
-                ProjectControlUser first_performers = temp_responsible.FirstOrDefault();
-                if (first_performers != null)
+                ProjectControlUser first_responsible = temp_responsible.FirstOrDefault();
+                if (first_responsible != null)
                 {
-                    ResponsibleUsers.Add(first_performers);
+                    ResponsibleUsers.Add(first_responsible);
                 }
             }
         }
@@ -820,7 +819,7 @@ namespace ClientProjectControl.CommonItems
             ApprovalHistoryList.Clear();
             // History is kept in chronological order, with ties broken by user name.
             ApprovalHistoryList.AddRange(histories.OrderBy(history => history.DateTime).ThenBy(history => history.CommonUser.FullName));
-            // The end date is set only for completed, deleted or lost sets. It takes the latest
+            // The end date is set only for archived or obsolete sets. It takes the latest
             // history timestamp, and stays unset if there is no history.
             if (Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived
                 || Kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Obsolete)

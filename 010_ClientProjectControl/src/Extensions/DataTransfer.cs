@@ -25,7 +25,6 @@ namespace ClientProjectControl.Extensions
 {
     class DataTransfer
     {
-        private static readonly char[] invalid_file_path_chars = Path.GetInvalidPathChars();
         private static readonly char[] invalid_file_name_chars = Path.GetInvalidFileNameChars();
 
         private static readonly string arial = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Fonts), "Arial.ttf");
@@ -39,7 +38,7 @@ namespace ClientProjectControl.Extensions
         private static readonly Font regular_font = new Font(base_font, 12, Font.NORMAL);
 
 
-        public static bool ProjectControlToPdfAsync(Dictionary<string,List<ProjectControlKit>> ordered_dictionary,CommonProject project, string path, bool one_kit = false)
+        public static bool ProjectControlToPdf(Dictionary<string,List<ProjectControlKit>> ordered_dictionary,CommonProject project, string path, bool one_kit = false)
         {
             // Rejects the whole export before any folder is created, because stage and kit names
             // are appended to this root later.
@@ -77,9 +76,8 @@ namespace ClientProjectControl.Extensions
                             stage_name = stage_name.Replace(invalid_char, '_');
                         }
 
-                        var is_valid_name = false;
-                        // Despite its name, is_valid_name set to true means the stage matched a
-                        // Windows reserved name and the whole stage is skipped.
+                        var is_reserved_stage_name = false;
+                        // A stage whose name matches a Windows reserved name is skipped whole.
                         foreach (var file_name in WindowsReservedNames.Names)
                         {
                             if (stage_name != file_name) continue;
@@ -88,11 +86,11 @@ namespace ClientProjectControl.Extensions
                                 () => LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(
                                     "Недопустимое имя этапа: " + stage_name + ". " +
                                     "Вывод этого этапа будет пропущен."));
-                            is_valid_name = true;
+                            is_reserved_stage_name = true;
                             break;
                         }
 
-                        if (is_valid_name) continue;
+                        if (is_reserved_stage_name) continue;
 
                         // The stage folder part is cut to 50 characters and then trimmed, so two
                         // stages sharing the same first 50 characters write into one folder.
@@ -135,7 +133,7 @@ namespace ClientProjectControl.Extensions
                                 kit_code = kit_code.Replace(invalid_char, '_').TruncateRight(50);
                             }
 
-                            var is_valid = false;
+                            var is_reserved_kit_name = false;
                             // The kit name is checked before the code, so when both match a
                             // reserved name only the name message is shown. Either match skips the
                             // kit.
@@ -149,7 +147,7 @@ namespace ClientProjectControl.Extensions
                                         () => LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(
                                             "Недопустимый шифр комплекта: " + kit_code + ". " +
                                             "Вывод этого комплекта будет пропущен."));
-                                    is_valid = true;
+                                    is_reserved_kit_name = true;
                                     break;
                                 }
 
@@ -157,11 +155,11 @@ namespace ClientProjectControl.Extensions
                                     () => LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(
                                         "Недопустимое имя комплекта: " + kit_name + ". " +
                                         "Вывод этого комплекта будет пропущен."));
-                                is_valid = true;
+                                is_reserved_kit_name = true;
                                 break;
                             }
 
-                            if (is_valid) continue; // one of the names is not valid, skip this kit
+                            if (is_reserved_kit_name) continue; // one of the names is not valid, skip this kit
 
                             // The file name is "<code> <name>.pdf". Kits whose truncated code and
                             // name are equal overwrite each other in the same stage folder.

@@ -353,8 +353,7 @@ namespace ClientProjectControl.Extensions
                     // GetCreationDateAndApprovalHistory returns a task that is not awaited inside
                     // Task.Run. It is pushed into the shared bag instead, so the outer task
                     // finishes as soon as the call returns.
-                    var t = kit.GetCreationDateAndApprovalHistory();
-                    creation_dates_list.Add(t);
+                    creation_dates_list.Add(kit.GetCreationDateAndApprovalHistory());
                 }));
             }
 
@@ -406,7 +405,7 @@ namespace ClientProjectControl.Extensions
             // The last argument tells the exporter whether path is one file (one kit selected) or
             // a folder (several). It counts the selection before filtering, so a single obsolete
             // kit still counts as one.
-            bool show_ending = DataTransfer.ProjectControlToPdfAsync(ordered_dictionary,
+            bool show_ending = DataTransfer.ProjectControlToPdf(ordered_dictionary,
                 Model.Project, path, exported_kits.ToList().Count == 1);            
 
             if (show_ending)

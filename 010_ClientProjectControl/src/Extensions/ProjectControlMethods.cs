@@ -315,43 +315,43 @@ namespace ClientProjectControl.Extensions
         internal void TableSelectionChanged()
         {
             List<ProjectControlKit> selected_kits = GetSelectedKits(false, false);
-            List<CommonUser> intersecting_responsibles = new();
-            List<CommonUser> intersecting_executors = new();
-            List<CommonUser> intersecting_matching = new();
+            List<CommonUser> union_responsibles = new();
+            List<CommonUser> union_executors = new();
+            List<CommonUser> union_matching = new();
 
             foreach (ProjectControlKit kit in selected_kits)
             {
-                //Responsible intersecting users
+                //Responsible users of all selected rows
                 foreach (ProjectControlUser selected_user in kit.AllResponsibleUsers)
                 {
                     // The lists gather each distinct user once across all selected rows (a union
-                    // by Id), despite the "intersecting" name; a user already present is skipped.
-                    if (!intersecting_responsibles.All(user => user.Id != selected_user.User.Id))
+                    // by Id); a user already present is skipped.
+                    if (!union_responsibles.All(user => user.Id != selected_user.User.Id))
                     {
                         continue;
                     }
 
-                    intersecting_responsibles.Add(selected_user.User);
+                    union_responsibles.Add(selected_user.User);
                 }
-                //Executors intersecting users
+                //Executors of all selected rows
                 foreach (ProjectControlUser selected_user in kit.AllExecutorUsers)
                 {
-                    if (!intersecting_executors.All(user => user.Id != selected_user.User.Id))
+                    if (!union_executors.All(user => user.Id != selected_user.User.Id))
                     {
                         continue;
                     }
 
-                    intersecting_executors.Add(selected_user.User);
+                    union_executors.Add(selected_user.User);
                 }
-                //Matching intersecting users
+                //Matching users of all selected rows
                 foreach (ProjectControlUser selected_user in kit.AllMatchingUsers)
                 {
-                    if (!intersecting_matching.All(user => user.Id != selected_user.User.Id))
+                    if (!union_matching.All(user => user.Id != selected_user.User.Id))
                     {
                         continue;
                     }
 
-                    intersecting_matching.Add(selected_user.User);
+                    union_matching.Add(selected_user.User);
                 }
             }
 

@@ -21,8 +21,8 @@ namespace ClientProjectControl.Extensions
 
         private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var misspeligedError = d as TextBlock;
-            if (misspeligedError != null && e.NewValue is string newValue)
+            var text_block = d as TextBlock;
+            if (text_block != null && e.NewValue is string newValue)
             {
                // Splits on '\r' and '\n', so both "\r\n" and a plain '\n' end a row; blank
                // pieces are skipped before counting rows.
@@ -31,19 +31,19 @@ namespace ClientProjectControl.Extensions
                 {
                     // Clearing Text first removes earlier inlines, otherwise each change would
                     // append runs to the old ones.
-                    misspeligedError.Text = string.Empty;
-                    misspeligedError.Inlines.Add(new Run(rows[0]) { FontWeight = FontWeights.Medium, FontSize = 16});
+                    text_block.Text = string.Empty;
+                    text_block.Inlines.Add(new Run(rows[0]) { FontWeight = FontWeights.Medium, FontSize = 16});
                     if (rows.Count > 1)
                     {
-                        misspeligedError.Inlines.Add(new LineBreak());
-                        misspeligedError.Inlines.Add(new Run(rows[1]) { FontWeight = FontWeights.Normal, FontSize = 14 });
+                        text_block.Inlines.Add(new LineBreak());
+                        text_block.Inlines.Add(new Run(rows[1]) { FontWeight = FontWeights.Normal, FontSize = 14 });
                     }
                 }
                 else
                 {
                     // Reached only for an empty or whitespace-only value, which is shown as it
                     // stands.
-                    misspeligedError.Text =newValue;
+                    text_block.Text =newValue;
                 }
             }
         }

@@ -485,7 +485,7 @@ namespace ClientProjectControl.Models
 
         private async void Project_info_logic_OnProjectStatusChanged(object sender, CommonEventArgs<int, CommonProjectStatus> e)
         {
-            // Only a switch back to Work triggers a reload of stages, users and rows. Other
+            // Only a switch back to InTheWork triggers a reload of stages, users and rows. Other
             // statuses are ignored.
             switch (e.UserObject2.ProjectStatus)
             {

@@ -161,11 +161,11 @@ namespace ClientProjectControl.Views
 				{
 					DataGridRow row = uiElement.FindParent<DataGridRow>();
 
-					if (row is not null && row.Item is ProjectControlKit add)
-						foreach (ProjectControlKit buf in view_model.Model.Kits.Where(controlKit => controlKit.IsSelected))
-							if (buf.Stage.Id.Equals(add.Stage.Id) && buf.KitIndex.Equals(add.KitIndex))
+					if (row is not null && row.Item is ProjectControlKit clicked_kit)
+						foreach (ProjectControlKit selected_kit in view_model.Model.Kits.Where(controlKit => controlKit.IsSelected))
+							if (selected_kit.Stage.Id.Equals(clicked_kit.Stage.Id) && selected_kit.KitIndex.Equals(clicked_kit.KitIndex))
 							{ }
-							else buf.IsSelected = false;
+							else selected_kit.IsSelected = false;
 				}
 
 				// This runs for every column, right after a save command is started but not

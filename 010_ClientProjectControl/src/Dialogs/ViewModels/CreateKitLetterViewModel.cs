@@ -210,8 +210,6 @@ namespace  ClientProjectControl.Dialogs.ViewModels
                                             : LocalDate.AddHours(12);
                                     }
 
-                                    var utlDate = LocalDate.ToUniversalTime();
-
                                     // The letter is filed as an internal incoming information
                                     // letter with no attachments, in the project's mailbox, with
                                     // the date sent in UTC.

@@ -299,7 +299,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
             List<ProjectControlKitEx> for_order = new List<ProjectControlKitEx>();
             foreach (ProjectControlKit kit in Model.Kits.Where((kit) => kit.IsEmpty == false))
             {
-                // Only non-empty kits with status ROUTE or CREATED are offered.
+                // Only non-empty kits with status InternalConfirmation or InDesigning are offered.
                 if (kit.Kit.KitStat.Uid == KitStatus.UID.InternalConfirmation || kit.Kit.KitStat.Uid == KitStatus.UID.InDesigning)
                 {
                     ProjectControlKitEx kit_ex = new ProjectControlKitEx(kit, 0);
@@ -349,9 +349,9 @@ namespace ClientProjectControl.Dialogs.ViewModels
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    // This filter keeps every status except SENT and differs from the
-                    // ROUTE/CREATED filter used in InitAsync. An empty letter list is stored for a
-                    // new kit so later merges find an entry.
+                    // This filter keeps every status except IssuedToCustomer and differs from the
+                    // InternalConfirmation/InDesigning filter used in InitAsync. An empty letter list
+                    // is stored for a new kit so later merges find an entry.
                     if (e.NewItems[0] is ProjectControlKit kit)
                     {
                         if (kit.IsEmpty == false && kit.Kit.KitStat.Uid != KitStatus.UID.IssuedToCustomer)

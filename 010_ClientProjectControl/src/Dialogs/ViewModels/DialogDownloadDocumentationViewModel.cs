@@ -229,7 +229,8 @@ namespace ClientProjectControl.Dialogs.ViewModels
 
         /// <summary>
         /// Download needs a non-blank comment, at least one selected folder, and no preview error
-        /// other than NoErrors or OmittedFile. An empty Previews collection passes the error check.
+        /// other than None or DestinationNotDetermined. An empty Previews collection passes the
+        /// error check.
         /// </summary>
         private void CheckAccess()
         {
@@ -436,7 +437,6 @@ namespace ClientProjectControl.Dialogs.ViewModels
                 project_control_settings_args.DownloadingCommentsList.Add(Comment);
                 Model.SaveSettings(project_control_settings_args);
             }
-            CancellationToken exc = CancellationToken.None;
             if (reload_flag)
             {
                 bool? is_reloaded = await LANROTODialog.Instace.PrismDialogLogic.ShowConfirmationBlackDialog(
@@ -447,7 +447,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
                 {
                     await ClientExceptionHandler.HandleMethodExceptions(
                         Model.kit_logic.SortAndLoadAsync(selected_items_id_array, Kit.Id, Comment,
-                            SelectedConfigOption!.Guid, exc), async () =>
+                            SelectedConfigOption!.Guid, CancellationToken.None), async () =>
                         {
                             CanDownload = false;
                         });
@@ -460,7 +460,7 @@ namespace ClientProjectControl.Dialogs.ViewModels
                 await ClientExceptionHandler.HandleMethodExceptions(Model.kit_logic.SortAndLoadAsync(
                         selected_items_id_array, Kit.Id, Comment,
                         SelectedConfigOption!.Guid,
-                        exc), async () =>
+                        CancellationToken.None), async () =>
                     {
                         CanDownload = false;
                     });

@@ -50,14 +50,14 @@ namespace ClientProjectControl.Dialogs.ViewModels
             {
                 ErrorsCollection.Add(new ProjectControlPreviewError(error, error.GetEnumDescription()));
             }
-            // True only when some error other than Zero exists; with Zero alone the list keeps
+            // True only when some error other than None exists; with None alone the list keeps
             // that single entry.
-            var zero_error = ErrorsCollection.Any(error => error.ErrorType != SorterError.None);
+            var has_other_error = ErrorsCollection.Any(error => error.ErrorType != SorterError.None);
             //будем удалять ошибку 0 только в том случае, если есть хотя бы одна другая ошибка. потому что объект "найден" равен флагу "ошибка не зафиксирована"
-            if (zero_error)
+            if (has_other_error)
             {
-                // First throws if no Zero entry exists, so this relies on the extracted flags
-                // always including Zero alongside any other error.
+                // First throws if no None entry exists, so this relies on the extracted flags
+                // always including None alongside any other error.
                 ErrorsCollection.Remove(ErrorsCollection.First(error => error.ErrorType == SorterError.None));
             }
         }
