@@ -28,10 +28,10 @@ namespace ClientUserControls
         {
             // Both arguments must be ImageItem instances; anything else, or null, yields null here
             // and the Name access below throws.
-            var xnumber = x as ImageItem;
-            var ynumber = y as ImageItem;
+            var x_item = x as ImageItem;
+            var y_item = y as ImageItem;
             // Digit runs compare by value, so "scan2" sorts before "scan10".
-            return Extensions.NativeMethods.StrCmpLogicalW(xnumber.Name, ynumber.Name);
+            return Extensions.NativeMethods.StrCmpLogicalW(x_item.Name, y_item.Name);
         }
     }
 }

@@ -87,9 +87,7 @@ namespace ClientUserControls.Behaviors
                 double onePercent = BaseWidth / 100;
                 double percentageProportion = CurrentWidth / onePercent;
 
-                double width = percentageProportion;
-
-                double? columnsPrivate = width / WidthToColumnCorrelationPercentage;
+                double? columnsPrivate = percentageProportion / WidthToColumnCorrelationPercentage;
                 if (columnsPrivate is not null)
                 {
                     // ToEven rounding turns 2.5 into 2 and 3.5 into 4. A result of 0 lets
@@ -110,9 +108,7 @@ namespace ClientUserControls.Behaviors
                 double onePercent = BaseHeight / 100;
                 double percentageProportion = CurrentHeight / onePercent;
 
-                double height = percentageProportion;
-
-                double? rowsPrivate = height / HeightToRowCorrelationPercentage;
+                double? rowsPrivate = percentageProportion / HeightToRowCorrelationPercentage;
                 if (rowsPrivate is not null)
                 {
                     // For example, 540 high on a 1080 screen is 50%, and 50 / 20 = 2.5 rounds to 2

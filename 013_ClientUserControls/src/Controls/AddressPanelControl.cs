@@ -138,7 +138,7 @@ namespace ClientUserControls.Controls
                 // Only a transition to false clears the search box. Setting the same value again
                 // raises no change, so this does not fire. A change to true leaves the text as it
                 // is.
-                if (args.NewValue is bool isEnableSearch && !isEnableSearch)
+                if (args.NewValue is bool is_closed && !is_closed)
                 {
                     ((AddressPanelControl)o).ClearSearchText();
                 }

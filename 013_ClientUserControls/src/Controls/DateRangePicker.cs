@@ -49,7 +49,7 @@ namespace ClientUserControls.Controls
         /// single OnDatesChanged, so a preset that sets both dates notifies once. Elapsed runs off
         /// the UI thread.
         /// </summary>
-        private Timer                  t = new Timer(500d);
+        private Timer                  dates_changed_timer = new Timer(500d);
 
         #region Dependency properties
 
@@ -432,7 +432,7 @@ namespace ClientUserControls.Controls
             {
                 dateRangePicker.CalculateDateDiapason();
                 dateRangePicker.StartDateChanged();
-                dateRangePicker.t.Start();
+                dateRangePicker.dates_changed_timer.Start();
             }
         }
 
@@ -442,7 +442,7 @@ namespace ClientUserControls.Controls
             {
                 dateRangePicker.CalculateDateDiapason();
                 dateRangePicker.EndDateChanged();
-                dateRangePicker.t.Start();
+                dateRangePicker.dates_changed_timer.Start();
             }
         }
 
@@ -536,10 +536,10 @@ namespace ClientUserControls.Controls
         /// </summary>
         private void Next_month_button_Click(object sender, RoutedEventArgs e)
         {
-            DateTime prev_date = DateTime.Today.AddMonths(1);
+            DateTime next_date = DateTime.Today.AddMonths(1);
 
-            SelectedDateStart = new DateTime(prev_date.Year, prev_date.Month, 1);
-            SelectedDateEnd = new DateTime(prev_date.Year, prev_date.Month, DateTime.DaysInMonth(prev_date.Year, prev_date.Month));
+            SelectedDateStart = new DateTime(next_date.Year, next_date.Month, 1);
+            SelectedDateEnd = new DateTime(next_date.Year, next_date.Month, DateTime.DaysInMonth(next_date.Year, next_date.Month));
         }
 
         #endregion EventHandlers
@@ -668,7 +668,7 @@ namespace ClientUserControls.Controls
 
             CalculateDateDiapason();
 
-            t.Elapsed += T_Elapsed;
+            dates_changed_timer.Elapsed += DatesChangedTimer_Elapsed;
         }
 
         /// <summary>
@@ -676,9 +676,9 @@ namespace ClientUserControls.Controls
         /// moves to the UI thread, which reading the dependency properties requires, and blocks the
         /// timer thread until the handlers return.
         /// </summary>
-        private void T_Elapsed(object sender, ElapsedEventArgs e)
+        private void DatesChangedTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            t.Stop();
+            dates_changed_timer.Stop();
             Application.Current.Dispatcher.Invoke(DatesChanged);
         }
     }

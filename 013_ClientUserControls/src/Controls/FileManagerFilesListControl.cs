@@ -178,9 +178,9 @@ namespace ClientUserControls.Controls
                         SelectedItems.Clear();
                         SelectedIndex = left_index;
                         if (right_index > left_index)
-                            AnySelectedItems(left_index, right_index);
+                            SelectItemsInRange(left_index, right_index);
                         else
-                            AnySelectedItems(right_index, left_index);
+                            SelectItemsInRange(right_index, left_index);
                         break;
                 }
 
@@ -201,13 +201,12 @@ namespace ClientUserControls.Controls
             //по ячейке можно нажимать
             if (ContainerFromElement((DependencyObject)e.OriginalSource) is var container and not null)
             {
-                // This is the index of the released row, not a click count.
-                var clicks_count = ItemContainerGenerator.IndexFromContainer(container);
+                var row_index = ItemContainerGenerator.IndexFromContainer(container);
                 if (Keyboard.Modifiers == ModifierKeys.None)
                 {
                     // A plain click picks only this row on release, which keeps a group selected
                     // at press time so it can still be dragged.
-                    SelectedIndex = clicks_count;
+                    SelectedIndex = row_index;
                 }
             }
         }
@@ -471,7 +470,7 @@ namespace ClientUserControls.Controls
 
         private readonly System.Windows.Threading.DispatcherTimer column_resize_timer;
 
-        private void AnySelectedItems(int start_index, int end_index)
+        private void SelectItemsInRange(int start_index, int end_index)
         {
             // Indexes past the end are skipped, not thrown, so a stale range still selects what
             // exists.

@@ -342,7 +342,7 @@ namespace ClientUserControls.Controls
 
         public override void OnApplyTemplate()
         {
-            var pi = GetTemplateChild(PART_Popup) as Popup;
+            var template_popup = GetTemplateChild(PART_Popup) as Popup;
             SearchBox = GetTemplateChild(SearchBoxName) as TextBoxEx;
             ItemsControl = GetTemplateChild(ItemsControlEx) as ListBox;
 
@@ -363,7 +363,7 @@ namespace ClientUserControls.Controls
                 popup.Closed -= Popup_Closed;
             }
 
-            popup = pi;
+            popup = template_popup;
             if (popup != null)
             {
                 popup.Opened += Popup_Opened;
@@ -490,8 +490,7 @@ namespace ClientUserControls.Controls
                         {
                             if (ItemsControl.ItemContainerGenerator.ContainerFromItem(item) is ListBoxItem realized && realized.Visibility != Visibility.Visible)
                             {
-                                ListBoxItem lbi = (ListBoxItem)ItemsControl.ItemContainerGenerator.ContainerFromItem(item);
-                                lbi.Visibility = Visibility.Visible;
+                                realized.Visibility = Visibility.Visible;
                             }
                         }
                     }

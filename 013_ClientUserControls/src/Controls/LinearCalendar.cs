@@ -270,7 +270,7 @@ namespace ClientUserControls.Controls
                 index++;
                 // Stop before DateTime would pass its upper limit near 9999-12-31, where the
                 // constructor throws.
-                if (date.Ticks + 864000000000 * index >= MaxTiks)
+                if (date.Ticks + TimeSpan.TicksPerDay * index >= MaxTiks)
                 {
                     break;
                 }
@@ -282,12 +282,12 @@ namespace ClientUserControls.Controls
                 while (true)
                 {
                     next++;
-                    if (date.Ticks + 864000000000 * next >= MaxTiks)
+                    if (date.Ticks + TimeSpan.TicksPerDay * next >= MaxTiks)
                     {
                         break;
                     }
 
-                    tmp = new DateTime(date.Ticks + 864000000000 * next);
+                    tmp = new DateTime(date.Ticks + TimeSpan.TicksPerDay * next);
                     // The time of day is dropped so the cell boundary falls on midnight, not at
                     // the start's time offset.
                     tmp = new(tmp.Year, tmp.Month, tmp.Day);
@@ -302,7 +302,7 @@ namespace ClientUserControls.Controls
                         // Each cell's width is its boundary's distance from the start in pixels
                         // minus the width already laid out. With DayWidth 30, a start 0.25 day
                         // into a day and width 0, the first cell is 0.75 * 30 = 22.5.
-                        days[index - 1].Width = (double)(tmp.Ticks - date.Ticks) / TicksPerDay * DayWidth - width;
+                        days[index - 1].Width = (tmp.Ticks - date.Ticks) / TicksPerDay * DayWidth - width;
                         // The last cell is clipped so the strip never extends past ActualWidth,
                         // which also ends the outer loop.
                         days[index - 1].Width = width + days[index - 1].Width > ActualWidth ? ActualWidth - width : days[index - 1].Width;
@@ -343,7 +343,7 @@ namespace ClientUserControls.Controls
                 month_v = month_v % 12 == 0 ? 12 : month_v % 12;
                 tmp = new DateTime(year_v, month_v, 1);
 
-                months[index].Width = (double)(tmp.Ticks - date.Ticks) / TicksPerDay * DayWidth - width;
+                months[index].Width = (tmp.Ticks - date.Ticks) / TicksPerDay * DayWidth - width;
                 months[index].Width = width + months[index].Width > ActualWidth ? ActualWidth - width : months[index].Width;
                 months[index + 1].Content = tmp.ToString(day_width > 2 ? "MMMM" : "MM");
                 width += months[index].Width;
@@ -370,7 +370,7 @@ namespace ClientUserControls.Controls
                 }
                 tmp = new DateTime(year_v, 1, 1);
 
-                years[index].Width = (double)(tmp.Ticks - date.Ticks) / TicksPerDay * DayWidth - width;
+                years[index].Width = (tmp.Ticks - date.Ticks) / TicksPerDay * DayWidth - width;
                 years[index].Width = width + years[index].Width > ActualWidth ? ActualWidth - width : years[index].Width;
                 years[index + 1].Content = tmp.Year.ToString();
                 width += years[index].Width;

@@ -19,8 +19,7 @@ namespace ClientUserControls.Controls
                 // control again.
                 if (e.NewValue != null)
                 {
-                    var d = (NotificationControl)dp;
-                    d.ShowMessage();
+                    ((NotificationControl)dp).ShowMessage();
                 }
             }));
 

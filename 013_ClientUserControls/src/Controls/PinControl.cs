@@ -77,14 +77,12 @@ namespace ClientUserControls.Controls
             {
                 if ((bool)e.NewValue)
                 {
-                    var button = pin_control.PinButtonControl;
-                    button.IconForeground = pin_control.blue;
+                    pin_control.PinButtonControl.IconForeground = pin_control.blue;
                     pin_control.IsPinButtonVisible = true;
                 }
                 else
                 {
-                    var button = pin_control.pin_button_control;
-                    button.IconForeground = pin_control.grey;
+                    pin_control.pin_button_control.IconForeground = pin_control.grey;
                 }
             }
         }

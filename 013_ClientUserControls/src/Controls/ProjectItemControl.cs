@@ -134,14 +134,14 @@ namespace ClientUserControls.Controls
             // The Preview (tunnelling) event reaches this control before any element inside its
             // template, so a press on the icon or name text still runs the command even if that
             // inner element handles the bubbling event.
-            PreviewMouseLeftButtonDown += UserItemControl_PreviewMouseLeftButtonDown;
+            PreviewMouseLeftButtonDown += ProjectItemControl_PreviewMouseLeftButtonDown;
         }
 
         /// <summary>
         /// The event is never marked handled, so the press continues to the template's elements and
         /// to normal focus and selection handling after the command runs.
         /// </summary>
-        private void UserItemControl_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ProjectItemControl_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // With no command bound, the press does nothing. CanExecute is not consulted here, and
             // the command runs on the press itself, not on release.

@@ -171,7 +171,7 @@ namespace ClientUserControls.Controls
 
         public object ClickCommandParameter
         {
-            get { return (object)GetValue(ClickCommandParameterProperty); }
+            get { return GetValue(ClickCommandParameterProperty); }
             set { SetValue(ClickCommandParameterProperty, value); }
         }
 

@@ -32,8 +32,8 @@ namespace ClientUserControls.Helpers
 
             if (time_now.Date < stage.StartDate.Value.Date)
             {
-                int hour_counts = new DateTimeRange(time_now, stage.StartDate.Value).GetDaysToEndDate();
-                return (IconType.None, "До начала этапа " + hour_counts.ToDayDeclension());
+                int days_to_start = new DateTimeRange(time_now, stage.StartDate.Value).GetDaysToEndDate();
+                return (IconType.None, "До начала этапа " + days_to_start.ToDayDeclension());
             }
 
             if (!stage.EndDate.HasValue)
@@ -43,15 +43,15 @@ namespace ClientUserControls.Helpers
             {
                 // The range runs from the end date to today, so the overdue count comes out
                 // non-negative.
-                int minutes_counts = new DateTimeRange(stage.EndDate.Value, time_now).GetDaysToEndDate();
-                return (IconType.Alert_Red, $"Этап просрочен на {minutes_counts.ToDayDeclension()}");
+                int days_overdue = new DateTimeRange(stage.EndDate.Value, time_now).GetDaysToEndDate();
+                return (IconType.Alert_Red, $"Этап просрочен на {days_overdue.ToDayDeclension()}");
             }
             else
             {
                 // This branch uses GetDaysInRange while the others use GetDaysToEndDate, so the
                 // count here can differ from the other two branches.
-                int hour_counts = new DateTimeRange(time_now, stage.EndDate.Value).GetDaysInRange();
-                return (IconType.None, "До завершения этапа " + hour_counts.ToDayDeclension());
+                int days_to_end = new DateTimeRange(time_now, stage.EndDate.Value).GetDaysInRange();
+                return (IconType.None, "До завершения этапа " + days_to_end.ToDayDeclension());
             }
         }
     }

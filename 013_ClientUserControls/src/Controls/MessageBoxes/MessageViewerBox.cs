@@ -106,10 +106,10 @@ namespace ClientUserControls.Controls.MessageBoxes
 				{
 					if (!(inlineUiContainer.Child is System.Windows.Controls.Image image && image.Source != null))
 					{
-						var paths = images.GetImage(inlineUiContainer.TryGetId());
-						if (paths != null)
+						var model_image = images.GetImage(inlineUiContainer.TryGetId());
+						if (model_image != null)
 						{
-							inlineUiContainer.SetSource(paths);
+							inlineUiContainer.SetSource(model_image);
 						}
 					}
 				}

@@ -20,9 +20,7 @@ namespace ClientUserControls.Helpers.PrivateProfile
             if (new_value == null) throw new ArgumentNullException(nameof(new_value));
             
             var str = time_span.Humanize(2, new System.Globalization.CultureInfo(culture), maxUnit: TimeUnit.Hour, minUnit: TimeUnit.Minute);
-            string str_2 = Regex.Replace(str, replace_text, new_value);
-
-            return str_2;
+            return Regex.Replace(str, replace_text, new_value);
         }
 
         /// <summary>
@@ -36,9 +34,7 @@ namespace ClientUserControls.Helpers.PrivateProfile
             if (new_value == null) throw new ArgumentNullException(nameof(new_value));
 
             var str = time_span.Humanize(3, new System.Globalization.CultureInfo(culture), maxUnit: TimeUnit.Hour, minUnit: TimeUnit.Second);
-            string str_2 = Regex.Replace(str, pattern, new_value);
-
-            return str_2;
+            return Regex.Replace(str, pattern, new_value);
         }
     }
 }

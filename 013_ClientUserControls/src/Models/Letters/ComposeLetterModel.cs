@@ -324,7 +324,7 @@ namespace ClientUserControls.Models.Letters
             // Each letter is created separately, so an error on one recipient does not undo
             // letters already sent.
             foreach (CommonMailbox recipient in Recipients)
-                await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(CoreLogicFactory.Instance.LettersLogic.CreateLetterAsync((CommonLetter.LType)(int)LetterType.Внутренний, letter_theme, html_text, attachments_id, Sender.First().Id, recipient.Id, CancellationToken.None));
+                await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(CoreLogicFactory.Instance.LettersLogic.CreateLetterAsync((CommonLetter.LType)LetterType.Внутренний, letter_theme, html_text, attachments_id, Sender.First().Id, recipient.Id, CancellationToken.None));
         }
         /// <summary>
         /// Opens the local file with the shell's default handler. Process.Start runs on a worker
@@ -386,7 +386,7 @@ namespace ClientUserControls.Models.Letters
             // sender.First() throws if the sender lookup has not finished yet.
             if (sender.First().Id == mailbox.Id)
             {
-                var answer = await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Невозможно отправить письмо на свой почтовый ящик", CancellationToken.None, "Предупреждение");
+                await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Невозможно отправить письмо на свой почтовый ящик", CancellationToken.None, "Предупреждение");
                 return;
             }
 

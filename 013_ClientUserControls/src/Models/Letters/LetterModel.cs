@@ -312,13 +312,11 @@ namespace ClientUserControls.Models.Letters
 
             bool can_confirm = await statement_logic.CanConfirmationOfStatementsAsync(System.Threading.CancellationToken.None);
 
-            bool result = (can_confirm
+            return (can_confirm
                 && Body != null
                 && selected_folder.FolderType == FolderType.Входящие
                 && Letter.LetterType == CommonLetter.LType.Statement)
                 && is_link_code_valid;
-
-            return result;
         }
     }
 }

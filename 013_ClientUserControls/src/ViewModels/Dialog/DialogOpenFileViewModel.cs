@@ -74,8 +74,8 @@ namespace ClientUserControls.ViewModels.Dialog
 
             IsOpening = true;
 
-            Progress<(int workell_percent, string current_bytes_text, string speed, bool available)> progress_report =
-                new Progress<(int workell_percent, string current_bytes_text, string speed, bool available)>();
+            Progress<(int percent, string path, string new_name, bool is_current_file)> progress_report =
+                new Progress<(int percent, string path, string new_name, bool is_current_file)>();
 
             // The handler is empty, so progress reports are ignored.
             progress_report.ProgressChanged += (sender, e) =>

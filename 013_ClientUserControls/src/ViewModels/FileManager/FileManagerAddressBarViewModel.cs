@@ -102,13 +102,13 @@ namespace ClientUserControls.ViewModels.FileManager
                 search.Open();
             }, () => !String.Equals(FullPath,@"\"));
             // For "\a\b" the parent is "\a"; disabled at the root, where there is no parent.
-            GoToParentDirectoryAsyncCommand = new AsyncCommand(async (objectm,token) =>
+            GoToParentDirectoryAsyncCommand = new AsyncCommand(async (_, token) =>
             {
                 string parent_path = Path.GetDirectoryName(FullPath);
                 
                 await tab.OpenDirectoryAsync(parent_path, true);
-            }, objectm_ => !String.Equals(FullPath, @"\"));
-            GoToHomeDirectoryAsyncCommand = new AsyncCommand(async (objectm, token) =>
+            }, _ => !String.Equals(FullPath, @"\"));
+            GoToHomeDirectoryAsyncCommand = new AsyncCommand(async (_, token) =>
             {
                 await tab.OpenDirectoryAsync(@"\", true);
             });
@@ -126,12 +126,12 @@ namespace ClientUserControls.ViewModels.FileManager
                 obj.SetData(DataFormats.UnicodeText, path);
                 Clipboard.SetDataObject(obj);
             });
-            PasteLinkAsyncCommand = new AsyncCommand(async objma =>
+            PasteLinkAsyncCommand = new AsyncCommand(async _ =>
             {
                 string path = Clipboard.GetText();
           
                 await SetAddressManualAsync(path);
-            }, objecm => Clipboard.ContainsText());
+            }, _ => Clipboard.ContainsText());
             ShowManualAddressBarCommand = new SyncCommand<bool>(show =>
             {
                 // Seeds the box with the current path in quotes; the quotes are stripped again on

@@ -204,13 +204,13 @@ namespace ClientUserControls.ViewModels.FileManager
             {
                 // If the lookup throws, the handler clears the navigating state and the result is
                 // null. In that case nothing else below runs.
-                Extensions.CommonTypes.FileType.CommonFileSystemEntryFileManager result_entry1 = await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(file_manager_logic.GetFileSystemEntryAsync(full_path, System.Threading.CancellationToken.None), null, async () => { SetNavigating(false, full_path); });
+                Extensions.CommonTypes.FileType.CommonFileSystemEntryFileManager result_entry = await ClientLogic.PublicLogic.ClientExceptionHandler.HandleMethodExceptions(file_manager_logic.GetFileSystemEntryAsync(full_path, System.Threading.CancellationToken.None), null, async () => { SetNavigating(false, full_path); });
 
-                if (result_entry1 != null)
+                if (result_entry != null)
                 {
 
                     string result_path = "";
-                    if (result_entry1.IsDirectory == false)
+                    if (result_entry.IsDirectory == false)
                     {
                         // For a file, the last path segment is dropped to get its parent. For
                         // "\docs\a.txt" this gives "\docs\", with a trailing separator.
@@ -232,8 +232,7 @@ namespace ClientUserControls.ViewModels.FileManager
                             result_path = @"\";
                         }
 
-                        var result_entryri = (await AddressBar.SetAddressAsync(result_path, System.Threading.CancellationToken.None));
-                        Extensions.CommonTypes.FileType.CommonFileSystemEntryFileManager entry = result_entryri;
+                        Extensions.CommonTypes.FileType.CommonFileSystemEntryFileManager entry = await AddressBar.SetAddressAsync(result_path, System.Threading.CancellationToken.None);
                         // If the target cannot be resolved, the first history entry that the
                         // address bar accepts is used instead.
                         if (entry == null)

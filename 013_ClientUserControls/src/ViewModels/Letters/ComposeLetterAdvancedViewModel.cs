@@ -217,9 +217,9 @@ public sealed class ComposeLetterAdvancedViewModel : PrismValidableDialogBase
         {
             // This setter assumes the model exists, which it does only after InitializeContent; it
             // reads the settings, changes the flag and hands them back.
-            LettersSettings save_ldl = compose_letter_advanced_model!.GetState();
-            save_ldl.IsNotifyOutgoing = value;
-            compose_letter_advanced_model.SafeState(save_ldl);
+            LettersSettings letters_settings = compose_letter_advanced_model!.GetState();
+            letters_settings.IsNotifyOutgoing = value;
+            compose_letter_advanced_model.SafeState(letters_settings);
 
             RaisePropertyChanged();
         }

@@ -136,11 +136,11 @@ namespace ClientUserControls.ViewModels.Letters
         public MailboxViewModel(CommonMailbox common_mailbox,bool is_at_top=false)
         {
             //Используется в окне просмотра, инициализации и т.д.
-            var dialogLogctivW = LANROTODialog.Instace.PrismDialogLogic.GetDialogRegionManager($"{MainPageName.LettersIM}");
+            var dialog_region_manager = LANROTODialog.Instace.PrismDialogLogic.GetDialogRegionManager($"{MainPageName.LettersIM}");
 
-            if (dialogLogctivW is not null)
+            if (dialog_region_manager is not null)
             {
-                RegionManager = dialogLogctivW;
+                RegionManager = dialog_region_manager;
             }
             else
             {

@@ -156,12 +156,12 @@ namespace ClientUserControls.ViewModels.MessageManager {
 			}
 		}
 
-		private ObservableCollection<IEnumerable<CommonMessageItemViewModel<TMessage>?>> search_history_messages2;
-		public ObservableCollection<IEnumerable<CommonMessageItemViewModel<TMessage>?>> SearchHistoryMessages2 {
-			get => search_history_messages2;
+		private ObservableCollection<IEnumerable<CommonMessageItemViewModel<TMessage>?>> search_history_message_groups;
+		public ObservableCollection<IEnumerable<CommonMessageItemViewModel<TMessage>?>> SearchHistoryMessageGroups {
+			get => search_history_message_groups;
 			private set {
-				if (search_history_messages2 == value) return;
-				search_history_messages2 = value;
+				if (search_history_message_groups == value) return;
+				search_history_message_groups = value;
 				RaisePropertyChanged();
 			}
 		}
@@ -283,7 +283,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 				IsSearchMessagesPanelVisible	=  true;
 				await FindOldMessagesAsync(search_text).ExecuteWithDelay(TimeSpan.FromSeconds(1));
 				// The "not found" hint shows only when the search produced no result groups.
-				IsTextNotFoundSearchResultVisible = SearchHistoryMessages2.Count == 0;
+				IsTextNotFoundSearchResultVisible = SearchHistoryMessageGroups.Count == 0;
 			});
 			NextPageSearchMassagesAsyncCommand = new AsyncCommand(async o => {
 				// Paging wraps around: the last page goes to page 1, and line 269 takes page 1 to
@@ -401,7 +401,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 		/// </summary>
 		public void CloseSearchMessagesPanel() {
 			SearchText						= String.Empty;
-			SearchHistoryMessages2.Clear();
+			SearchHistoryMessageGroups.Clear();
 			IsSearchMessagesPanelVisible	= false;
 			Messages?.Clear();
 			GeneralClass.ForgetSafely(FirstLoadMessagesAsync());
@@ -520,7 +520,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 					}
 				};
 				SearchHistoryMessages				= new ObservableCollection<IMessageViewerItem>();
-				SearchHistoryMessages2				= new ObservableCollection<IEnumerable<CommonMessageItemViewModel<TMessage>>>();
+				SearchHistoryMessageGroups				= new ObservableCollection<IEnumerable<CommonMessageItemViewModel<TMessage>>>();
 				// Attached before the first load, so the first and last loaded ids are already
 				// known when scrolling starts.
 				Messages.CollectionChanged			+= Messages_CollectionChanged;
@@ -893,7 +893,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 		}
 
 		private async Task FindOldMessagesAsync(string search_word, uint number_per_page = 5, uint page_number = 1) {
-			SearchHistoryMessages2.Clear();
+			SearchHistoryMessageGroups.Clear();
 			// Page size and number are narrowed to ushort. Values above 65535 make Convert throw
 			// OverflowException.
 			BaseSearchMessageResult	base_search_message_result = await receiving_chat_messages_logic.SearchMessageAsync(search_word, Convert.ToUInt16(number_per_page), Convert.ToUInt16(page_number), 1,cancellation_token_source.Token);
@@ -923,7 +923,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 					common_project_messages_by_three.Add(after_message_item);
 					foreach (CommonMessageItemViewModel<TMessage>? common_project_message in common_project_messages_by_three) if (common_project_message != null) common_project_message.IsRead = true;
 					// A copy is added because the three-item list is reused for the next group.
-					SearchHistoryMessages2.Add(new List<CommonMessageItemViewModel<TMessage>?>(common_project_messages_by_three));
+					SearchHistoryMessageGroups.Add(new List<CommonMessageItemViewModel<TMessage>?>(common_project_messages_by_three));
 					search_history_scroll_viewer.ScrollToTop();
 				}
 			} else {
@@ -948,7 +948,7 @@ namespace ClientUserControls.ViewModels.MessageManager {
 					common_private_messages_by_three.Add(result_message_item);
 					common_private_messages_by_three.Add(after_message_item);
 					foreach (CommonMessageItemViewModel<TMessage>? common_private_message in common_private_messages_by_three) if (common_private_message != null) common_private_message.IsRead = true;
-					SearchHistoryMessages2.Add(new List<CommonMessageItemViewModel<TMessage>?>(common_private_messages_by_three));
+					SearchHistoryMessageGroups.Add(new List<CommonMessageItemViewModel<TMessage>?>(common_private_messages_by_three));
 					search_history_scroll_viewer.ScrollToTop();
 				}
 			}

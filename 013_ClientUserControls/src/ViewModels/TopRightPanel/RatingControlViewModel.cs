@@ -242,10 +242,10 @@ namespace ClientUserControls.ViewModels.TopRightPanel
                         // the panel.
                         GeneralClass.ForgetSafely(LoadPrevDataWithTotalScoreAsync(profile_slim));
                     }
-                    catch (FaultException nbex)
+                    catch (FaultException ex)
                     {
                         // Отображаем окно уведомления для пользователя.
-                        await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(nbex.Message, default, "Внимание", "Ок", true);
+                        await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog(ex.Message, default, "Внимание", "Ок", true);
                     }
                 }
             }

@@ -20,7 +20,7 @@ namespace ClientUserControls.Views.Letters
         public MailBoxesView()
         {
             InitializeComponent();
-            list_box = ScrollViewerVerticalGlobal;
+            list_box = MailboxesListBox;
         }
 
         private void UIElement_OnPreviewMouseWheel(object sender, MouseWheelEventArgs e)

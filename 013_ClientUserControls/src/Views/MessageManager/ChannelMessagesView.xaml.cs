@@ -20,9 +20,9 @@ namespace ClientUserControls.Views.MessageManager
         {
             // The TimesCircle icon marks an open result panel, so this click closes it and resets
             // the search box.
-            if (SearchButtonEx.Icon == IconType.TimesCircle && DataContext is ISearchableMassagesViewModel idSearchPanelOpened)
+            if (SearchButtonEx.Icon == IconType.TimesCircle && DataContext is ISearchableMassagesViewModel searchableViewModel)
             {
-                idSearchPanelOpened.CloseSearchMessagesResultPanel.Execute(null);
+                searchableViewModel.CloseSearchMessagesResultPanel.Execute(null);
 
                 SearchTextBoxEx.Text = string.Empty;
                 SearchButtonEx.Icon = IconType.SearchDisabled;
@@ -50,8 +50,8 @@ namespace ClientUserControls.Views.MessageManager
                     break;
                 // Escape reads the view model from the sender's DataContext and does nothing if it
                 // isn't searchable.
-                case Key.Escape when ((Controls.TextBoxEx)sender).DataContext is ISearchableMassagesViewModel idSearchPanelOpened:
-                    idSearchPanelOpened.CloseSearchMessagesResultPanel.Execute(null);
+                case Key.Escape when ((Controls.TextBoxEx)sender).DataContext is ISearchableMassagesViewModel searchableViewModel:
+                    searchableViewModel.CloseSearchMessagesResultPanel.Execute(null);
 
                     SearchTextBoxEx.Text = string.Empty;
                     SearchButtonEx.Icon = IconType.SearchDisabled;

@@ -94,18 +94,18 @@ namespace ClientUserControls.Views.MessageManager
                 // Events reach every sender view, so only the one whose owner and channel flag
                 // match the payload reacts.
                 if (DataContext is IMessageSender messageSender &&
-                messageSender.IdOwner == data.Item1 &&
-                messageSender.IsChannelMessage == data.Item2)
+                messageSender.IdOwner == data.id_chat &&
+                messageSender.IsChannelMessage == data.is_channel)
                 {
                     if (messageSender.IsCodeMessageEditor)
                     {
                         // The trailing comma and space let the user keep typing after the mention.
-                        CodeMessage.Paste(data.Item3 + ", ");
+                        CodeMessage.Paste(data.text + ", ");
                         CodeMessage.Focus();
                     }
                     else
                     {
-                        FormattedMessage.InsertText(data.Item3 + ", ");
+                        FormattedMessage.InsertText(data.text + ", ");
                         FormattedMessage.Focus();
                     }
                 }

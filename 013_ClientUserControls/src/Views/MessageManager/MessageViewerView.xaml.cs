@@ -74,7 +74,7 @@ namespace ClientUserControls.Views.MessageManager
             {
                 if (border.Name == "BlurredElementBorder")
                 {
-                    if (border.Opacity == 1.0)
+                    if (border.Opacity == NormalOpacity)
                     {
                         border.Opacity = HalfOpacity;
                     }
@@ -193,32 +193,32 @@ namespace ClientUserControls.Views.MessageManager
         {
             // Explicit From values make each animation jump to its start state, and the held end
             // value is what the Opacity check later reads.
-            var animation_1 = new DoubleAnimation
+            var height_animation = new DoubleAnimation
             {
                 From = MaximalMaxHeight,
                 To = MinimalMaxHeight,
                 Duration = TimeSpan.FromMilliseconds(AnimationTime),
                 EasingFunction = new QuarticEase()
             };
-            list_box_item.BeginAnimation(FrameworkElement.MaxHeightProperty, animation_1);
+            list_box_item.BeginAnimation(FrameworkElement.MaxHeightProperty, height_animation);
 
-            var animation_2 = new DoubleAnimation
+            var opacity_animation = new DoubleAnimation
             {
                 From = NormalOpacity,
                 To = HalfOpacity,
                 Duration = TimeSpan.FromMilliseconds(AnimationTime),
                 EasingFunction = new QuarticEase()
             };
-            list_box_item.BeginAnimation(UIElement.OpacityProperty, animation_2);
+            list_box_item.BeginAnimation(UIElement.OpacityProperty, opacity_animation);
 
-            var animation_3 = new ThicknessAnimation
+            var margin_animation = new ThicknessAnimation
             {
                 From = ZeroThickness,
                 To = LeftThickness,
                 Duration = TimeSpan.FromMilliseconds(AnimationTime),
                 EasingFunction = new QuarticEase()
             };
-            list_box_item.BeginAnimation(FrameworkElement.MarginProperty, animation_3);
+            list_box_item.BeginAnimation(FrameworkElement.MarginProperty, margin_animation);
 
             
         }
@@ -229,32 +229,32 @@ namespace ClientUserControls.Views.MessageManager
         /// </summary>
         private void SetBlurredListBoxItemBigSize(ListBoxItem list_box_item)
         {
-            var animation3 = new DoubleAnimation
+            var height_animation = new DoubleAnimation
             {
                 From = MinimalMaxHeight,
                 To = MaximalMaxHeight,
                 Duration = TimeSpan.FromMilliseconds(AnimationTime),
                 EasingFunction = new QuarticEase()
             };
-            list_box_item.BeginAnimation(FrameworkElement.MaxHeightProperty, animation3);
+            list_box_item.BeginAnimation(FrameworkElement.MaxHeightProperty, height_animation);
 
-            var animation2 = new DoubleAnimation
+            var opacity_animation = new DoubleAnimation
             {
                 From = HalfOpacity,
                 To = NormalOpacity,
                 Duration = TimeSpan.FromMilliseconds(AnimationTime),
                 EasingFunction = new QuarticEase()
             };
-            list_box_item.BeginAnimation(UIElement.OpacityProperty, animation2);
+            list_box_item.BeginAnimation(UIElement.OpacityProperty, opacity_animation);
 
-            var animation = new ThicknessAnimation
+            var margin_animation = new ThicknessAnimation
             {
                 From = LeftThickness,
                 To = ZeroThickness,
                 Duration = TimeSpan.FromMilliseconds(AnimationTime),
                 EasingFunction = new QuarticEase()
             };
-            list_box_item.BeginAnimation(FrameworkElement.MarginProperty, animation);
+            list_box_item.BeginAnimation(FrameworkElement.MarginProperty, margin_animation);
         }
 
         #endregion EVENT_HANDLERS

@@ -17,7 +17,7 @@ namespace ClientUserControls.Views.TopRightPanel
 			// Any hyperlink clicked inside a notification closes the popup, so the navigation
 			// target isn't hidden behind it.
 			request_navigate_event_handler = (sender, e) => { NotificationsPopupControl.IsOpened = false; };
-			AddHandler(Hyperlink.RequestNavigateEvent, (Delegate)request_navigate_event_handler);
+			AddHandler(Hyperlink.RequestNavigateEvent, request_navigate_event_handler);
 		}
 	}
 }

@@ -317,8 +317,7 @@ namespace ClientUserControls.Models.ProjectManager.ProjectControl
 
                 async Task GetInfo(int stage_id)
                 {
-                    var temp = await this.GetStageKitsAsync(stage_id);
-                    kits.AddRange(temp);
+                    kits.AddRange(await this.GetStageKitsAsync(stage_id));
                 }
             }
 

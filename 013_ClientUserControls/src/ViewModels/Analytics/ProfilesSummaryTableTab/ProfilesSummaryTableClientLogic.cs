@@ -179,23 +179,23 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab
         {
             var result = new Dictionary<int, (InvalidProject[], bool, bool)>();
 
-            foreach (var data_richter in invalid_users_and_projects)
+            foreach (var user_and_invalid_projects in invalid_users_and_projects)
             {
-                if (this.profiles_summary_settings.UsersAndWarningStates.TryGetValue(data_richter.Key, out var states))
+                if (this.profiles_summary_settings.UsersAndWarningStates.TryGetValue(user_and_invalid_projects.Key, out var states))
                 {
                     var invalid_projects_warning = states.SingleOrDefault(w => w.Warning == AnalyticWarningType.InvalidProjects);
 
                     if (invalid_projects_warning != null)
-                        result.Add(data_richter.Key, (data_richter.Value, invalid_projects_warning.IsNew, invalid_projects_warning.IsRead));
+                        result.Add(user_and_invalid_projects.Key, (user_and_invalid_projects.Value, invalid_projects_warning.IsNew, invalid_projects_warning.IsRead));
                     else
                     {
                         states.Add(new ProfilesSummarySettings.WarningState { Warning = AnalyticWarningType.InvalidProjects, IsNew = true, IsRead = false });
-                        result.Add(data_richter.Key, (data_richter.Value, true, false));
+                        result.Add(user_and_invalid_projects.Key, (user_and_invalid_projects.Value, true, false));
                     }
                 }
                 else
                 {
-                    this.profiles_summary_settings.UsersAndWarningStates.TryAdd(data_richter.Key,
+                    this.profiles_summary_settings.UsersAndWarningStates.TryAdd(user_and_invalid_projects.Key,
                         new HashSet<ProfilesSummarySettings.WarningState> {
                             new ProfilesSummarySettings.WarningState
                             {
@@ -205,7 +205,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab
                             }
                         });
 
-                    result.Add(data_richter.Key, (data_richter.Value, true, false));
+                    result.Add(user_and_invalid_projects.Key, (user_and_invalid_projects.Value, true, false));
                 }
             }
 

@@ -33,11 +33,9 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab
 			get => this.is_current;
 			private set
 			{
-				bool? flag = this.is_current;
-				bool? flag2 = value;
 				// Nullable equality: equal only when both have the same value and the same null
 				// state, so null and false count as different.
-				if (flag.GetValueOrDefault() == flag2.GetValueOrDefault() & flag != null == (flag2 != null))
+				if (this.is_current == value)
 				{
 					return;
 				}

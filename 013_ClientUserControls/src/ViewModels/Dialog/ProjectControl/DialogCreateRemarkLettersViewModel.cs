@@ -230,8 +230,8 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
 						// objects.
 						if (KitsCollection.Any(element => element.Kit.Id == old_kit.Id))
 						{
-							var khit = KitsCollection.First(element => element.Kit.Id == old_kit.Id);
-							KitsCollection.Remove(khit);
+							var kit_element = KitsCollection.First(element => element.Kit.Id == old_kit.Id);
+							KitsCollection.Remove(kit_element);
 						}
 					}
 					break;

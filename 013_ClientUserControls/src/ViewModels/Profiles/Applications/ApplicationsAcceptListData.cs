@@ -71,8 +71,7 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
 				};
 				IPrismDialogLogic logic = LANROTODialog.Instace.PrismDialogLogic;
 				const string logic_name = "DialogAcceptApplicationView";
-				DialogParameters c = parameters;
-				IDialogResult dialog_result = await logic.ShowDialog(logic_name, CancellationToken.None, c);
+				IDialogResult dialog_result = await logic.ShowDialog(logic_name, CancellationToken.None, parameters);
 				// Any non-null answer, accept or reject, removes the item; a null answer leaves it
 				// in the list.
 				bool? is_accept = dialog_result.Parameters.GetValue<bool?>("Boolean1");

@@ -52,7 +52,7 @@ public class EditUserProfileChangePasswordModel: BindableValidableBase, IEquatab
     /// The mismatch and blank checks are evaluated on every read, so HasError holds even if
     /// attribute validation is stale.
     /// </summary>
-    public bool HasError => base.HasErrors || this.HasPasswordErrors() || this.HasPasswordErrors2();
+    public bool HasError => base.HasErrors || this.HasPasswordErrors() || this.IsPasswordBlank();
     #endregion
 
     #region Private methods
@@ -66,7 +66,7 @@ public class EditUserProfileChangePasswordModel: BindableValidableBase, IEquatab
         return this.Password != this.RepeatPassword;
     }
 
-    private bool HasPasswordErrors2()
+    private bool IsPasswordBlank()
     {
         // Blank or whitespace input passes the StringLength attribute when null, so it is checked
         // separately here.

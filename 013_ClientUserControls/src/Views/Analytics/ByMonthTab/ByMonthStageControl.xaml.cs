@@ -34,7 +34,7 @@ namespace ClientUserControls.Views.Analytics.ByMonthTab
         public ByMonthStageControl(CommonProjectStageByMonthInfo stage)
         {
             Stage = stage;
-            GetPproperties();
+            FillProperties();
             DataContext = this;
             InitializeComponent();
             Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
@@ -42,7 +42,7 @@ namespace ClientUserControls.Views.Analytics.ByMonthTab
             UpdateLayout();
         }
 
-        private void GetPproperties()
+        private void FillProperties()
         {
             // The stage needs at least one kit, because Max over an empty sequence of a
             // non-nullable value throws.

@@ -19,7 +19,7 @@ namespace ClientUserControls.Views.Analytics.MainEngineersTab
         public int NotificationsAmount { get; set; }
         public SolidColorBrush NotificationsBackground { get; set; }
         public SolidColorBrush NotificationsForeground { get; set; }
-        public string EmploymentPerсentage { get; set; }
+        public string EmploymentPercentage { get; set; }
         public string ProjectName { get; set; }
 
         /// <summary>
@@ -75,33 +75,33 @@ namespace ClientUserControls.Views.Analytics.MainEngineersTab
             res[1] = (width: this.NotificationsBorder.ActualWidth, height: this.NotificationsBorder.ActualHeight, point: this.NotificationsBorder.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
             res[2] = (width: this.NotesDockPanel.ActualWidth, height: this.NotesDockPanel.ActualHeight, point: this.NotesDockPanel.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
             var headers = DataGridName.FindVisualChildren<System.Windows.Controls.Primitives.DataGridColumnHeader>().ToList();
-            System.Windows.Controls.Primitives.DataGridColumnHeader temp;
-            temp = headers.Find(header => header.DisplayIndex == 0);
-            res[3] = (width: temp.ActualWidth, height: temp.ActualHeight, point: temp.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
-            temp = headers.Find(header => header.DisplayIndex == 2);
-            res[4] = (width: temp.ActualWidth, height: temp.ActualHeight, point: temp.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
-            temp = headers.Find(header => header.DisplayIndex == 3);
-            res[5] = (width: temp.ActualWidth, height: temp.ActualHeight, point: temp.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
-            temp = headers.Find(header => header.DisplayIndex == 4);
-            res[6] = (width: temp.ActualWidth, height: temp.ActualHeight, point: temp.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
+            System.Windows.Controls.Primitives.DataGridColumnHeader column_header;
+            column_header = headers.Find(header => header.DisplayIndex == 0);
+            res[3] = (width: column_header.ActualWidth, height: column_header.ActualHeight, point: column_header.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
+            column_header = headers.Find(header => header.DisplayIndex == 2);
+            res[4] = (width: column_header.ActualWidth, height: column_header.ActualHeight, point: column_header.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
+            column_header = headers.Find(header => header.DisplayIndex == 3);
+            res[5] = (width: column_header.ActualWidth, height: column_header.ActualHeight, point: column_header.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
+            column_header = headers.Find(header => header.DisplayIndex == 4);
+            res[6] = (width: column_header.ActualWidth, height: column_header.ActualHeight, point: column_header.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: -1);
             var rows = DataGridName.FindVisualChildren<DataGridRow>().ToList();
             int index = 7;
             foreach (var row in rows)
             {
                 var cells = new List<DataGridCell>(row.FindVisualChildren<DataGridCell>());
-                var temp1 = cells.Find(cell => cell.Column.DisplayIndex == 0);
+                var row_cell = cells.Find(cell => cell.Column.DisplayIndex == 0);
                 // Every listed stage must have an Id, because Value throws on a null one.
-                var stageId = ((MainEngineerStageElement)temp1.DataContext).Stage.Id.Value;
-                res[index] = (width: temp1.ActualWidth, height: temp1.ActualHeight, point: temp1.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: stageId);
+                var stageId = ((MainEngineerStageElement)row_cell.DataContext).Stage.Id.Value;
+                res[index] = (width: row_cell.ActualWidth, height: row_cell.ActualHeight, point: row_cell.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: stageId);
                 index++;
-                temp1 = cells.Find(cell => cell.Column.DisplayIndex == 2);
-                res[index] = (width: temp1.ActualWidth, height: temp1.ActualHeight, point: temp1.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: stageId);
+                row_cell = cells.Find(cell => cell.Column.DisplayIndex == 2);
+                res[index] = (width: row_cell.ActualWidth, height: row_cell.ActualHeight, point: row_cell.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: stageId);
                 index++;
-                temp1 = cells.Find(cell => cell.Column.DisplayIndex == 3);
-                res[index] = (width: temp1.ActualWidth, height: temp1.ActualHeight, point: temp1.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: stageId);
+                row_cell = cells.Find(cell => cell.Column.DisplayIndex == 3);
+                res[index] = (width: row_cell.ActualWidth, height: row_cell.ActualHeight, point: row_cell.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: stageId);
                 index++;
-                temp1 = cells.Find(cell => cell.Column.DisplayIndex == 4);
-                res[index] = (width: temp1.ActualWidth, height: temp1.ActualHeight, point: temp1.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: stageId);
+                row_cell = cells.Find(cell => cell.Column.DisplayIndex == 4);
+                res[index] = (width: row_cell.ActualWidth, height: row_cell.ActualHeight, point: row_cell.TranslatePoint(new Point(0, 0), this.MainEngineerProjectControlName), stageId: stageId);
                 index++;
             }
 

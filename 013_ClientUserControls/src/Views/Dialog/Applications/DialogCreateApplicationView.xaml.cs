@@ -89,7 +89,7 @@ namespace ClientUserControls.Views.Dialog.Applications
             // the grid. Cancels and edits ended by focus leaving the grid do nothing.
             if (editingElement != null && textBox != null && e.EditAction == DataGridEditAction.Commit && dg.IsKeyboardFocusWithin)
             {
-                (int selectedRowIndex, int selectedColumnIndex) = DataGridHelper.GetRowAndColumnIndexFromSelectedCell((DataGrid)sender);
+                (int selectedRowIndex, int selectedColumnIndex) = DataGridHelper.GetRowAndColumnIndexFromSelectedCell(dg);
                 int rowIndex = DataGridHelper.FindRowIndex(e.Row);
                 int columnIndex = e.Column.DisplayIndex;
                 DataGridCellInfo selectedCell = dg.SelectedCells[0];

@@ -45,15 +45,15 @@ namespace ClientUserControls.Views.Dialog.GipTable
                     FindVisualElementHelper.FindVisualChildren<DataGrid>(this);
 
                 // первый DataGrid
-                var dependency = 
+                var first_data_grid = 
                     data_grids.FirstOrDefault();
                 // If no grid is in the visual tree yet, the flag stays false, so the next click
                 // tries again.
-                if (dependency == null)
+                if (first_data_grid == null)
                     return;
 
                 // disable
-                DisableThumbsDoubleClick(dependency);
+                DisableThumbsDoubleClick(first_data_grid);
 
                 // запоминаем, что уже отключено
                 thumbs_disabled = true;

@@ -44,8 +44,8 @@ namespace ClientUserControls.Views.Dialog.ProjectControl
         {
             // The handler is found by name among the non-public members. If it is not found,
             // method stays null and no handler is removed.
-            MethodInfo[] mitest = typeof(DataGridColumnHeader).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic);
-            MethodInfo method = mitest.FirstOrDefault(mi => mi.Name == "OnGripperDoubleClicked");
+            MethodInfo[] header_methods = typeof(DataGridColumnHeader).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic);
+            MethodInfo method = header_methods.FirstOrDefault(mi => mi.Name == "OnGripperDoubleClicked");
 
             List<DataGridColumnHeader> elements = FindVisualElementHelper.FindVisualChildren<DataGridColumnHeader>(DataGrid).ToList();
             foreach (DataGridColumnHeader element in elements)

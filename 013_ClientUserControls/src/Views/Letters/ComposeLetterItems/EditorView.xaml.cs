@@ -67,19 +67,17 @@ namespace ClientUserControls.Views.Letters.ComposeLetterItems
         /// </summary>
         public void ReverseTextMessage()
         {
-            FlowDocument docc = LetterText.Document;
-            TextPointer curs = LetterText.CaretPosition;
-            string txt = new TextRange(docc.ContentStart, docc.ContentEnd).Text;
+            FlowDocument document = LetterText.Document;
+            string txt = new TextRange(document.ContentStart, document.ContentEnd).Text;
             if (txt.Length > 0)
             {
                 MessageConverter msg = new MessageConverter();
                 Paragraph para = new Paragraph();
-                var txt1 = msg.TrimWhiteSpacesTabsNewLines(txt);
-                para.Inlines.Add(new Run(GeneralClass.KeymapConverter(txt1)));
+                para.Inlines.Add(new Run(GeneralClass.KeymapConverter(msg.TrimWhiteSpacesTabsNewLines(txt))));
                 // Clearing comes after conversion, so a failing conversion leaves the document as
                 // it was.
-                docc.Blocks.Clear();
-                docc.Blocks.Add(para);
+                document.Blocks.Clear();
+                document.Blocks.Add(para);
                 LetterText.Focus();
                 // Earlier text positions point into the removed blocks, so the caret is put at the
                 // new end.

@@ -55,7 +55,7 @@ namespace ClientUserControls.Views.TopRightPanel.TopRightPanelItems
 				(DataContext as NotificationCenterItemViewModel)?.HandleUrlRequestNavigateEventCommand.Execute(ev.Uri);
 				CloseCommand?.Execute(DataContext);
 			};
-			AddHandler(Hyperlink.RequestNavigateEvent, (Delegate)request_navigate_event_handler);
+			AddHandler(Hyperlink.RequestNavigateEvent, request_navigate_event_handler);
 		}
 
 		public SyncCommand<NotificationCenterItemViewModel> CloseCommand

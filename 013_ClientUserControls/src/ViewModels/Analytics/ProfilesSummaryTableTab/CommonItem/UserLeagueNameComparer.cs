@@ -7,7 +7,7 @@ using Extensions.CommonTypes.Analytics;
 namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.CommonItem
 {
 	/// <summary>
-	/// Sorts summary rows by league type while keeping NotApplied rows last in either direction.
+	/// Sorts summary rows by league type while keeping None rows last in either direction.
 	/// </summary>
 	public class UserLeagueNameComparer : ICustomSorter, IComparer
 	{
@@ -18,7 +18,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 			{
 				CommonLeagueInfo.ELeagueType league_type_x = summary_table_row.LeagueInfo.LeaguePosition.LeagueType;
 				CommonLeagueInfo.ELeagueType league_type_y = summary_table_row2.LeagueInfo.LeaguePosition.LeagueType;
-				// The NotApplied checks come before the type comparison so unranked rows sink to
+				// The None checks come before the type comparison so unranked rows sink to
 				// the end instead of sorting by their enum value.
 				if (this.SortDirection == ListSortDirection.Ascending)
 				{

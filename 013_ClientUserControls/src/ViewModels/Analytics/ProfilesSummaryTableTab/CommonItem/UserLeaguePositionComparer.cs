@@ -16,37 +16,37 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 			int result;
 			if (x is SummaryTableRow summary_table_row && y is SummaryTableRow summary_table_row2)
 			{
-				int num = summary_table_row.LeagueInfo.LeaguePosition.CurrentPosition.Position;
-				int num2 = summary_table_row2.LeagueInfo.LeaguePosition.CurrentPosition.Position;
+				int position_x = summary_table_row.LeagueInfo.LeaguePosition.CurrentPosition.Position;
+				int position_y = summary_table_row2.LeagueInfo.LeaguePosition.CurrentPosition.Position;
 				// Position 0 sorts after every ranked row in both directions, and two unranked
 				// rows compare equal.
 				if (this.SortDirection == ListSortDirection.Ascending)
 				{
-					if (num == 0)
+					if (position_x == 0)
 					{
-						result = num2 == 0 ? 0 : 1;
+						result = position_y == 0 ? 0 : 1;
 					}
-					else if (num2 == 0)
+					else if (position_y == 0)
 					{
 						result = -1;
 					}
 					else
 					{
-						result = num.CompareTo(num2);
+						result = position_x.CompareTo(position_y);
 					}
 				}
-				else if (num2 == 0)
+				else if (position_y == 0)
 				{
-					result = num == 0 ? 0 : -1;
+					result = position_x == 0 ? 0 : -1;
 				}
-				else if (num == 0)
+				else if (position_x == 0)
 				{
 					result = 1;
 				}
 				else
 				{
 					// Operands are swapped here to reverse the order, leaving zeros last.
-					result = num2.CompareTo(num);
+					result = position_y.CompareTo(position_x);
 				}
 			}
 			else

@@ -15,30 +15,30 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 			int result;
 			if (x is SummaryTableRow summary_table_row && y is SummaryTableRow summary_table_row2)
 			{
-				int x2 = summary_table_row.RankingPosition.Current;
-				int y2 = summary_table_row2.RankingPosition.Current;
+				int position_x = summary_table_row.RankingPosition.Current;
+				int position_y = summary_table_row2.RankingPosition.Current;
 				// Zero checks come first so unranked rows stay at the bottom whichever direction
 				// is chosen.
 				if (this.SortDirection == ListSortDirection.Ascending)
 				{
-					if (x2 == 0)
+					if (position_x == 0)
 					{
-						result = (y2 == 0) ? 0 : 1;
+						result = (position_y == 0) ? 0 : 1;
 					}
-					else if (y2 == 0)
+					else if (position_y == 0)
 					{
 						result = -1;
 					}
 					else
 					{
-						result = x2.CompareTo(y2);
+						result = position_x.CompareTo(position_y);
 					}
 				}
-				else if (y2 == 0)
+				else if (position_y == 0)
 				{
-					result = (x2 == 0) ? 0 : -1;
+					result = (position_x == 0) ? 0 : -1;
 				}
-				else if (x2 == 0)
+				else if (position_x == 0)
 				{
 					result = 1;
 				}
@@ -46,7 +46,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Common
 				{
 					// Reverses the order for descending by swapping operands rather than negating
 					// the result.
-					result = y2.CompareTo(x2);
+					result = position_y.CompareTo(position_x);
 				}
 			}
 			else

@@ -38,7 +38,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Report
                 // Styles and numbering parts must exist before paragraphs reference style "Normal"
                 // or NumberingId 1 and 2, otherwise Word falls back to defaults or ignores the
                 // list.
-                AddDefaultMidaViaFontSettings(main_part);
+                AddDefaultArialFontSettings(main_part);
                 AddNumberingDefinitions(main_part);
                 main_part.Document = new Document();
 
@@ -68,7 +68,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Report
         /// Defines only the default paragraph style: line 360 with Auto rule is 1.5 spacing (units
         /// of 240ths of a line), size 22 half-points is 11 pt, black Arial.
         /// </summary>
-        private void AddDefaultMidaViaFontSettings(MainDocumentPart main_part)
+        private void AddDefaultArialFontSettings(MainDocumentPart main_part)
         {
             var styles_part = main_part.AddNewPart<StyleDefinitionsPart>();
             var style = new DocumentFormat.OpenXml.Wordprocessing.Styles();

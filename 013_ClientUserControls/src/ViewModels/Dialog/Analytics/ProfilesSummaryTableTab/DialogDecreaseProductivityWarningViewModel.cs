@@ -233,10 +233,7 @@ namespace ClientUserControls.ViewModels.Dialog.Analytics.ProfilesSummaryTableTab
             // date order.
             foreach (var (day, productivity, is_decreased) in decreased_productivity.DecreasedProductivities.OrderBy(p => p.Day))
             {
-                var decreased_productivities = day;
-                var productivity_values = productivity;
-                var is_decreased_values = is_decreased;
-                DecreasedProductivities.Add(new DecreasedProductivityItem(decreased_productivities, productivity_values, is_decreased_values));
+                DecreasedProductivities.Add(new DecreasedProductivityItem(day, productivity, is_decreased));
             }
 
             YMin = 0;
@@ -262,10 +259,7 @@ namespace ClientUserControls.ViewModels.Dialog.Analytics.ProfilesSummaryTableTab
         {
             foreach (var (day, productivity, is_decreased) in decreased_productivity.DecreasedProductivities.OrderBy(p => p.Day))
             {
-                var decreased_productivities = day;
-                var productivity_values = productivity;
-                var is_decreased_values = is_decreased;
-                DecreasedProductivities.Add(new DecreasedProductivityItem(decreased_productivities, productivity_values, is_decreased_values));
+                DecreasedProductivities.Add(new DecreasedProductivityItem(day, productivity, is_decreased));
             }
 
             YMin = 0;

@@ -25,7 +25,7 @@ namespace ClientUserControls.Views.Dialog.Analytics.ProfilesSummaryTableTab
         /// </summary>
         private void ExportToExcel_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            DataGridHelper.CopyToClipboard(DataGridDecreaseProductivity, DataGridClipboardCopyMode.ExcludeHeader);
+            DataGridHelper.CopyToClipboard(DataGridProductivityOverTime, DataGridClipboardCopyMode.ExcludeHeader);
         }
         #endregion
     }

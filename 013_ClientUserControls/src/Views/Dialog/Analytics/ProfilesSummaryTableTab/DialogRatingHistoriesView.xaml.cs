@@ -22,9 +22,9 @@ namespace ClientUserControls.Views.Dialog.Analytics.ProfilesSummaryTableTab
 
         private void ExportToExcel_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // Copies the rows of the grid named DataGridDecreaseProductivity, without the header
+            // Copies the rows of the grid named DataGridRatingHistories, without the header
             // row.
-            DataGridHelper.CopyToClipboard(DataGridDecreaseProductivity, DataGridClipboardCopyMode.ExcludeHeader);
+            DataGridHelper.CopyToClipboard(DataGridRatingHistories, DataGridClipboardCopyMode.ExcludeHeader);
         }
 
         #endregion

@@ -99,15 +99,13 @@ namespace ClientUserControls.ViewModels.Profiles.CommonItems.PrivateProfile.Prop
             // Sequential awaits keep each list in the same order as its input array.
             foreach ((int id, double score) in value_beginner_users)
             {
-                int id1 = id;
-                CommonUser user = await service.GetUserByIdAsync(id1, CancellationToken.None);
+                CommonUser user = await service.GetUserByIdAsync(id, CancellationToken.None);
                 CurrentValueBeginnerUsers.Add(new RValueBeginnerUsers(user, score));
             }
 
             foreach ((int id, double score) in old_value_beginner_users)
             {
-                int id1 = id;
-                CommonUser user = await service.GetUserByIdAsync(id1, CancellationToken.None);
+                CommonUser user = await service.GetUserByIdAsync(id, CancellationToken.None);
                 OldValueBeginnerUsers.Add(new RValueBeginnerUsers(user, score));
             }
         }
