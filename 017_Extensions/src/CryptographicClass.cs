@@ -19,8 +19,8 @@ namespace Extensions
         {
             using (MD5 md5 = MD5.Create())
             {
-                byte[] port_array_bytes = Encoding.UTF8.GetBytes(str);
-                byte[] hash_result = md5.ComputeHash(port_array_bytes);
+                byte[] str_bytes = Encoding.UTF8.GetBytes(str);
+                byte[] hash_result = md5.ComputeHash(str_bytes);
                 string hash_result_string = BitConverter.ToString(hash_result).Replace("-", string.Empty);
                 return hash_result_string.ToLower();
             }
@@ -76,8 +76,8 @@ namespace Extensions
         {
             using (SHA512 sha512 = SHA512.Create())
             {
-                byte[] port_array_bytes = Encoding.UTF8.GetBytes(str);
-                byte[] hash_result = sha512.ComputeHash(port_array_bytes);
+                byte[] str_bytes = Encoding.UTF8.GetBytes(str);
+                byte[] hash_result = sha512.ComputeHash(str_bytes);
                 string hash_result_string = BitConverter.ToString(hash_result).Replace("-", string.Empty);
                 return hash_result_string.ToLower();
             }
@@ -114,8 +114,8 @@ namespace Extensions
         public static string GetStribog512Hash(this string str)
         {
             var gost = new Gost34112012(512);
-            byte[] port_array_bytes = Encoding.UTF8.GetBytes(str);
-            byte[] hash_result = gost.GetHash(port_array_bytes);
+            byte[] str_bytes = Encoding.UTF8.GetBytes(str);
+            byte[] hash_result = gost.GetHash(str_bytes);
             string hash_result_string = BitConverter.ToString(hash_result).Replace("-", string.Empty);
             return hash_result_string.ToLower();
         }

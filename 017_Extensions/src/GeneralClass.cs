@@ -699,8 +699,8 @@ namespace Extensions
         public static void ForServerExecute([CallerMemberName] string name = null)
         {
             if (!GlobalVariables.General.ServerCheck) return;
-            var all_agumly = AppDomain.CurrentDomain.GetAssemblies();
-            var is_server = all_agumly.Any(assembly => assembly.FullName.ToLower().Contains("corenets"));
+            var all_assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            var is_server = all_assemblies.Any(assembly => assembly.FullName.ToLower().Contains("corenets"));
 
             if (!is_server)
             {
@@ -914,11 +914,11 @@ namespace Extensions
 
         public static (List<T> NewItems, List<T> DeletedItems) CalculateDifference<T>(IEnumerable<T> exist_items, IEnumerable<T> new_items)
         {
-            var enumerables = exist_items as T[] ?? exist_items.ToArray();
+            var exist_array = exist_items as T[] ?? exist_items.ToArray();
 
-            var list1 = new_items as T[] ?? new_items.ToArray();
-            var except_old_item = enumerables.Except(list1).ToList();
-            var except_new_item = list1.Except(enumerables).ToList();
+            var new_array = new_items as T[] ?? new_items.ToArray();
+            var except_old_item = exist_array.Except(new_array).ToList();
+            var except_new_item = new_array.Except(exist_array).ToList();
 
             return (except_new_item, except_old_item);
         }

@@ -261,7 +261,7 @@ namespace Extensions
                 int read_bytes = await old_file_stream.ReadAsync(copy_buffer, 0, (int) count, cancellation_token).ConfigureAwait(false);
                 await new_file_stream.WriteAsync(copy_buffer, 0, read_bytes, cancellation_token).ConfigureAwait(false);
                 
-                progress.Report((int)((double)old_file_stream.Position / (double)old_file_stream.Length * 100));
+                progress.Report((int)((double)old_file_stream.Position / old_file_stream.Length * 100));
                 cancellation_token.ThrowIfCancellationRequested();
             }
 
@@ -476,18 +476,18 @@ namespace Extensions
             NativeMethods.MessageBroadcastRecipients messageBroadcastReceivers = NativeMethods.MessageBroadcastRecipients.BSM_APPLICATIONS;
 
             // ReSharper disable once RedundantAssignment
-            NativeMethods.DEV_BROADCAST_VOLUME oDeDevBroadcastVolume = new NativeMethods.DEV_BROADCAST_VOLUME();
-            oDeDevBroadcastVolume.dbch_Size = (uint)Marshal.SizeOf(oDeDevBroadcastVolume);
-            oDeDevBroadcastVolume.dbch_Devicetype = NativeMethods.DBT_DEVTYP_VOLUME;
-            oDeDevBroadcastVolume.dbch_Reserved = 0;
-            oDeDevBroadcastVolume.dbch_Unitmask = (uint)(1 << (char.ToUpper(label_drive_s) - 65));
-            oDeDevBroadcastVolume.dbch_Flags = 0;
+            NativeMethods.DEV_BROADCAST_VOLUME dev_broadcast_volume = new NativeMethods.DEV_BROADCAST_VOLUME();
+            dev_broadcast_volume.dbch_Size = (uint)Marshal.SizeOf(dev_broadcast_volume);
+            dev_broadcast_volume.dbch_Devicetype = NativeMethods.DBT_DEVTYP_VOLUME;
+            dev_broadcast_volume.dbch_Reserved = 0;
+            dev_broadcast_volume.dbch_Unitmask = (uint)(1 << (char.ToUpper(label_drive_s) - 65));
+            dev_broadcast_volume.dbch_Flags = 0;
 
             try
             {
                 NativeMethods.BroadcastSystemMessageP(NativeMethods.MessageBroadcastFlags.BSF_NOHANG | NativeMethods.MessageBroadcastFlags.BSF_FORCEIFHUNG | NativeMethods.MessageBroadcastFlags.BSF_NOTIMEOUTIFNOTHUNG,
                                                       ref messageBroadcastReceivers, NativeMethods.WM_DEVICECHANGE,
-                                                      is_remove_b ? NativeMethods.DBT_DEVICEREMOVECOMPLETE : NativeMethods.DBT_DEVICEARRIVAL, oDeDevBroadcastVolume);
+                                                      is_remove_b ? NativeMethods.DBT_DEVICEREMOVECOMPLETE : NativeMethods.DBT_DEVICEARRIVAL, dev_broadcast_volume);
             }
             catch (AccessViolationException e)
             {

@@ -482,15 +482,15 @@ namespace VFS
                         return DokanResult.FileExists;
                     }
                     
-                    (VFSResult vfs_result, var stream, var nullable) = virtual_fs.CreateFile(path_file,
+                    (VFSResult vfs_result, var stream, var id_descriptor) = virtual_fs.CreateFile(path_file,
                         (VFSFileAccess)file_access, share, file_attributes, info.ProcessId, mode);
                     // Only a non-null stream together with a descriptor counts as success. In
                     // every other case the backend's own VFSResult is returned, so a null stream
                     // with a descriptor, or a stream without one, also counts as failure.
-                    if (stream != null && nullable.HasValue)
+                    if (stream != null && id_descriptor.HasValue)
                     {
                         Log.Instance.ForMethod().Info($"Файл {path_file} успешно создан");
-                        info.Context = new DataStream(stream, nullable.Value);
+                        info.Context = new DataStream(stream, id_descriptor.Value);
                         
                         Log.Instance.ForMethod().Debug($"Выход {nameof(CreateFileAlgorithmForFile)}: Return DokanResult.Success={DokanResult.Success}");
                         return DokanResult.Success;
@@ -500,12 +500,12 @@ namespace VFS
                     return (NtStatus)vfs_result;
                 
                 case FileMode.Create:
-                    (VFSResult vfs_result4, var stream4, var nullable4) = virtual_fs.CreateFile(path_file,
+                    (VFSResult vfs_result4, var stream4, var id_descriptor4) = virtual_fs.CreateFile(path_file,
                         (VFSFileAccess)file_access, share, file_attributes, info.ProcessId, mode);
-                    if (stream4 != null && nullable4.HasValue)
+                    if (stream4 != null && id_descriptor4.HasValue)
                     {
                         Log.Instance.ForMethod().Info($"Файл {path_file} успешно создан");
-                        info.Context = new DataStream(stream4, nullable4.Value);
+                        info.Context = new DataStream(stream4, id_descriptor4.Value);
                         // A successful Create over a file that already existed returns FileExists
                         // rather than Success. Dokan reads that status for an overwrite as
                         // "opened, it was there before", and the handle is still valid because the
@@ -524,12 +524,12 @@ namespace VFS
                 case FileMode.Open:
                     if (real_exist)
                     {
-                        (VFSResult vfs_result1, var stream1, var nullable1) = virtual_fs.OpenFile(path_file,
+                        (VFSResult vfs_result1, var stream1, var id_descriptor1) = virtual_fs.OpenFile(path_file,
                             (VFSFileAccess)file_access, share, info.ProcessId, mode, info.TryResetTimeout);
-                        if (stream1 != null && nullable1.HasValue)
+                        if (stream1 != null && id_descriptor1.HasValue)
                         {
                             Log.Instance.ForMethod().Info($"Файл {path_file} успешно открыт");
-                            info.Context = new DataStream(stream1, nullable1.Value);
+                            info.Context = new DataStream(stream1, id_descriptor1.Value);
                             
                             Log.Instance.ForMethod().Debug($"Выход {nameof(CreateFileAlgorithmForFile)}: Return DokanResult.Success={DokanResult.Success}");
                             return DokanResult.Success;
@@ -545,12 +545,12 @@ namespace VFS
                 case FileMode.OpenOrCreate:
                     if (real_exist)
                     {
-                        (VFSResult vfs_result1, var stream1, var nullable1) = virtual_fs.OpenFile(path_file,
+                        (VFSResult vfs_result1, var stream1, var id_descriptor1) = virtual_fs.OpenFile(path_file,
                             (VFSFileAccess)file_access, share, info.ProcessId, mode, info.TryResetTimeout);
-                        if (stream1 != null && nullable1.HasValue)
+                        if (stream1 != null && id_descriptor1.HasValue)
                         {
                             Log.Instance.ForMethod().Info($"Файл {path_file} успешно открыт");
-                            info.Context = new DataStream(stream1, nullable1.Value);
+                            info.Context = new DataStream(stream1, id_descriptor1.Value);
                             
                             Log.Instance.ForMethod().Debug($"Выход {nameof(CreateFileAlgorithmForFile)}: Return DokanResult.AlreadyExists={DokanResult.AlreadyExists}");
                             // For OpenOrCreate, AlreadyExists tells the caller the file was
@@ -562,12 +562,12 @@ namespace VFS
                         return (NtStatus)vfs_result1;
                     }
                     
-                    (VFSResult vfs_result2, var stream2, var nullable2) = virtual_fs.CreateFile(path_file,
+                    (VFSResult vfs_result2, var stream2, var id_descriptor2) = virtual_fs.CreateFile(path_file,
                         (VFSFileAccess)file_access, share, file_attributes, info.ProcessId, mode);
-                    if (stream2 != null && nullable2.HasValue)
+                    if (stream2 != null && id_descriptor2.HasValue)
                     {
                         Log.Instance.ForMethod().Info($"Файл {path_file} успешно создан");
-                        info.Context = new DataStream(stream2, nullable2.Value);
+                        info.Context = new DataStream(stream2, id_descriptor2.Value);
                         
                         Log.Instance.ForMethod().Debug($"Выход {nameof(CreateFileAlgorithmForFile)}: Return DokanResult.Success={DokanResult.Success}");
                         return DokanResult.Success;
@@ -583,12 +583,12 @@ namespace VFS
                         return DokanResult.FileNotFound;
                     }
                     
-                    (VFSResult vfs_result3, var stream3, var nullable3) = virtual_fs.CreateFile(path_file,
+                    (VFSResult vfs_result3, var stream3, var id_descriptor3) = virtual_fs.CreateFile(path_file,
                         (VFSFileAccess)file_access, share, file_attributes, info.ProcessId, mode);
-                    if (stream3 != null && nullable3.HasValue)
+                    if (stream3 != null && id_descriptor3.HasValue)
                     {
                         Log.Instance.ForMethod().Info($"Файл {path_file} успешно урезан");
-                        info.Context = new DataStream(stream3, nullable3.Value);
+                        info.Context = new DataStream(stream3, id_descriptor3.Value);
                         
                         Log.Instance.ForMethod().Debug($"Выход {nameof(CreateFileAlgorithmForFile)}: Return DokanResult.Success={DokanResult.Success}");
                         return DokanResult.Success;
@@ -600,12 +600,12 @@ namespace VFS
                 case FileMode.Append:
                     if (real_exist)
                     {
-                        (VFSResult vfs_result1, var stream1, var nullable1) = virtual_fs.AppendFile(path_file,
+                        (VFSResult vfs_result1, var stream1, var id_descriptor1) = virtual_fs.AppendFile(path_file,
                             (VFSFileAccess)file_access, share, info.ProcessId, mode, info.TryResetTimeout);
-                        if (stream1 != null && nullable1.HasValue)
+                        if (stream1 != null && id_descriptor1.HasValue)
                         {
                             Log.Instance.ForMethod().Info($"Файл {path_file} успешно открыт на добавление");
-                            info.Context = new DataStream(stream1, nullable1.Value);
+                            info.Context = new DataStream(stream1, id_descriptor1.Value);
                             
                             Log.Instance.ForMethod().Debug($"Выход {nameof(CreateFileAlgorithmForFile)}: Return DokanResult.Success={DokanResult.Success}");
                             return DokanResult.Success;

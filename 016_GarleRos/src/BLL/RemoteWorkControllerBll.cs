@@ -65,7 +65,7 @@ namespace GarleRos.BLL
                         // already stopped by name is simply no longer found by the later scans.
                         await FindProcessByNameAsync(pe_signs);
                         await FindProcessByCnAsync(pe_signs);
-                        await FindProcessByMd5Async(pe_signs);
+                        await FindProcessByIconMd5Async(pe_signs);
                     }
                     else
                     {
@@ -135,12 +135,12 @@ namespace GarleRos.BLL
             var processes = Process.GetProcesses();
             foreach (var process in processes)
             {
-                var try_get_process_path = TryGetProcessPath(process);
-                if (!string.IsNullOrWhiteSpace(try_get_process_path))
+                var process_path = TryGetProcessPath(process);
+                if (!string.IsNullOrWhiteSpace(process_path))
                 {
                     try
                     {
-                        var publisher_common_name_from_file = GetPublisherCommonNameFromFile(try_get_process_path);
+                        var publisher_common_name_from_file = GetPublisherCommonNameFromFile(process_path);
                         foreach (var pe_sign in pe_signs)
                         {
                             // A file with no CN yields null, and null matches only a PeSign whose
@@ -176,20 +176,20 @@ namespace GarleRos.BLL
         }
 
         /// <summary>
-        /// Despite its name, this matches the MD5 of the executable's associated icon rendered as
-        /// BMP, not the MD5 of the file itself.
+        /// Matches the MD5 of the executable's associated icon rendered as BMP, not the MD5 of the
+        /// file itself.
         /// </summary>
-        private async Task FindProcessByMd5Async(PeSign[] pe_signs)
+        private async Task FindProcessByIconMd5Async(PeSign[] pe_signs)
         {
             Process[] processes = Process.GetProcesses();
             foreach (Process process in processes)
             {
-                var try_get_process_path = TryGetProcessPath(process);
-                if (!string.IsNullOrWhiteSpace(try_get_process_path))
+                var process_path = TryGetProcessPath(process);
+                if (!string.IsNullOrWhiteSpace(process_path))
                 {
                     try
                     {
-                        using (var icon = System.Drawing.Icon.ExtractAssociatedIcon(try_get_process_path))
+                        using (var icon = System.Drawing.Icon.ExtractAssociatedIcon(process_path))
                         using (var bmp = icon?.ToBitmap())
                         if (bmp != null)
                         {

@@ -358,8 +358,8 @@ namespace GarleRos.BLL
 													// The offset is computed in Int64 so that part
 													// indexes of 2048 and above do not overflow. For
 													// example, part 3 starts at 3,145,728.
-													Int64 length_file = key * 1024L * 1024L;
-													new_cache_zip_file_stream.Position = length_file;
+													Int64 part_offset = key * 1024L * 1024L;
+													new_cache_zip_file_stream.Position = part_offset;
 													new_cache_zip_file_stream.Write(bytes, 0, bytes.Length);
 												}
 												else
@@ -378,8 +378,8 @@ namespace GarleRos.BLL
 									Byte[] bytes;
 									if (parts.TryRemove(key, out bytes))
 									{
-										Int64 length_file = key * 1024L * 1024L;
-										new_cache_zip_file_stream.Position = length_file;
+										Int64 part_offset = key * 1024L * 1024L;
+										new_cache_zip_file_stream.Position = part_offset;
 										new_cache_zip_file_stream.Write(bytes, 0, bytes.Length);
 									}
 									else
@@ -498,8 +498,7 @@ namespace GarleRos.BLL
 
 		public VFSResult CanDeleteEntry(String path_file, Int32? id_descriptor)
 		{
-			VFSResult res = this.file_proxy.CanDeleteEntry(path_file, id_descriptor);
-			return res;
+			return this.file_proxy.CanDeleteEntry(path_file, id_descriptor);
 		}
 
 		public VFSResult MoveEntry(String old_path, String new_path, Boolean replace, Int32? id_descriptor)
@@ -627,7 +626,7 @@ namespace GarleRos.BLL
 									{
 										try
 										{
-											SendFileAsync_v2(zip_file, file_stream_server_proxy, common_flush_result, max_part_file, zip_crc, crc, temp_file_stream.Length, md5_hash, reset_timeout);
+											SendFileParts(zip_file, file_stream_server_proxy, common_flush_result, max_part_file, zip_crc, crc, temp_file_stream.Length, md5_hash, reset_timeout);
 											// When the server does not confirm the final step, the
 											// file is kept locally without being marked as synced.
 											if (!file_stream_server_proxy.SendFileFinally(common_flush_result.IdFile, this.token))
@@ -721,8 +720,7 @@ namespace GarleRos.BLL
 			{
 				Byte[] hash = crc32_c_agorithm.ComputeHash(stream);
 				stream.Seek(0, SeekOrigin.Begin);
-				UInt32 res = BitConverter.ToUInt32(hash, 0);
-				return res;
+				return BitConverter.ToUInt32(hash, 0);
 			}
 		}
 
@@ -751,7 +749,7 @@ namespace GarleRos.BLL
 			}
 		}
 
-		private void SendFileAsync_v2(FileStream zip_file, FileStreamServerProxy file_stream_server_proxy, CommonFlushResult common_flush_result, Int32 max_part_file, UInt32 zip_crc, Int64 crc32_c, Int64 file_size, String md5, Func<Int32, Boolean> reset_timeout)
+		private void SendFileParts(FileStream zip_file, FileStreamServerProxy file_stream_server_proxy, CommonFlushResult common_flush_result, Int32 max_part_file, UInt32 zip_crc, Int64 crc32_c, Int64 file_size, String md5, Func<Int32, Boolean> reset_timeout)
 		{
 
 			// Exceptions from the parallel sends are captured, and only the one stored last is

@@ -21,8 +21,8 @@ namespace GarleRos.BLL;
 /// </summary>
 internal sealed class WorkingWithFilesBll
 {
-    private const int Milliseconds = 10000;
-    private readonly ConcurrentDictionary<int, (int id_process, string name_file, long file_size)> open_files_dictionary;
+    private const int ProcessWaitMilliseconds = 10000;
+    private readonly ConcurrentDictionary<int, (int id_process, string full_path, long file_size)> open_files_dictionary;
     private readonly SessionProcessing session_processing;
 
     /// <summary>
@@ -31,7 +31,7 @@ internal sealed class WorkingWithFilesBll
     /// <param name="session_processing">Объект сессии клиента</param>
     /// <param name="open_files_dictionary">Коллекция с открытыми файлами клиента (от драйвера)</param>
     public WorkingWithFilesBll(SessionProcessing session_processing,
-        ConcurrentDictionary<int, (int id_process, string name_file, long file_size)> open_files_dictionary)
+        ConcurrentDictionary<int, (int id_process, string full_path, long file_size)> open_files_dictionary)
     {
         this.session_processing = session_processing;
         this.open_files_dictionary = open_files_dictionary;
@@ -74,7 +74,7 @@ internal sealed class WorkingWithFilesBll
                         var proc = Process.Start(get_handle_path, $"--map_name {new_guid} --process_id {id_process}");
                         // Waits up to 10 s; if the helper is still running, reading goes ahead
                         // with whatever is in the map.
-                        proc?.WaitForExit(Milliseconds);
+                        proc?.WaitForExit(ProcessWaitMilliseconds);
                     });
 
                     //Получение результата из Memory
@@ -139,7 +139,7 @@ internal sealed class WorkingWithFilesBll
                     // The viewer filters by module name, not id, so files of other processes with
                     // the same executable name can appear.
                     var proc = Process.Start(ofv_path, $"/processfilter \"{process_file_name}\" /sxml \"{temp_file_name}\"");
-                    proc?.WaitForExit(Milliseconds);
+                    proc?.WaitForExit(ProcessWaitMilliseconds);
                     // Strips "%_" and U+FFFF characters from the report before parsing it as XML.
                     var result = File.ReadAllText(temp_file_name).Replace("%_", "").Replace(char.ConvertFromUtf32(0xFFFF), "");
                     var xml_file = XDocument.Parse(result);
@@ -179,10 +179,10 @@ internal sealed class WorkingWithFilesBll
         // ToArray takes a snapshot, so driver updates to the dictionary during the loop do not
         // affect it.
         var tuple_array = open_files_dictionary.Values.Where(tuple => tuple.id_process == id_process).ToArray();
-        foreach (var (_, id, file_size) in tuple_array)
+        foreach (var (_, full_path, file_size) in tuple_array)
         {
-            // The entry is the mount label, a colon, then the second tuple field, e.g. "X:42".
-            var path = $"{session_processing.MountLabel}:{id}";
+            // The entry is the mount label, a colon, then the full path, e.g. "X:\dir\a.txt".
+            var path = $"{session_processing.MountLabel}:{full_path}";
             files.Add((path, file_size));
         }
         return files;

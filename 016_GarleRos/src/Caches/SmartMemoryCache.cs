@@ -208,10 +208,9 @@ namespace GarleRos.Caches
                     if (!id.HasValue)
                     {
                         Log.Instance.ForMethod().Error("ID не может быть равно null " + path_file_s);
-                        // These values are NTSTATUS-style codes: the 0xC0000000 error severity
-                        // bits combined with a code, cast to VFSResult.
-                        ulong ERROR_CANNOT_MAKE = 0xC0000000 | 0x1;
-                        return ((VFSResult)ERROR_CANNOT_MAKE, null, null);
+                        // VFSResult values are NTSTATUS-style codes: the 0xC0000000 error
+                        // severity bits combined with a code.
+                        return (VFSResult.Unsuccessful, null, null);
                     }
 
                     var file_stream = SmartFileCache.Instance.CreateFile(id.Value.ToString());
@@ -221,22 +220,19 @@ namespace GarleRos.Caches
                     return (VFSResult.Success, file_stream, common_file_s.IdDescriptor);
                 }
 
-                ulong ERROR_FILE_NOT_FOUND = 0xC0000000 | 0x003A;
-                return ((VFSResult)ERROR_FILE_NOT_FOUND, null, null);
+                return (VFSResult.PathNotFound, null, null);
             }
             catch (System.ServiceModel.FaultException<Extensions.Exceptions.Net.AccessDeniedException> exception)
             {
                 //Проблема без выручки, доступ к папке был закрыт на уровне сервера.
                 Log.Instance.ForMethod().Error(exception.Detail.Message, exception);
-                ulong ERROR_ACCESS_DENIED = 0xC0000000 | 0x0022;
-                return ((VFSResult)ERROR_ACCESS_DENIED, null, null);
+                return (VFSResult.AccessDenied, null, null);
             }
             //catch отловит что составное имя не корректно или нарушено правило 8.3!
             catch (System.ServiceModel.FaultException<Extensions.Exceptions.Net.IncorrectNameException> exception)
             {
                 Log.Instance.ForMethod().Error(exception.Detail.Message, exception);
-                ulong ERROR_CANNOT_MAKE = 0xC0000000 | 0x0001;
-                return ((VFSResult)ERROR_CANNOT_MAKE, null, null);
+                return (VFSResult.Unsuccessful, null, null);
             }
         }
 

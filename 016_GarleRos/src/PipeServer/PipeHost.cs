@@ -86,9 +86,7 @@ namespace GarleRos.PipeServer
 
       public async Task<(string,long)[]> GetOpenFilesByIdProcessAsync(int id_process)
       {
-         var open_files_by_id_process = await session_processing.WorkingWithFilesBll.GetOpenFilesByIdProcessAsync(id_process);
-
-         return open_files_by_id_process;
+         return await session_processing.WorkingWithFilesBll.GetOpenFilesByIdProcessAsync(id_process);
       }
 
       protected override void SafeDispose()

@@ -24,15 +24,13 @@ namespace Extensions.AbstractClasses
 
         public Task<T> GetValueAsync<T, TK>(TK key_k) where T : class
         {
-            object index = cache[$"{key_k}"];
-            if (index is T object_from_cache)
+            object cached_value = cache[$"{key_k}"];
+            if (cached_value is T object_from_cache)
             {
-                Task<T> task_result = Task.Run(() => object_from_cache);
-                return task_result;
+                return Task.Run(() => object_from_cache);
             }
 
-            Task<T> task_result0 = Task.Run(() => (T) null);
-            return task_result0;
+            return Task.Run(() => (T) null);
         }
 
         public T GetValue<T, TK>(TK key_k, Func<T> func) where T : class

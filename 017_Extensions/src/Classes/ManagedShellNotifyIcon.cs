@@ -65,14 +65,14 @@ namespace Extensions.Classes
         {
             const string section_name = "ObvaLix";
             const string user_data_var_name = "adata";
-            var writer_order_val = section_name;
+            var guid_source = section_name;
 
             var pars = GeneralClass.GetCommandString();
             if (pars.TryGetValue(user_data_var_name, out var val) && !string.IsNullOrWhiteSpace(val))
-                writer_order_val += val;
+                guid_source += val;
 
             using var md5 = MD5.Create();
-            return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(writer_order_val)));
+            return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(guid_source)));
         }
 
 		/// <summary>

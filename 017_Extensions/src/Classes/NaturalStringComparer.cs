@@ -41,9 +41,9 @@ namespace Extensions.Classes
                     str1 = prop.GetValue(x)?.ToString() ?? "";
                 // The property is looked up on x's type, which equals y's type after the earlier
                 // check.
-                var prop1 = x.GetType().GetProperty(property_name);
-                if (prop1 != null)
-                    str2 = prop1.GetValue(y)?.ToString() ?? "";
+                var prop_y = x.GetType().GetProperty(property_name);
+                if (prop_y != null)
+                    str2 = prop_y.GetValue(y)?.ToString() ?? "";
                 return Compare(str1, str2);
             }
         }
@@ -118,22 +118,22 @@ namespace Extensions.Classes
                         str_index1++;
                     while (str_index2 < str2.Length && str2[str_index2] == '0')
                         str_index2++;
-                    var str2_index = str_index1;
-                    var str2_index1 = str_index2;
-                    while (str2_index < str1.Length && char.IsDigit(str1[str2_index]))
-                        str2_index++;
-                    while (str2_index1 < str2.Length && char.IsDigit(str2[str2_index1]))
-                        str2_index1++;
-                    int num_len = str2_index - str_index1;
-                    int num1_len = str2_index1 - str_index2;
+                    var num_end1 = str_index1;
+                    var num_end2 = str_index2;
+                    while (num_end1 < str1.Length && char.IsDigit(str1[num_end1]))
+                        num_end1++;
+                    while (num_end2 < str2.Length && char.IsDigit(str2[num_end2]))
+                        num_end2++;
+                    int num_len1 = num_end1 - str_index1;
+                    int num_len2 = num_end2 - str_index2;
                     // After zeros are stripped, the longer digit run is the larger number. For
                     // example "123" vs "45" returns 3 - 2 = 1. The result is a length difference,
                     // not -1 or 1.
-                    if (num_len != num1_len)
-                        return num_len - num1_len;
+                    if (num_len1 != num_len2)
+                        return num_len1 - num_len2;
                     // The runs have equal length, so comparing digit by digit from the left orders
                     // them by value, and both indices stay in bounds.
-                    while (str_index1 < str2_index)
+                    while (str_index1 < num_end1)
                     {
                         if (str1[str_index1] != str2[str_index2])
                             return str1[str_index1] - str2[str_index2];

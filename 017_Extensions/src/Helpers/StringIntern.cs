@@ -33,11 +33,10 @@ namespace Extensions.Helpers
 				}
 			}
 
-			string ret = value;
 			// Replaces a collected, colliding or missing entry with the value passed in.
-			interned_strings[hashcode] = new System.WeakReference<string>(ret);
+			interned_strings[hashcode] = new System.WeakReference<string>(value);
 
-			return ret;
+			return value;
 		}
 
 		public static void Clear()

@@ -184,69 +184,69 @@ namespace Extensions.LocalSettings
             });
             ConvertSettingsTypes<ProjectControlTableSettings, ProjectControlTableSettingsV2>(old_settings =>
             {
-                var tmp = new ProjectControlTableSettingsV2();
-                tmp.SettingsDictionary = new Dictionary<int, ProjectControlTableSettingsV2.ProjectControlSettingsArgs>();
+                var new_settings = new ProjectControlTableSettingsV2();
+                new_settings.SettingsDictionary = new Dictionary<int, ProjectControlTableSettingsV2.ProjectControlSettingsArgs>();
                 // Unlike the nullable fields above, the whole old object is checked here; a null
                 // SettingsDictionary inside it would still throw.
                 if (old_settings != null)
                 {
                     foreach (var item in old_settings.SettingsDictionary)
                     {
-                        var tmp_2 = new ProjectControlTableSettingsV2.ProjectControlSettingsArgs();
-                        tmp_2.UserExecutorFilterState = item.Value.UserExecutorFilterState;
-                        tmp_2.MatchingUsersFilterState = item.Value.MatchingUsersFilterState;
-                        tmp_2.ResponsebleUserFilterState = item.Value.ResponsebleUserFilterState;
-                        tmp_2.KitNameFilterState = item.Value.KitNameFilterState;
-                        tmp_2.KitCodeFilterState = item.Value.KitCodeFilterState;
+                        var new_args = new ProjectControlTableSettingsV2.ProjectControlSettingsArgs();
+                        new_args.UserExecutorFilterState = item.Value.UserExecutorFilterState;
+                        new_args.MatchingUsersFilterState = item.Value.MatchingUsersFilterState;
+                        new_args.ResponsebleUserFilterState = item.Value.ResponsebleUserFilterState;
+                        new_args.KitNameFilterState = item.Value.KitNameFilterState;
+                        new_args.KitCodeFilterState = item.Value.KitCodeFilterState;
                         // The list and dictionary copy constructors throw on null, so an old
                         // document without these fields stops the constructor.
-                        tmp_2.KitStatusFilterState = new List<string>(item.Value.KitStatusFilterState);
-                        tmp_2.IsDownloadConfigDescriptionOpen = item.Value.IsDownloadConfigDescriptionOpen;
-                        tmp_2.GroupExpanderStates =
+                        new_args.KitStatusFilterState = new List<string>(item.Value.KitStatusFilterState);
+                        new_args.IsDownloadConfigDescriptionOpen = item.Value.IsDownloadConfigDescriptionOpen;
+                        new_args.GroupExpanderStates =
                             new Dictionary<string, bool>(item.Value.GroupExpanderStates);
-                        tmp_2.IsSortOnLoadingDocumentation = item.Value.IsSortOnLoadingDocumentation;
-                        tmp_2.SelectedDownloadConfigId = item.Value.SelectedDownloadConfigId;
-                        tmp_2.DownloadingCommentsList = new List<string>(item.Value.DownloadingCommentsList);
-                        tmp.SettingsDictionary.Add(item.Key, tmp_2);
+                        new_args.IsSortOnLoadingDocumentation = item.Value.IsSortOnLoadingDocumentation;
+                        new_args.SelectedDownloadConfigId = item.Value.SelectedDownloadConfigId;
+                        new_args.DownloadingCommentsList = new List<string>(item.Value.DownloadingCommentsList);
+                        new_settings.SettingsDictionary.Add(item.Key, new_args);
                     }
                 }
 
-                return tmp;
+                return new_settings;
             });
             ConvertSettingsTypes<ProjectControlTableSettingsV2, ProjectControlTableSettingsV3>(old_settings =>
             {
-                var tmp = new ProjectControlTableSettingsV3();
-                tmp.SettingsDictionary =
+                var new_settings = new ProjectControlTableSettingsV3();
+                new_settings.SettingsDictionary =
                     new Dictionary<int, ProjectControlTableSettingsV3.ProjectControlSettingsArgs>();
                 if (old_settings != null)
                 {
                     foreach (var item in old_settings.SettingsDictionary)
                     {
-                        var tmp_2 = new ProjectControlTableSettingsV3.ProjectControlSettingsArgs();
-                        tmp_2.UserExecutorFilterState = item.Value.UserExecutorFilterState;
-                        tmp_2.MatchingUsersFilterState = item.Value.MatchingUsersFilterState;
-                        tmp_2.ResponsibleUserFilterState = item.Value.ResponsebleUserFilterState;
-                        tmp_2.KitNameFilterState = item.Value.KitNameFilterState;
+                        var new_args = new ProjectControlTableSettingsV3.ProjectControlSettingsArgs();
+                        new_args.UserExecutorFilterState = item.Value.UserExecutorFilterState;
+                        new_args.MatchingUsersFilterState = item.Value.MatchingUsersFilterState;
+                        new_args.ResponsibleUserFilterState = item.Value.ResponsebleUserFilterState;
+                        new_args.KitNameFilterState = item.Value.KitNameFilterState;
                         // V3 keeps a single code filter: the first entry of the old list, null for
                         // an empty list, and an empty string when the list is missing.
-                        tmp_2.KitCodeFilterState = item.Value.KitCodeFilterState != null ? item.Value.KitCodeFilterState.FirstOrDefault() : string.Empty;
+                        new_args.KitCodeFilterState = item.Value.KitCodeFilterState != null ? item.Value.KitCodeFilterState.FirstOrDefault() : string.Empty;
                         // Status filters and the new V3 fields always start empty rather than
                         // being carried over.
-                        tmp_2.KitStatusFilterState = new List<string>();
-                        tmp_2.IsDownloadConfigDescriptionOpen = item.Value.IsDownloadConfigDescriptionOpen;
+                        new_args.KitStatusFilterState = new List<string>();
+                        new_args.IsDownloadConfigDescriptionOpen = item.Value.IsDownloadConfigDescriptionOpen;
                         // Missing collections are replaced with empty ones here, so a V2 document
                         // lacking them converts without an exception.
-                        tmp_2.GroupExpanderStates = new Dictionary<string, bool>(item.Value.GroupExpanderStates ?? new Dictionary<string, bool>());
-                        tmp_2.IsSortOnLoadingDocumentation = item.Value.IsSortOnLoadingDocumentation;
-                        tmp_2.SelectedDownloadConfigId = item.Value.SelectedDownloadConfigId;
-                        tmp_2.DownloadingCommentsList = new List<string>(item.Value.DownloadingCommentsList ?? new List<string>());
-                        tmp_2.KitAdditionalFiltersState = new List<string>();
-                        tmp_2.NewKitDraftsList = new List<ProjectControlTableSettingsV3.EmptyKitDraft>();
-                        tmp.SettingsDictionary.Add(item.Key, tmp_2);
+                        new_args.GroupExpanderStates = new Dictionary<string, bool>(item.Value.GroupExpanderStates ?? new Dictionary<string, bool>());
+                        new_args.IsSortOnLoadingDocumentation = item.Value.IsSortOnLoadingDocumentation;
+                        new_args.SelectedDownloadConfigId = item.Value.SelectedDownloadConfigId;
+                        new_args.DownloadingCommentsList = new List<string>(item.Value.DownloadingCommentsList ?? new List<string>());
+                        new_args.KitAdditionalFiltersState = new List<string>();
+                        new_args.NewKitDraftsList = new List<ProjectControlTableSettingsV3.EmptyKitDraft>();
+                        new_settings.SettingsDictionary.Add(item.Key, new_args);
                     }
                 }
 
-                return tmp;
+                return new_settings;
             });
         }
 
@@ -316,7 +316,7 @@ namespace Extensions.LocalSettings
             // The name is used exactly as given, with no server or user prefix added, so callers
             // must pass the full collection name.
             db.DropCollection(key_setting);
-            // Shrink reclaims the space left by the dropped collection, so the file does not keep
+            // Rebuild reclaims the space left by the dropped collection, so the file does not keep
             // growing.
             db.Rebuild();
         }

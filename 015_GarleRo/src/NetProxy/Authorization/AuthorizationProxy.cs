@@ -107,10 +107,10 @@ namespace GarleRo.NetProxy.Authorization
 
         public async Task<String> GetServerDomainNameAsync(CancellationToken local_cancel_token)
         {
-            String salt = String.Empty;
+            String domain_name = String.Empty;
             await UseServiceReferenceAsync(async (LoginHostClient c) => 
-            { salt = await c.GetServerDomainNameAsync().ConfigureAwait(false); }, local_cancel_token).ConfigureAwait(false);
-            return salt;
+            { domain_name = await c.GetServerDomainNameAsync().ConfigureAwait(false); }, local_cancel_token).ConfigureAwait(false);
+            return domain_name;
         }
 
         public async Task<String> GetSaltAsync(String email, CancellationToken local_cancel_token)
@@ -123,22 +123,22 @@ namespace GarleRo.NetProxy.Authorization
 
         public async Task GetPasswordRecoveryCodeAsync(String email, CancellationToken local_cancel_token)
         {
-            async Task Foo(LoginHostClient p_client)
+            async Task RequestRecoveryCode(LoginHostClient p_client)
             {
                 await p_client.GetPasswordRecoveryCodeAsync(email).ConfigureAwait(false);
             }
-            await UseServiceReferenceAsync(Foo, local_cancel_token).ConfigureAwait(false);
+            await UseServiceReferenceAsync(RequestRecoveryCode, local_cancel_token).ConfigureAwait(false);
         }
 
         public async Task PasswordRecoveryAsync(String pass_code,
             String sha512_hash_pass, String salt, CancellationToken local_cancel_token)
         {
-            async Task Foo(LoginHostClient p_client)
+            async Task RecoverPassword(LoginHostClient p_client)
             {
                 await p_client.PasswordRecoveryAsync(pass_code, sha512_hash_pass, salt).ConfigureAwait(false);
             }
 
-            await UseServiceReferenceAsync(Foo, local_cancel_token).ConfigureAwait(false);
+            await UseServiceReferenceAsync(RecoverPassword, local_cancel_token).ConfigureAwait(false);
         }
     }
 }

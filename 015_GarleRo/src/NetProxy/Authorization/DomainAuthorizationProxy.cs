@@ -65,21 +65,21 @@ namespace GarleRo.NetProxy.Authorization
         public async Task RegistrationWithDomainAsync(String name, String patronymic,
                 String surname, Boolean unsubscribe, CancellationToken local_cancel_token)
         {
-            async Task Foo(LoginDomainHostClient p_client)
+            async Task RegisterWithDomain(LoginDomainHostClient p_client)
             {
                 await p_client.RegistrationWithDomainAsync(name, patronymic, surname, unsubscribe).ConfigureAwait(false);
             }
-            await UseServiceReferenceAsync(Foo, local_cancel_token).ConfigureAwait(false);
+            await UseServiceReferenceAsync(RegisterWithDomain, local_cancel_token).ConfigureAwait(false);
         }
 
         public async Task BindDomainAuthorizationAsync(Int32 id_user,
             Guid token, CancellationToken local_cancel_token)
         {
-            async Task Foo(LoginDomainHostClient p_client)
+            async Task BindAuthorization(LoginDomainHostClient p_client)
             {
                 await p_client.BindDomainAuthorizationAsync(id_user, token).ConfigureAwait(false);
             }
-            await UseServiceReferenceAsync(Foo, local_cancel_token).ConfigureAwait(false);
+            await UseServiceReferenceAsync(BindAuthorization, local_cancel_token).ConfigureAwait(false);
         }
 
         public void DoAuthorizationProgress(String progress_s) { progress.Report(progress_s); }
