@@ -104,7 +104,7 @@ namespace Client3
 
 		protected override void OnSessionEnding( SessionEndingCancelEventArgs e )
 		{
-			// Signs off from TALDANEX only when the selected page is КабинетПользователя. Cancel is
+			// Signs off from TALDANEX only when the selected page is PageMainView. Cancel is
 			// left untouched, so the session still ends.
 			if (LANROTONavigation.Instace.NavigationInfoLogic.SelectedApplicationPageName ==
 			    ApplicationPageName.PageMainView)

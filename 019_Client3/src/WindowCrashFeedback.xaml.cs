@@ -18,12 +18,12 @@ namespace Client3
 		/// </summary>
 		public string CrashFeedbackText => PART_TextBox.Text;
 
-		private void Button_Click(object sender, RoutedEventArgs e)
+		private void OkButton_Click(object sender, RoutedEventArgs e)
 		{
 			DialogResult = true;
 		}
 
-		private void Button_Click_1(object sender, RoutedEventArgs e)
+		private void CancelButton_Click(object sender, RoutedEventArgs e)
 		{
 			DialogResult = false;
 		}

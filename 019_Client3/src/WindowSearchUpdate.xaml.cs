@@ -60,7 +60,7 @@ namespace Client3
 								   }
 								   catch (FatalApplicationException)
 								   {
-									   var r = MessageBox.Show("Служба СДП недоступна. Переустановите приложение.", "Ошибка запуска", MessageBoxButton.OK);
+									   MessageBox.Show("Служба СДП недоступна. Переустановите приложение.", "Ошибка запуска", MessageBoxButton.OK);
 
 									   Dispatcher.Invoke(() => DialogResult = false);
 								   }

@@ -26,7 +26,7 @@ namespace Client3.Modules
         /// <param name="container_registry"></param>
         public void RegisterTypes(IContainerRegistry container_registry)
         {
-            //PageMainName.PageChannels XAML
+            //MainPageName.PageChannels XAML
             container_registry.RegisterForNavigation<Views.PageChannelsView>(Extensions.Enums.FrontEnd.MainPageName.PageChannels.ToString());
             // The key differs from the class name.
             container_registry.RegisterForNavigation<ClientUserControls.Views.MessageManager.ChannelMessagesView>("ElementChannelView");

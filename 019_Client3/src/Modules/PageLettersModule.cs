@@ -14,7 +14,7 @@ namespace Client3.Modules
         /// <param name="container_registry"></param>
         public void RegisterTypes(IContainerRegistry container_registry)
         {
-            //PageMainName.PageLetters XAML
+            //MainPageName.PageLetters XAML
             container_registry.RegisterForNavigation<ClientUserControls.Views.Letters.PageLettersView>(Extensions.Enums.FrontEnd.MainPageName.PageLetters.ToString());
             container_registry.RegisterForNavigation<ClientUserControls.Views.Letters.LettersListView>("LettersListView");
 

@@ -10,7 +10,7 @@ namespace Client3.Modules
     {
         public void RegisterTypes(IContainerRegistry container_registry)
         {
-            //PageMainName.PagePrivats XAML
+            //MainPageName.PagePrivats XAML
             container_registry.RegisterForNavigation<Views.PagePrivatsView>(Extensions.Enums.FrontEnd.MainPageName.PagePrivats.ToString());
             container_registry.RegisterForNavigation<ClientUserControls.Views.MessageManager.PrivateMessagesView>("ElementPrivatView");
         }

@@ -303,7 +303,7 @@ namespace Client3.ViewModels
 					Extensions.CommonTypes.LicenseType.CommonServerInfo server = authorization_data.CurrentServer;
 					Extensions.CommonTypes.LicenseType.CommonContractor contractor = authorization_data.CurrentContractor;
 					bool is_domain_authorization = authorization_data.IsDomainAuthorization;
-					ClientExtensions.Types.ConnectingResultType auto_login_result = await ConnectingAsync(new Model.Auth.PageAuthorizationModel(email, password, server, contractor is null, contractor, is_domain_authorization), cancellation_token_source.Token);
+					_ = await ConnectingAsync(new Model.Auth.PageAuthorizationModel(email, password, server, contractor is null, contractor, is_domain_authorization), cancellation_token_source.Token);
 				}
 			}
 			else

@@ -579,9 +579,9 @@ namespace Client3.ViewModels
 
             try
             {
-                CommonProject channel = await general_info_logic.GetProjectByIdAsync(id, CancellationToken.None);
+                CommonProject project = await general_info_logic.GetProjectByIdAsync(id, CancellationToken.None);
 
-                new_channel = new ChannelItemViewModel(channel, new_messages);
+                new_channel = new ChannelItemViewModel(project, new_messages);
 
                 Channels.Add(new_channel);
 
@@ -638,12 +638,12 @@ namespace Client3.ViewModels
 
             channel.HasNewMessage();
 
-            int change_private_index_of = Channels.IndexOf(channel);
+            int channel_index = Channels.IndexOf(channel);
             // A channel that is not pinned and not already first moves to the first free index
             // after the pinned channels. Pinned channels keep their place.
-            if (change_private_index_of > 0 && !channel.IsFavorite)
+            if (channel_index > 0 && !channel.IsFavorite)
             {
-                Channels.Move(change_private_index_of, UtilFactory.Instance.PinHelper.GetFirstFreeIndex(Channels));
+                Channels.Move(channel_index, UtilFactory.Instance.PinHelper.GetFirstFreeIndex(Channels));
             }
 
             // если отправляем о новых непрощитанных сообщениях
@@ -820,16 +820,16 @@ namespace Client3.ViewModels
         {
             // The channel is disposed before it is removed. If the project is unknown, nothing
             // happens.
-            ChannelItemViewModel project_info = Channels.FirstOrDefault(p => p.ProjectInfo.Id == args.UserObject);
+            ChannelItemViewModel channel = Channels.FirstOrDefault(p => p.ProjectInfo.Id == args.UserObject);
 
-            if (project_info is null)
+            if (channel is null)
                 return;
 
             // Очищаем ресурсы
-            project_info.Dispose();
+            channel.Dispose();
 
             // Убираем проект
-            Channels.Remove(project_info);
+            Channels.Remove(channel);
         }
 
         #endregion

@@ -172,14 +172,14 @@ namespace Client3.ViewModels
 		{
 			// A zero delay becomes 1 ms because System.Timers.Timer requires an interval greater
 			// than zero.
-			double save_time = e.UserObject.TotalMilliseconds;
+			double delay_ms = e.UserObject.TotalMilliseconds;
 
-			if(save_time == 0)
+			if(delay_ms == 0)
 			{
-				save_time = 1;
+				delay_ms = 1;
 			}
 
-			Timer timer = new Timer(save_time);
+			Timer timer = new Timer(delay_ms);
 			timer.Elapsed += (o, args) =>
 							 {
 								 // The timer is stopped on the first tick so the reload happens
@@ -199,7 +199,7 @@ namespace Client3.ViewModels
 
 			// The warning appears only for delays of 50 seconds or more; shorter restarts happen
 			// without notice.
-			if(save_time >= 50000)
+			if(delay_ms >= 50000)
 			{
 				DateTime d = DateTime.Now;
 				// Example: a delay of 1 d 2 h 30 m from 10:00 on the 1st shows as "12:30 01/.."
@@ -226,7 +226,8 @@ namespace Client3.ViewModels
 		/// <param name="e">Информация о событии</param>
 		private void General_Info_Logic_OnRequestLogOff(object sender, CommonEventArgs<LogOffReason> e)
 		{
-			// UserLogOff and Limited both log off; Restart restarts. An unknown reason throws.
+			// LoginFromAnotherClient and ServerShutdown both log off; ServerRestart restarts. An unknown
+			// reason throws.
 			switch(e.UserObject)
 			{
 				case LogOffReason.LoginFromAnotherClient:
@@ -340,9 +341,7 @@ namespace Client3.ViewModels
 			RaisePropertyChanged(nameof(ServerName));
 			RaisePropertyChanged(nameof(ContractorName));
 
-			string server_logo = await GetServerLogoAsync(server_name);
-
-			ServerLogo = server_logo;
+			ServerLogo = await GetServerLogoAsync(server_name);
 		}
 
 		private async Task ShowLastNotesAsync()

@@ -19,7 +19,7 @@ namespace CoreLogicC.LogicLocal
 	{
 		/// <summary> Меньше этого служба кэш не создаёт (1 ГиБ). </summary>
 		internal const int MinCacheSizeMb = 1024;
-		private const long MiB = 1024 * 1024;
+		internal const long MiB = 1024 * 1024;
 
 		private readonly Func<IDBSettings> db_settings;
 		private readonly Func<ServicesProxy> services_proxy;

@@ -221,7 +221,7 @@ namespace CoreLogicC.LogicLogin
 			{
 				await ProxyStarter.StartLocalServiceAsync(p, local_cancel_token).ConfigureAwait(false);
 				bool started = await p.LoginServicesInTALDANEXAsync(ClientSettingsLogic.CachePath,
-					client_settings_logic.GetFileCacheSize() * 1024L * 1024L, server.Name, local_cancel_token, DokanOptionExt.FixedDrive).ConfigureAwait(false);
+					client_settings_logic.GetFileCacheSize() * ClientSettingsLogic.MiB, server.Name, local_cancel_token, DokanOptionExt.FixedDrive).ConfigureAwait(false);
 				if (!started) throw new FatalApplicationException("Служба СДП не открыла сеанс.", null);
 			}).ConfigureAwait(false);
 		}

@@ -38,29 +38,29 @@ namespace Client3.ViewModels.Items
         /// These texts are both display names and the switch keys in the check methods. Equal texts
         /// across the two sets are fine, since each switch reads only its own collection.
         /// </summary>
-        private const string last_change_time1 = "Более трёх месяцев назад";
+        private const string last_change_over_three_months = "Более трёх месяцев назад";
 
-        private const string last_change_time2 = "Более шести месяцев назад";
+        private const string last_change_over_six_months = "Более шести месяцев назад";
 
-        private const string last_change_time3 = "Более одного года назад";
+        private const string last_change_over_one_year = "Более одного года назад";
 
-        private const string last_change_time4 = "До трёх месяцев назад";
+        private const string last_change_within_three_months = "До трёх месяцев назад";
 
-        private const string last_change_time5 = "До шести месяцев назад";
+        private const string last_change_within_six_months = "До шести месяцев назад";
 
-        private const string last_change_time6 = "До одного года назад";
+        private const string last_change_within_one_year = "До одного года назад";
 
-        private const string creation_time1 = "Более шести месяцев назад";
+        private const string creation_over_six_months = "Более шести месяцев назад";
 
-        private const string creation_time3 = "Более одного года назад";
+        private const string creation_over_one_year = "Более одного года назад";
 
-        private const string creation_time2 = "Более двух лет назад";
+        private const string creation_over_two_years = "Более двух лет назад";
 
-        private const string creation_time4 = "До шести месяцев назад";
+        private const string creation_within_six_months = "До шести месяцев назад";
 
-        private const string creation_time5 = "До одного года назад";
+        private const string creation_within_one_year = "До одного года назад";
 
-        private const string creation_time6 = "До двух лет назад";
+        private const string creation_within_two_years = "До двух лет назад";
 
         public ObservableCollection<Filter> SearchOptionsFiltersCollection { get; set; }
 
@@ -385,28 +385,26 @@ namespace Client3.ViewModels.Items
         }
 
         /// <summary>
-        /// Added in order of period length, not of the constant names. By the switch in
-        /// CheckCreationTimeFilters, creation_time3 is the 364-day option and creation_time2 the
-        /// 728-day one.
+        /// Added in order of period length.
         /// </summary>
         private void LoadCreationTimeFilters()
         {
-            CreationFiltersCollection.Add(new Filter { Name = creation_time1 });
-            CreationFiltersCollection.Add(new Filter { Name = creation_time3 });
-            CreationFiltersCollection.Add(new Filter { Name = creation_time2 });
-            CreationFiltersCollection.Add(new Filter { Name = creation_time4 });
-            CreationFiltersCollection.Add(new Filter { Name = creation_time5 });
-            CreationFiltersCollection.Add(new Filter { Name = creation_time6 });
+            CreationFiltersCollection.Add(new Filter { Name = creation_over_six_months });
+            CreationFiltersCollection.Add(new Filter { Name = creation_over_one_year });
+            CreationFiltersCollection.Add(new Filter { Name = creation_over_two_years });
+            CreationFiltersCollection.Add(new Filter { Name = creation_within_six_months });
+            CreationFiltersCollection.Add(new Filter { Name = creation_within_one_year });
+            CreationFiltersCollection.Add(new Filter { Name = creation_within_two_years });
         }
 
         private void LoadLastChangeFilters()
         {
-            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_time1 });
-            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_time2 });
-            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_time3 });
-            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_time4 });
-            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_time5 });
-            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_time6 });
+            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_over_three_months });
+            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_over_six_months });
+            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_over_one_year });
+            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_within_three_months });
+            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_within_six_months });
+            LastChangeOfStatusFiltersCollection.Add(new Filter { Name = last_change_within_one_year });
         }
 
         private void LoadStatusFilters()
@@ -486,42 +484,42 @@ namespace Client3.ViewModels.Items
                 }
                 switch (filter.Name)
                 {
-                    case last_change_time1:
+                    case last_change_over_three_months:
                         {
                             var now = DateTime.Now;
                             var value = project.StatusUpDateLocal;
                             condition_1 = (now - value) > TimeSpan.FromDays(91);
                         }
                         break;
-                    case last_change_time2:
+                    case last_change_over_six_months:
                         {
                             var now = DateTime.Now;
                             var value = project.StatusUpDateLocal;
                             condition_2 = (now - value) > TimeSpan.FromDays(182);
                         }
                         break;
-                    case last_change_time3:
+                    case last_change_over_one_year:
                         {
                             var now = DateTime.Now;
                             var value = project.StatusUpDateLocal;
                             condition_3 = ((now - value)) > TimeSpan.FromDays(364);
                         }
                         break;
-                    case last_change_time4:
+                    case last_change_within_three_months:
                         {
                             var now = DateTime.Now;
                             var value = project.StatusUpDateLocal;
                             condition_4 = (now - value) < TimeSpan.FromDays(91);
                         }
                         break;
-                    case last_change_time5:
+                    case last_change_within_six_months:
                         {
                             var now = DateTime.Now;
                             var value = project.StatusUpDateLocal;
                             condition_5 = (now - value) < TimeSpan.FromDays(182);
                         }
                         break;
-                    case last_change_time6:
+                    case last_change_within_one_year:
                         {
                             var now = DateTime.Now;
                             var value = project.StatusUpDateLocal;
@@ -587,22 +585,22 @@ namespace Client3.ViewModels.Items
                 }
                 switch (filter.Name)
                 {
-                    case creation_time1:
+                    case creation_over_six_months:
                         condition_1 = DateTime.Now - project.CreationDateLocal > TimeSpan.FromDays(182);
                         break;
-                    case creation_time2:
+                    case creation_over_two_years:
                         condition_2 = DateTime.Now - project.CreationDateLocal > TimeSpan.FromDays(728);
                         break;
-                    case creation_time3:
+                    case creation_over_one_year:
                         condition_3 = DateTime.Now - project.CreationDateLocal > TimeSpan.FromDays(364);
                         break;
-                    case creation_time4:
+                    case creation_within_six_months:
                         condition_4 = DateTime.Now - project.CreationDateLocal < TimeSpan.FromDays(182);
                         break;
-                    case creation_time5:
+                    case creation_within_one_year:
                         condition_5 = DateTime.Now - project.CreationDateLocal < TimeSpan.FromDays(364);
                         break;
-                    case creation_time6:
+                    case creation_within_two_years:
                         condition_6 = DateTime.Now - project.CreationDateLocal < TimeSpan.FromDays(728);
                         break;
                 }
