@@ -347,7 +347,7 @@ namespace ClientControlPanel.ViewModels.SectionsContent
     private void InitializeStatementsCreation()
     {
       DataContextProperty = new CreateApplicationViewModel(StatementInfo);
-      DataContextProperty.StatementInfo.UseDialogOrApplicationExсeptionTemplate = false;
+      DataContextProperty.StatementInfo.UseDialogOrApplicationExceptionTemplate = false;
 
       StatementType[] statement_types = 
         admin_control_panel_logic.GetAvailableStatements();

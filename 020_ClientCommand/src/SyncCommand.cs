@@ -36,9 +36,9 @@ namespace ClientCommand
         private readonly Action<T> execute;
         private readonly Func<T, bool> can_execute;
 
-        public SyncCommand(Action<T> sorting_function, Func<T, bool> canExecute = null)
+        public SyncCommand(Action<T> execute, Func<T, bool> canExecute = null)
         {
-            execute = sorting_function;
+            this.execute = execute;
             can_execute = canExecute;
         }
 

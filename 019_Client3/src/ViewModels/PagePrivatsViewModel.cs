@@ -150,7 +150,7 @@ namespace Client3.ViewModels
 			navigation_logic.OnOpenPrivate += NavigationLogic_OnOpenPrivate;
 
 			privates_settings_logic = LANROTOSettings.Instance.PrivatesSettingsLogic;
-			PrivatesListWidth = privates_settings_logic.GetChannelsListWidth();
+			PrivatesListWidth = privates_settings_logic.GetPrivatesListWidth();
 			SizeChangedCommand = new SyncCommand<double>((double actual_width) => privates_settings_logic.SavePrivatesListWidth(actual_width));
 
 			IContainerProvider container_provider = ContainerLocator.Current;

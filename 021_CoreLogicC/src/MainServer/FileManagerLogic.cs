@@ -255,7 +255,7 @@ namespace CoreLogicC.MainServer
         /// <summary>
         /// Total size of the files under path, the number of those files and the number of folders.
         /// </summary>
-        public async Task<(long size, long dir_count, long file_count)> GetDirSize(string path, CancellationToken local_cancel_token)
+        public async Task<(long size, long file_count, long dir_count)> GetDirSize(string path, CancellationToken local_cancel_token)
         {
             CommonEnumerateEntries[] entries = await CoreLogicFactory.Main.EnumerateEntriesAsync(path, true, local_cancel_token).ConfigureAwait(false)
                                                ?? new CommonEnumerateEntries[0];

@@ -89,7 +89,7 @@ namespace CoreLogicC.MainServer
         private void DoUserDeletedFromProject(int id_project) => OnDeletedFromProject?.Invoke(this, new CommonEventArgs<int>(id_project));
         private void DoNewSystemNotification(CommonSystemNotification notification) =>
             OnNewSystemNotification?.Invoke(this, new CommonEventArgs<CommonSystemNotification>(notification));
-        private void DoClientRestart((TimeSpan startAp, string userMess) a) => OnClientRestart?.Invoke(this, new CommonEventArgs<TimeSpan, string>(a.startAp, a.userMess));
+        private void DoClientRestart((TimeSpan TimeToRestart, string Message) a) => OnClientRestart?.Invoke(this, new CommonEventArgs<TimeSpan, string>(a.TimeToRestart, a.Message));
 
         public Task<CommonProject> CreateVirtualProjectAsync(string name, string info, string ch_pass, bool ch_show_offline, bool is_default,
             CancellationToken local_cancel_token) =>

@@ -15,7 +15,7 @@ namespace CoreLogicC.MainServer
 
         public LaborCostLogic(MainCallbackHub callbacks)
         {
-            callbacks.LaborCostRequest += a => OnLaborCostRequest?.Invoke(this, new CommonEventArgs<(DateTime[] dates, bool override_)>((a.DateTimes, a.IsDogovorBased)));
+            callbacks.LaborCostRequest += a => OnLaborCostRequest?.Invoke(this, new CommonEventArgs<(DateTime[] dates, bool override_)>((a.DateTimes, a.CanCloseWindow)));
             callbacks.LaborCostRequestInfo += a => OnLaborCostRequestInfo?.Invoke(this, new CommonEventArgs<LaborCostsRequestInfo>(a));
         }
 

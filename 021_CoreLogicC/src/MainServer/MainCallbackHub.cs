@@ -57,8 +57,8 @@ namespace CoreLogicC.MainServer
         public event Action<int> DeleteStatement;
         public event Action<bool> BonusChange;
         public event Action<(string LinkCode, bool IfConfirmationCompleted)> ChangedLinkCodeStatus;
-        public event Action<(DateTime[] DateTimes, bool IsDogovorBased)> LaborCostRequest;
-        public event Action<(TimeSpan startAp, string userMess)> ClientRestart;
+        public event Action<(DateTime[] DateTimes, bool CanCloseWindow)> LaborCostRequest;
+        public event Action<(TimeSpan TimeToRestart, string Message)> ClientRestart;
         public event Action<LaborCostsRequestInfo> LaborCostRequestInfo;
         public event Action<CommonProjectKit[]> ChangedAllProjectKit;
         public event Action<CommonProjectMilestone> ChangedProjectMilestone;

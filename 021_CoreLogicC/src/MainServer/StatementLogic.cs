@@ -37,7 +37,7 @@ namespace CoreLogicC.MainServer
         /// <summary>
         /// Stops passing the server's statement callbacks on to this logic's events.
         /// </summary>
-        public void Rem()
+        public void RemoveCallbacks()
         {
             callbacks.CreateStatement -= DoCreateStatement;
             callbacks.UpdateStatement -= DoUpdateStatement;

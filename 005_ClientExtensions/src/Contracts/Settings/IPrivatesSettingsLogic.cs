@@ -14,7 +14,7 @@ namespace ClientExtensions.Contracts.Settings
 		void RemoveMessageDraft(int id_item);
 
 		void SavePrivatesListWidth(double width);
-		double GetChannelsListWidth();
+		double GetPrivatesListWidth();
 
 		/// <summary>
 		/// Pin time per user id.

@@ -95,7 +95,7 @@ namespace ClientLogic.PublicLogic.Settings {
 			}
 			SaveState(settings);
 		}
-		public double GetChannelsListWidth() {
+		public double GetPrivatesListWidth() {
 			var settings = GetState();
 			// A stored width outside 100..600 is repaired to 350 and written back on read.
 			if(settings.PrivatesListWidth > 600d || settings.PrivatesListWidth < 100d) {

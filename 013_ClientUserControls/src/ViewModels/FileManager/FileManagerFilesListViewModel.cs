@@ -171,7 +171,7 @@ public sealed class FileManagerFilesListViewModel : FileManagerBase
         };
         SelectedEntries = new List<IFileManagerFilesListItemLogic>();
         var item_sort = new FileItemSort();
-        SortCommand = new SyncCommand<SortingType>(sorting_function: sorting_type => {
+        SortCommand = new SyncCommand<SortingType>(execute: sorting_type => {
             // Создаём копию содержимого Items для сортировки
             var currentItems = new ObservableCollection<FileManagerFilesListItemViewModel>(Items);
             Items.Clear(); // Очищаем старую коллекцию

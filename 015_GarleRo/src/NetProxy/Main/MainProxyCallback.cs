@@ -130,8 +130,8 @@ namespace GarleRo.NetProxy.Main
         public Action<CommonProjectMilestoneAction>? ActChangedProjectMilestoneAction { private get; set; }
         public Action<(int IdProject, int IdProjectMilestone, int IdProjectMilestoneAction)>? ActDeleteProjectMilestoneAction { private get; set; }
         public Action<(string LinkCode, bool IfConfirmationCompleted)>? ActChangedLinkCodeStatus { private get; set; }
-        public Action<(DateTime[] DateTimes, bool IsDogovorBased)>? ActLaborCostRequest { private get; set; }
-        public Action<(TimeSpan startAp, string userMess)>? ActClientRestart { private get; set; }
+        public Action<(DateTime[] DateTimes, bool CanCloseWindow)>? ActLaborCostRequest { private get; set; }
+        public Action<(TimeSpan TimeToRestart, string Message)>? ActClientRestart { private get; set; }
         public Action<(CommonUser User, int[] ProjectIds)>? ActDeleteFromAllProjects { private get; set; }
         public Action<CommonProjectKit[]>? ActChangedAllProjectKit { private get; set; }
         public Action<LaborCostsRequestInfo>? ActLaborCostRequestInfo { private get; set; }

@@ -232,7 +232,7 @@ namespace Extensions.Interfaces.Internal
 		///     Событие - Запрос на запись ведомости на объектах.
 		/// </summary>
 		[Obsolete("Петров А.В. 20 марта 2024 г.")]
-		Action<(DateTime[] DateTimes, bool IsDogovorBased)> ActLaborCostRequest { set; }
+		Action<(DateTime[] DateTimes, bool CanCloseWindow)> ActLaborCostRequest { set; }
 			
 		#endregion
 
@@ -241,7 +241,7 @@ namespace Extensions.Interfaces.Internal
 		/// <summary>
 		///     Событие – Запрос на перезапуск клиента.
 		/// </summary>
-		Action<(TimeSpan startAp, string userMess)> ActClientRestart { set; }
+		Action<(TimeSpan TimeToRestart, string Message)> ActClientRestart { set; }
 
 		/// <summary>
 		///     Событие – Запрос на удаление пользователя из всех проектов.

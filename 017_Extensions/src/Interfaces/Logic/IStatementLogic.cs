@@ -156,9 +156,9 @@ namespace Extensions.Interfaces.Logic
 		StatementType[] GetAvailableStatements();
 
 		/// <summary>
-		/// Declared with no parameters and no return value.
+		/// Stops passing the server's statement callbacks on to this logic's events.
 		/// </summary>
-		void Rem();
+		void RemoveCallbacks();
 
 		#endregion Методы.
 

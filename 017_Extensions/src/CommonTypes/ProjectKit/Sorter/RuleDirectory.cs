@@ -84,7 +84,7 @@ namespace Extensions.CommonTypes.ProjectKit.Sorter
         /// <summary>
         /// Метод для проверки совпадения файла с критериями правила.
         /// </summary>
-        public bool MathPatterns(CommonMoveFileInfo file, string kitCode = null, string kitСhange = null)
+        public bool MathPatterns(CommonMoveFileInfo file, string kitCode = null, string kitChange = null)
         {
             //Проверка критериев
             try
@@ -159,7 +159,7 @@ namespace Extensions.CommonTypes.ProjectKit.Sorter
         /// <summary>
         /// Построение файла по установленному шаблону.
         /// </summary>
-        public string BuildFileName(CommonMoveFileInfo file, string kitCode = null, string kitСhange = null)
+        public string BuildFileName(CommonMoveFileInfo file, string kitCode = null, string kitChange = null)
         {
             if (FileNameBuilder.Count == 0)
                 return file.DestinationName;
@@ -193,7 +193,7 @@ namespace Extensions.CommonTypes.ProjectKit.Sorter
                         break;
 
                     case KitСhange kitChangeB:
-                        filename += !string.IsNullOrEmpty(kitСhange) ? kitChangeB.Before + kitСhange + kitChangeB.After : null;
+                        filename += !string.IsNullOrEmpty(kitChange) ? kitChangeB.Before + kitChange + kitChangeB.After : null;
                         break;
 
                     default:

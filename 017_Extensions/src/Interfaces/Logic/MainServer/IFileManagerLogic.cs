@@ -149,7 +149,7 @@ namespace Extensions.Interfaces.Logic.MainServer
         /// <param name="path">путь</param>
         /// <param name="local_cancel_token"></param>
         /// <returns>размер директории и количество файлов внутри</returns>
-        Task<(long size, long dir_count, long file_count)> GetDirSize(string path, System.Threading.CancellationToken local_cancel_token);
+        Task<(long size, long file_count, long dir_count)> GetDirSize(string path, System.Threading.CancellationToken local_cancel_token);
         /// <summary>
         /// Поиск файлов
         /// </summary>

@@ -27,7 +27,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
         /// <summary>
         /// Окно несовершенного действия
         /// </summary>
-        internal bool UseDialogOrApplicationExсeptionTemplate { get; set; }
+        internal bool UseDialogOrApplicationExceptionTemplate { get; set; }
 
         /// <summary>
         /// ФИО

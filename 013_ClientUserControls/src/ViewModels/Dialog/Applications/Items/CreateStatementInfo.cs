@@ -26,7 +26,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
         /// <summary>
         /// Окно несовершенного действия
         /// </summary>
-        public bool UseDialogOrApplicationExсeptionTemplate { get; set; }
+        public bool UseDialogOrApplicationExceptionTemplate { get; set; }
 
         /// <summary>
         /// Локальные настройки
@@ -109,7 +109,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
         public CreateStatementInfo(CreateStatementData data)
         {
             //Инициализация объекта
-            UseDialogOrApplicationExсeptionTemplate = true;
+            UseDialogOrApplicationExceptionTemplate = true;
             // Initial data is required; SetStatementType disposes the current instance before
             // replacing it.
             StatementData = data ?? throw new ArgumentNullException(nameof(data));
@@ -172,7 +172,7 @@ namespace ClientUserControls.ViewModels.Dialog.Applications.Items
 
             // This is copied before the type is set, so any logic triggered by the type setter
             // sees the flag already set.
-            StatementData.UseDialogOrApplicationExсeptionTemplate = UseDialogOrApplicationExсeptionTemplate;
+            StatementData.UseDialogOrApplicationExceptionTemplate = UseDialogOrApplicationExceptionTemplate;
 
             // Setting the type starts the first total calculation for the new data object.
             StatementData.SelectedStatementHolder = statement_type;

@@ -424,8 +424,8 @@ namespace ClientUserControls.ViewModels.Dialog.TALDANEX.AbsenceHours.AbsenceHour
 				throw new ArgumentOutOfRangeException(nameof(labor_costs.FillingType));
 
 			// Init runs here, after the derived constructor has stored its fields, because it
-			// calls overrides that read them. Any other filling type, or Delete or
-			// SkipСonfirmation with neither id, has already thrown above.
+			// calls overrides that read them. Any other filling type, or Automatic or
+			// Manual with neither id, has already thrown above.
 			absence_hour_data.Init(payload);
 			return absence_hour_data;
 		}
