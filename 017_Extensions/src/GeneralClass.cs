@@ -486,6 +486,29 @@ namespace Extensions
             });
         }
 
+        /// <summary>
+        /// Runs action while holding semaphore: at once when it is free, otherwise once its holder
+        /// releases it, without blocking the calling thread.
+        /// </summary>
+        public static void RunWhenFree(this SemaphoreSlim semaphore, Action action)
+        {
+            Action run = () =>
+            {
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    semaphore.Release();
+                }
+            };
+            if (semaphore.Wait(0))
+                run();
+            else
+                semaphore.WaitAsync().ContinueWith(_ => run());
+        }
+
         public static void ForgetSafelyLimit(Func<Task> func, bool continue_on_captured_context = true)
         {
             ForgetSafely(ForgetSafelyTask(func, continue_on_captured_context));

@@ -283,6 +283,13 @@ namespace ClientDialogControl.Logic
 
         public void ForceCloseDialog(Guid guid)
         {
+            // A token cancelled on another thread gets here off the UI thread; the windows and the
+            // dialog list are only touched on the UI thread.
+            if (!Application.Current.Dispatcher.CheckAccess())
+            {
+                Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(guid));
+                return;
+            }
             // SingleOrDefault throws if two locators share an id. Ids come from Guid.NewGuid in
             // the show methods, so only one locator per id is expected.
             PrismDialogLocator locator = DialogsList.SingleOrDefault(locator => locator.Id == guid);
@@ -404,7 +411,7 @@ namespace ClientDialogControl.Logic
                 // exist for the lookup to find it. An ObjectDisposedException from a disposed
                 // token source is swallowed, so the dialog then stays open until the user closes
                 // it.
-                if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+                if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
             }
             catch (ObjectDisposedException) { }
             catch (ArgumentNullException) { }
@@ -437,7 +444,7 @@ namespace ClientDialogControl.Logic
             }, "ExternalDialogWindow");
             try
             {
-                if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+                if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
             }
             catch (ObjectDisposedException) { }
             catch (ArgumentNullException) { }
@@ -475,7 +482,7 @@ namespace ClientDialogControl.Logic
             // Unlike ShowDialog and ShowExternalDialog, this registration is not wrapped in a try
             // block. An exception from Register reaches the caller after the dialog has already
             // been shown.
-            if(token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+            if(token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
 
             ButtonResult button_result = (await task_completion_source.Task).Result;
             // Result mapping: None (cancellation or force close) gives null, OK or Yes gives true,
@@ -508,7 +515,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "ExternalDialogWindowForConfirmationAndInfo");
 
-            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
 
             ButtonResult button_result = (await task_completion_source.Task).Result;
             if (button_result is ButtonResult.None) return null;
@@ -544,7 +551,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "InternalDialogWindow");
 
-            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
 
             ButtonResult button_result = (await task_completion_source.Task).Result;
             if (button_result is ButtonResult.None) return null;
@@ -578,7 +585,7 @@ namespace ClientDialogControl.Logic
 
             // A token equal to CancellationToken.None already reports CanBeCanceled as false, so
             // the first condition adds nothing to the second.
-            if (token != CancellationToken.None && token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+            if (token != CancellationToken.None && token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
 
             ButtonResult button_result = (await task_completion_source.Task).Result;
             if (button_result is ButtonResult.None) return null;
@@ -620,7 +627,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "ExternalDialogWindowForConfirmationAndInfo");
 
-            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
 
             return await task_completion_source.Task;
         }
@@ -655,7 +662,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "InternalDialogWindow");
 
-            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
 
             return await task_completion_source.Task;
         }
@@ -696,7 +703,7 @@ namespace ClientDialogControl.Logic
                 task_completion_source.SetResult(e);
             }, "ExternalDialogWindowWithOwner");
 
-            if (token.CanBeCanceled) token.Register(() => Application.Current.Dispatcher.Invoke(() => ForceCloseDialog(dialog_id)));
+            if (token.CanBeCanceled) token.Register(() => ForceCloseDialog(dialog_id));
 
             return await task_completion_source.Task;
         }

@@ -243,22 +243,11 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
             general_info_logic.Dispose();
             // Disposes the stages while holding the semaphore: at once when no stage load is in
             // progress, otherwise after the load releases it, without blocking the calling thread.
-            Action dispose_stages = () =>
+            sem_stage_manage.RunWhenFree(() =>
             {
-                try
-                {
-                    foreach (var item in stages)
-                        item.Dispose();
-                }
-                finally
-                {
-                    sem_stage_manage.Release();
-                }
-            };
-            if (sem_stage_manage.Wait(0))
-                dispose_stages();
-            else
-                sem_stage_manage.WaitAsync().ContinueWith(_ => dispose_stages());
+                foreach (var item in stages)
+                    item.Dispose();
+            });
         }
     }
 }

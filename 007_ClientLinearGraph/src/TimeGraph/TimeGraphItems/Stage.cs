@@ -470,24 +470,13 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
             // Disposes the kits while holding the semaphore: at once when no kit operation is in
             // progress, otherwise once that operation releases it, without blocking the calling
             // thread.
-            Action dispose_kits = () =>
+            sem_kit_manage.RunWhenFree(() =>
             {
-                try
+                foreach (var kit in kits)
                 {
-                    foreach (var kit in kits)
-                    {
-                        kit.Dispose();
-                    }
+                    kit.Dispose();
                 }
-                finally
-                {
-                    sem_kit_manage.Release();
-                }
-            };
-            if (sem_kit_manage.Wait(0))
-                dispose_kits();
-            else
-                sem_kit_manage.WaitAsync().ContinueWith(_ => dispose_kits());
+            });
         }
 
         #endregion
