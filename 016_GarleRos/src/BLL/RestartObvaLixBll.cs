@@ -80,10 +80,11 @@ namespace GarleRos.BLL
                                 // Проверяем действительность
                                 var chain = new X509Chain();
                                 // The launch is allowed only when chain building reports no status
-                                // entries at all. Any revocation, expiry or trust issue blocks it.
+                                // entries at all and the file is unchanged since it was signed. Any
+                                // revocation, expiry, trust issue or altered file blocks it.
                                 chain.Build(cert2);
 
-                                if (chain.ChainStatus.Length == 0)
+                                if (chain.ChainStatus.Length == 0 && IsFileSignatureValid(dir_path))
                                 {
                                     // The client is started with the argument "--no_send_bug".
                                     StartInActiveUserSession(dir_path, LongKey + "no_send_bug");
@@ -262,6 +263,38 @@ namespace GarleRos.BLL
 
                 if (h_user_token_dup != IntPtr.Zero) NativeMethods.CloseHandle(h_user_token_dup);
                 if (h_user_token != IntPtr.Zero) NativeMethods.CloseHandle(h_user_token);
+            }
+        }
+
+        /// <summary>
+        /// CreateFromSignedFile only reads the certificate out of the signature block; WinVerifyTrust
+        /// also checks that the signature covers the file's current content.
+        /// </summary>
+        private static bool IsFileSignatureValid(string file_path)
+        {
+            var file_info = new NativeMethods.WINTRUST_FILE_INFO
+            {
+                cbStruct = Marshal.SizeOf(typeof(NativeMethods.WINTRUST_FILE_INFO)),
+                pcwszFilePath = file_path
+            };
+            var p_file_info = Marshal.AllocHGlobal(file_info.cbStruct);
+            Marshal.StructureToPtr(file_info, p_file_info, false);
+
+            try
+            {
+                var trust_data = new NativeMethods.WINTRUST_DATA
+                {
+                    cbStruct = Marshal.SizeOf(typeof(NativeMethods.WINTRUST_DATA)),
+                    dwUIChoice = NativeMethods.WTD_UI_NONE,
+                    dwUnionChoice = NativeMethods.WTD_CHOICE_FILE,
+                    pFile = p_file_info
+                };
+                return NativeMethods.WinVerifyTrust(IntPtr.Zero, NativeMethods.WINTRUST_ACTION_GENERIC_VERIFY_V2, ref trust_data) == 0;
+            }
+            finally
+            {
+                Marshal.DestroyStructure(p_file_info, typeof(NativeMethods.WINTRUST_FILE_INFO));
+                Marshal.FreeHGlobal(p_file_info);
             }
         }
 
