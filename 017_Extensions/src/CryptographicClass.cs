@@ -1,6 +1,7 @@
 using Extensions.Classes;
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -166,12 +167,12 @@ namespace Extensions
         /// </summary>
         /// <param name="input_block">Массив байт для шифрования</param>
         /// <param name="key">Ключ в виде UTF8-строки</param>
-        /// <returns>Зашифрованный с помощью ключа массив байт</returns>
+        /// <returns>Случайный IV (первый блок), за ним зашифрованный с помощью ключа массив байт</returns>
         public static async Task<byte[]> AESEncryptBlockAsync(this byte[] input_block, string key)
         {
             using (AesCryptoServiceProvider aes = new AesCryptoServiceProvider())
             {
-                aes.IV = Encoding.UTF8.GetBytes(key.Substring(0, key.Length / 2));
+                aes.GenerateIV();
                 aes.Key = Encoding.UTF8.GetBytes(key);
 
                 ICryptoTransform enc = aes.CreateEncryptor();
@@ -179,7 +180,7 @@ namespace Extensions
                 byte[] output_block = null;
 
                 // ReSharper disable once MethodHasAsyncOverload
-                await Task.Run(() => output_block = enc.TransformFinalBlock(input_block, 0, input_block.Length)).ConfigureAwait(false);
+                await Task.Run(() => output_block = aes.IV.Concat(enc.TransformFinalBlock(input_block, 0, input_block.Length)).ToArray()).ConfigureAwait(false);
 
                 return output_block;
             }
@@ -188,14 +189,14 @@ namespace Extensions
         /// <summary>
         /// Расшифровывает входной массив байт алгоритмом AES, используя переданный ключ.
         /// </summary>
-        /// <param name="input_block">Массив байт для расшифровки</param>
+        /// <param name="input_block">Массив байт для расшифровки: IV (первый блок), за ним шифртекст</param>
         /// <param name="key">Ключ в виде UTF8-строки</param>
         /// <returns>Расшифрованный с помощью ключа массив байт</returns>
         public static async Task<byte[]> AESDecryptBlockAsync(this byte[] input_block, string key)
         {
             using (AesCryptoServiceProvider aes = new AesCryptoServiceProvider())
             {
-                aes.IV = Encoding.UTF8.GetBytes(key.Substring(0, key.Length / 2));
+                aes.IV = input_block.Take(aes.BlockSize / 8).ToArray();
                 aes.Key = Encoding.UTF8.GetBytes(key);
 
                 ICryptoTransform enc = aes.CreateDecryptor();
@@ -203,7 +204,7 @@ namespace Extensions
                 byte[] output_block = null;
 
                 // ReSharper disable once MethodHasAsyncOverload
-                await Task.Run(() => output_block = enc.TransformFinalBlock(input_block, 0, input_block.Length)).ConfigureAwait(false);
+                await Task.Run(() => output_block = enc.TransformFinalBlock(input_block, aes.IV.Length, input_block.Length - aes.IV.Length)).ConfigureAwait(false);
 
                 return output_block;
             }

@@ -73,13 +73,16 @@ namespace Client.Tests.Extensions
         }
 
         [Fact]
-        public async Task Aes_round_trip_restores_the_block()
+        public async Task Aes_round_trip_restores_the_block_and_same_block_encrypts_differently()
         {
             var key = "0123456789abcdef0123456789abcdef";
             var data = System.Text.Encoding.UTF8.GetBytes("settings block");
             var encrypted = await data.AESEncryptBlockAsync(key);
+            var encrypted_again = await data.AESEncryptBlockAsync(key);
             Assert.NotEqual(data, encrypted);
+            Assert.NotEqual(encrypted, encrypted_again);
             Assert.Equal(data, await encrypted.AESDecryptBlockAsync(key));
+            Assert.Equal(data, await encrypted_again.AESDecryptBlockAsync(key));
         }
     }
 
