@@ -426,7 +426,7 @@ namespace ClientAnalyticsWorkReport.ViewModels
 		{
 			List<DepartmentUsersCollector> department_users_collectors = new List<DepartmentUsersCollector>();
 
-			List<CommonDepartment> model_departments_list = Model.DepartmentsList;
+			List<CommonDepartment> model_departments_list = new List<CommonDepartment>(Model.DepartmentsList);
 
 
 			// A department with a three-character name starting with one of these letters is left
