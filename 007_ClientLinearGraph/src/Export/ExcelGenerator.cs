@@ -99,7 +99,7 @@ namespace ClientLinearGraph.Export
                         // The path is rejoined with backslashes, and the leading one added by
                         // Aggregate is trimmed.
                         var replacement = strings.Aggregate("", (current, s) => current + ("\\" + s)).Trim('\\');
-                        File.Replace(file_name, file_name, replacement);
+                        File.Copy(file_name, replacement, true);
                     }
 
                     var items = await model.GetExportItemsAsync();
