@@ -181,6 +181,7 @@ namespace ClientProjectControl.Extensions
                     {
                         await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Не удалось выгрузить этап",
                             CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
+                        Model.AccessRights.IsPdfCreationInProcess = false;
                     }                 
                     break;
                 }
@@ -333,9 +334,10 @@ namespace ClientProjectControl.Extensions
                 }
                 default:
                 {
-                    // The zero-kit branch returns without resetting IsPdfCreationInProcess.
                     await ClientLogic.LANROTODialog.Instace.PrismDialogLogic.ShowInfoBlackDialog("Не выбраны комплекты. Операция отменена",
                         CancellationToken.None, "Внимание", "Ок", close_on_outside_click: true);
+
+                    Model.AccessRights.IsPdfCreationInProcess = false;
 
                     return;
                 }
