@@ -180,8 +180,9 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 
         public void CalcKitCompletion()
         {
-            // Matched, browsed and waiting-for-approval kits count as complete.
+            // Matched, approved, browsed and waiting-for-approval kits count as complete.
             if (DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.ExternalConfirmation
+                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Agreed
                 || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived
                 || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.OnDigitalSignature)
             {
