@@ -635,9 +635,10 @@ namespace ClientExtensions.Helpers
 				ActiveCell = first_active_cell_reference,
 				SequenceOfReferences = new ListValue<StringValue>() { InnerText = first_active_cell_reference }
 			};
-			sheetView.Append(pane);
+			sheetView.Pane = pane;
 			sheetView.Append(selection);
-			sheetViews.Append(sheetView);
+			if(sheetView.Parent == null)
+				sheetViews.Append(sheetView);
 			worksheet.SheetDimension = sheet_dimension;
 			worksheet.SheetViews = sheetViews;
 		}

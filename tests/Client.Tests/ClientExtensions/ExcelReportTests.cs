@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using ClientExtensions.ExcelReporting.Utilities;
+using ClientExtensions.Helpers;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Xunit;
@@ -136,6 +137,20 @@ namespace Client.Tests.ClientExtensions
             var bytes = WorksheetUtilities.CreateGenericReport(new Row[0], null, "Отчёт");
             using var document = SpreadsheetDocument.Open(new MemoryStream(bytes), false);
             Assert.Empty(document.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Cell>());
+        }
+
+        [Fact]
+        public void Freezing_a_sheet_with_a_view_from_Excel_keeps_one_valid_view()
+        {
+            // Excel writes a sheet view with a selection in every sheet it saves.
+            var worksheet = new Worksheet(new SheetViews(new SheetView(new Selection { ActiveCell = "A1" }) { WorkbookViewId = 0 }),
+                new SheetData(new DocumentFormat.OpenXml.Spreadsheet.Row(new Cell { CellReference = "A2" }, new Cell { CellReference = "B2" }) { RowIndex = 2 }));
+
+            OpenXMLHelper.FreezeRowsAndColumns(worksheet, "B2", "A1:B2");
+
+            var view = worksheet.SheetViews.Elements<SheetView>().Single();
+            Assert.Equal(("B2", "A1"), (view.Pane.TopLeftCell.Value, view.Elements<Selection>().First().ActiveCell.Value));
+            Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(worksheet));
         }
     }
 }
