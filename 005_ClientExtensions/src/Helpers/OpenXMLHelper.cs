@@ -819,11 +819,11 @@ namespace ClientExtensions.Helpers
 			if (cell.DataType == null && cell.CellValue == null)
 				return null;
 			
-			var result = cell.InnerText;
+			var result = cell.CellValue?.Text ?? cell.InlineString?.InnerText;
 
 			if ((cell.DataType?.Value == CellValues.String) || (cell.DataType?.Value == CellValues.Number))
 			{
-				result = cell.InnerText;
+				result = cell.CellValue?.Text;
 			}
 			else if (cell.DataType?.Value == CellValues.SharedString)
 			{
@@ -848,7 +848,7 @@ namespace ClientExtensions.Helpers
 				switch (cell_type)
 				{
 					case "d":
-						if (double.TryParse(cell.InnerText, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double d))
+						if (double.TryParse(cell.CellValue.Text, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double d))
 						{
 							try
 							{
@@ -856,7 +856,7 @@ namespace ClientExtensions.Helpers
 							}
 							catch(Exception)
 							{
-								result = cell.InnerText;
+								result = cell.CellValue.Text;
 							}
 						}
 						break;

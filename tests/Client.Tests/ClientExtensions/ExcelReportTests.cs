@@ -140,6 +140,19 @@ namespace Client.Tests.ClientExtensions
         }
 
         [Fact]
+        public void Cell_value_of_a_formula_cell_is_its_cached_value()
+        {
+            using var document = SpreadsheetDocument.Create(new MemoryStream(), DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook);
+            var workbook_part = document.AddWorkbookPart();
+            workbook_part.Workbook = new Workbook(new Sheets(new Sheet { Name = "Лист", SheetId = 1, Id = "rId1" }));
+            workbook_part.AddNewPart<WorksheetPart>("rId1").Worksheet = new Worksheet(new SheetData(new DocumentFormat.OpenXml.Spreadsheet.Row(
+                new Cell(new CellFormula("SUM(1,2)"), new CellValue("3")) { CellReference = "A1" },
+                new Cell(new CellFormula("\"a\"&\"b\""), new CellValue("ab")) { CellReference = "B1", DataType = CellValues.String }) { RowIndex = 1 }));
+
+            Assert.Equal(("3", "ab"), (OpenXMLHelper.GetCellValue(workbook_part, "Лист", "A1"), OpenXMLHelper.GetCellValue(workbook_part, "Лист", "B1")));
+        }
+
+        [Fact]
         public void Freezing_a_sheet_with_a_view_from_Excel_keeps_one_valid_view()
         {
             // Excel writes a sheet view with a selection in every sheet it saves.
