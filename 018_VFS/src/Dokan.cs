@@ -282,8 +282,9 @@ namespace VFS
             lock(datastream)
             {
                 // Seek and Write run under the same lock for the same reason as in ReadFile.
-                // Seeking past the end and then writing lets the stream grow the file.
-                datastream.Stream.Seek(offset, SeekOrigin.Begin);
+                // Seeking past the end and then writing lets the stream grow the file. A write to
+                // the end of file (an append handle) goes to the current length, not to offset.
+                datastream.Stream.Seek(info.WriteToEndOfFile ? datastream.Stream.Length : offset, SeekOrigin.Begin);
                 datastream.Stream.Write(buffer, 0, buffer.Length);
                 // The whole buffer is reported as written, on the assumption that Stream.Write
                 // either writes every byte or throws.

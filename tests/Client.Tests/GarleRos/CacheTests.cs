@@ -5,14 +5,17 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Caching;
 using System.Threading.Tasks;
+using DokanNet;
 using Extensions.CommonTypes.FileType;
 using Extensions.Enums.BackEnd;
+using Extensions.Interfaces.Driver;
 using GarleRos.BLL;
 using GarleRos.Caches;
 using GarleRos.PipeServer;
 using GarleRos.Providers;
 using GarleRos.Providers.Interface;
 using GarleRos.Proxy;
+using VFS;
 using Xunit;
 
 namespace Client.Tests.GarleRos
@@ -183,6 +186,22 @@ namespace Client.Tests.GarleRos
 
             SmartMemoryCache.ClearCache();
             Assert.Equal(0, MemoryCache.Default.GetCount());
+        }
+    }
+
+    public class VirtualDiskTests
+    {
+        [Fact]
+        public void WriteToEndOfFileAppendsWhateverTheOffset()
+        {
+            var disk = (IDokanOperations)((IVirtualFS)null).CreateDokan();
+            var stream = new MemoryStream();
+            stream.Write(new byte[] { 1, 2 }, 0, 2);
+            var info = new MockDokanFileInfo { WriteToEndOfFile = true, Context = Activator.CreateInstance(typeof(DokanExtension).Assembly.GetType("VFS.DataStream"), stream, 1) };
+
+            // With WriteToEndOfFile the offset is not used; an append write may come with -1.
+            Assert.Equal(DokanResult.Success, disk.WriteFile("\\a.txt", new byte[] { 3 }, out _, -1, info));
+            Assert.Equal(new byte[] { 1, 2, 3 }, stream.ToArray());
         }
     }
 }
