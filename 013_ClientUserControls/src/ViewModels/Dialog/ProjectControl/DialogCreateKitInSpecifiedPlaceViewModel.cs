@@ -242,18 +242,27 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                 await Model.kit_logic.RenumberingKitsAsync(renumbered.ToArray());
             }
 
+            // A refused set gives the shifted sets back the places of the sets not created, so the
+            // numbering keeps no gap and a retry shifts them from where they were.
+            var end = ind + FreshKitsCollection.Count(element => !string.IsNullOrWhiteSpace(element.Code));
+            async Task GiveBackPlacesAsync()
+            {
+                if (renumbered.Any())
+                    await Model.kit_logic.RenumberingKitsAsync(renumbered.Select(value => new RenumberingKitValue(value.Type, value.IdKit, (ushort)(value.Index - (end - ind)))).ToArray());
+            }
 
             foreach (var element in FreshKitsCollection.Where(element => !string.IsNullOrWhiteSpace(element.Code)))
             {
                 try
                 {
                     // Sets are created in collection order with consecutive indexes. If creation
-                    // fails part way, the sets already created and the renumbering stay in place.
+                    // fails part way, the sets already created stay in place.
                     await Model.kit_logic.CreateProjectKitAsync(element.Stage.Id.Value, element.Code.Trim(), element.Name.Trim(), ind);
                     ind++;
                 }
                 catch (FaultException<AccessDeniedException> ex)
                 {
+                    await GiveBackPlacesAsync();
                     await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(
                         ClientExtensions.Types.DialogControlName.DialogSpecifiedKit,
                         new DialogBaseData(
@@ -264,6 +273,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                 }
                 catch (FaultException<FileAlreadyExistException> ex)
                 {
+                    await GiveBackPlacesAsync();
                     await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(
                     ClientExtensions.Types.DialogControlName.DialogSpecifiedKit,
                     new DialogBaseData(
@@ -274,6 +284,7 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
                 }
                 catch (FaultException<KitDoesNotAllowThisActionException> ex)
                 {
+                    await GiveBackPlacesAsync();
                     await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(
                     ClientExtensions.Types.DialogControlName.DialogSpecifiedKit,
                     new DialogBaseData(
