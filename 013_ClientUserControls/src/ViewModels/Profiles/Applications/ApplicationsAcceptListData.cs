@@ -146,7 +146,9 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
 			// The list is cleared before the await, so the view shows it empty while loading.
 			AcceptList.Clear();
 			CommonStatement[] statements = await statement_logic.GetStatementByAcceptingUserAsync();
-			CommonStatement[] sorted_statements = statements.Where(CanAddStatement).ToArray();
+			// A statement that an event or an overlapping load listed during the await is not
+			// added twice.
+			CommonStatement[] sorted_statements = statements.Where(CanAddStatement).Where(s => AcceptList.All(a => a.Statement.Id != s.Id)).ToArray();
 			// Newest statements, by highest id, come first, matching the top insertion used for
 			// new arrivals.
 			AcceptList.AddRange(ApplicationsClientLogic.GetApplications(sorted_statements).OrderByDescending(a => a.Statement.Id));
