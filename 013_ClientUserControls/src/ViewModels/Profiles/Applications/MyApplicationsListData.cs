@@ -111,14 +111,14 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
         }
 
         /// <summary>
-        /// Clears before awaiting, like the archive, so overlapping timer ticks can add the same
-        /// statements twice.
+        /// Clears before awaiting, like the archive; a statement that an event or an overlapping
+        /// load listed during the await is not added twice.
         /// </summary>
         private async Task InitAsync()
         {
             MyApplications.Clear();
             CommonStatement[] statements = await statement_logic.GetMyStatementsAsync(CancellationToken.None);
-            MyApplications.AddRange(ApplicationsClientLogic.GetApplications(statements).OrderByDescending(a => a.Statement.Id));
+            MyApplications.AddRange(ApplicationsClientLogic.GetApplications(statements.Where(s => MyApplications.All(a => a.Statement.Id != s.Id)).ToArray()).OrderByDescending(a => a.Statement.Id));
         }
 
         /// <summary>
