@@ -49,7 +49,7 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
             my_profile = LANROTOGeneral.Instace.MyProfile;
 
             // The first load runs unawaited, so events subscribed below can arrive before it
-            // finishes and are later overwritten by the rebuild.
+            // finishes; the load then keeps what they listed.
             InitializeAsync().ForgetSafely();
 
             statement_logic.OnUpdateStatement += OnUpdateStatement;
@@ -62,8 +62,8 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
 
 
         /// <summary>
-        /// Clears before the await, so the list stays empty while the request is in flight. Timer
-        /// ticks can start overlapping runs that each append their results.
+        /// Clears before the await, so the list stays empty while the request is in flight. A
+        /// statement that an event or an overlapping run listed during the await is not added twice.
         /// </summary>
         private async Task InitializeAsync()
         {
@@ -78,6 +78,7 @@ namespace ClientUserControls.ViewModels.Profiles.Applications
                 .Select(group => group.First());
 
             CommonStatement[] sorted_statements = filtered_list.Where(CanAddStatement)
+                .Where(s => ArchiveList.All(a => a.Statement.Id != s.Id))
                 .ToArray();
 
 
