@@ -2,9 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using ClientUserControls.ViewModels.Analytics.CommonItems;
 using ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Reports;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
+using Extensions.CommonTypes.Analytics;
+using Extensions.Interfaces.Logic.MainServer;
 using Xunit;
 
 namespace Client.Tests.ClientUserControls
@@ -75,6 +81,36 @@ namespace Client.Tests.ClientUserControls
             {
                 File.Delete(path);
             }
+        }
+
+        /// <summary>The month tab's server logic: it takes every note edit and keeps the texts sent.</summary>
+        private sealed class NotesServer : RealProxy
+        {
+            public readonly List<string> Edits = new List<string>();
+
+            public NotesServer() : base(typeof(IProjectStageByMonthLogic)) { }
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                if (call.MethodName != nameof(IProjectStageByMonthLogic.EditProjectNoteAsync)) throw new NotSupportedException(call.MethodName);
+                Edits.Add((string)call.Args[1]);
+                return new ReturnMessage(Task.CompletedTask, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public async Task A_note_edited_and_then_edited_back_sends_both_texts()
+        {
+            var server = new NotesServer();
+            var note = new NoteElement(new CommonProjectNote(1, 2, 3, "Сдать до пятницы", DateTime.Now), server.GetTransparentProxy()) { CanUserWorkWithNote = true };
+
+            note.Note = "Сдать до среды";
+            await note.EditNoteCommand.ExecuteAsync();
+            note.Note = "Сдать до пятницы";
+            await note.EditNoteCommand.ExecuteAsync();
+
+            Assert.Equal(new[] { "Сдать до среды", "Сдать до пятницы" }, server.Edits);
         }
     }
 }

@@ -100,14 +100,16 @@ namespace ClientUserControls.ViewModels.Analytics.CommonItems
 			// both.
 			if(project_stage_by_month_logic != null)
             {
-				// When the request fails, the text shown goes back to the stored note;
-				// ElementNote.Note is not updated here when it succeeds.
+				// When the request fails, the text shown goes back to the stored note.
 				await ClientExceptionHandler.HandleMethodExceptions(project_stage_by_month_logic.EditProjectNoteAsync(ElementNote.Id, Note, CancellationToken.None), task_after_catch: async () => { Note = ElementNote.Note; });
             }
 			else if(project_by_gip_logic != null)
             {
 				await ClientExceptionHandler.HandleMethodExceptions(project_by_gip_logic.EditProjectNoteAsync(ElementNote.Id, Note, CancellationToken.None), task_after_catch: async () => { Note = ElementNote.Note; });
 			}
+			// The text the server took becomes the stored note; after a failure Note is the stored
+			// text again, so nothing changes.
+			ElementNote = new CommonProjectNote(ElementNote.Id, ElementNote.IdProject, ElementNote.IdUser, Note, ElementNote.DateTime);
         }
 
 		/// <summary>
