@@ -89,14 +89,14 @@ namespace ClientUserControls.ViewModels.Profiles
 			{
 				using (var profile_logic = CoreLogicFactory.Instance.GetProfileLogic(User.Id))
 				{
-					// AvatarBytes is null until the user picks or removes an image, so an
-					// untouched avatar is never resent; an empty array from RemoveAvatarCommand is
-					// still sent.
-					if (AvatarBytes != null)
-						await profile_logic.SetUserAvatarAsync(AvatarBytes);
-
 					try
 					{
+						// AvatarBytes is null until the user picks or removes an image, so an
+						// untouched avatar is never resent; an empty array from RemoveAvatarCommand is
+						// still sent.
+						if (AvatarBytes != null)
+							await profile_logic.SetUserAvatarAsync(AvatarBytes);
+
 						await profile_logic.EditProfileAsync(SelectedDepartment?.Id, Phone, Vk, Skype, Telegram, Viber, WhatsApp,
 							Facebook, Birthdate, Town, FLCourses, FLEducation, FLExperience, FLSoftware, FLSpeciality, FLWorks,
 							User.Discord, User.JobTitle, User.PersonnelNumber, User.Name, User.Surname, User.Patronymic,
