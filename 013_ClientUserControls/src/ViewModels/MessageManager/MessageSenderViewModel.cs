@@ -29,6 +29,7 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
@@ -172,7 +173,7 @@ namespace ClientUserControls.ViewModels.MessageManager
                 // The text passed from the view replaces Message, and the draft is saved, before
                 // the checks in SendMessage run.
                 Message = msg;
-                SendMessage();
+                GeneralClass.ForgetSafely(SendMessage());
             });
 
 
@@ -342,7 +343,7 @@ namespace ClientUserControls.ViewModels.MessageManager
 
 
      
-        private  void SendMessage()
+        private async Task SendMessage()
         {
             // This returns the trimmed text and reports through nodes_count how many formatting
             // fragments and emoji data it contains. A null result becomes an empty string, so the
@@ -384,7 +385,7 @@ namespace ClientUserControls.ViewModels.MessageManager
                   {
                     Logger.Log.Instance.ForMethod().Debug($"Begin SendMessageAsync with images");
                     var images = Images.Select(i => new CommonChatContent(i.Id, i.Bytes)).ToArray();
-                    GeneralClass.ForgetSafely(send_message_logic.SendMessageAsync(input, BaseChatMessage.EOptionalType.None,CancellationToken.None, images));
+                    await send_message_logic.SendMessageAsync(input, BaseChatMessage.EOptionalType.None,CancellationToken.None, images);
                     Logger.Log.Instance.ForMethod().Debug($"End SendMessageAsync with images");
                   }
                   catch (FaultException<AccessDeniedException> ex)
@@ -398,11 +399,11 @@ namespace ClientUserControls.ViewModels.MessageManager
                 {
                   
                       // The pattern takes the id out of the nullable field. The id is reset only
-                      // after the edit has been started, so the next send is a new message again.
+                      // after the server has taken the edit, so the next send is a new message again.
                       if (IsEditMessage && id_edit_message is int id)
                        {
                          Logger.Log.Instance.ForMethod().Debug($"Begin EditMessageAsync");
-                         GeneralClass.ForgetSafely(receiving_chat_messages_logic.EditMessageAsync(id, input));
+                         await receiving_chat_messages_logic.EditMessageAsync(id, input);
                          IdEditMessage = null;
                          Logger.Log.Instance.ForMethod().Debug($"End EditMessageAsync");
                     }
@@ -411,7 +412,7 @@ namespace ClientUserControls.ViewModels.MessageManager
                           try
                           {
                               Logger.Log.Instance.ForMethod().Debug($"Begin send_message_logic.SendMessageAsync");
-                              GeneralClass.ForgetSafely(send_message_logic.SendMessageAsync(input));
+                              await send_message_logic.SendMessageAsync(input);
                               Logger.Log.Instance.ForMethod().Debug($"End send_message_logic.SendMessageAsync");
                           }
                           catch (FaultException<AccessDeniedException> ex)
@@ -435,7 +436,8 @@ namespace ClientUserControls.ViewModels.MessageManager
             Logger.Log.Instance.ForMethod().Debug($"Begin Client event OnMessageSent");
             // The sent event, the private notification, clearing the composer and marking the
             // conversation read run after every branch above, including after an access-denied
-            // dialog has been shown.
+            // dialog has been shown; any other failure of the send ends SendMessage before this
+            // point, so the composer keeps the message.
             ContainerLocator.Current.Resolve<IEventAggregator>().GetEvent<MessageSent>().Publish((IsChannelMessage,IdOwner));
             if (!IsChannelMessage)
             {
