@@ -165,5 +165,11 @@ namespace Client.Tests.ClientExtensions
             Assert.Equal(("B2", "A1"), (view.Pane.TopLeftCell.Value, view.Elements<Selection>().First().ActiveCell.Value));
             Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(worksheet));
         }
+
+        [Fact]
+        public void Created_cells_keep_their_values()
+        {
+            Assert.Equal("Иванов & Ко", OpenXMLHelper.CreateCell(1, 1, 0, (object)"Иванов & Ко").CellValue.Text);
+        }
     }
 }
