@@ -280,7 +280,7 @@ namespace ClientExtensions.Helpers
 
 					column.Min = (uint)i + 1;
 					column.Width = columns_widths[i];
-					column.Max = (uint)columns_widths.Count;
+					column.Max = (uint)i + 1;
 					columns.AppendChild(column);
 				}
             }
@@ -294,7 +294,7 @@ namespace ClientExtensions.Helpers
 					column.OutlineLevel = grouping_level;
 					column.Min = (UInt32)i;
 					column.Width = 30;
-					column.Max = column_amount;
+					column.Max = (UInt32)i;
 					columns.AppendChild(column);
 				}
 			}

@@ -171,5 +171,17 @@ namespace Client.Tests.ClientExtensions
         {
             Assert.Equal("Иванов & Ко", OpenXMLHelper.CreateCell(1, 1, 0, (object)"Иванов & Ко").CellValue.Text);
         }
+
+        [Fact]
+        public void Each_created_column_spans_only_itself()
+        {
+            var by_amount = new Worksheet(new SheetData());
+            var by_widths = new Worksheet(new SheetData());
+            OpenXMLHelper.CreateColumns(by_amount, 3);
+            OpenXMLHelper.CreateColumns(by_widths, 0, new System.Collections.Generic.List<double> { 5, 20 });
+
+            Assert.Equal(new[] { "1:1", "2:2", "3:3" }, by_amount.Descendants<Column>().Select(c => c.Min + ":" + c.Max));
+            Assert.Equal(new[] { "1:1", "2:2" }, by_widths.Descendants<Column>().Select(c => c.Min + ":" + c.Max));
+        }
     }
 }
