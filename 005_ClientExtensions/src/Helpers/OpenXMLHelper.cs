@@ -403,7 +403,7 @@ namespace ClientExtensions.Helpers
 				{
 					BestFit = true,
 					Min = (UInt32)(item.Key + 1),
-					Max = (UInt32)widths.Count,
+					Max = (UInt32)(item.Key + 1),
 					CustomWidth = true,
 					Width = width
 				};

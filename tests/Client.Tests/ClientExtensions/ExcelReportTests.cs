@@ -182,6 +182,9 @@ namespace Client.Tests.ClientExtensions
 
             Assert.Equal(new[] { "1:1", "2:2", "3:3" }, by_amount.Descendants<Column>().Select(c => c.Min + ":" + c.Max));
             Assert.Equal(new[] { "1:1", "2:2" }, by_widths.Descendants<Column>().Select(c => c.Min + ":" + c.Max));
+            var auto_sized = OpenXMLHelper.AutoSize(new SheetData(new DocumentFormat.OpenXml.Spreadsheet.Row(
+                new Cell(new CellValue("Иванов")) { CellReference = "A1" }, new Cell(new CellValue("Тула")) { CellReference = "B1" }) { RowIndex = 1 }), 11);
+            Assert.Equal(new[] { "1:1", "2:2" }, auto_sized.Elements<Column>().Select(c => c.Min + ":" + c.Max));
         }
     }
 }
