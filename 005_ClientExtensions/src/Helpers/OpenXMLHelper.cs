@@ -506,11 +506,11 @@ namespace ClientExtensions.Helpers
 			string strReference = GetExcelColumnName(col_min) + row_min + @":" + GetExcelColumnName(col_max) + row_max;
 			// Set off the reference range for our table definition part.
 			AutoFilter autoFilter = new AutoFilter() { Reference = strReference };
-			TableColumns tableColumns = new TableColumns() { Count = (UInt32)col_max };
+			TableColumns tableColumns = new TableColumns() { Count = (UInt32)(col_max - col_min + 1) };
 			// Create the column labels in the newly defined Table Range reference.
-			for(int i = 0; i < col_max; i++)
+			for(int i = 0; i <= col_max - col_min; i++)
 			{
-				Cell columnHeader = FindCell(worksheet_part.Worksheet, row_min, i + 1);
+				Cell columnHeader = FindCell(worksheet_part.Worksheet, row_min, col_min + i);
 				if(columnHeader == null)
 				{
 					continue;

@@ -186,5 +186,22 @@ namespace Client.Tests.ClientExtensions
                 new Cell(new CellValue("Иванов")) { CellReference = "A1" }, new Cell(new CellValue("Тула")) { CellReference = "B1" }) { RowIndex = 1 }), 11);
             Assert.Equal(new[] { "1:1", "2:2" }, auto_sized.Elements<Column>().Select(c => c.Min + ":" + c.Max));
         }
+
+        [Fact]
+        public void Table_from_column_B_takes_its_headers_from_its_own_columns()
+        {
+            using var document = SpreadsheetDocument.Create(new MemoryStream(), DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook);
+            var worksheet_part = document.AddWorkbookPart().AddNewPart<WorksheetPart>();
+            worksheet_part.Worksheet = new Worksheet(new SheetData(new DocumentFormat.OpenXml.Spreadsheet.Row(
+                new Cell(new CellValue("Заметка")) { CellReference = "A1", DataType = CellValues.String },
+                new Cell(new CellValue("Имя")) { CellReference = "B1", DataType = CellValues.String },
+                new Cell(new CellValue("Город")) { CellReference = "C1", DataType = CellValues.String }) { RowIndex = 1 }));
+
+            OpenXMLHelper.DefineTable(worksheet_part, 1, 1, 3, 2, 3);
+
+            var columns = worksheet_part.TableDefinitionParts.Single().Table.TableColumns;
+            Assert.Equal(new[] { "Имя", "Город" }, columns.Elements<TableColumn>().Select(c => c.Name.Value));
+            Assert.Equal(2U, columns.Count.Value);
+        }
     }
 }
