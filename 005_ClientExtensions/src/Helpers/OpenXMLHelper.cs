@@ -128,7 +128,7 @@ namespace ClientExtensions.Helpers
 					}
 					break;
 				case TimeSpan t:
-					cell.DataType = CellValues.String;
+					cell.DataType = CellValues.Number;
 					double val = t.TotalSeconds / 86400.0;
 					cell.CellValue = new CellValue(val.ToString(CultureInfo.InvariantCulture));
 					break;

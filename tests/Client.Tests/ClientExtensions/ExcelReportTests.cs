@@ -170,6 +170,9 @@ namespace Client.Tests.ClientExtensions
         public void Created_cells_keep_their_values()
         {
             Assert.Equal("Иванов & Ко", OpenXMLHelper.CreateCell(1, 1, 0, (object)"Иванов & Ко").CellValue.Text);
+            // A time span is a number of days, as Excel keeps times.
+            var time = OpenXMLHelper.CreateCell(1, 2, 0, TimeSpan.FromHours(6));
+            Assert.Equal((CellValues.Number, "0.25"), (time.DataType.Value, time.CellValue.Text));
         }
 
         [Fact]
