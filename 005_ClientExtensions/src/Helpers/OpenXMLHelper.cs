@@ -114,7 +114,7 @@ namespace ClientExtensions.Helpers
 					if(is_inline_string)
 					{
 						cell.DataType = CellValues.InlineString;
-						cell.CellValue = new CellValue(ReplaceHexadecimalSymbols(s));
+						cell.InlineString = new InlineString(new Text(ReplaceHexadecimalSymbols(s)));
 					}
 					else if(double.TryParse(s, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double d))
 					{

@@ -173,6 +173,8 @@ namespace Client.Tests.ClientExtensions
             // A time span is a number of days, as Excel keeps times.
             var time = OpenXMLHelper.CreateCell(1, 2, 0, TimeSpan.FromHours(6));
             Assert.Equal((CellValues.Number, "0.25"), (time.DataType.Value, time.CellValue.Text));
+            var inline = OpenXMLHelper.CreateCell(1, 3, 0, (object)"Тула", is_inline_string: true);
+            Assert.Equal(("Тула", false), (inline.InlineString?.Text?.Text, inline.CellValue != null));
         }
 
         [Fact]
