@@ -883,13 +883,15 @@ namespace ClientExtensions.Helpers
 			var worksheets = workbook.WorkbookPart.WorksheetParts;
 			foreach (var item in worksheets)
 			{
-				var temp_cell = item.Worksheet.Descendants<Cell>().FirstOrDefault(c => c.CellReference != null && c.CellReference.Value == cell.CellReference.Value);
+				var temp_cell = item.Worksheet.Descendants<Cell>().FirstOrDefault(c => c == cell);
 				if (temp_cell != null)
 				{
 					found_worksheet_part = item;
                     break;
 				}
 			}
+			if (found_worksheet_part == null)
+				return null;
 
 			string relationship_id = workbook.WorkbookPart.GetIdOfPart(found_worksheet_part);
 			var sheet = workbook.Descendants<Sheet>().FirstOrDefault(sheet => sheet.Id != null && sheet.Id.Value == relationship_id);

@@ -208,5 +208,19 @@ namespace Client.Tests.ClientExtensions
             Assert.Equal(new[] { "Имя", "Город" }, columns.Elements<TableColumn>().Select(c => c.Name.Value));
             Assert.Equal(2U, columns.Count.Value);
         }
+
+        [Fact]
+        public void Sheet_name_of_a_cell_is_the_name_of_its_own_sheet()
+        {
+            using var document = SpreadsheetDocument.Create(new MemoryStream(), DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook);
+            var workbook_part = document.AddWorkbookPart();
+            workbook_part.Workbook = new Workbook(new Sheets(new Sheet { Name = "Январь", SheetId = 1, Id = "rId1" }, new Sheet { Name = "Февраль", SheetId = 2, Id = "rId2" }));
+            foreach (var id in new[] { "rId1", "rId2" })
+                workbook_part.AddNewPart<WorksheetPart>(id).Worksheet = new Worksheet(new SheetData(new DocumentFormat.OpenXml.Spreadsheet.Row(new Cell { CellReference = "A1" }) { RowIndex = 1 }));
+            var february_cell = ((WorksheetPart)workbook_part.GetPartById("rId2")).Worksheet.Descendants<Cell>().Single();
+
+            Assert.Equal("Февраль", february_cell.GetSheetNameByCell(workbook_part.Workbook));
+            Assert.Null(new Cell { CellReference = "B7" }.GetSheetNameByCell(workbook_part.Workbook));
+        }
     }
 }
