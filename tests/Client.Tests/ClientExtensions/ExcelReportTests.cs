@@ -65,6 +65,12 @@ namespace Client.Tests.ClientExtensions
             public int D { get; set; }
         }
 
+        public class Rate
+        {
+            [Excel(1, ColumnName = "Ставка")]
+            public decimal Share { get; set; }
+        }
+
         private static (string[] headers, Cell[] cells, int formats) Read(byte[] bytes)
         {
             using var document = SpreadsheetDocument.Open(new MemoryStream(bytes), false);
@@ -99,6 +105,15 @@ namespace Client.Tests.ClientExtensions
             Assert.Equal(114U, cells[3].StyleIndex.Value);
             // Every style index the report writes exists in the stylesheet.
             Assert.True(formats > 118);
+        }
+
+        [Fact]
+        public void Decimal_that_is_no_currency_is_shown_as_the_percent_it_holds()
+        {
+            var (_, cells, _) = Read(WorksheetUtilities.CreateGenericReport(new[] { new Rate { Share = 12.5m } }, null, "Отчёт"));
+
+            // 0.125 in the percent style reads 12.50%.
+            Assert.Equal(("0.125", 115U), (cells[0].CellValue.Text, cells[0].StyleIndex.Value));
         }
 
         [Fact]

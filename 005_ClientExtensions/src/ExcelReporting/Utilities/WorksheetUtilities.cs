@@ -517,7 +517,13 @@ namespace ClientExtensions.ExcelReporting.Utilities
                     data_value = Math.Round((decimal)value, 3).ToString(System.Globalization.CultureInfo.InvariantCulture);
                     cell_style = StyleSetHelper(excel_attribute, 69);
                 }
-                else data_value = (Math.Round((decimal)value / 100, 3)).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                else
+                {
+                    // Other decimals are given in whole percent and shown in the percent style,
+                    // as a double with WithPercent is.
+                    data_value = (Math.Round((decimal)value / 100, 3)).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    cell_style = StyleSetHelper(excel_attribute, 115);
+                }
             }
             else if (value is int)
             {
