@@ -116,7 +116,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
                 planned_term_overdue = null;
 
             // A matched or approved kit is never reported overdue, whatever its term.
-            switch (data.KitStat.Uid)
+            switch (data.KitStat?.Uid)
             {
                 case CommonProjectKit.KitStatus.UID.ExternalConfirmation:
                 case CommonProjectKit.KitStatus.UID.Agreed:
