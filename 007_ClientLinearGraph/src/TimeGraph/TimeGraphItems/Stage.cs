@@ -374,7 +374,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
                         case Settings.SettingId.FilterKitState:
                             // The status filter compares the filter value, default 0, with the
                             // numeric status uid.
-                            if (group.FirstOrDefault(filter => filter.GetValue(0) == (int)kit.KitStat.Uid) == null)
+                            if (group.FirstOrDefault(filter => filter.GetValue(0) == (int?)kit.KitStat?.Uid) == null)
                             {
                                 return false;
                             }
