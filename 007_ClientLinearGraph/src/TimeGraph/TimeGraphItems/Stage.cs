@@ -253,8 +253,8 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 
         /// <summary>
         /// Each moved kit goes through the stage-id check on its own, so this stage adds kits moved
-        /// into it and updates only the ones that belong to it. An element that is not a
-        /// CommonProjectKit becomes null.
+        /// into it, updates the ones that belong to it and removes the ones moved away. An element
+        /// that is not a CommonProjectKit becomes null.
         /// </summary>
         private async Task MovedKitsAsync(IEnumerable<BaseProjectKit> kits)
         {
@@ -284,10 +284,11 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 
         private async Task ReplaceOrAddKitAsync(CommonProjectKit kit)
         {
-            // Kits of other stages are ignored before the semaphore is taken. A kit moved away
-            // from this stage is therefore not removed here.
+            // A kit of another stage is only removed from this one, so a kit moved away from this
+            // stage leaves it; other kits are not here and are left alone.
             if (kit.IdStage != Id)
             {
+                await RemoveKitAsync(kit.Id);
                 return;
             }
 
