@@ -274,6 +274,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
                 if (kits.FirstOrDefault(k => k.Id == id) is { } kit)
                 {
                     Model.Dispatcher.Invoke(() => kits.Remove(kit));
+                    kit.Dispose();
                 }
             }
             finally
@@ -306,8 +307,8 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 
         /// <summary>
         /// Callers must hold the semaphore. A match by id is replaced, or removed if its new status
-        /// is Deleted; an unknown Deleted kit is not added. Only the first match is handled, so ids
-        /// stay unique.
+        /// is Deleted; an unknown Deleted kit is not added. The replaced, removed or unadded Kit
+        /// objects are disposed. Only the first match is handled, so ids stay unique.
         /// </summary>
         private void ReplaceOrAddKit(Kit kit)
         {
@@ -315,9 +316,11 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
             {
                 if (kits[i].Id == kit.Id)
                 {
+                    kits[i].Dispose();
                     if (kit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.Obsolete)
                     {
                         Model.Dispatcher.Invoke(() => kits.RemoveAt(i));
+                        kit.Dispose();
                     }
                     else
                     {
@@ -331,6 +334,10 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
             if (kit.KitStat?.Uid != CommonProjectKit.KitStatus.UID.Obsolete)
             {
                 Model.Dispatcher.Invoke(() => kits.Add(kit));
+            }
+            else
+            {
+                kit.Dispose();
             }
         }
 
