@@ -241,7 +241,7 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
 
             // A stage with no kits is never completed. Every kit must be in OnRegArchive, Archived or
             // IssuedToCustomer.
-            if (Kits.Any() && Kits.All(kit => kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.OnRegArchive || kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived || kit.KitStat.Uid == CommonProjectKit.KitStatus.UID.IssuedToCustomer))
+            if (Kits.Any() && Kits.All(kit => kit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.OnRegArchive || kit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.Archived || kit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.IssuedToCustomer))
             {
                 stage_completed = true;
             }
