@@ -182,12 +182,12 @@ namespace ClientLinearGraph.TimeGraph.TimeGraphItems
         {
             // Matched, approved, browsed and waiting-for-approval kits count as complete, and so do
             // kits being registered in the archive or issued to the customer.
-            if (DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.ExternalConfirmation
-                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Agreed
-                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.Archived
-                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.OnDigitalSignature
-                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.OnRegArchive
-                || DataKit.KitStat.Uid == CommonProjectKit.KitStatus.UID.IssuedToCustomer)
+            if (DataKit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.ExternalConfirmation
+                || DataKit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.Agreed
+                || DataKit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.Archived
+                || DataKit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.OnDigitalSignature
+                || DataKit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.OnRegArchive
+                || DataKit.KitStat?.Uid == CommonProjectKit.KitStatus.UID.IssuedToCustomer)
             {
                 completion_percentage = 100;
                 return;
