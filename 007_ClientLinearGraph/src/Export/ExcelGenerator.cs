@@ -128,9 +128,9 @@ namespace ClientLinearGraph.Export
                         }
                         else
                         {
-                            // Without a task manager, the sets are not loaded first and nothing
-                            // observes the task, so builder exceptions are not reported.
-                            _ = Task.Run(() => Create(() => creator(file_name, items, comparing_file_path), callback));
+                            // Without a task manager, the sets are not loaded first; builder
+                            // exceptions are logged as in the queued build.
+                            Task.Run(() => Create(() => creator(file_name, items, comparing_file_path), callback)).ForgetSafely();
                         }
                     }
                 }
