@@ -96,9 +96,9 @@ namespace ClientLinearGraph.Export
                         var index_of_last = strings.IndexOf(strings.Last());
                         strings[index_of_last] = "(Оригинал)" + strings[index_of_last];
 
-                        // The path is rejoined with backslashes, and the leading one added by
-                        // Aggregate is trimmed.
-                        var replacement = strings.Aggregate("", (current, s) => current + ("\\" + s)).Trim('\\');
+                        // The path is rejoined with backslashes, and only the leading one added
+                        // by Aggregate is dropped, so a network path keeps its two.
+                        var replacement = strings.Aggregate("", (current, s) => current + ("\\" + s)).Substring(1);
                         File.Copy(file_name, replacement, true);
                     }
 
