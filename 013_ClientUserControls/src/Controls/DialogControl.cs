@@ -43,6 +43,8 @@ namespace ClientUserControls.Controls {
     private IEventAggregator event_aggregator;
     private object data_template_key;
     private Border outer_border;
+    // Completes the open dialog's task with the default result; set on each open.
+    private Action close_with_default;
 
     #region DependencyProperty
     public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof(bool), typeof(DialogControl), new PropertyMetadata(false, null));
@@ -81,7 +83,7 @@ namespace ClientUserControls.Controls {
     private void DialogControlOnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
 	    // Only the Main host closes on a click that lands directly on the ScrollViewer, i.e.
-	    // outside the dialog content; the result task is never completed by this path.
+	    // outside the dialog content; the result task is then completed with the default result.
 	    if (IsOpen && DialogName== DialogControlName.Main && e.OriginalSource is ScrollViewer)
 	    {
 		    var focus = Keyboard.FocusedElement;
@@ -94,6 +96,9 @@ namespace ClientUserControls.Controls {
 		    // Captured before clearing Content so focus returns to the element that held it, not
 		    // to whatever WPF picks when the dialog visuals disappear.
 		    Keyboard.Focus(focus);
+		    // The close in CreateDialogAsync then runs as for a result: it restores the focus held
+		    // before the dialog opened and the keyboard navigation of the parent.
+		    this.close_with_default?.Invoke();
 	    }
     }
 
@@ -125,6 +130,7 @@ namespace ClientUserControls.Controls {
 		    this.ContentTemplate = null;
 		    Application.Current.Resources.Remove(this.data_template_key);
 		    Keyboard.Focus(focus);
+		    this.close_with_default?.Invoke();
 	    }
 
 	    // Marking the click handled keeps a non-closable dialog from letting it bubble to controls
@@ -168,8 +174,9 @@ namespace ClientUserControls.Controls {
 	}
 
     /// <summary>
-    /// Awaits until the view model completes the TaskCompletionSource it was given, so callers get
-    /// the result without blocking the UI thread.
+    /// Awaits until the view model completes the TaskCompletionSource it was given (a click outside
+    /// that closes the dialog gives the default result), so callers get the result without blocking
+    /// the UI thread.
     /// </summary>
     public static async Task<TDialogResult> OpenDialogAsync<TDialogView, TDialogContext, TDialogResult>(DialogControlName dialog_control_name,TDialogView dialog_view, TDialogContext dialog_context)
 		where TDialogView : UserControl
@@ -207,6 +214,7 @@ namespace ClientUserControls.Controls {
 		    // dialog.
 		    this.SetKeyboardNavigation(this.parent_element, KeyboardNavigationMode.None);
 		    TaskCompletionSource<TDialogResult> task_completion_source = new TaskCompletionSource<TDialogResult>();
+		    this.close_with_default = () => task_completion_source.TrySetResult(default(TDialogResult));
 
 		    // Inform the dialog about the callback so that we can use
 		    // the result from the dialog when it closes.
@@ -227,8 +235,8 @@ namespace ClientUserControls.Controls {
 
 		    // Set the focus to the dialog
 		    this.Focus();
-		    // Execution resumes here only when the view model sets the result; an outside-click
-		    // close clears Content but leaves this await pending.
+		    // Execution resumes here when the view model sets the result, or with the default
+		    // result when a click outside closes the dialog.
 		    TDialogResult result = await task_completion_source.Task;
 
 		    this.IsOpen = false;
