@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ClientCommand;
 using ClientExtensions.Models;
+using ClientExtensions.Types;
+using ClientLogic;
 using ClientUserControls.AbstractClasses;
 using ClientUserControls.Models.ProjectManager.ProjectControl;
 using ClientUserControls.Views.Dialog.ProjectControl;
@@ -178,15 +181,27 @@ namespace ClientUserControls.ViewModels.Dialog.ProjectControl
             return true;
         }
                 
-        protected override void Accept()
+        protected override async void Accept()
         {
             // With no path chosen, Accept does nothing and the dialog stays open.
             if (!string.IsNullOrEmpty(this.SavePath))
             {
-                // The task is not awaited. The dialog closes before saving finishes, and save
-                // errors are not observed here. An empty selection still writes a template.
-                this.Model.kit_logic.SaveTemplateAsync(this.StageKitsList.Where(kit => kit.IsSelected).Select(kit => kit.Kit).ToArray(), this.SavePath, CancellationToken.None);
-                this.SetResult(true);
+                // The dialog closes with true once the file is written; a file that cannot be
+                // written shows a warning and the dialog stays open. An empty selection still
+                // writes a template.
+                try
+                {
+                    await this.Model.kit_logic.SaveTemplateAsync(this.StageKitsList.Where(kit => kit.IsSelected).Select(kit => kit.Kit).ToArray(), this.SavePath, CancellationToken.None);
+                    this.SetResult(true);
+                }
+                catch (UnauthorizedAccessException ex)
+                {
+                    await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(DialogControlName.MessageBox, new DialogBaseData("Предупреждение", ex.Message, "Хорошо"));
+                }
+                catch (IOException ex)
+                {
+                    await LANROTODialog.Instace.DialogCommonLogic.ShowInformationAsync(DialogControlName.MessageBox, new DialogBaseData("Предупреждение", ex.Message, "Хорошо"));
+                }
             }
         }
 
