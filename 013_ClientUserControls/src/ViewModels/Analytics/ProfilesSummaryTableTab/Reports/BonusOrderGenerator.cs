@@ -25,8 +25,8 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Report
         /// <summary>
         /// bonus_for_month indexes MonthsInPrepositional and must be 0..11, otherwise
         /// IndexOutOfRangeException is thrown before any content is saved. The month string is used
-        /// as given, only lower-cased, in the payroll line. year feeds the title, while the
-        /// numbered item takes the year from order_date, so the two can differ.
+        /// as given, only lower-cased, in the payroll line. year is the bonus year of the title,
+        /// the numbered item and the payroll line, whatever the year of order_date.
         /// </summary>
         public void GenerateBonusOrder(string file_path, List<BonusEmployee> employees, DateTime order_date, int bonus_for_month, string month, int year)
         {
@@ -48,9 +48,7 @@ namespace ClientUserControls.ViewModels.Analytics.ProfilesSummaryTableTab.Report
                 body.AppendChild(CreateOrderTitle(MonthsInPrepositional[bonus_for_month], year));
                 body.AppendChild(CreateOrderText());
                 body.AppendChild(CreateOrderHeading());
-                // Uses order_date.Year rather than the year argument, so an order dated in January
-                // for December bonuses shows the new year here unless the caller adjusts.
-                body.AppendChild(CreateOrderedPart(MonthsInPrepositional[bonus_for_month], order_date.Year));
+                body.AppendChild(CreateOrderedPart(MonthsInPrepositional[bonus_for_month], year));
                 // Rows follow the list order as given; no sorting by Position happens here. An
                 // empty list yields a table with only the header row.
                 body.AppendChild(CreateEmployeesTable(employees));
