@@ -51,6 +51,15 @@ namespace Client.Tests.ClientUserControls
         }
 
         [Fact]
+        public void Last_month_position_has_no_member_count_in_place_of_its_place()
+        {
+            // Monthly records carry no member count.
+            var position = new LeagueInfo(League(0, 0, last_month: 3, before_last_month: 5), LeaguePositionType.LastMonth, true).LeaguePosition;
+
+            Assert.Equal(0, position.TotalNumber);
+        }
+
+        [Fact]
         public void Summary_tables_outcome_types_show_their_period()
         {
             // The day table passes Successful/Unsuccessful, the last month table NotRanking/NoChange.

@@ -21,8 +21,8 @@ namespace ClientUserControls.ViewModels.TopRightPanel.TopRightPanelItems.League.
             OldPosition = new TwoPropClass<ushort, string>(common_league_info.BeforeLastMonth.BeforeLastMonthPosition, 
                 common_league_info.BeforeLastMonth.BeforeLastMonthPosition.ToString(CultureInfo.CurrentCulture));
 
-            // This total is filled with the place value itself, not with a member count.
-            TotalNumber = common_league_info.LastMonthInfo.LastMonthPosition;
+            // Monthly records carry no member count, so the total stays 0, as for the month before.
+            TotalNumber = 0;
             PlaceDifference = CalculatePlaceDifference(common_league_info.LastMonthInfo.LastMonthPosition,
                 common_league_info.BeforeLastMonth.BeforeLastMonthPosition);
             IsUpPosition = GetIsUpPosition(common_league_info.LastMonthInfo.LastMonthPosition,
