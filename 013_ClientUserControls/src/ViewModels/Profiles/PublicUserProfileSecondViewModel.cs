@@ -670,9 +670,9 @@ namespace ClientUserControls.ViewModels.Profiles
 		public bool IsNavigationTarget(NavigationContext navigation_context)
 		{
 			var (user_id, profile_tab_name, _) = PrismHelper.GetParameter<(int, ProfileTabName, int)>(navigation_context, "profiles");
-			// The tab is reused only when navigation points to the user already loaded; User must
-			// already be set, because User.Id is read directly.
-			return user_id == User.Id;
+			// The tab is reused only when navigation points to the user already loaded; while no
+			// user is loaded (the first load still running or failed) it is not the target.
+			return user_id == User?.Id;
 		}
 
 		public void OnNavigatedFrom(NavigationContext navigation_context)
