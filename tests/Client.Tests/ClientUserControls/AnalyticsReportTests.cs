@@ -64,32 +64,16 @@ namespace Client.Tests.ClientUserControls
         }
 
         [Fact]
-        public void Bonus_order_dated_in_january_for_december_names_the_bonus_year_in_its_numbered_item()
+        public void Bonus_order_names_the_bonus_year_and_right_aligns_its_signature_with_its_properties_first()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
             try
             {
+                // Dated in January for December: the numbered item names the bonus year, as the title does.
                 new BonusOrderGenerator().GenerateBonusOrder(path, new List<BonusEmployee>(), new DateTime(2025, 1, 10), 11, "Декабрь", 2024);
 
                 using var document = WordprocessingDocument.Open(path, false);
-                string text = document.MainDocumentPart.Document.Body.InnerText;
-                Assert.Contains("по итогам работы в декабре 2024 года", text);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
-        [Fact]
-        public void Bonus_order_signature_is_right_aligned_with_its_properties_first()
-        {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".docx");
-            try
-            {
-                new BonusOrderGenerator().GenerateBonusOrder(path, new List<BonusEmployee>(), new DateTime(2024, 3, 5), 1, "Февраль", 2024);
-
-                using var document = WordprocessingDocument.Open(path, false);
+                Assert.Contains("по итогам работы в декабре 2024 года", document.MainDocumentPart.Document.Body.InnerText);
                 Paragraph signature = document.MainDocumentPart.Document.Body.Elements<Paragraph>()
                     .Single(paragraph => paragraph.InnerText.Contains("Генеральный директор"));
                 var properties = Assert.IsType<ParagraphProperties>(signature.FirstChild);
